@@ -1,0 +1,10 @@
+namespace Advertising.Enums
+{
+	public enum AdvertiseType
+	{
+		Banner,
+		Interstitital,
+		Video,
+		Native
+	}
+}

@@ -1,0 +1,13 @@
+namespace Advertising.Enums
+{
+	public enum Result
+	{
+		Success,
+		NoInternet,
+		NoAdvertise,
+
+		Fail,
+
+		GlobalError
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Acme.Helpers
+{
+    public class EnumFlagsListAttribute : PropertyAttribute
+    {
+    }
+}

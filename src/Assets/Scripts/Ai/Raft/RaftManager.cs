@@ -1,0 +1,8 @@
+using Survival.Ai.Vehicles;
+
+namespace Survival.Ai.Raft
+{
+    public class RaftManager : VehicleManager
+    {
+    }
+}

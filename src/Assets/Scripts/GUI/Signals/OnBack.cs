@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Acme.Gui.Signals
+{
+    public class OnBack : Signal<OnBack>
+    {
+    }
+}

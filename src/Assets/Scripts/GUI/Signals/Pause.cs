@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Acme.Gui.Signals
+{
+    public class Pause : Signal<bool, Pause>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Acme.Gui.Signals
+{
+    public class PauseSettings : Signal<bool, PauseSettings>
+    {
+    }
+}

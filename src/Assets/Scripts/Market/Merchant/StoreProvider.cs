@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Acme.Merchant
+{
+    public class StoreProvider
+    {
+    }
+}

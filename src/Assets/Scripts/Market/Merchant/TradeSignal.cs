@@ -1,0 +1,8 @@
+using Acme.Signals;
+
+namespace Acme.Merchant
+{
+    public class TradeSignal
+    {
+    }
+}

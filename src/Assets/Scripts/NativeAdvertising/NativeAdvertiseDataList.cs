@@ -1,0 +1,10 @@
+using System;
+
+namespace Acme.NativeAdvertising
+{
+    [Serializable]
+    public class NativeAdvertiseDataList
+    {
+        public NativeAdvertiseData[] List;
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Acme.Rewards.Models
+{
+    [Serializable]
+    public class RandomReward : Reward
+    {
+        public int Chance;
+    }
+}

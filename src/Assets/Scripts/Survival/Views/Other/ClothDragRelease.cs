@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Survival.Views.Other
+{
+    public class ClothDragRelease : MonoBehaviour
+    {
+    }
+}

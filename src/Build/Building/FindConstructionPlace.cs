@@ -1,0 +1,9 @@
+using Zenject;
+
+namespace Construct.Model
+{
+  public class FindConstructionPlace : Signal<string, FindConstructionPlace>
+  {
+
+  }
+}

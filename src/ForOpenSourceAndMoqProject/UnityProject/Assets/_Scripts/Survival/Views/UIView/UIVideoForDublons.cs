@@ -1,0 +1,15 @@
+using Acme.Gui.Abstractions;
+using Acme.Localization.Controllers;
+using Item.Models;
+using Things.Models;
+using UnityEngine;
+
+namespace Survival.Views.UIView {
+  public class UIVideoForDublons : UIItemsPurchasePopup {
+    #region Public API
+
+    
+
+    #endregion
+  }
+}

@@ -1,0 +1,56 @@
+using InteractableDescription.Enums;
+using Other.UISupport;
+using Survival.Controllers;
+using Survival.Widgets.UI.Button;
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+
+namespace InteractableDescription.Views
+{
+    public class StationDescription :  BaseDescription
+    {
+        [Inject] private SelectionManager _selectionManager;
+
+        [SerializeField] private Text   _title;
+        [SerializeField] private Text   _text;
+        [SerializeField] private Text   _level;
+        [SerializeField] private Text   _recipes;
+        [SerializeField] private Image  _icon;
+        
+        [SerializeField] private UISimpleButton _buttonClose;
+        [SerializeField] private UISimpleButton _buttonOk;
+
+        private Action _onHide;
+        
+        public override DescriptionType Type => DescriptionType.Food;
+
+        private void Start()
+        {
+            _buttonClose.Listen(Hide);
+            _buttonOk.Listen(Hide);
+        }
+
+        public void Init(string title, string text, string icon, string level,  string recipes, RectTransform target, 
+                         Action onHide = null, bool moveable = false)
+        {
+            _title.text = title;
+            _text.text = text;
+            _level.text = level;
+            _recipes.text = recipes;
+            UISupport.SetSprite(_icon, icon);
+            _onHide = onHide;
+            _target = target.position;
+            _moveable = moveable;
+            Active();
+        }
+
+        public override void Hide()
+        {
+            base.Hide();
+            if(_onHide != null)
+                _onHide();
+        }
+    }
+}

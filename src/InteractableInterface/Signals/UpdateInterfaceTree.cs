@@ -1,0 +1,9 @@
+using Zenject;
+
+namespace InteractableInterface.Signals
+{
+	public class UpdateInterfaceTree: Signal<UpdateInterfaceTree>
+	{
+		
+	}
+}

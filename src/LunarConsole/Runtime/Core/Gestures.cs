@@ -1,0 +1,9 @@
+namespace LunarConsolePlugin
+{
+    public enum Gesture
+    {
+        None,
+
+        SwipeDown
+    }
+}

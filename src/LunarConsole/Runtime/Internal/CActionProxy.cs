@@ -1,0 +1,4 @@
+namespace LunarConsolePluginInternal
+{
+	delegate bool CActionFilter( CAction action );
+}

@@ -1,0 +1,13 @@
+namespace Acme.Market
+{
+    public enum IAPsType
+    {
+        Purchase,
+        Video,
+        DublonsFree,
+        Appwall,
+        ResourcesFree,
+        SuperBox,
+        Subscription
+    }
+}

@@ -1,0 +1,12 @@
+namespace Acme.Market
+{
+    public enum Response
+    {
+        Ok,
+        Deferred,
+        NotValid,
+        Failed,
+        InternetConnectionError,
+        InternalError,
+    }    
+}

@@ -1,0 +1,7 @@
+namespace Acme.Interfaces
+{
+    public interface IGetCurrencyAmount
+    {
+        int Currency { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Acme.Market
+{
+    public enum MarketPlatform
+    {
+        None,
+        Android,
+        iOS
+    }
+}

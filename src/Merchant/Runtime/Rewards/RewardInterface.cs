@@ -1,0 +1,7 @@
+namespace Acme.Rewards.Interfaces
+{
+    public interface IRewardMagic
+    {
+        IReward[] Trick();        
+    }
+}

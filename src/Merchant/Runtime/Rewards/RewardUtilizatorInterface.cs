@@ -1,0 +1,7 @@
+namespace Acme.Rewards.Interfaces
+{
+    public interface IRewardUtilizator
+    {
+        void Utilize(IReward reward);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Acme.Timestamps
+{
+    public interface ITimestampParser
+    {
+        bool Parse(string timestamp);
+        long Timestamp { get; }
+    }
+}

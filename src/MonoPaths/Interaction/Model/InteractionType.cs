@@ -1,0 +1,9 @@
+namespace InteractionObjects.Model
+{
+    public enum InteractionType
+    {
+        Simple,
+        Npc,
+        Area
+    }
+}

@@ -1,0 +1,14 @@
+namespace DynamicFogAndMist
+{
+    public enum FOG_PRESET
+    {
+        Clear,
+        Mist,
+        WindyMist,
+        GroundFog,
+        Fog,
+        HeavyFog,
+        SandStorm,
+        Custom,
+    }
+}

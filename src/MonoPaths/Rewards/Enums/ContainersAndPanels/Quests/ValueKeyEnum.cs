@@ -1,0 +1,11 @@
+namespace Quests.Enums
+{
+    public enum ValueKeyEnum
+    {
+        Total,
+        Average,
+        Count,
+        Last
+    }
+
+}

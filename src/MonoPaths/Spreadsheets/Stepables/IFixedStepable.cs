@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Spreadsheets.Stepables
+{
+    public interface IFixedStepable
+    {
+        bool IsPaused { get; }
+
+        void FixedStep();
+    }
+}

@@ -1,0 +1,14 @@
+namespace InteractableDescription.Enums
+{
+    public enum DescriptionType
+    {
+        None,
+        Simple,
+        Quest,
+        Link,
+        Item,
+        Food,
+        ItemFind,
+        Cloth
+    }
+}

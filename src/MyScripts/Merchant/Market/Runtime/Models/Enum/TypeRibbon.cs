@@ -1,0 +1,13 @@
+namespace DefaultNamespace.ModernShop
+{
+    public enum TypeRibbon
+    {
+        Special,
+        New,
+        Best,
+        Limited,
+        Sales,
+        Free,
+        None
+    }
+}

@@ -1,0 +1,10 @@
+namespace DefaultNamespace.ModernShop
+{
+    public enum TypeModernShopRubric
+    {
+        Ordinary,
+        Mail,
+        Soon,
+        ShopInCraft
+    }
+}

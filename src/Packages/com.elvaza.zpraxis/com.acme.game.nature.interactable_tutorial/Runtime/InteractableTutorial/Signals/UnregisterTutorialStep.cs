@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace InteractableTutorial.Signals
+{
+    public class UnregisterTutorialStep : Signal<UnregisterTutorialStep> {}
+}

@@ -1,0 +1,7 @@
+namespace Construct.Intereface
+{
+    public interface IDestroyable
+    {
+        void OnDestroyed();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Construct.Replace
+{
+    public enum ReplaceCondition
+    {
+        None,
+        Init,
+        Choose,
+    }
+}

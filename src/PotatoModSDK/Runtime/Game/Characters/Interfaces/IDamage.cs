@@ -1,0 +1,9 @@
+namespace DamageSystem.Interfaces
+{
+    public interface IDamage
+    {
+        void OnDamage();
+        void OnDie();
+        void RestoreHP(float timeForRestoreToFull, System.Action<bool> restore);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace DamageSystem.Interfaces
+{
+    public interface IDamageView
+    {
+        Transform ViewDamage { get; }
+    }
+}

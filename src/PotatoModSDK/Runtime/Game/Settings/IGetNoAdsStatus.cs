@@ -1,0 +1,7 @@
+namespace Acme.Interfaces
+{
+    public interface IGetNoAdsStatus
+    {
+        bool HasNoAds { get; }
+    }
+}

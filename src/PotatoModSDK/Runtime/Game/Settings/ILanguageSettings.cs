@@ -1,0 +1,7 @@
+namespace Acme.Interfaces
+{
+    public interface ILanguageSettings
+    {
+        string CurrentLanguage { get; set; }
+    }
+}

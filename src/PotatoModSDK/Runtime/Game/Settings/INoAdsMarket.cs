@@ -1,0 +1,7 @@
+namespace Acme.Interfaces
+{
+    public interface INoAdsMarket : IGetNoAdsStatus
+    {
+        void Buy();        
+    }
+}

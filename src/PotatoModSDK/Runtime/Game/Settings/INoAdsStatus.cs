@@ -1,0 +1,7 @@
+namespace Acme.Interfaces
+{
+    public interface INoAdsStatus : IGetNoAdsStatus
+    {
+        new bool HasNoAds { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace DamageSystem
+{
+    public class Damaged
+    {
+        public GameObject Object;
+        public float Value;
+    }
+}

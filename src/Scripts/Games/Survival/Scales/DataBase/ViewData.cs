@@ -1,0 +1,11 @@
+using System;
+
+namespace Survival.Scales.DataBase
+{
+    [Serializable]
+    public class ViewData
+    {
+        public string Image;
+        public float Fill;
+    }
+}

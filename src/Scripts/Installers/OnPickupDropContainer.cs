@@ -1,0 +1,9 @@
+using DropContainers01;
+using Zenject;
+
+namespace Installers
+{
+    public class OnPickupDropContainer : Signal<DropContainerComponent, OnPickupDropContainer>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using Zenject;
+
+namespace Acme.Localization.Signals
+{
+    public class LocalizationSignal
+    {
+        public class OnLanguageChanged : Signal<OnLanguageChanged>
+        {}
+    }
+}

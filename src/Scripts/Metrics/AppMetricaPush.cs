@@ -1,0 +1,7 @@
+using UnityEngine;
+
+using Com.YandexMetrica;
+
+public class AppMetricaPush : MonoBehaviour
+{
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+using Com.YandexMetrica;
+
+public class AppmetricaIOS : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class AddItemAndEvent : Signal<string, int, Action, AddItemAndEvent>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Survival.Components.Tags
+{
+    public class FishingRodTag : MonoBehaviour
+    {
+        
+    }
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+    public class EffectDamage : Signal<string ,int , EffectDamage>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Survival.Ai.Enemy.Interfaces;
+using Zenject;
+
+namespace Survival.Signals
+{
+	public class EnemyDestroy : Signal<IEnemyManager, EnemyDestroy>
+	{
+	}
+}

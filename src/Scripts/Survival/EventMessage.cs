@@ -1,0 +1,9 @@
+using Survival.Windows;
+using Zenject;
+
+namespace Survival.Signals
+{
+	public class EventMessage : Signal<string, EventMessageType, EventMessage>
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+	public class InventoryNext : Signal<InventoryNext>
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Zenject;
+
+namespace Survival.Signals
+{
+	public class PlayerLookAt : Signal<Vector3, float, PlayerLookAt>
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+	public class PutInPlayer : Signal<PutInPlayer>
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using Zenject;
+
+namespace Survival.Signals
+{
+	public class ShowStatus : Signal<string, ShowStatus>
+	{
+
+	}
+}

@@ -1,0 +1,6 @@
+namespace Survival.UIController
+{
+    public class LocationController
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Spreadsheets.Stepables
+{
+	public interface ILateStepable
+	{
+		bool IsPaused { get; }
+		
+		void LateStep();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Spreadsheets.Stepables
+{
+	public interface IStepable
+	{
+		bool IsPaused { get; }
+		
+		void Step();
+	}
+}

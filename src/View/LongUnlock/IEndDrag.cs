@@ -1,0 +1,7 @@
+namespace InteractionObjects.LongUnlock
+{
+    public interface IEndDrag
+    {
+        void EndDrag();
+    }
+}
