@@ -1,0 +1,100 @@
+// The start: does Unity's part for the game. There are no scene files here, so each scene is the plainest form
+// that the code implies: a SceneContext running that scene's installers, each on its own GameObject.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    public static class GameHost
+    {
+        // The build's scenes in their order; the first one starts the game.
+        public static readonly string[] BuildScenes = { "Splash", "Map", "Game", "GameOver" };
+
+        // The installers of the ProjectContext, then of each scene's SceneContext, by full type name:
+        // MonoInstallers and ScriptableObjectInstallers (these load their settings asset from data/).
+        public static readonly string[] ProjectInstallers = { };
+
+        public static readonly Dictionary<string, string[]> SceneInstallers = new Dictionary<string, string[]>
+        {
+            ["Splash"] = new string[] { },
+            ["Map"] = new string[] { },
+            ["Game"] = new string[] { },
+            ["GameOver"] = new string[] { },
+        };
+
+        private static readonly Type[] GameTypes = System.Reflection.Assembly.Load("Game").GetTypes();
+
+        // The installers of the table that are not in the build yet.
+        public static IEnumerable<string> Missing =>
+            ProjectInstallers.Concat(SceneInstallers.Values.SelectMany(v => v)).Where(n => Find(n) == null);
+
+        // Starts the game afresh at the given scene, as Unity does when it loads its first scene.
+        public static void Start(string scene = null)
+        {
+            Engine.Reset();
+            Engine.BuildScenes = BuildScenes;
+            Engine.SceneBuilder = Build;
+            ProjectContext.Setup = context => AddInstallers(context, ProjectInstallers);
+            Engine.LoadSceneNow(scene ?? BuildScenes[0]);
+        }
+
+        // Runs frames for the given seconds of game time, or until the game quits.
+        public static void Run(float seconds)
+        {
+            var end = Time.time + seconds;
+            while (Time.time < end && !Engine.QuitRequested)
+            {
+                Engine.Frame();
+            }
+        }
+
+        private static void Build(Scene scene)
+        {
+            if (!SceneInstallers.TryGetValue(scene.name, out var installers))
+            {
+                return;
+            }
+
+            var gameObject = new GameObject("SceneContext");
+            gameObject.SetActive(false);
+            var context = gameObject.AddComponent<SceneContext>();
+            var objects = AddInstallers(context, installers);
+            gameObject.SetActive(true);
+            foreach (var installer in objects)
+            {
+                installer.SetActive(true);
+            }
+        }
+
+        private static List<GameObject> AddInstallers(Context context, IEnumerable<string> names)
+        {
+            var objects = new List<GameObject>();
+            foreach (var type in names.Select(Find).Where(t => t != null))
+            {
+                if (typeof(ScriptableObjectInstaller).IsAssignableFrom(type))
+                {
+                    context.ScriptableObjectInstallers.Add((ScriptableObjectInstaller)Engine.LoadAsset(type));
+                    continue;
+                }
+
+                var gameObject = new GameObject(type.Name);
+                gameObject.SetActive(false);
+                gameObject.transform.SetParent(context.transform, false);
+                var installer = (MonoInstaller)gameObject.AddComponent(type);
+                Engine.Fill(installer);
+                context.MonoInstallers.Add(installer);
+                objects.Add(gameObject);
+            }
+
+            return objects;
+        }
+
+        private static Type Find(string name) => GameTypes.FirstOrDefault(t => t.FullName == name);
+    }
+}
