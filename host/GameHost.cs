@@ -18,14 +18,57 @@ namespace Host
 
         // The installers of the ProjectContext, then of each scene's SceneContext, by full type name:
         // MonoInstallers and ScriptableObjectInstallers (these load their settings asset from data/).
-        public static readonly string[] ProjectInstallers = { };
+        public static readonly string[] ProjectInstallers =
+        {
+            "Installers.LocalPushSettingsInstaller", // PushManager (GameInstaller) is app-wide
+            "Installers.GameInstaller", // Loading, PlayerManager, AnalyticsRaft, GameTimer, AdvertiseSplash: used in every scene
+            "Installers.StatisticInstaller",
+            "Acme.Timer.TimersInstaller",
+            "Acme.AbTest.Installer.AbTestInstaller", // AbTestManager must exist before SurvivalSettingsInstaller is injected
+            "AdvertiseZenjectInstaller",
+            "Acme.NativeAdvertising.Installer.NativeInstaller",
+        };
 
         public static readonly Dictionary<string, string[]> SceneInstallers = new Dictionary<string, string[]>
         {
-            ["Splash"] = new string[] { },
-            ["Map"] = new string[] { },
-            ["Game"] = new string[] { },
-            ["GameOver"] = new string[] { },
+            ["Splash"] = new[]
+            {
+                "Installers.SplashInstaller",
+            },
+            ["Map"] = new[] // the main screen: MapInstaller enters MainScreenWindowManager2
+            {
+                "Installers.SurvivalSettingsInstaller",
+                "Installers.PrefabsInstaller",
+                "Survival.ShowFreeCoins.ShowFreeCoinsPrefabInstaller",
+                "Installers.MapSettings", // old world map, used only by MapInstaller.InstallGui (never called)
+                "Survival.Map.TimelinesInstaller", // likewise (MapCameraManager)
+                "Installers.MapInstaller",
+                "Survival.ShowFreeCoins.ShowFreeCoinsInstaller", // RegularIAPsManager needs its Set/Hide
+            },
+            ["Game"] = new[]
+            {
+                "Installers.SurvivalSettingsInstaller", // not OtmelSettingsInstaller: lacks data SurvivalInstaller injects
+                "Installers.PrefabsInstaller",
+                "Survival.ShowFreeCoins.ShowFreeCoinsPrefabInstaller",
+                "InteractableDescription.Installer.DescriptionPrefabInstaller",
+                "Installers.SurvivalInstaller",
+                "SubscriptionInstaller", // SurvivalInstaller alone does not bind SubscriptionManager
+                "Survival.ShowFreeCoins.ShowFreeCoinsInstaller",
+                "InteractableInterface.Installer.InteractableInterfaceInstaller",
+                "InteractionObjects.InteractionObjectsInstaller",
+                "Construct.Replace.Installers.ReplaceInstaller",
+                "InteractableDescription.Installer.DescriptionInstaller",
+                "InteractableTutorial.Installer.InteractableTutorialInstaller",
+                "ItemsPurchase.ItemsPurchaseInstaller",
+                "Survival.PhotoMode.Installers.PhotoModeInstaller",
+                "Survival.GlobalMap.MapView.MapWindowInstaller",
+            },
+            ["GameOver"] = new[]
+            {
+                "Installers.GameOverSettingsInstaller", // in place of SurvivalSettings + Prefabs
+                "Survival.ShowFreeCoins.ShowFreeCoinsPrefabInstaller",
+                "Installers.GameOverInstaller", // declares ShowFreeCoins' signals itself
+            },
         };
 
         private static readonly Type[] GameTypes = System.Reflection.Assembly.Load("Game").GetTypes();

@@ -8,7 +8,6 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Utilities;
 using Containers.Models;
-using Containers.Serialized;
 using Observer.Interfaces;
 using Quests;
 using Survival.Controllers;

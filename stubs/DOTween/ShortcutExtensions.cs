@@ -1,4 +1,4 @@
-// Replacement for DOTween's shortcut extensions on Transform and Component (DOMove…, DOKill, DOPause, DOPlay).
+// Replacement for DOTween's shortcut extensions on Transform, CanvasGroup and Component (DOMove…, DOFade, DOKill, DOPause, DOPlay).
 using System;
 using UnityEngine;
 
@@ -59,6 +59,13 @@ namespace DG.Tweening
                     p.z = s + (endValue - s) * (e + k);
                     t.localPosition = p;
                 };
+            });
+
+        public static Tweener DOFade(this CanvasGroup g, float endValue, float duration) =>
+            Make(g, duration, () =>
+            {
+                float s = g.alpha;
+                return (e, k) => g.alpha = s + (endValue - s) * (e + k);
             });
 
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) =>

@@ -7,7 +7,7 @@ using Acme.Other;
 using LoadLevelManager;
 using Plugins.Extensions.CrossPromoModule.CrossPromoWindow;
 using Survival.Controllers;
-using Survival.Statistics;
+using Statistics;
 using Survival.Windows;
 using Zenject;
 

@@ -2,12 +2,9 @@ using Acme.Gui.Controllers;
 using Containers.Controllers;
 using Containers.Models;
 using Save;
-using Save.Signals;
 using Other;
 using Things.Enums;
 using Things.Models;
-using Things.Controllers;
-using Other.Controllers;
 using Survival.Windows;
 
 namespace Survival.Windows

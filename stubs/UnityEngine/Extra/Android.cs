@@ -19,4 +19,9 @@ namespace UnityEngine
     {
         public AndroidJavaClass(string className) : base(className) { }
     }
+
+    public static class Handheld
+    {
+        public static void Vibrate() { }
+    }
 }

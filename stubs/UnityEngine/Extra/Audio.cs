@@ -54,3 +54,11 @@ namespace UnityEngine.Audio
         public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
     }
 }
+
+namespace UnityEngine
+{
+    public static class AudioListener
+    {
+        public static float volume { get; set; } = 1f;
+    }
+}

@@ -1,6 +1,5 @@
 namespace Survival.Windows
 {
-    using Acme.Models.Meta;
     using Statistics.Signals;
     using Things.Models;
     using Setting.Models;

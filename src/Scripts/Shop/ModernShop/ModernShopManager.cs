@@ -20,7 +20,7 @@ using Acme.Gui.Controllers;
 using Acme.Merchant;
 using Containers.Models;
 using Survival.Controllers;
-using Survival.Controllers.InventoryObserver;
+using static Survival.Controllers.InventoryObserver;
 using Survival.Signals;
 using Data = Survival.Controllers.InventoryObserver.Data;
 using Survival.Interfaces;

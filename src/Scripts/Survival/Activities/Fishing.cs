@@ -13,9 +13,10 @@ using Things.Enums;
 using UnityEngine;
 using Other;
 using Survival.Models;
-using Index = Survival.Islands.Index;
+using Index = Survival.Activities.Index;
 using Acme.Gui.Signals;
 using Things.Models;
+using Statistics.Signals;
 using Containers.Controllers;
 using Zenject;
 

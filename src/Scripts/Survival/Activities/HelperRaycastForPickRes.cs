@@ -4,7 +4,7 @@ using Stepper;
 using Survival.Islands.ResOnIsland;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Index = Survival.Islands.Index;
+using Index = Survival.Activities.Index;
 using Survival.Signals;
 
 namespace Survival.Activities

@@ -16,7 +16,7 @@ using Things.Models;
 using UnityEngine;
 using Other;
 using Survival.Models;
-using Index = Survival.Islands.Index;
+using Index = Survival.Activities.Index;
 using Acme.Gui.Signals;
 using Statistics.Signals;
 using Zenject;

@@ -3,7 +3,7 @@ using Acme.Utils;
 using Garmerix;
 using Containers;
 using Containers.Controllers;
-using Containers.Models.Storage;
+using static Containers.Models.Storage;
 using DefaultNamespace;
 using DefaultNamespace.ModernShop;
 using DefaultNamespace.ModernShop.Mail;

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace Survival.Ai.Crab
 {
-    public class CrabBrain : IEnemyController
+    public class CrabBrain : IEnemyController, INavigatorController
     {
         private GameObject _gameObject;                
         private AnimatorManager _animator;

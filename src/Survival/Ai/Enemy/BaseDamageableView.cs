@@ -3,7 +3,7 @@ using Acme.Utils;
 using DamageSystem;
 using Markers.Models;
 using Survival.Ai.Enemy.Models;
-using Survival.Installers;
+using Installers;
 using Survival.Widgets.UI.Controll;
 using UnityEngine;
 using Zenject;

@@ -12,7 +12,6 @@ using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Cells_Controllers;
 using Survival01;
 using UnityEngine;
-using Things.Managers;
 using Things.Models;
 using UnityEngine.UI;
 using Zenject;

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Survival.Scales.Statuses.Status;
+using static Survival.Scales.Statuses.Status;
 using Save;
 using UnityEngine;
 

@@ -232,7 +232,7 @@ namespace Survival.Views.UIView
 
         public void SetAction(int index, string icon, bool use = false, float durability = 0)
         {
-            _actionButtons[index].SetSprite(Other.UISupport.UISupport.GetSprite(icon), use);
+            _actionButtons[index].SetSprite(global::Other.UISupport.UISupport.GetSprite(icon), use);
             _actionButtons[index].SetDurability(durability);
         }
 

@@ -27,6 +27,11 @@ namespace UnityEngine.UI
         }
     }
 
+    public class InputField : Selectable
+    {
+        public string text { get; set; } = "";
+    }
+
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]

@@ -10,7 +10,6 @@ using Other;
 using Survival.Signals;
 using Survival.Windows;
 using Things.Models;
-using Item = Survival.Models.Item;
 
 namespace DropContainers01
 {

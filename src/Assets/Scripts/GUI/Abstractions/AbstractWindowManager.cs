@@ -19,7 +19,7 @@ namespace Acme.Gui.Abstractions
             if (_view != null) _view.Show(Listen);
         }
 
-        public virtual void Hide(Action onComplete)
+        public virtual void Hide(Action onComplete = null)
         {
             Unlisten();
             _view.Hide(onComplete);

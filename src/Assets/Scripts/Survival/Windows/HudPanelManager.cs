@@ -8,7 +8,6 @@ using Survival.Scales.Interfaces;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Windows.Panels;
-using Things.Signals;
 using Zenject;
 
 namespace Survival.Windows

@@ -14,7 +14,7 @@ using Dublons.Signals;
 using Spreadsheets.Stepables;
 using Survival.Controllers;
 using Survival.MapEvents;
-using Survival.Statistics;
+using Statistics;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using Things.Models;

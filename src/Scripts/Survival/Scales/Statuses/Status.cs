@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Survival.Signals;
-using Survival.Scales.Controllers;
 using Survival.Scales.Interfaces;
 using Survival.Windows.Panels;
 using Zenject;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Survival.Scales.Statuses;
-using Survival.Widgets.UI.ScrollRectHandle;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -4,8 +4,6 @@ using Acme.Gui.Abstractions;
 using Acme.Utils;
 using Survival.Scales.Statuses;
 using Survival.Views.HintStatus;
-using Survival.Widgets.Shake;
-using Survival.Widgets.UI.ScrollRectHandle;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

@@ -3,7 +3,6 @@ using DefaultNamespace;
 using Survival.Controllers;
 using Survival.Drag;
 using Containers;
-using Containers.Cells;
 using Containers.Controllers;
 using Containers.Models;
 using Dublons.Signals;

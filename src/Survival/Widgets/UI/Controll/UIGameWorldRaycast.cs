@@ -3,7 +3,6 @@ using System.Collections;
 using Acme.Gui.Signals;
 using Construct.Replace;
 using Construct.Replace.Signals;
-using Container;
 using DamageSystem.Interfaces;
 using DropContainers01;
 using Installers;

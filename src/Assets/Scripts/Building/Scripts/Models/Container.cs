@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Container;
 using Containers.Models;
 using ModestTree;
 using Survival.Models;
 using Things.Models;
-using Item = Survival.Models.Item;
 
 namespace DropContainers01.Models
 {

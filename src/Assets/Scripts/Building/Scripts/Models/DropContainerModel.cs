@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Survival.Models;
 using UnityEngine;
-using Item = Survival.Models.Item;
 
 namespace DropContainers01.Models
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Containers.Models;
 using InteractableDescription.Views;
-using Items.EnterFabric;
 using Other.UISupport;
 using Resources = Survival.Constants.Resources;
 

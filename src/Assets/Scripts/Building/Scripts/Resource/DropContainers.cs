@@ -5,7 +5,6 @@ using Aptabase;
 using Survival.Models;
 using UnityEngine;
 using UnityEngine.Serialization;
-using Item = Survival.Models.Item;
 
 namespace DropContainers01.Resource
 {

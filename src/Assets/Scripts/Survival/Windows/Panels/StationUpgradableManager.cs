@@ -35,7 +35,6 @@ using Survival.Scales;
 using Survival.Scales.DataBase;
 using Survival.Signals;
 using Survival.Windows.Panels.NewStations;
-using Thing = Survival.Models.Thing;
 
 namespace Survival.Windows.Panels
 {

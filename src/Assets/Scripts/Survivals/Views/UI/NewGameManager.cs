@@ -20,7 +20,6 @@ using Survival.Models;
 using Survival.Scales;
 using Survival.Scales.Interfaces;
 using Things.Models;
-using Things.Signals;
 using View.DataService.Signals;
 using Zenject;
 using Random = UnityEngine.Random;

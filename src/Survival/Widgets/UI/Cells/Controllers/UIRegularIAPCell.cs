@@ -31,7 +31,7 @@ namespace Survival.Widgets.UI.Cells_Controllers {
             _name.text = header;
             _cost.text = cost;
             _sale.text = sale;
-            _count.text = Helpers.SetSpaces(dublonCount);
+            _count.text = Utils01.Helpers.SetSpaces(dublonCount);
         }
 
         public void Listen(Action<Goods> onSelect, Goods good) {

@@ -2,14 +2,14 @@ using System.Linq;
 using System.Collections.Generic;
 using Acme.Alerts;
 using Spreadsheets.Stepables;
-using Survival.Containers.Controllers;
+using Containers.Controllers;
 using Survival.Signals;
-using Survival.Things.Models;
+using Things.Models;
 using Survival.Windows;
 using WindowsLogic.Locator;
 using Toolbox;
 using UnityEngine;
-using Survival.Things.Enums;
+using Things.Enums;
 
 namespace Survival.Ux
 {

@@ -12,7 +12,7 @@ using Survival.Ai.Components.Interfaces;
 using Survival.Ai.Enemy;
 using Survival.Ai.Enemy.Interfaces;
 using Survival.Ai.Enemy.Models;
-using Survival.Ai.Vehicles.VehiclesSpawingManager;
+using static Survival.Ai.Vehicles.VehiclesSpawingManager;
 using Survival.Signals;
 using UnityEngine;
 using UnityEngine.AI;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DG.Tweening;
 using Survival.Ai.Enemy;
-using Survival.Ai.Vehicles.VehiclesSpawingManager;
+using static Survival.Ai.Vehicles.VehiclesSpawingManager;
 using Survival.Signals;
 using Survival.Windows;
 using UnityEngine;

@@ -11,6 +11,7 @@ using InteractionObjects.Windows.View;
 using ItemsPurchase;
 using ItemsPurchase.Signals01;
 using Survival;
+using Survival.Controllers;
 using Survival.Signals;
 using Survival.Windows;
 using Things.Models;

@@ -1,6 +1,5 @@
 using Acme.Gui.Abstractions;
 using Acme.Localization.Controllers;
-using Item.Models;
 using Things.Models;
 using UnityEngine;
 

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Quests.Signals
+{
+    public class QuestAwake : Signal<string, QuestAwake>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Quests.Signals
+{
+    public class QuestDone : Signal<string, QuestDone>
+    {
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using Acme.Cloud.DataService.Interfaces;
+using Quests.Signals;
+using Zenject;
+
+namespace Quests
+{
+    // The tutorial is the chain of quests Quest1…Quest12 that begins with the start quest; the number of the
+    // tutorial quest awaited next is kept in the saved data (0 on a new game, 13 once the tutorial is over).
+    public class TutorialManager : IInitializable, IDisposable
+    {
+        public const string AWAIT_INDEX = "Tutorial.Await.Index";
+        private const string QUEST = "Quest";
+        private const int END = 13;
+
+        private readonly Settings _settings;
+        private readonly IDataService _dataService;
+        private readonly QuestSignals _questSignals;
+
+        public TutorialManager(Settings settings, IDataService dataService, QuestSignals questSignals)
+        {
+            _settings = settings;
+            _dataService = dataService;
+            _questSignals = questSignals;
+        }
+
+        public void Initialize()
+        {
+            _questSignals.Done.Listen(OnQuestDone);
+            if (CurrentTutorial() == 0)
+            {
+                _dataService.SetInt(AWAIT_INDEX, 1);
+                _questSignals.Awake.Fire(_settings.StartQuest);
+            }
+        }
+
+        public void Dispose()
+        {
+            _questSignals.Done.Unlisten(OnQuestDone);
+        }
+
+        public int CurrentTutorial()
+        {
+            return _dataService.GetInt(AWAIT_INDEX);
+        }
+
+        public bool IsTutorialIIsland()
+        {
+            return CurrentTutorial() < END;
+        }
+
+        private void OnQuestDone(string quest)
+        {
+            if (quest.StartsWith(QUEST) && int.TryParse(quest.Substring(QUEST.Length), out var index) &&
+                index >= CurrentTutorial() && index < END)
+            {
+                _dataService.SetInt(AWAIT_INDEX, index + 1);
+            }
+        }
+
+        public class Settings
+        {
+            public readonly string StartQuest;
+
+            public Settings(string startQuest)
+            {
+                StartQuest = startQuest;
+            }
+        }
+    }
+}

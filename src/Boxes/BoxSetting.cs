@@ -1,0 +1,11 @@
+using System;
+
+namespace Boxes
+{
+    [Serializable]
+    public class BoxSetting
+    {
+        public string Uid;
+        public int[] Costs = new int[0];
+    }
+}

@@ -1,0 +1,12 @@
+namespace Survival.GlobalMap.Data
+{
+    public enum Position
+    {
+        InNowhere,
+        Anchor,
+        ToIsland,
+        Island,
+        ToAnchor,
+        Global
+    }
+}

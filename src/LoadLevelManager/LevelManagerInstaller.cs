@@ -1,0 +1,14 @@
+using LoadLevelManager.Signals;
+using Zenject;
+
+namespace LoadLevelManager
+{
+    public class LevelManagerInstaller : MonoInstaller
+    {
+        public override void InstallBindings()
+        {
+            Container.DeclareSignal<UnloadLevel>();
+            Container.Bind<LevelManager>().AsSingle();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Other.UISupport
+{
+    public class AimCursor : MonoBehaviour
+    {
+    }
+}

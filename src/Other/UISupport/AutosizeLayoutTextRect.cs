@@ -1,0 +1,6 @@
+namespace Other.UISupport
+{
+    public class AutosizeLayoutTextRect : AutosizeTextRect
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Acme.Gui.Interfaces
+{
+    public interface IRootWindow
+    {
+    }
+}

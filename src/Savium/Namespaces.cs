@@ -1,0 +1,25 @@
+// Namespaces of the saved-data packages that the game's files import but use nothing from.
+namespace Savium
+{
+    internal static class Imported { }
+}
+
+namespace Savium.Save
+{
+    internal static class Imported { }
+}
+
+namespace View.DataService.Signals
+{
+    internal static class Imported { }
+}
+
+namespace Acme.Data
+{
+    internal static class Imported { }
+}
+
+namespace UI
+{
+    internal static class Imported { }
+}

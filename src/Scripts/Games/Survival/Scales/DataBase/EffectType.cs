@@ -1,0 +1,12 @@
+namespace Survival.Scales.DataBase
+{
+    public enum EffectType
+    {
+        increment,
+        add,
+        up,
+        down,
+        minLimit,
+        maxLimit
+    }
+}

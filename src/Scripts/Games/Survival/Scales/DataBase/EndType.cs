@@ -1,0 +1,7 @@
+namespace Survival.Scales.DataBase
+{
+    public enum EndType
+    {
+        signal
+    }
+}

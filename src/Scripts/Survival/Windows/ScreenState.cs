@@ -1,0 +1,14 @@
+namespace Survival.Windows
+{
+    public enum ScreenState
+    {
+        None,
+        Start,
+        Opening,
+        Game,
+        Map,
+        Pause,
+        Backpack,
+        Crafting
+    }
+}

@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Installers
+{
+    public class EndGameTimer : Signal<int, EndGameTimer>
+    {
+    }
+}

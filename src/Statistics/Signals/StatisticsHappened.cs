@@ -1,0 +1,8 @@
+using Zenject;
+
+namespace Statistics.Signals
+{
+    public class StatisticsHappened : Signal<string, int, StatisticsHappened>
+    {
+    }
+}

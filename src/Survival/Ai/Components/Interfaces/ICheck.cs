@@ -1,0 +1,7 @@
+namespace Survival.Ai.Components.Interfaces
+{
+    public interface ICheck
+    {
+        bool Check();
+    }
+}

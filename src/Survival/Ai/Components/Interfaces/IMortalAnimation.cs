@@ -1,0 +1,8 @@
+namespace Survival.Ai.Components.Interfaces
+{
+    public interface IMortalAnimation
+    {
+        void GetHit();
+        void Die();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Survival.Ai.Interfaces
+{
+    public enum TypeAnimation
+    {
+        SharkAttackDeep = 1
+    }
+}

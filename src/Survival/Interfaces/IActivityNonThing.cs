@@ -1,0 +1,11 @@
+namespace Survival.Interfaces
+{
+    public interface IActivityNonThing : IActivity
+    {
+        string Icon { get; }
+        int Priority { get; }
+
+        bool Check();
+        void Step();
+    }
+}

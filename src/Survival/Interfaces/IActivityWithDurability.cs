@@ -1,0 +1,7 @@
+namespace Survival.Interfaces
+{
+    public interface IActivityWithDurability
+    {
+        float GetDurability();
+    }
+}

@@ -1,0 +1,8 @@
+using Acme.Gui.Interfaces;
+
+namespace Survival.Interfaces
+{
+    public interface IQuest : IPanel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Survival.Widgets.Enums
+{
+    public enum RestoringType
+    {
+        Health,
+        Hunger,
+        Thirst
+    }
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Acme.Cloud.DataService;
+using Acme.Cloud.DataService.Interfaces;
+using Acme.Utils;
+using DropContainers01;
+using Installers;
+using Markers.Models;
+using Markers.Signals;
+using Plugins.Extensions.Acme.Utils;
+using Quests;
+using Quests.Signals;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+
+namespace Game.Tests.Misc
+{
+    public class MiscTests
+    {
+        // Saved data in a folder of its own; Engine.Reset() in between is a restart.
+        private sealed class DataPath : IDisposable
+        {
+            private readonly string _old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+            private readonly string _path = Path.Combine(Path.GetTempPath(), "misc-tests-" + Guid.NewGuid());
+
+            public DataPath()
+            {
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", _path);
+                Engine.Reset();
+            }
+
+            public void Dispose()
+            {
+                Engine.Reset();
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", _old);
+                if (Directory.Exists(_path)) Directory.Delete(_path, true);
+            }
+        }
+
+        [Fact]
+        public void ASpeedUpCostsADublonAStartedMinuteAndTimersShowSecondsOrTicks()
+        {
+            Assert.Equal(new[] { 0, 1, 1, 2, 2 },
+                new[] { Cost.GetInt(0), Cost.GetInt(1), 60.GetInt(), 61.GetInt(), Cost.GetInt(90.5f) });
+            Assert.Equal("00:59", 59.GetHMSFromSecons());
+            Assert.Equal("01:02:05", TimeUtil.GetHMSFromSecons(3725));
+            Assert.Equal("01:02:05", (3725 * TimeSpan.TicksPerSecond).GetHMSFromSecons());
+
+            var name = StringRandom.Filename(32, 8);
+            Assert.Matches("^[a-z0-9]{32}\\.[a-z0-9]{8}$", name);
+            Assert.NotEqual(name, StringRandom.Filename(32, 8));
+            var database = StringRandom.Secure("com.acme.survivalcom.acme.surviv", "m.acme.survivalc", "Acme", StringRandom.Q);
+            Assert.Matches("^[a-z0-9]{32}$", database);
+            Assert.Equal(database, StringRandom.Secure("com.acme.survivalcom.acme.surviv", "m.acme.survivalc", "Acme", StringRandom.Q));
+        }
+
+        private static DiContainer Tutorial(List<string> awoken)
+        {
+            var container = new DiContainer();
+            container.Bind<IDataService>().To<MockDataService>().AsSingle();
+            container.DeclareSignal<QuestAwake>();
+            container.DeclareSignal<QuestStart>();
+            container.DeclareSignal<QuestFinish>();
+            container.DeclareSignal<QuestDone>();
+            container.DeclareSignal<QuestChange>();
+            container.DeclareSignal<QuestStepStart>();
+            container.Bind<QuestSignals>().AsSingle();
+            container.Bind<TutorialManager>().AsSingle().WithArguments(new TutorialManager.Settings("Quest1"));
+            container.Resolve<QuestSignals>().Awake.Listen(awoken.Add);
+            container.Resolve<TutorialManager>().Initialize();
+            return container;
+        }
+
+        [Fact]
+        public void TheTutorialStartsWithItsFirstQuestAndAwaitsTheNextOneAfterARestart()
+        {
+            using (new DataPath())
+            {
+                var awoken = new List<string>();
+                var container = Tutorial(awoken);
+                var done = container.Resolve<QuestSignals>().Done;
+                done.Fire("Quest1");
+                done.Fire("Quest4");
+                done.Fire("Quest2");
+                done.Fire("Quest30");
+                var tutorial = container.Resolve<TutorialManager>();
+                Assert.Equal(5, tutorial.CurrentTutorial());
+                Assert.True(tutorial.IsTutorialIIsland());
+
+                Engine.Reset();
+                container = Tutorial(awoken);
+                tutorial = container.Resolve<TutorialManager>();
+                Assert.Equal(5, tutorial.CurrentTutorial());
+                container.Resolve<QuestSignals>().Done.Fire("Quest12");
+                Assert.Equal(13, tutorial.CurrentTutorial());
+                Assert.False(tutorial.IsTutorialIIsland());
+                Assert.Equal(new[] { "Quest1" }, awoken);
+            }
+        }
+
+        [Fact]
+        public void ADropContainersMarkerPicksItUpAndGoesAwayWithIt()
+        {
+            using (new DataPath())
+            {
+                var container = new DiContainer();
+                container.DeclareSignal<ListenMarker>();
+                container.DeclareSignal<UnlistenMarker>();
+                container.DeclareSignal<OnPickupDropContainer>();
+                container.Bind<MarkerInstaller>().AsSingle();
+                var shown = new List<Marker>();
+                container.Resolve<ListenMarker>().Listen(shown.Add);
+                container.Resolve<UnlistenMarker>().Listen(m => shown.Remove(m));
+                var picked = new List<DropContainerComponent>();
+                container.Resolve<OnPickupDropContainer>().Listen(picked.Add);
+                var first = new GameObject("Box1").AddComponent<DropContainerComponent>();
+                var second = new GameObject("Box2").AddComponent<DropContainerComponent>();
+
+                container.Resolve<MarkerInstaller>().CreateMarkers(new List<DropContainerComponent> { first, second }, false);
+                shown[1].OnClick();
+                UnityEngine.Object.Destroy(first.gameObject);
+                Engine.Frame();
+
+                Assert.Equal(new[] { second }, picked);
+                Assert.Equal(new[] { second.gameObject.GetInstanceID().ToString() }, shown.Select(m => m.Uid));
+            }
+        }
+    }
+}

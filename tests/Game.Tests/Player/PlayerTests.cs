@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Acme.Cloud.DataService;
+using Acme.Joys;
+using Acme.Localization.Enums;
+using Acme.Localization.Interfaces;
+using Setting.Models;
+using Index = Survival.Activities.Index;
+using Range = Survival.Helpers.Range;
+using Survival.Islands.Data;
+using Survival.Models;
+using Survival.Scales;
+using Survival.Scales.DataBase;
+using Survival.Scales.Interfaces;
+using Survival.Scales.Statuses;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+
+namespace Game.Tests.Player
+{
+    public class PlayerTests
+    {
+        [Fact]
+        public void CharacteristicStaysWithinItsRangeAndReportsItsStates()
+        {
+            var states = new List<string>();
+            var data = new CharacteristicData
+            {
+                Uid = "Hunger", Value = 50, CommonRange = new Range(0, 100),
+                Intervals = new List<RangeName> { new RangeName("Starving", 0, 20), new RangeName("Fed", 21, 100) }
+            };
+            var hunger = new CharacteristicFabric().Create(data, states.Add);
+            Assert.Equal(new[] { "Hunger.Fed.on" }, states);
+
+            hunger.Change(new ChangesData(EffectType.increment, 0, 80));
+            Assert.Equal(100, hunger.Value);
+            hunger.Change(new ChangesData(EffectType.increment, 0, -150));
+            Assert.Equal(0, hunger.Value);
+            Assert.Equal("Starving", hunger.CurrentState.Name);
+            Assert.Contains("Hunger.Fed.off", states);
+
+            // up and down stop at their goal; a max limit (a canopy) widens the range
+            hunger.Change(new ChangesData(EffectType.up, 30, 50));
+            Assert.Equal(30, hunger.Value);
+            hunger.Change(new ChangesData(EffectType.down, 25, 50));
+            Assert.Equal(25, hunger.Value);
+            hunger.Change(new ChangesData(EffectType.maxLimit, 20, 0));
+            hunger.Change(new ChangesData(EffectType.increment, 0, 500));
+            Assert.Equal(120, hunger.Value);
+            Assert.Equal(120, hunger.Max);
+        }
+
+        [Fact]
+        public void AnEffectChangesItsCharacteristicUntilItsEndSignal()
+        {
+            var hunger = new CharacteristicFabric().Create(new CharacteristicData
+            {
+                Uid = "Hunger", Value = 50, CommonRange = new Range(0, 100), Intervals = new List<RangeName>()
+            }, s => { });
+            var effects = new EffectFabric(new EffectViewManager(null));
+            var none = new EffectViewData { Background = new ViewData { Image = "" }, Icon = new ViewData { Image = "" } };
+            effects.Create(new EffectData
+            {
+                Uid = "Night", View = none, Endings = new List<EndEffect>(), Actions = new List<EffectActionData>
+                {
+                    new EffectActionData { Characteristic = "Hunger", Type = EffectType.increment, Value = -5, RepeatTime = 1 }
+                }
+            }, (uid, data) => hunger.Change(data));
+            effects.Create(new EffectData
+            {
+                Uid = "Canopy", View = none, Endings = new List<EndEffect>(), Actions = new List<EffectActionData>
+                {
+                    new EffectActionData { Characteristic = "Hunger", Type = EffectType.maxLimit, Goal = 20, IsInvertOnEnd = true }
+                }
+            }, (uid, data) => hunger.Change(data));
+            Assert.Equal(120, hunger.Max);
+
+            for (var i = 0; i < 95; i++) Engine.Frame();
+            Assert.Equal(35, hunger.Value);
+
+            effects.DeactivateEffect("Night.off");
+            effects.DeactivateEffect("Canopy.off");
+            for (var i = 0; i < 95; i++) Engine.Frame();
+            Assert.Equal(35, hunger.Value);
+            Assert.Equal(100, hunger.Max);
+        }
+
+        [Fact]
+        public void PlayerStatusFindsTheBoundStatusesByUid()
+        {
+            var container = new DiContainer();
+            container.Bind<ICharacteristicManager>().To<CharacteristicsManagerMock>().AsSingle();
+            foreach (var uid in new[] { "Health", "Hunger", "Thirst" })
+            {
+                container.BindInstance(new Status(new Status.Settings { Uid = uid, Maximum = 200, Start = 150 }));
+            }
+            container.BindInterfacesAndSelfTo<PlayerStatus>().AsSingle();
+            var player = container.Resolve<PlayerStatus>();
+
+            player.GetStatus("Hunger").SetValue(50);
+
+            Assert.Equal("Health", player.Health.Uid);
+            Assert.Equal(50, player.Hunger.Value);
+            Assert.Equal(0.25f, player.Hunger.Normalized());
+            Assert.Null(player.GetStatus("Temperature"));
+            Assert.Equal(3, new List<IStatus>(player.Statuses).Count);
+        }
+
+        [Fact]
+        public void AnIslandIsFoundByItsNumber()
+        {
+            var required = ScriptableObject.CreateInstance<IslandRequired>();
+            JsonUtility.FromJsonOverwrite(
+                "{\"_requirements\":[{\"Index\":{\"Archipelago\":0,\"Island\":1},\"Cost\":{\"Food\":1}}," +
+                "{\"Index\":{\"Archipelago\":2,\"Island\":3},\"Cost\":{\"Food\":7}}]}", required);
+
+            Assert.Equal(7, required.GetCost(new Index(3)).Food);
+            Assert.Equal("2.3", required.GetRequirements(new Index(3)).Index.GetUid());
+            Assert.True(required.GetRequirements(Index.GetTutorial()).Index.IsTutorial());
+            Assert.False(required.GetRequirements(new Index(3)).Index.IsTutorial());
+            Assert.Null(required.GetRequirements(new Index(9)));
+        }
+
+        [Fact]
+        public void SettingsAreKeptAcrossARestart()
+        {
+            var old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+            var path = Path.Combine(Path.GetTempPath(), "player-tests-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
+            try
+            {
+                var language = new Languages();
+                var settings = new GameSettings(new MockDataService(), language, ScriptableObject.CreateInstance<JoysPlayerSettings>());
+                Assert.True(settings.Vibration);
+                Assert.False(settings.SetVibration());
+                settings.Sensitivity = 1.4f;
+                settings.NextLanguage();
+                settings.Save();
+
+                language.CurrentLanguage = Language.English;
+                var joys = ScriptableObject.CreateInstance<JoysPlayerSettings>();
+                var restarted = new GameSettings(new MockDataService(), language, joys);
+
+                Assert.False(restarted.Vibration);
+                Assert.Equal(1.4f, restarted.Sensitivity);
+                Assert.Equal(1.4f * 1.2f, joys.Joys.Sensitivity, 3);
+                Assert.Equal(Language.French, language.CurrentLanguage);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_DATA_PATH", old);
+                Directory.Delete(path, true);
+            }
+        }
+
+        private class Languages : ILocalizationLanguage
+        {
+            public Language[] AvailableLanguages { get; } = { Language.English, Language.French };
+            public Language CurrentLanguage { get; set; } = Language.English;
+
+            public void NextLanguage() => CurrentLanguage = Language.French;
+            public void PreviousLanguage() => CurrentLanguage = Language.English;
+        }
+    }
+}
