@@ -21,6 +21,11 @@ namespace Host
         public static readonly string[] ProjectInstallers =
         {
             "Installers.LocalPushSettingsInstaller", // PushManager (GameInstaller) is app-wide
+            "LoadLevelManager.LevelManagerInstaller", // LevelManager, UnloadLevel: used in every scene
+            "Dublons.DublonsInstaller",
+            "Installers.PackagesInstaller", // what the Acme packages' installers bound: items, map events, analytics
+            "Acme.Localization.Installers.LocalizationInstaller",
+            "Acme.Market.MarketInstaller",
             "Installers.GameInstaller", // Loading, PlayerManager, AnalyticsRaft, GameTimer, AdvertiseSplash: used in every scene
             "Installers.StatisticInstaller",
             "Acme.Timer.TimersInstaller",
@@ -71,6 +76,24 @@ namespace Host
             },
         };
 
+        // The objects that each scene holds beside its SceneContext: one root object a line, with its components.
+        public static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
+        {
+            ["Splash"] = new[] { "Survival.Views.SplashScreenView" }, // it moves on to Map
+            ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
+            ["Game"] = new[]
+            {
+                Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement", "Survival.Drawers.ArmsDrawer",
+                "Survival.Widgets.BuilderPreview", "Survival.Player3d.Player3dView", "Construct.Model.Sun",
+                "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
+            },
+            ["GameOver"] = new[] { Hud, Interface },
+        };
+
+        // The HUD canvas, and the interface root that windows are created under.
+        private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController";
+        private const string Interface = "UnityEngine.RectTransform Acme.Gui.UIHudInterface";
+
         private static readonly Type[] GameTypes = System.Reflection.Assembly.Load("Game").GetTypes();
 
         // The installers of the table that are not in the build yet.
@@ -108,6 +131,11 @@ namespace Host
             gameObject.SetActive(false);
             var context = gameObject.AddComponent<SceneContext>();
             var objects = AddInstallers(context, installers);
+            if (SceneObjects.TryGetValue(scene.name, out var roots))
+            {
+                objects.AddRange(roots.Select(AddObject));
+            }
+
             gameObject.SetActive(true);
             foreach (var installer in objects)
             {
@@ -138,6 +166,24 @@ namespace Host
             return objects;
         }
 
-        private static Type Find(string name) => GameTypes.FirstOrDefault(t => t.FullName == name);
+        private static GameObject AddObject(string components)
+        {
+            var types = components.Split(' ').Select(Find).Where(t => t != null).ToList();
+            var gameObject = new GameObject(types.Count > 0 ? types[types.Count - 1].Name : components);
+            gameObject.SetActive(false);
+            foreach (var type in types)
+            {
+                var component = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
+                if (component is MonoBehaviour behaviour)
+                {
+                    Engine.Fill(behaviour);
+                }
+            }
+
+            return gameObject;
+        }
+
+        private static Type Find(string name) =>
+            GameTypes.FirstOrDefault(t => t.FullName == name) ?? typeof(GameObject).Assembly.GetType(name);
     }
 }

@@ -24,7 +24,25 @@ def build():
             errs[m.group(1)] = '%s: %s' % (m.group(3), re.sub(r' \(are you missing [^)]*\)', '', m.group(4)))
     return r.returncode, errs, r.stdout
 
+def readme(excl):
+    path = os.path.join(root, 'README.md')
+    text = open(path).read()
+    a, b = '<!-- excluded:start -->', '<!-- excluded:end -->'
+    if a not in text: return
+    rows = ['', '%d files:' % len(excl), '']
+    for f in sorted(excl):
+        why = excl[f]
+        name = re.search(r"'([^']+)'", why)
+        rows.append('- `src/%s`: %s' % (f, why[len('kept out: '):] if why.startswith('kept out: ')
+                                        else 'needs `%s`' % name.group(1) if name else why))
+    text = text[:text.index(a) + len(a)] + '\n'.join(rows) + '\n' + text[text.index(b):]
+    open(path, 'w').write(text)
+
+# files left out on purpose (a second copy of a class, a file that can't compile) stay out: "kept out: why"
 excl = {}
+if os.path.exists(props):
+    for m in re.finditer(r'<Compile Remove="([^"]+)" /><!-- (kept out: .*?) -->', open(props).read()):
+        excl[m.group(1)] = html.unescape(m.group(2))
 write(excl)
 for i in range(60):
     code, errs, out = build()
@@ -34,3 +52,4 @@ for i in range(60):
         sys.stdout.write(out[-3000:]); sys.exit(1)
     excl.update(errs)
     write(excl)
+readme(excl)

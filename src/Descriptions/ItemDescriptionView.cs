@@ -107,7 +107,7 @@ namespace InteractableDescription.Views
 
         private Action Make (string uid)
         {          
-            if (_playerPositionManager.PlayerPosition.State == PlayerPositionState.InLocation)
+            if (_playerPositionManager.PlayerPosition.State == Survival.GlobalMap.Data.Position.Island)
             {
                 if (_items.List.Find (i => i.Uid.Uid == uid) != null)
                 {

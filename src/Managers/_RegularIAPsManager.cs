@@ -18,7 +18,6 @@ using Survival.ShowFreeCoins;
 using Survival.Views.UIView;
 using Other;
 using UnityEngine;
-using Utilities;
 using Zenject;
 
 namespace Survival.Windows.Panels
@@ -121,7 +120,7 @@ namespace Survival.Windows.Panels
 
         private void OnComplete(Result advertiseResult)
         {
-            if (advertiseResult != Result.Completed)
+            if (advertiseResult != Result.Success)
             {
                 return;
             }
@@ -154,7 +153,7 @@ namespace Survival.Windows.Panels
 
         private void OnBuyComplete(Goods obj, Response response)
         {
-            if (response != Response.Success)
+            if (response != Response.Ok)
             {
                 OnFail();
                 return;

@@ -4,15 +4,12 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Signals;
 using System;
 using Survival.Views;
-using Moments.Signals;
 using Containers;
 using Survival.Controllers;
 using Statistics.Signals;
 using Survival.Signals;
-using TechTree.Signals;
 using Survival.Drag;
 using Survival.Helpers;
-using Construct.Signals;
 using Dublons.Signals;
 using Survival.Views.UIView;
 

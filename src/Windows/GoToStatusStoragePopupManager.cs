@@ -1,4 +1,3 @@
-using GoToStatus.Signals;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Localization.Controllers;
@@ -6,12 +5,10 @@ using Acme.Gui.Abstractions;
 using Acme.Gui.Signals;
 using System;
 using Survival.Views;
-using Moments.Signals;
 using Containers;
 using Survival.Controllers;
 using Statistics.Signals;
 using Survival.Signals;
-using Construct.Signals;
 using Survival.Views.UIView;
 
 namespace Survival.Windows

@@ -32,6 +32,7 @@ namespace Zenject
         readonly List<TListener> _listeners = new List<TListener>();
 
         public int NumHandlers => _listeners.Count;
+        public int NumListeners => _listeners.Count;
         public bool HasHandler => _listeners.Count > 0;
 
         public void Listen(TListener listener)
@@ -40,6 +41,8 @@ namespace Zenject
                 .Fmt(listener.ToDebugString(), GetType().Name));
             _listeners.Add(listener);
         }
+
+        public bool Contains(TListener listener) => _listeners.Contains(listener);
 
         public void Unlisten(TListener listener)
         {

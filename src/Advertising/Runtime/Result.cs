@@ -8,6 +8,9 @@ namespace Advertising.Enums
 
 		Fail,
 
-		GlobalError
+		GlobalError,
+
+		Finished = Success,
+		Ok = Success
 	}
 }

@@ -3,7 +3,7 @@ using Other.UISupport;
 using Survival.Controllers;
 using Survival.Widgets.UI.Button;
 using System;
-using Survival.Windows.BackpackManager;
+using static Survival.Windows.BackpackManager;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;

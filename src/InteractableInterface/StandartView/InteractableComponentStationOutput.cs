@@ -6,7 +6,6 @@ using Survival.Widgets.UI.Cells;
 using Survival.Widgets.UI.Cells_Controllers;
 using UnityEngine;
 using InteractableInterface.Interfaces;
-using Survival.Windows.Panels.Model;
 using InteractableInterface.Signals;
 using Zenject;
 

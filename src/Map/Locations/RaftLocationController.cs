@@ -1,5 +1,5 @@
 using Acme.Gui.Interfaces;
-using Survival.Other;
+using Other;
 using UnityEngine;
 using Zenject;
 

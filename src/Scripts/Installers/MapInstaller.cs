@@ -63,6 +63,8 @@ namespace Installers
             Container.BindInterfacesAndSelfTo<MainScreenWindowManager2>().AsSingle();
             Container.BindInterfacesAndSelfTo<MainScreenWindowManager2.Transitions>().AsSingle();
             BindInterfaceWindow(_mainScreenWindow);
+            BindInterfaceWindow(_sidePanel);
+            Container.Bind<SidePanelManager>().AsSingle();
             Container.Bind<MyVideoPlayer>().FromComponentInHierarchy().AsSingle();
             Container.BindInterfacesAndSelfTo<PrivacyUpdateManager>().AsSingle();
         }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Acme.Gui.Interfaces;
 using Acme.Helpers;
-using Survival.Map.Installers;
+using Installers;
 using UnityEngine;
 
 namespace Survival.Map

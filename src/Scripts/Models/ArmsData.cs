@@ -9,9 +9,8 @@ namespace Survival.Models
     public class ArmsData : ScriptableObject
     {
         [Serializable]
-        public class Tools
+        public class Tools : Survival.Models.Tools
         {
-            public string Name;
             public int Damage;
             public int Steps;
             public int Cost;

@@ -4,7 +4,6 @@ using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Acme.Gui.Widgets.UI;
-using Acme.Signal;
 using Acme.Utils;
 using Garmerix;
 using Observer;
@@ -12,7 +11,6 @@ using Observer.Interfaces;
 using Survival.Controllers.Processes.Windows.NeedMore;
 using Survival.Controllers.Windows;
 using Survival.Controllers.Windows.NeedMore;
-using Survival.Utils.Signals;
 using Survival.Views.Panels;
 using Survival.Widgets.UI.Map;
 using Survival.Windows;
@@ -21,7 +19,6 @@ using Zenject;
 using Dublons.Signals;
 using static CytarenSdk;
 using ModestTree;
-using Scripts.Utils;
 
 namespace Survival.Controllers
 {

@@ -237,7 +237,7 @@ namespace Survival.Windows.Panels
 			}
 			else
 			{
-				var data = new Scales.ChangesData(Scales.DataBase.EffectType.maxLimit, 20);
+				var data = new Scales.ChangesData(Scales.DataBase.EffectType.maxLimit, 20, 0);
 				_characteristicsManager.Change(_currentStatus, data);
 			}
 		}

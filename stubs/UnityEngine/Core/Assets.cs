@@ -54,6 +54,18 @@ namespace UnityEngine
             this.height = height;
         }
 
+        private Color[] _pixels;
+
+        private Color[] Pixels => _pixels ?? (_pixels = new Color[width * height]);
+
+        public Color[] GetPixels() => (Color[]) Pixels.Clone();
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            if (x >= 0 && y >= 0 && x < width && y < height)
+                Pixels[y * width + x] = color;
+        }
+
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
         public byte[] EncodeToPNG() => _data;

@@ -27,6 +27,10 @@ namespace UnityEngine
         public static Color grey => gray;
         public static Color clear => new Color(0f, 0f, 0f, 0f);
 
+        public Color gamma => new Color(ToGamma(r), ToGamma(g), ToGamma(b), a);
+
+        static float ToGamma(float c) => c <= 0f ? 0f : (float) Math.Pow(c, 1 / 2.2);
+
         public float this[int i]
         {
             get => i == 0 ? r : i == 1 ? g : i == 2 ? b : i == 3 ? a : throw new IndexOutOfRangeException();

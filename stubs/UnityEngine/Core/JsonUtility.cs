@@ -89,6 +89,9 @@ namespace UnityEngine
             protected override JsonObjectContract CreateObjectContract(Type objectType)
             {
                 var contract = base.CreateObjectContract(objectType);
+                // Unity builds a serialized class without its constructors; Newtonsoft cannot choose among several.
+                if (contract.DefaultCreator == null && !objectType.IsAbstract && objectType.GetConstructors().Length > 1)
+                    contract.DefaultCreator = () => System.Runtime.Serialization.FormatterServices.GetUninitializedObject(objectType);
                 if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(objectType))
                 {
                     contract.OnSerializingCallbacks.Add((o, c) => ((ISerializationCallbackReceiver)o).OnBeforeSerialize());

@@ -27,6 +27,7 @@ namespace UnityEngine
         public void SetBool(int id, bool value) => _parameters[id] = value;
         public bool GetBool(string name) => Get<bool>(StringToHash(name));
         public void SetFloat(string name, float value) => _parameters[StringToHash(name)] = value;
+        public void SetFloat(int id, float value) => _parameters[id] = value;
         public float GetFloat(string name) => Get<float>(StringToHash(name));
         public void SetInteger(string name, int value) => _parameters[StringToHash(name)] = value;
         public int GetInteger(string name) => Get<int>(StringToHash(name));

@@ -6,8 +6,6 @@ using Acme.Gui.Signals;
 using Acme.Helpers;
 using Acme.Utils;
 using Garmerix;
-using Ai;
-using Ai.Enemy.Managers;
 using Construct.Replace.Signals;
 using DefaultNamespace;
 using DG.Tweening;
@@ -16,7 +14,6 @@ using Dialogs.Signals;
 using Markers;
 using Markers.Models;
 using Markers.Signals;
-using Multiplay;
 using Observer;
 using Observer.Interfaces;
 using Quests;
@@ -27,9 +24,6 @@ using Survival.Controllers;
 using Survival.Drawers;
 using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
-using Survival.GlobalMap.Data.Constuct;
-using Survival.GlobalMap.Data.transition;
-using Survival.GlobalMap.MapView.Signals;
 using Survival.Islands.Data;
 using Survival.Islands.ResOnIsland;
 using Survival.Islands.View;
@@ -341,7 +335,7 @@ namespace Survival.Islands
             D.Plain("[Raft.IslandManager.StartMovingtToIsland] start move!").Red.Log();
 
             _analytics.Event("travel.click", new Dictionary<string, object> { { "location", _model.GetDescription() } });
-             _craftBuilding.Fire(null, () => { }, () => { });
+             _craftBuilding.Fire(null, () => { }, () => { }, null);
                 _shading.ShowShading(() => MoveToIsland(time), true);
         }
 

@@ -32,7 +32,6 @@ using Save;
 using Quests.Signals;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Utils;
 
 namespace DefaultNamespace.ModernShop
 {

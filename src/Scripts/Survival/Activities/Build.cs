@@ -1,5 +1,4 @@
 using System;
-using Audio;
 using Construct.Model;
 using Construct.Replace.Signals;
 using Statistics.Signals;

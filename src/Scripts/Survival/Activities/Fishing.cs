@@ -1,7 +1,6 @@
 using DamageSystem;
 using DropContainers01;
 using DropContainers01.Resource;
-using Gameplay.Sounds;
 using Acme.Utils;
 using Survival.Drawers;
 using Installers;

@@ -1,6 +1,5 @@
 using System;
 using Spreadsheets.Stepables;
-using Stepper;
 using Survival.Islands.ResOnIsland;
 using UnityEngine;
 using UnityEngine.SceneManagement;

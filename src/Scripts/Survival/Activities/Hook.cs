@@ -1,8 +1,6 @@
 using System.Collections;
-using Audio;
 using Construct.Replace;
 using DamageSystem;
-using Gameplay.Sounds;
 using Acme.Utils;
 using Installers;
 using Observer;
@@ -103,7 +101,7 @@ namespace Survival.Activities
 
         IEnumerator DoAction()
         {
-            if (_conditionObserver.Value != ReplaceCondition.Normal)
+            if (_conditionObserver.Value != ReplaceCondition.None)
             {
                 yield break;
             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Zenject;
 using DamageSystem;
-using Gameplay.Sounds;
 using Acme.Utils;
 using Survival.Drawers;
 using Installers;

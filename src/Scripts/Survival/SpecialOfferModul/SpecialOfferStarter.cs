@@ -8,9 +8,7 @@ using DefaultNamespace.NewYear;
 using Installers;
 using Quests.Signals;
 using Save;
-using Scroll.Util.Extensions;
 using Statistics;
-using Survival.Analytics;
 using Construct.Replace.Signals;
 using UnityEngine;
 

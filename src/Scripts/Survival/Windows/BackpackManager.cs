@@ -37,7 +37,7 @@ namespace Survival.Windows
         private readonly DragInventoryManagerExtendable _inventoryManager;
         private readonly LowStatusSignal _lowStatus;
         private readonly InterstitialController _interstitialController;
-        private readonly DropContainerManager _containerManager;
+        private readonly DropContainers01.DropContainerManager _containerManager;
         private bool _bool;
 
         private IBackpack _active;

@@ -4,7 +4,6 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using System;
 using Acme.Localization.Controllers;
-using Survival.Controllers.Tutorial.Stepables;
 using Survival.Views.UIView;
 
 namespace Survival.Windows

@@ -100,7 +100,7 @@ namespace Survival.Views.UIPanels
 
         public void UpdateTree()
         {
-            _interactableUpdate.Fire();
+            _interfaceUpdate.Fire();
         }
         
         public void SetTimer(int index, int time)

@@ -12,9 +12,7 @@ using DefaultNamespace;
 using DG.Tweening;
 using Dublons.Signals;
 using InteractableInterface.Signals;
-using Plugins.Acme.Utils.UI.DOTween;
 using Plugins.Extensions.Acme.Utils;
-using Plugins.Extensions.Meta;
 using Quests;
 using Spreadsheets;
 using Spreadsheets.Stepables;
@@ -27,8 +25,6 @@ using Survival.Widgets;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils;
-using Components;
 
 namespace Survival.Windows.Panels
 {
@@ -395,7 +391,7 @@ namespace Survival.Windows.Panels
             }
             if (!_container.IsEnoughSpace(cell.Thing.Uid, cell.Quantity))
             {
-                _transitions.NotEnoughSpaceOpen.Fire(() => OnExtend(cell, index));
+                _transitions.NotEnoughSpaceOpen.Fire(new System.Action[] { () => OnExtend(cell, index) });
                 return;
             }
             OnExtend(cell, index);

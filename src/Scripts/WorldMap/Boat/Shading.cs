@@ -26,7 +26,7 @@ namespace Survival.Islands.View
             transform.parent = FindObjectOfType<Acme.Gui.UIHudController>().transform;
         }
 
-        public void ShowShading(Action action, bool onStart)
+        public void ShowShading(Action action, bool onStart = false)
         {
             if (_image == null)
             {

@@ -10,9 +10,9 @@ using DefaultNamespace.ModernShop;
 using DropContainers01;
 using DropContainers01.Resource;
 using GameAnalyticsSDK;
-using Servers.Server;
 using Survival.Controllers;
 using Survival.Views;
+using Survival.Views.UIView;
 using Things.Models;
 using UnityEngine;
 

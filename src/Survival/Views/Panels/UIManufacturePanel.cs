@@ -5,7 +5,6 @@ using InteractableDescription.Views;
 using InteractableInterface.Signals;
 using InteractableInterface.StandartView;
 using JetBrains.Annotations;
-using Models;
 using Survival.Models;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;

@@ -13,8 +13,6 @@ using InteractableInterface.Signals;
 using Other;
 using Things.Models;
 using UnityEngine;
-using Utilities;
-using Utilities.InspectableConstant;
 using Zenject;
 
 namespace Survival.Windows.Panels

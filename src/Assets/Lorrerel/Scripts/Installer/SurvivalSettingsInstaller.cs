@@ -188,6 +188,7 @@ namespace Installers
             Container.BindInstance(_processesSettings);
             Container.BindInstance(_boxSettings);
             Container.BindInstance(_newYearSettings);
+            Container.BindInstance(_socialButtons);
             Container.BindInstance(_modernShopData);
             Container.BindInstance(_healthRegenerationSettings);
             Container.BindInstance(_statusesSettings);

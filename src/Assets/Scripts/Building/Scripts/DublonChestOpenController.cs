@@ -4,7 +4,6 @@ using LoadLevelManager.Signals;
 using UnityEngine;
 using Zenject;
 using DG.Tweening;
-using Game.Connectors;
 using LootLockerTypes;
 using Other;
 using Survival.Signals;

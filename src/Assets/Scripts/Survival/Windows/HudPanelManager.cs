@@ -3,7 +3,6 @@ using Acme.Gui.Abstractions;
 using Construct.Controllers;
 using Save;
 using Survival.Controllers;
-using Survival.Resources;
 using Survival.Scales.Interfaces;
 using Survival.Signals;
 using Survival.Views;

@@ -20,7 +20,6 @@ using Survival.Views.UIView;
 using DropContainers01.Resource;
 using Things.Models;
 using Construct.Controllers;
-using Construct.Models;
 using Spreadsheets.Stepables;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -4,7 +4,7 @@ using Acme.Gui.Abstractions;
 using Acme.Helpers;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
-using Survival.Windows.MainBoxPrizeOpenManager;
+using static Survival.Windows.MainBoxPrizeOpenManager;
 using UnityEngine;
 using UnityEngine.UI;
 

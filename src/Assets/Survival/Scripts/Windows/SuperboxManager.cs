@@ -13,8 +13,6 @@ using DropContainers01.Resource;
 using GameAnalyticsSDK;
 using ModernShop.Cells;
 using Quests;
-using Servers.Server;
-using Quests.Quest;
 using Spreadsheets.Stepables;
 using Statistics.Signals;
 using Survival.Views;

@@ -6,14 +6,11 @@ using Save;
 using Save.Models;
 using Survival.Islands;
 using Survival.Models;
-using Survival.Windows.Panels.Installer;
 using Survival01;
 using Zenject;
 using UnityEngine;
-using Survival.Musics;
 using Survival.Controllers;
 using Survival.GlobalMap.Data;
-using Survival01.Player;
 using Quests;
 
 namespace Survival.GlobalMap

@@ -20,7 +20,7 @@ namespace Survival.Map
         private readonly IDataService _dataService;
         private readonly Transitions _transitions;
         private readonly Statistics.StatisticsManager _statistics;
-        private readonly Signal.MapSignals.ZoomIn _zoomIn;
+        private readonly MapSignals.ZoomIn _zoomIn;
 
         public AnnounceManager(IDataService dataService, Transitions transitions, Statistics.StatisticsManager statistics)
         {

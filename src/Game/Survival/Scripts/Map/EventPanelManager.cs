@@ -6,8 +6,6 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Interfaces;
-using Acme.Sound.Controllers;
-using Acme.Sound.Interfaces;
 using Acme.Utils;
 using Advertising.Enums;
 using Dublons.Signals;

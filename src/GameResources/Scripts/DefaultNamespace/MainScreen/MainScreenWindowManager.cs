@@ -40,7 +40,7 @@ namespace DefaultNamespace.MainScreen
         
         private void OnPremiumBuySuccess(Subscription subscription,Response response)
         {
-            if(response != Response.Success) return;
+            if(response != Response.Ok) return;
             
             _view.ShowPremiumWindow(false);
             _view.PremiumRefresh();

@@ -34,7 +34,7 @@ namespace Survival.Controllers
                    ?? _generators.Get(uid);
         }
 
-        public void TakeWithAnalytics(string uid, bool isExp)
+        public void TakeWithAnalytics(string uid, bool isExp = true)
         {
             IPickable pickable = Get(uid);
             _analyticsRaft.GetFloatingItem(pickable);

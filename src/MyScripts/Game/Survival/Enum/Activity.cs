@@ -1,4 +1,3 @@
-using Survival.View.Constructs;
 using Things.Enums;
 
 namespace Survival

@@ -5,5 +5,6 @@ namespace Construct.Replace
         None,
         Init,
         Choose,
+        NoActivity,
     }
 }

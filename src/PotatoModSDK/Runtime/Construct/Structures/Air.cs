@@ -15,5 +15,7 @@ namespace Construct
         BottomLeft      = 0x0080,
         Bottom          = 0x0100,
         BottomRight     = 0x0200,
+
+        Wall            = 0x0400,
 	}
 }

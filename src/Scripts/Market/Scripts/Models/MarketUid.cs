@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Acme.Merchant;
-using PurchaseID;
 using UnityEngine;
 
 namespace Acme.Market

@@ -1,4 +1,3 @@
-using PurchaseID;
 using UnityEngine;
 
 namespace Acme.Market

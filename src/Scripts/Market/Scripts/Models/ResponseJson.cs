@@ -27,7 +27,7 @@ namespace Acme.Market
         public StatusCode StatusCode =>
             Enum.IsDefined(typeof(StatusCode), status)
                 ? (StatusCode) status
-                : StatusCode.DefaultErrorCode;
+                : StatusCode.GlobalError;
 
         public bool IsResponseNotEmpty => !string.IsNullOrEmpty(product_id) && !string.IsNullOrEmpty(transaction_id);
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Acme.Analytics;
-using Acme.Analytics.Methods;
 using Acme.Merchant;
 using UnityEngine;
 using UnityEngine.Purchasing;

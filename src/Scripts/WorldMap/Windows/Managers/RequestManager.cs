@@ -4,7 +4,6 @@ using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Survival.Islands.Data;
-using Survival.Islands.View.Windows.Extensions;
 using Survival.Islands.View.Windows.View;
 using Survival.Windows.Panels;
 using Things.Models;

@@ -116,7 +116,7 @@ namespace Survival.Islands.View.Windows.Managers
 
             foreach (var enemy in _enemyFabric.GetManagers()) enemy.Value.Destroy();
 
-            var changesData = new ChangesData(DataBase.EffectType.down, int.MinValue, cost.Food, string.Empty);
+            var changesData = new ChangesData(Survival.Scales.DataBase.EffectType.down, int.MinValue, cost.Food, string.Empty);
             _characteristicsManager.Change("Hunger", changesData);
             _characteristicsManager.Change("Thirst", changesData);
 

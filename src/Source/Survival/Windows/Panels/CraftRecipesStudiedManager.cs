@@ -4,7 +4,6 @@ using System.Linq;
 using Acme.Gui.Interfaces;
 using InteractableInterface.Signals;
 using LoadLevelManager.Signals;
-using Savingpoints.Views;
 using Spreadsheets.Stepables;
 using Survival.Controllers;
 using Survival.Interfaces;

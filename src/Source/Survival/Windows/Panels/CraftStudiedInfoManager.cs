@@ -356,7 +356,7 @@ namespace Survival.Windows.Panels
             {
                 _onBackFull.Fire();
                 _findConstructionPlace.Fire(cell.Thing.Uid.Uid);
-                _craftBuilding.Fire(cell, OnBuildSucces, OnBuildCancel);
+                _craftBuilding.Fire(cell, OnBuildSucces, OnBuildCancel, null);
                 _replaceSignals.CraftBuilding.Fire();
             }
             else

@@ -167,7 +167,7 @@ namespace Installers
       Container.DeclareSignal<AddItemGroup>();
       Container.DeclareSignal<AddBufferedItem>();
       Container.DeclareSignal<AddPurchasedItems>();
-      Container.DeclareSignal<Consume>();
+      Container.DeclareSignal<Survival.Signals.Consume>();
       Container.DeclareSignal<HideBeltBar>();
       Container.DeclareSignal<ItemCrafted>();
       Container.DeclareSignal<ResourceCollected>();

@@ -8,6 +8,7 @@ namespace Survival.Windows.Panels
 	using Acme.Gui.Signals;
 	using Construct.Replace.Signals;
 	using DefaultNamespace;
+	using RatingRaft = DefaultNamespace.RatingRaft;
 	using Observer;
 	using Observer.Interfaces;
 	using LoadLevelManager.Signals;

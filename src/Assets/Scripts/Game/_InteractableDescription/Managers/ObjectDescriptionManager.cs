@@ -5,7 +5,6 @@ using InteractableDescription.Abstracts;
 using InteractableDescription.Enums;
 using InteractableDescription.Test;
 using InteractableDescription.Views;
-using Settings;
 
 namespace InteractableDescription.Managers
 {

@@ -1,9 +1,7 @@
 using System;
-using Acme.GameManagers.Tutorials;
 using InteractableInterface.Interfaces;
 using InteractableInterface.Signals;
 using Markers.Models;
-using Survival.Windows.Panels.ManufactureStation;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -102,7 +102,7 @@ namespace InteractionObjects
 
             switch (action)
             {
-                case InteractionAction.IWillBe:
+                case InteractionAction.IWasBorn:
                     CreateRepeats(data, component);
                     if (_myComponents.FindIndex(x => x.Uid == component.Uid) == -1)
                     {

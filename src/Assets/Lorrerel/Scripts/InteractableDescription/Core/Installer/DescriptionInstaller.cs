@@ -18,6 +18,7 @@ namespace InteractableDescription.Installer
             Container.Bind<BaseDescriptionManager>().FromMethod(GetBase<ItemFindDescriptionManager>).WhenInjectedInto<DescriptionManager>();
             Container.Bind<BaseDescriptionManager>().FromMethod(GetBase<FoodDescriptionManager>).WhenInjectedInto<DescriptionManager>();
             Container.BindInterfacesAndSelfTo<DescriptionManager>().AsSingle().NonLazy();
+            Container.Bind<Repair.RepairManager>().AsSingle();
         }
         
         private static BaseDescriptionManager GetBase<T>(InjectContext context) where T : BaseDescriptionManager

@@ -92,7 +92,7 @@ namespace Survival.Windows.Panels
 			_current = _containerManager.Current;
 			_view.Set(_current.ItemsToDrop);
 			_selection.Register(_current.ItemsToDrop);
-			_view.ShowVideoButton(_current.TypeDropContainers != DropContainerType.Event && _current.IsDoubled == false);
+			_view.ShowVideoButton(_current.TypeDropContainers != TypeDropContainers.Event && _current.IsDoubled == false);
 			Refresh();
 			_isWindowOpened = true;
 		}

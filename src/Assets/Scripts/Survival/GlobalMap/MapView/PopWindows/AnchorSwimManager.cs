@@ -91,7 +91,7 @@ namespace Survival.GlobalMap.MapView.PopWindows
 				return;
 			}
 
-			ChangesData changesData = new ChangesData(DataBase.EffectType.increment, 0, -requirement.Food);
+			ChangesData changesData = new ChangesData(Survival.Scales.DataBase.EffectType.increment, 0, -requirement.Food);
 			
 			_characteristicsManager.Change(_playerStatus.Hunger.Uid, changesData);
 

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using DW.ELEX2.General;
 using Survival.Ai.Enemy;
+using Survival.Signals;
 using Survival.Windows;
 using UnityEngine;
 using Zenject;

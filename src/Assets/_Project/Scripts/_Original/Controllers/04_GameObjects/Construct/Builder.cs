@@ -104,7 +104,7 @@ public class Builder
 
 
     public ConstructionInstance Create(Construct.Model.Construction        construction,
-                                            global::Air             placement,
+                                            Air             placement,
                                             Vector3        position, Quaternion rotation)
     {
         if (construction == null)

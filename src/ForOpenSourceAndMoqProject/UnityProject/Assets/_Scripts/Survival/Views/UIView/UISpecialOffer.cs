@@ -1,7 +1,5 @@
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Exceptions;
 using Acme.Gui.Abstractions;
-using Acme.Helpers.Parsers;
 using Acme.Localization.Controllers;
 using Prefabs.Ui.Upgradable_objects;
 using Survival.Widgets.UI.Button;

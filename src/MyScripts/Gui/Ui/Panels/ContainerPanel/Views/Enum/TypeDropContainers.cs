@@ -13,6 +13,7 @@ namespace DropContainers01
         ChristmasGiftbox3,
         ChristmasGiftbox4,
         FishingTrophies,
-        SuperBox
+        SuperBox,
+        Event
     }
 }

@@ -210,7 +210,7 @@ namespace DefaultNamespace.Survival.Ai.EnemyShark
             
             _markerForSequence = 0;
             
-            _died = false;
+            adz = false;
             
             _damageable.SetModel(_model);
             

@@ -10,7 +10,6 @@ using Survival.Signals;
 using Survival.Views;
 using UnityEngine;
 using Zenject;
-using Analytics = Acme.Analytics;
 
 namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
 {
@@ -32,7 +31,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
         private Builder _builder;
 
         [Inject] 
-        private Analytics.AnalyticsManager _analytics;
+        private Acme.Analytics.AnalyticsManager _analytics;
         
         [SerializeField] private AudioClip _attackSound;
 

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Analytics
+{
+    public class AnalyticsController
+    {
+        public void SendEvent(string eventName)
+        {
+            Debug.Log("[Analytics] " + eventName);
+        }
+
+        public void SendEventParam(string eventName, string param)
+        {
+            Debug.Log("[Analytics] " + eventName + " " + param);
+        }
+
+        public void SendEvent(string eventName, Dictionary<string, object> data)
+        {
+            Debug.Log("[Analytics] " + eventName + " (" + data.Count + " values)");
+        }
+    }
+}

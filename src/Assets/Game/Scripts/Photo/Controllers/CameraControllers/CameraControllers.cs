@@ -1,0 +1,7 @@
+namespace Survival.PhotoMode.Camera01.Controllers
+{
+    public enum CameraControllers
+    {
+        SphereMove
+    }
+}

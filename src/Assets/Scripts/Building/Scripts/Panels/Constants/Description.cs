@@ -1,0 +1,6 @@
+namespace Panels.Description.Scripts
+{
+    public class Description
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Survival.Constants
+{
+    public static class Resources
+    {
+    }
+}

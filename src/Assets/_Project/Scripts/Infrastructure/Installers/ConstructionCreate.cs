@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace Installers
+{
+    public class ConstructionCreate : Signal<string, ConstructionCreate> { }
+}

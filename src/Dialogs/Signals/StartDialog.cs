@@ -1,0 +1,6 @@
+using Zenject;
+
+namespace Dialogs.Signals
+{
+    public class StartDialog : Signal<string, StartDialog> { }
+}

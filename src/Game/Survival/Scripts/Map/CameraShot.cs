@@ -1,0 +1,8 @@
+namespace Signal
+{
+    public enum CameraShot
+    {
+        Far,
+        Close
+    }
+}

@@ -1,0 +1,8 @@
+namespace Survival.GlobalMap.Data.Interfaces
+{
+    public interface IVisit
+    {
+        int VisitCount { get; }
+        bool Visit();
+    }
+}

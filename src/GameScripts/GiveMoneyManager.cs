@@ -1,0 +1,6 @@
+public class GiveMoneyManager
+{
+    public class Transitions
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace InteractableInterface.Models
+{
+    public struct Select
+    {
+        public string Path;
+        public string ComponentUid;
+
+        public Select(ComponentData data)
+        {
+            Path = data.IComponent.Path;
+            ComponentUid = data.IComponent.ComponentUid;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Namespaces that the inventory, interaction and description files import but use nothing from.
+namespace Acme.Actions.Enums
+{
+}
+
+namespace Acme.Utilities.Debuging
+{
+}
+
+namespace Acme.Alerts
+{
+}
+
+namespace Publishing
+{
+}
+
+namespace ReanimationContainers.Controllers
+{
+}
+
+namespace Game.Connectors
+{
+}
+
+namespace Toolbox
+{
+}
+
+namespace WindowsLogic.Locator
+{
+}
+
+namespace Survival.Preferences.Signals
+{
+}
+
+namespace InteractableDescription.Views.Base
+{
+}
+
+namespace InteractableInterface.Enums
+{
+}
+
+namespace InteractableInterface.Views
+{
+}

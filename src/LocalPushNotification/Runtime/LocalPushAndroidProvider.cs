@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using Push.Local;
+using UnityEngine;
+
+namespace DefaultNamespace
+{
+    // The device's notification scheduler: here it keeps the pending notifications by id and logs them.
+    public class LocalPushAndroidProvider : IPushProvider
+    {
+        private readonly Dictionary<int, string> _pending = new Dictionary<int, string>();
+
+        public void SendPush(int id, string title, string message, long startDelay, long repeatDelay, int repeatCount)
+        {
+            _pending[id] = title + ": " + message;
+            Debug.Log($"[Push] {id} in {startDelay} s: {_pending[id]}");
+        }
+
+        public void CancelPush(int id)
+        {
+            _pending.Remove(id);
+        }
+
+        public void CancelAllPush()
+        {
+            _pending.Clear();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Survival.Map
+{
+    public interface ILocationView
+    {
+        string Uid { get; }
+    }
+}

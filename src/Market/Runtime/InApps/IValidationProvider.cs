@@ -1,0 +1,6 @@
+namespace Acme.Market
+{
+    public interface IValidationProvider
+    {
+    }
+}

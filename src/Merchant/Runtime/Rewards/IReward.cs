@@ -1,0 +1,6 @@
+namespace Acme.Rewards.Interfaces
+{
+    public interface IReward
+    {
+    }
+}

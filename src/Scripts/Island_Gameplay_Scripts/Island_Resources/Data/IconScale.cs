@@ -1,0 +1,8 @@
+namespace Survival.Collections
+{
+    public enum IconScale
+    {
+        Normal,
+        Large
+    }
+}

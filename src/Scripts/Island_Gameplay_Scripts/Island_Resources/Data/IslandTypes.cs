@@ -1,0 +1,11 @@
+namespace Survival.Islands.Data
+{
+    public enum IslandTypes
+    {
+        Otmel,
+        Small,
+        Medium,
+        Big,
+        Bunker
+    }
+}

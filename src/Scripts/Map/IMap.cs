@@ -1,0 +1,6 @@
+namespace Survival.Map
+{
+    public interface IMap
+    {
+    }
+}

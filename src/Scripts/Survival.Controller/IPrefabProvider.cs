@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Survival.Controllers
+{
+    public interface IPrefabProvider
+    {
+        GameObject Get(string uid);
+    }
+}

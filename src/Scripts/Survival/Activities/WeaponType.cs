@@ -1,0 +1,8 @@
+namespace Survival.Activities
+{
+    public enum WeaponType
+    {
+        Melee,
+        LongRange
+    }
+}

@@ -1,0 +1,23 @@
+using Acme.Analytics;
+using Survival.MapEvents;
+using Things.Models;
+using UnityEngine;
+using Zenject;
+
+namespace Installers
+{
+    // What the Acme packages' own installers bound in the ProjectContext: the items, the map events' settings, analytics.
+    public class PackagesInstaller : MonoInstaller
+    {
+        [SerializeField] private Items _items;
+        [SerializeField] private LocationEventsSetting _locationEvents;
+
+        public override void InstallBindings()
+        {
+            _items.Inject();
+            Container.BindInstance(_items);
+            Container.BindInstance(_locationEvents);
+            Container.Bind<AnalyticsManager>().AsSingle();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Survival.Islands.View
+{
+    public class ExitFromScene : MonoBehaviour
+    {
+    }
+}

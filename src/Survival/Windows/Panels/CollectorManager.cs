@@ -1,0 +1,24 @@
+using Acme.Analytics;
+using Acme.Localization.Controllers;
+using Containers.Controllers;
+using DefaultNamespace;
+using Survival.Controllers;
+using Survival.Signals;
+using Survival.Views.UIPanels;
+using Survival.Widgets;
+
+namespace Survival.Windows.Panels
+{
+    // The collector station's panel: the fabric's work (collect the output, double it for a video) on its own window.
+    public class CollectorManager : FabricManager, IBackpack
+    {
+        public CollectorManager(UICollectorPanel view, SelectionManager selection, AdvertiseShow advertise,
+            StationManager stations, LocalizationManager localization, AnalyticsManager analytics,
+            StackContainer container, UIDragItem dragItem, TestAdvSwitch advSwitch)
+            : base(view, selection, advertise, stations, localization, analytics, container, dragItem, advSwitch)
+        {
+        }
+
+        public new string Uid => "Collector";
+    }
+}

@@ -1,0 +1,10 @@
+namespace Survival.Models
+{
+    public enum ToolsAudioState
+    {
+        InAction,
+        Action,
+        DoneOutAction,
+        Attack
+    }
+}

@@ -1,0 +1,12 @@
+namespace Survival.Windows
+{
+    public enum EventMessageType
+    {
+        None,
+        Start,
+        Finish,
+        Timer,
+        Status,
+        Alert
+    }
+}

@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Construct;
+using Construct.Model;
+using Construct.Replace.Signals;
+using LoadLevelManager.Signals;
+using Things.Models;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+
+namespace Game.Tests.Building
+{
+    using Building = Construct.Model.Building;
+
+    public class BuildingTests
+    {
+        private static DiContainer Raft()
+        {
+            Engine.Reset();
+            var c = new DiContainer();
+            c.DeclareSignal<ReplaceSignals.Init>();
+            c.DeclareSignal<ReplaceSignals.Choose>();
+            c.DeclareSignal<ReplaceSignals.Craft>();
+            c.DeclareSignal<ReplaceSignals.Upgrade>();
+            c.DeclareSignal<ReplaceSignals.Remove>();
+            c.DeclareSignal<ReplaceSignals.Reset>();
+            c.DeclareSignal<ReplaceSignals.Rotate>();
+            c.DeclareSignal<ReplaceSignals.Highlight>();
+            c.DeclareSignal<UnloadLevel>();
+            c.Bind<ReplaceSignals>().AsSingle();
+            c.BindInstance(new Coordinates.Settings());
+            c.Bind<Coordinates>().AsSingle();
+            c.Bind<Building>().AsSingle();
+            return c;
+        }
+
+        private static Section At(int x, int y, Air air, string element, int angle = 0) =>
+            new Section { X = x, Y = y, Z = 0, Orientation = air, Element = element, Angle = angle };
+
+        [Fact]
+        public void TheGridSnapsPositionsToPlatformsAndWallsAndTheRotateButtonTurnsThePlacement()
+        {
+            var c = Raft();
+            var grid = c.Resolve<Coordinates>();
+            var signals = c.Resolve<ReplaceSignals>();
+
+            var snapped = grid.ToPosition(new Vector3(1.1f, 0.3f, 2.1f));
+            var platform = grid.ToGrid(snapped);
+            var wall = new Location(16, 19, 0);
+
+            Assert.Equal(new Vector3(1, 0, 2), snapped);
+            Assert.Equal(new Location(17, 19, 0), platform);
+            Assert.Equal(snapped, new SectionChild(platform, Air.Ground).Position);
+            Assert.True(grid.IsPlatform(platform) && !grid.IsWall(platform));
+            Assert.True(grid.IsWall(wall) && !grid.IsPlatform(wall));
+            Assert.Equal(Quaternion.identity, grid.Orientation(wall));
+            signals.RotateBuilding.Fire();
+            Assert.Equal(180f, grid.Orientation(wall).eulerAngles.y, 3);
+            Assert.Equal(90f, grid.Orientation(platform).eulerAngles.y, 3);
+            Assert.False(ReplaceSignals.IsReplace);
+            signals.InitReplace.Fire();
+            Assert.True(ReplaceSignals.IsReplace);
+            signals.ResetReplace.Fire();
+            Assert.False(ReplaceSignals.IsReplace);
+        }
+
+        [Fact]
+        public void TheRaftKnowsWhatIsTakenWhatHoldsWhatAndTellsWhoListens()
+        {
+            var building = Raft().Resolve<Building>();
+            var foundation = At(17, 19, Air.Ground, "ThatchFoundation");
+            var wall = At(18, 19, Air.Wall, "ThatchWall");
+            var added = new List<Section>();
+            building.Listen(added.Add);
+
+            building.Add(foundation, false);
+            building.Add(wall, true);
+
+            Assert.Equal(new[] { wall }, added);
+            Assert.False(building.IsEmpty(new Vector3(1, 0, 2), Air.Ground));
+            Assert.True(building.IsEmpty(new Vector3(1, 0, 2), Air.Center));
+            Assert.False(building.IsEmpty(new Vector3(1, -1, 2), Air.Ground));
+            Assert.True(building.IsGroundConnected(new Location(19, 19, 0), Air.Ground));
+            Assert.False(building.IsGroundConnected(new Location(21, 19, 0), Air.Ground));
+            Assert.Contains(foundation.Ground(), child => child.CompareTo(wall));
+            Assert.Contains(foundation.Ground(), child => child.Orientation == Air.Center && child.X == 17 && child.Y == 19);
+            Assert.False(building.IsEmpty(wall.SupportWall()[1], out var holder));
+            Assert.Same(foundation, holder);
+            Assert.True(building.IsEmpty(wall.SupportWall()[0], out holder));
+            Assert.Equal(new[] { wall }, building.GetSectionsByAir(Air.Wall));
+
+            building.Remove(wall);
+            Assert.Empty(building.GetSectionsByAir(Air.Wall));
+        }
+
+        [Fact]
+        public void ConstructionsComeFromTheSettingsWithTheirUpgradesAndIngredients()
+        {
+            Engine.Reset();
+            var constructions = Engine.LoadAsset<Constructions>();
+            constructions.Initialize(Engine.LoadAsset<Items>());
+
+            var foundation = constructions.Find("ThatchFoundation");
+            var section = foundation.GetSection(new Location(17, 19, 0), 90);
+
+            Assert.Equal(Air.Ground, foundation.Placement);
+            Assert.Equal(Air.Wall, constructions.Find("ThatchWall").Placement);
+            Assert.Equal(2, foundation.MaxLevel);
+            Assert.Equal("Thatch", foundation.Upgrades[1].Ingredients[0].Item.Uid.Uid);
+            Assert.Equal(4, foundation.Upgrades[1].Ingredients[0].Amount);
+            Assert.False(constructions.FindSafe("Castle", out var none));
+            Assert.Null(none);
+            Assert.Equal((17, 19, 0, Air.Ground, 90), (section.X, section.Y, section.Z, section.Orientation, section.Angle));
+        }
+
+        [Fact]
+        public void TheSavedRaftKeepsItsSectionsAndLevels()
+        {
+            var section = new Section(new Location(18, 19, 2), Air.Wall, "ThatchWall", new Vector3(1.5f, 2, 2), Quaternion.Euler(0, 270, 0));
+            var instance = new GameObject("Wall").AddComponent<ConstructionInstance>().Set(section);
+            instance.LevelUp();
+            var json = new BuilderJson();
+            json.Sections.Add(instance.Section);
+
+            var loaded = JsonUtility.FromJson<BuilderJson>(JsonUtility.ToJson(json)).Sections[0];
+
+            Assert.Equal(2, instance.Level);
+            Assert.Equal((section.Uid, "ThatchWall", 18, 19, 2, Air.Wall, 270, 1), (loaded.Uid, loaded.Element, loaded.X, loaded.Y, loaded.Z, loaded.Orientation, loaded.Angle, loaded.Level));
+            Assert.Equal(new Vector3(1.5f, 2, 2), loaded.Position);
+        }
+
+        [Fact]
+        public void APreviewIsMadeOncePerConstructionAndNeverCollides()
+        {
+            Engine.Reset();
+            var prefab = new GameObject("Foundation");
+            prefab.AddComponent<BoxCollider>();
+            var construction = new Construction { Uid = "ThatchFoundation", Scale = 2 };
+            typeof(Construction).GetField("_prefabs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(construction, new[] { prefab });
+            var factory = new PreviewFactory();
+
+            var preview = factory.Get(construction);
+
+            Assert.Same(preview, factory.Get(construction));
+            Assert.NotSame(prefab, preview);
+            Assert.Equal("BuildPreview", preview.tag);
+            Assert.Equal(Vector3.one * 2, preview.transform.localScale);
+            Assert.True(preview.GetComponent<BoxCollider>().isTrigger);
+            Assert.False(preview.GetComponent<BoxCollider>().enabled);
+            Assert.False(prefab.GetComponent<BoxCollider>().isTrigger);
+        }
+    }
+}

@@ -1,0 +1,155 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Construct.Model;
+using Survival.Activities;
+using Survival.Ai.SearchPath;
+using Survival.Islands.Data.Enemies;
+using Survival.Ai.Raft;
+using Survival.Ai.Vehicles;
+using Survival.Signals;
+using Survival.Views.Panels;
+using Survival.Widgets;
+using Survival.Windows.Panels;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+
+namespace Game.Tests.Enemies
+{
+    public class EnemiesTests
+    {
+        private static void Seconds(float seconds)
+        {
+            for (var i = 0; i < seconds * 30; i++) Engine.Frame();
+        }
+
+        [Fact]
+        public void AVehicleCarriesItsPassengersToEachPointAndWaitsOutAPause()
+        {
+            Engine.Reset();
+            var container = new DiContainer();
+            container.DeclareSignal<VehicleArrivedToPoint>();
+            var arrived = new List<int>();
+            container.Resolve<VehicleArrivedToPoint>().Listen((uid, point) => arrived.Add(point));
+            var model = new GameObject("BigRaft");
+            model.AddComponent<VehicleMove>();
+            var zombie = new GameObject("Zombie");
+            var path = new Path { _points = new List<Vector3> { new Vector3(0, 0, -20), new Vector3(0, 0, -10), Vector3.zero } };
+            var raft = new RaftManager();
+            container.Inject(raft);
+            raft.Initialiaze("BigRaft", model, path, 5f);
+            raft.SetPassenger(zombie, Vector3.up);
+
+            raft.StartMove();
+            Seconds(1f);
+            Assert.InRange(model.transform.position.z, -19f, -11f);
+            Assert.Equal(model.transform.position + Vector3.up, zombie.transform.position);
+
+            Seconds(1.2f);
+            Assert.Equal(new[] { 1 }, arrived);
+            raft.OnVehiclePause(3f);
+            var paused = model.transform.position;
+            Seconds(2f);
+            Assert.Equal(paused, model.transform.position);
+
+            raft.RemovePassanger(zombie);
+            Seconds(3f);
+            Assert.Equal(new[] { 1, 2 }, arrived);
+            Assert.Equal(Vector3.zero, model.transform.position);
+            Assert.NotEqual(model.transform.position + Vector3.up, zombie.transform.position);
+            Engine.Reset();
+        }
+
+        [Fact]
+        public void AnIslandGetsEachOfItsEnemyKindsAtMostOnceWithinItsBounds()
+        {
+            var islands = ScriptableObject.CreateInstance<EnemiesOnIslands>();
+            JsonUtility.FromJsonOverwrite(@"{""_eoi"":[{""Index"":{""Archipelago"":1,""Island"":2},""Min"":1,""Max"":2,""Enemies"":[
+                {""Index"":{""Uid"":""Spider"",""Level"":1},""Min"":2,""Max"":2,""Chance"":3},
+                {""Index"":{""Uid"":""Crab"",""Level"":1},""Min"":1,""Max"":1,""Chance"":1}]}]}", islands);
+
+            var counts = new HashSet<string>();
+            for (var seed = 0; seed < 40; seed++)
+            {
+                Random.InitState(seed);
+                var enemies = islands.GetEnemies(new Index(2, 1)).Select(e => e.Uid).ToList();
+                var spiders = enemies.Count(u => u == "Spider");
+                var crabs = enemies.Count(u => u == "Crab");
+                Assert.True(spiders == 0 || spiders == 2);
+                Assert.InRange(crabs, 0, 1);
+                Assert.InRange(spiders / 2 + crabs, 1, 2);
+                counts.Add(spiders + "+" + crabs);
+            }
+            Assert.Contains("2+0", counts);
+            Assert.Contains("2+1", counts);
+            Assert.Empty(islands.GetEnemies(new Index(5, 1)));
+        }
+
+        private static ConstructionInstance Construction(string element, int x, int z)
+        {
+            return new GameObject(element).AddComponent<ConstructionInstance>()
+                .Set(new Section { Element = element, Position = new Vector3(x, 0, z) });
+        }
+
+        [Fact]
+        public void TheSharkSwimsAroundTheRaftToItsWeakestPartElseToItsTrinketsElseNowhere()
+        {
+            Engine.Reset();
+            var wooden = new[] { Construction("WoodenFoundation", 0, 0), Construction("WoodenFoundation", 1, 0) };
+            var thatch = Construction("ThatchFoundation", 2, 0);
+            var anchor = Construction("Anchor", 0, 1);
+            var raft = new List<ConstructionInstance>(wooden) { thatch, anchor };
+
+            var shark = new MapShark(raft, new Vector3(-4, -1, 0));
+            var path = shark.GetRealPath();
+            Assert.Same(thatch.gameObject, shark.Goal);
+            Assert.True(Vector3.Distance(path[path.Count - 1], thatch.Section.Position) <= 1f);
+            Assert.DoesNotContain(path, p => Mathf.Abs(p.z) < 0.4f && p.x > -0.4f && p.x < 1.4f);
+
+            raft.Remove(thatch);
+            Assert.Same(anchor.gameObject, new MapShark(raft, new Vector3(-4, -1, 0)).Goal);
+
+            raft.Remove(anchor);
+            var none = new MapShark(raft, new Vector3(-4, -1, 0));
+            Assert.Null(none.Goal);
+            Assert.Empty(none.GetRealPath());
+            Engine.Reset();
+        }
+
+        [Fact]
+        public void AnEnemyHitFlashesTheHudAndItsSideWhileTheHudListens()
+        {
+            Engine.Reset();
+            var container = new DiContainer();
+            container.DeclareSignal<Damage>();
+            container.DeclareSignal<DamageWithPosition>();
+            var view = new GameObject("Damage").AddComponent<UIHudDamagePanel>();
+            Engine.Fill(view);
+            container.BindInstance(view);
+            container.Bind<HudDamageManager>().AsSingle();
+            var hud = container.Resolve<HudDamageManager>();
+            var flash = new[] { "_damageScreen", "_zoneDamage" }.Select(f => (UIAlphaDecaying)typeof(UIHudDamagePanel)
+                .GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view)).ToArray();
+            Engine.Frame();
+
+            hud.Listen();
+            container.Resolve<Damage>().Fire("Spider", 3);
+            container.Resolve<DamageWithPosition>().Fire("Spider", 4, Vector3.forward);
+            foreach (var widget in flash)
+            {
+                Assert.True(widget.gameObject.activeSelf);
+                Assert.Equal(0.5f, widget.GetComponent<CanvasGroup>().alpha, 2);
+            }
+            Assert.Equal(2, flash.Length);
+
+            Seconds(1.2f);
+            Assert.All(flash, w => Assert.False(w.gameObject.activeSelf));
+            hud.Unlisten();
+            container.Resolve<Damage>().Fire("Spider", 3);
+            Assert.All(flash, w => Assert.False(w.gameObject.activeSelf));
+            Engine.Reset();
+        }
+    }
+}

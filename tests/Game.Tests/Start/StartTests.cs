@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Acme.Gui;
+using Host;
+using MainScreen;
+using Statistics;
+using Statistics.Signals;
+using Survival.Widgets.UI.Button;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests.Start
+{
+    public class StartTests : IDisposable
+    {
+        private readonly string _old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+        private readonly string _path = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid());
+
+        public StartTests()
+        {
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _path);
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _old);
+            if (Directory.Exists(_path))
+            {
+                Directory.Delete(_path, true);
+            }
+        }
+
+        private static void Click(object view, string button)
+        {
+            var type = view.GetType();
+            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
+        }
+
+        private static string Scene => SceneManager.GetActiveScene().name;
+
+        [Fact]
+        public void TheHostStartsTheSceneWithTheProjectContextWhoseNonLazyBindingsAreCreatedAtOnce()
+        {
+            GameHost.Start("Splash");
+            Assert.Equal("Splash", Scene);
+            Assert.NotNull(Object.FindObjectOfType<SceneContext>());
+
+            // StatisticsManager (StatisticInstaller, NonLazy) already listens: a count fired before anyone asks for it is kept
+            var container = ProjectContext.Instance.Container;
+            container.Resolve<StatisticsAdd>().Fire("player.gameStart", 1);
+            Assert.Equal(1, container.Resolve<StatisticsManager>().Get("player.gameStart"));
+        }
+
+        [Fact(Skip = "SaveGameManager, and so PlayerManager that every scene needs, waits for QuestManager (area quests)")]
+        public void TheSplashGoesOnToTheMainScreenWhosePlayButtonStartsTheGame()
+        {
+            GameHost.Start();
+            Assert.Equal("Splash", Scene);
+            GameHost.Run(1f);
+
+            // the main screen: MapInstaller's NonLazy entry point opened its window under the HUD
+            Assert.Equal("Map", Scene);
+            var main = Object.FindObjectOfType<MainScreenWindow2>();
+            Assert.True(main.gameObject.activeInHierarchy);
+            Assert.Same(Object.FindObjectOfType<UIHudInterface>().transform, main.transform.parent);
+
+            Click(main, "_playButton");
+            GameHost.Run(1f);
+            Assert.Equal("Game", Scene);
+        }
+    }
+}

@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using System.Linq;
+using LoadLevelManager.Signals;
+using Observer;
+using Other;
+using Save.Models;
+using Survival.Activities;
+using Survival.GlobalMap.Data;
+using Survival.Islands.Data;
+using Survival.Islands.IslandDrop;
+using Survival.Islands.ResOnIsland.Model;
+using Survival.Map;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+
+namespace Game.Tests.World
+{
+    public class WorldTests
+    {
+        [Fact]
+        public void TheWorldClockTurnsDayToNightAndTheNightLightFollows()
+        {
+            Engine.Reset();
+            var container = new DiContainer();
+            container.DeclareSignal<UnloadLevel>();
+            container.Bind<ObserverManager>().AsSingle();
+            var settings = ScriptableObject.CreateInstance<WorldTime>();
+            settings.SecondsInDay = 10f;
+            container.BindInstance(settings);
+            container.Bind<WorldTimeManager>().AsSingle();
+            var clock = container.Resolve<WorldTimeManager>();
+            var light = new GameObject("NightLight");
+            light.AddComponent<NightLight>();
+            container.InjectGameObject(light);
+            Engine.Frame();
+            Assert.False(light.activeSelf);
+
+            clock.AddDay(0.5f);
+            Assert.True(light.activeSelf);
+            Assert.Equal(5f, container.Resolve<ObserverManager>().GetObserver<float>("WorldTime").Value);
+
+            for (var i = 0; i < 1000 && light.activeSelf; i++)
+            {
+                Engine.Frame();
+                clock.Tick();
+            }
+            Assert.False(light.activeSelf);
+
+            clock.SetTime(new PlayerJson { CurrentWorldTime = 17f });
+            Assert.True(light.activeSelf);
+            Engine.Reset();
+        }
+
+        [Fact]
+        public void TripsFollowTheAnchorChainAndOnlyOpenPlacesCountVisits()
+        {
+            var trips = ScriptableObject.CreateInstance<AnchorsTrip>();
+            JsonUtility.FromJsonOverwrite(@"{""_anchors"":[{""Anchor"":1,""To"":2,""Time"":10},
+                {""Anchor"":2,""To"":3,""Time"":20},{""Anchor"":2,""To"":4,""Time"":5}]}", trips);
+            Assert.Equal(new[] { 1, 2, 3 }, trips.GetTrace(1, 3));
+            Assert.Equal(30, trips.GetTime(1, 3));
+            Assert.Equal(new[] { 3, 2, 1 }, trips.GetTrace(3, 1));
+            Assert.Equal(15, trips.GetTime(4, 1));
+            var standing = new TripModel(4);
+            Assert.Equal(4, standing.Start);
+            Assert.Equal(4, standing.End);
+            Assert.Equal(1f, standing.Progress);
+
+            var places = new AvailablePlaces(new List<PlaceIndex> { new PlaceIndex(new Index(1, 1)), new PlaceIndex(new Index(2, 1), false) });
+            Assert.True(places.VisitIsland(new Index(1, 1)));
+            Assert.False(places.VisitIsland(new Index(2, 1)));
+            Assert.Equal(0, places.GetIsland(new Index(2, 1)).VisitCount);
+            places.SetIslandOpen(new Index(2, 1));
+            places.SetIslandOpen(new Index(3, 1));
+            Assert.True(places.IslandIsOpen(new Index(2, 1)));
+            Assert.True(places.IslandIsOpen(new Index(3, 1)));
+
+            places.AddAnchor(new PlaceInt(1));
+            places.AddRegion(new PlaceInt(1, false));
+            Assert.False(places.VisitAnchor(1, 1));
+            Assert.Equal(new[] { 1 }, places.GetVisitedAnchors());
+            Assert.Empty(places.GetOpenRegions());
+            places.SetRegionOpen(1);
+            Assert.True(places.VisitAnchor(1, 1));
+            Assert.Equal(new[] { 1 }, places.GetOpenRegions());
+        }
+
+        [Fact]
+        public void AMapLocationComesFromItsViewByUidAndCarriesItsMarker()
+        {
+            Engine.Reset();
+            var container = new DiContainer();
+            var view = new GameObject("Temple").AddComponent<TempleLocationView>();
+            Engine.Fill(view);
+            container.Bind<LocationView>().WithId(view.Uid).FromInstance(view);
+            container.Bind<ILocation>().WithId("Temple").To<TempleLocationController>().AsSingle();
+            container.Bind<LocationFactory>().AsSingle();
+            var factory = container.Resolve<LocationFactory>();
+
+            var temple = factory.Create("Temple");
+            Assert.IsType<TempleLocationController>(temple);
+            Assert.Equal("Temple", temple.Uid);
+            Assert.Same(temple, factory.GetLocations().Single());
+            Assert.Throws<ZenjectException>(() => factory.Create("House"));
+
+            var animator = (Animator) typeof(LocationView).GetField("_canvasAnimator",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+            temple.SetState(true);
+            Assert.True(animator.GetBool("IsEnabled"));
+            temple.SetState(false);
+            Assert.False(animator.GetBool("IsEnabled"));
+
+            var marker = new GameObject("Marker").AddComponent<MarkerView>();
+            Engine.Fill(marker);
+            marker.Set(temple);
+            Assert.Equal("Temple", marker.Uid);
+            Assert.Equal(temple.GetPosition() + Vector3.up * 10f, marker.transform.position);
+            Engine.Reset();
+        }
+
+        [Fact]
+        public void AnIslandGivesItsResourcesDropsAndPlacesWithFallbacks()
+        {
+            var res = ScriptableObject.CreateInstance<ResOnIslandData>();
+            JsonUtility.FromJsonOverwrite(@"{""_res"":[{""IslandIndex"":""1.1"",""ShowItems"":[""Copper""],""Resources"":[
+                {""Type"":5,""HitsForTake"":3,""Tools"":""Pickaxe"",""Drops"":[{""Item"":""Copper"",""Min"":2,""Max"":3,""Probality"":1}]}]}]}", res);
+            var copper = res.GetResForIsland("1.1").Single();
+            Assert.Equal(ResType.Copper, copper.Type);
+            var drop = copper.GetRandomRes();
+            Assert.Equal("Copper", drop.Item);
+            Assert.InRange(drop.Quantity, 2, 3);
+            Assert.Empty(res.GetResForIsland("9.9"));
+            Assert.Equal(new[] { "Copper" }, res.GetShowInWindowResForIsland("1.1"));
+            Assert.Equal(new[] { "Fern", "Reed", "Copper", "Sulfur" }, res.GetShowInWindowResForIsland("9.9"));
+
+            var drops = ScriptableObject.CreateInstance<IslandDropData>();
+            JsonUtility.FromJsonOverwrite(@"{""_list"":[{""IslandIndex"":""1.1"",""Res"":[{""ResType"":3,""ResAmount"":4},{""ResType"":5,""ResAmount"":2}],""DropContainers"":[]}]}", drops);
+            Assert.Equal(2, drops.GetMaxResByType("1.1", ResType.Copper));
+            Assert.Equal(4, drops.GetMaxResByType("1.1", ResType.Stone));
+            Assert.Equal(4, drops.GetMaxResByType("2.1", ResType.Water));
+
+            var environment = ScriptableObject.CreateInstance<IslandsEnvironmentObjects>();
+            JsonUtility.FromJsonOverwrite(@"{""_maxPlaces"":[{""ForIsland"":4,""MaxEnemy"":1,""MaxTrash"":2,""MaxContainer"":3}],""_trashes"":[]}", environment);
+            Assert.Equal(3, environment.GetMaxContainerPlacesForIsland(IslandTypes.Bunker));
+            Assert.Equal(2, environment.GetMaxTrashPlacesForIsland(IslandTypes.Bunker));
+            Assert.Equal(0, environment.GetMaxEnemiesPlacesForIsland(IslandTypes.Small));
+        }
+    }
+}
