@@ -1,3 +1,4 @@
+// Stand-in for the analytics SDKs behind the game's AnalyticsController: events are only logged.
 using System.Collections.Generic;
 using UnityEngine;
 

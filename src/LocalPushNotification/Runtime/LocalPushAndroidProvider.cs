@@ -1,10 +1,10 @@
+// Stand-in for the device's notification scheduler: it keeps the pending notifications by id and logs them.
 using System.Collections.Generic;
 using Push.Local;
 using UnityEngine;
 
 namespace DefaultNamespace
 {
-    // The device's notification scheduler: here it keeps the pending notifications by id and logs them.
     public class LocalPushAndroidProvider : IPushProvider
     {
         private readonly Dictionary<int, string> _pending = new Dictionary<int, string>();

@@ -1,8 +1,8 @@
+// Stand-in for the device's billing (the store SDK is not here): nothing is ever paid, so no purchase goes through.
 using System;
 
 namespace Acme.Market
 {
-    // Stand-in for the device's billing: nothing is ever paid, so no purchase goes through.
     public class BillingStoreProvider : IStoreProvider
     {
         public void Buy(MarketUid uid)
