@@ -1,4 +1,6 @@
-namespace InteractableInterface.Models
+using InteractableInterface.Models;
+
+namespace InteractableInterface
 {
     public struct Select
     {

@@ -31,7 +31,6 @@ using Statistics.Signals;
 using Things.Models;
 using Acme.Cloud.DataService.Interfaces;
 using Assets.Scripts.Quests;
-using Common.Timescale;
 using Survival01;
 using UnityEngine;
 using Zenject;

@@ -1,0 +1,7 @@
+namespace Observer
+{
+    public enum ObservableId
+    {
+        QuestStartUid
+    }
+}
