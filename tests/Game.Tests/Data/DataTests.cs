@@ -31,26 +31,6 @@ namespace Game.Tests.Data
 {
     public class DataTests
     {
-        // Each test keeps its saved data in a folder of its own; Engine.Reset() between two runs is a restart.
-        private sealed class DataPath : IDisposable
-        {
-            private readonly string _old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-            private readonly string _path = Path.Combine(Path.GetTempPath(), "data-tests-" + Guid.NewGuid());
-
-            public DataPath()
-            {
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", _path);
-                Engine.Reset();
-            }
-
-            public void Dispose()
-            {
-                Engine.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", _old);
-                Directory.Delete(_path, true);
-            }
-        }
-
         private static DiContainer Run(Action<DiContainer> bind)
         {
             var container = new DiContainer();
@@ -113,7 +93,7 @@ namespace Game.Tests.Data
         [Fact]
         public void StatisticsCountWhatTheGameReportsAndKeepTheLifeAfterARestart()
         {
-            using (new DataPath())
+            using (new TempDataPath())
             {
                 var container = Statistics();
                 var statistics = container.Resolve<StatisticsManager>();
@@ -167,7 +147,7 @@ namespace Game.Tests.Data
         [Fact]
         public void ATimerFiresWhenItsTimeIsUpStandsStillInAPauseAndOutlivesARestart()
         {
-            using (new DataPath())
+            using (new TempDataPath())
             {
                 var timer = Timer(out var container);
                 var ended = new List<int>();

@@ -21,26 +21,6 @@ namespace Game.Tests.Misc
 {
     public class MiscTests
     {
-        // Saved data in a folder of its own; Engine.Reset() in between is a restart.
-        private sealed class DataPath : IDisposable
-        {
-            private readonly string _old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-            private readonly string _path = Path.Combine(Path.GetTempPath(), "misc-tests-" + Guid.NewGuid());
-
-            public DataPath()
-            {
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", _path);
-                Engine.Reset();
-            }
-
-            public void Dispose()
-            {
-                Engine.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", _old);
-                if (Directory.Exists(_path)) Directory.Delete(_path, true);
-            }
-        }
-
         [Fact]
         public void ASpeedUpCostsADublonAStartedMinuteAndTimersShowSecondsOrTicks()
         {
@@ -78,7 +58,7 @@ namespace Game.Tests.Misc
         [Fact]
         public void TheTutorialStartsWithItsFirstQuestAndAwaitsTheNextOneAfterARestart()
         {
-            using (new DataPath())
+            using (new TempDataPath())
             {
                 var awoken = new List<string>();
                 var container = Tutorial(awoken);
@@ -105,7 +85,7 @@ namespace Game.Tests.Misc
         [Fact]
         public void ADropContainersMarkerPicksItUpAndGoesAwayWithIt()
         {
-            using (new DataPath())
+            using (new TempDataPath())
             {
                 var container = new DiContainer();
                 container.DeclareSignal<ListenMarker>();

@@ -25,11 +25,7 @@ namespace Game.Tests.Player
         [Fact]
         public void TheDaysCounterCountsEachNewDayOfTheSunAndKeepsIt()
         {
-            var old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-            var path = Path.Combine(Path.GetTempPath(), "days-tests-" + Guid.NewGuid());
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
-            Engine.Reset();
-            try
+            using (new TempDataPath())
             {
                 var sun = new GameObject("Sun").AddComponent<Sun>();
                 JsonUtility.FromJsonOverwrite("{\"_dayDuration\":2}", sun);
@@ -52,12 +48,6 @@ namespace Game.Tests.Player
                 var restarted = new DaysManager(view, sun, new MockDataService());
                 restarted.Attach(view.transform.parent);
                 Assert.Equal("3", GetText(view));
-            }
-            finally
-            {
-                Engine.Reset();
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", old);
-                if (Directory.Exists(path)) Directory.Delete(path, true);
             }
         }
 
