@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Acme.Attributes;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Gui.Controllers;
 using Acme.Gui.Interfaces;
@@ -19,9 +18,7 @@ using Survival.Signals;
 using Survival.Views.UIView;
 using ModestTree;
 using UnityEngine;
-using Utilities;
 using Zenject;
-using Utilities.InspectableConstant;
 
 namespace Survival.Windows.Panels
 {

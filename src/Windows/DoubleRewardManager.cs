@@ -18,14 +18,9 @@ using Statistics.Signals;
 using Survival.Signals;
 using Quests.Signals;
 using Construct.Replace.Signals;
-using TutorialSignals;
-using Acme.Sound;
 using DG.Tweening;
 using Dublons.Signals;
-using Event.Signals;
-using PriceCalculator.Signals;
 using Quests.Signals;
-using Store;
 using Things.Models;
 using UnityEngine;
 using Survival.Views.UIView;
@@ -35,9 +30,7 @@ using Acme.Localization.Signals;
 using LoadLevelManager.Signals;
 using Other;
 using Save;
-using Store.Signals;
 using Survival.Signals;
-using Physics;
 
 namespace Survival.Windows
 {

@@ -89,8 +89,8 @@ namespace UnityEngine
             protected override JsonObjectContract CreateObjectContract(Type objectType)
             {
                 var contract = base.CreateObjectContract(objectType);
-                // Unity builds a serialized class without its constructors; Newtonsoft cannot choose among several.
-                if (contract.DefaultCreator == null && !objectType.IsAbstract && objectType.GetConstructors().Length > 1)
+                // Unity builds a serialized class without a parameterless constructor uninitialized, never through another one.
+                if (contract.DefaultCreator == null && !objectType.IsAbstract)
                     contract.DefaultCreator = () => System.Runtime.Serialization.FormatterServices.GetUninitializedObject(objectType);
                 if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(objectType))
                 {

@@ -1,4 +1,8 @@
-// A namespace of the tutorial that the game's files import but use nothing from.
+// Namespaces of the quests that the game's files import but use nothing from.
 namespace Tutorial.Signals
+{
+}
+
+namespace Quests.SandBox
 {
 }

@@ -1,7 +1,6 @@
 using Acme.Gui.Abstractions;
 using Acme.Gui.Interfaces;
 using Acme.Gui.Signals;
-using Plugins.SeriousUtils.Scripts;
 using Savium;
 using Spreadsheets.Stepables;
 using Survival.Controllers;

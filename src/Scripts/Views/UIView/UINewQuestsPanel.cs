@@ -5,7 +5,6 @@ using Acme.Gui.Abstractions;
 using Acme.Helpers;
 using Acme.Localization.Controllers;
 using Quests;
-using Survival.Model.Json;
 using Survival.Windows.Panels;
 using UnityEngine;
 using Zenject;

@@ -64,6 +64,7 @@ using Survival.Views.Panels;
 using Survival.Widgets;
 using Survival.Windows;
 using Survival.Windows.Panels;
+using Survival.Windows.Panels.ManufactureStation;
 using Things;
 using Tutorial;
 using UnityEngine;

@@ -1,0 +1,42 @@
+using Quests;
+using Survival.Signals;
+using UnityEngine;
+using Zenject;
+
+namespace Tutorial
+{
+    // The HUD's tutorial view: on a game whose tutorial is not done it starts the tutorial's first quest
+    // and stays up until the player has looked around and moved.
+    public class UITutorialView : MonoBehaviour
+    {
+        public static bool IsStart => !EventQuestStarter.TutorialDone;
+
+        [Inject] private string _startQuest;
+        [Inject] private TutorialQuestStart _questStart;
+        [Inject] private TutorialStepDone _stepDone;
+
+        private bool _looked;
+        private bool _moved;
+
+        public void Listen()
+        {
+            _stepDone.Listen(OnStepDone);
+        }
+
+        public void StartTutorial()
+        {
+            gameObject.SetActive(true);
+            _questStart.Fire(_startQuest);
+        }
+
+        private void OnStepDone(string step)
+        {
+            _looked |= step == "Look";
+            _moved |= step == "Move";
+            if (!_looked || !_moved)
+                return;
+            _stepDone.Unlisten(OnStepDone);
+            gameObject.SetActive(false);
+        }
+    }
+}
