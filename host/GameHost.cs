@@ -90,8 +90,8 @@ namespace Host
             ["GameOver"] = new[] { Hud, Interface },
         };
 
-        // The HUD canvas, and the interface root that windows are created under.
-        private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController";
+        // The HUD canvas with the layer that its windows are created under, and the interface root.
+        private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController /Windows";
         private const string Interface = "UnityEngine.RectTransform Acme.Gui.UIHudInterface";
 
         private static readonly Type[] GameTypes = System.Reflection.Assembly.Load("Game").GetTypes();
@@ -168,7 +168,8 @@ namespace Host
 
         private static GameObject AddObject(string components)
         {
-            var types = components.Split(' ').Select(Find).Where(t => t != null).ToList();
+            var names = components.Split(' ');
+            var types = names.Where(n => !n.StartsWith("/")).Select(Find).Where(t => t != null).ToList();
             var gameObject = new GameObject(types.Count > 0 ? types[types.Count - 1].Name : components);
             gameObject.SetActive(false);
             foreach (var type in types)
@@ -178,6 +179,12 @@ namespace Host
                 {
                     Engine.Fill(behaviour);
                 }
+            }
+
+            // "/Name": a child object
+            foreach (var child in names.Where(n => n.StartsWith("/")))
+            {
+                new GameObject(child.Substring(1)).transform.SetParent(gameObject.transform, false);
             }
 
             return gameObject;

@@ -476,7 +476,17 @@ namespace UnityEngine.StandIn
                     }
                     else if (ft.IsArray || ft.IsGenericType)
                     {
-                        if (value == null) f.SetValue(target, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
+                        var element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
+                        // JSON cannot name assets: a list of settings assets or prefabs that the data leaves empty holds one of them.
+                        var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)) && !element.IsAbstract;
+                        if (asset && (value == null || ((ICollection)value).Count == 0))
+                        {
+                            var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);
+                            var list = Array.CreateInstance(element, 1);
+                            list.SetValue(one, 0);
+                            f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
+                        }
+                        else if (value == null) f.SetValue(target, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                         else if (depth < 3)
                             foreach (var item in (IEnumerable)value)
                                 if (item != null && !(item is Object) && item.GetType().IsClass && !(item is string)) FillFields(item, owner, level, depth + 1);
