@@ -62,7 +62,7 @@ namespace Game.Tests.Start
             Assert.Equal(1, container.Resolve<StatisticsManager>().Get("player.gameStart"));
         }
 
-        [Fact(Skip = "SaveGameManager, and so PlayerManager that every scene needs, waits for QuestManager (area quests)")]
+        [Fact]
         public void TheSplashGoesOnToTheMainScreenWhosePlayButtonStartsTheGame()
         {
             GameHost.Start();
