@@ -15,6 +15,7 @@ namespace Installers
     using Survival.Ai.Vehicles;
     using Survival.Controllers;
     using Survival.Controllers.Windows;
+    using Survival.Drag;
     using Survival.Components;
     using Survival.Islands.Data;
     using Survival.Islands.Data.Drop;
@@ -42,6 +43,7 @@ namespace Installers
         [SerializeField] private HealthRegenerationSettings _healthRegenerationSettings;
         [SerializeField] private StartIngridients _startIngredient;
         [SerializeField] private PlayerLevels _playerLevels;
+        [SerializeField] private ExtendableBackpackSettings _backpackSettings;
 
         [Header("Quests")]
         [SerializeField] private QuestsDatabase[] _questsData;
@@ -142,6 +144,7 @@ namespace Installers
             Container.BindInstance(_startIngredient);
             Container.BindInstance(_abTest.GetGroupData(_questsData));
             Container.BindInstance(_player);
+            Container.BindInstance(_backpackSettings);
             Container.BindInstance(_construction);
             Container.BindInstance(_constructions);
             Container.BindInstance(_armsData);
