@@ -136,7 +136,9 @@ namespace Host
                 objects.AddRange(roots.Select(AddObject));
             }
 
+            Engine.Waking.AddRange(objects);
             gameObject.SetActive(true);
+            Engine.Waking.Clear();
             foreach (var installer in objects)
             {
                 installer.SetActive(true);

@@ -41,6 +41,17 @@ namespace UnityEngine.StandIn
         public static bool QuitRequested;
         public static string DataPath = Path.Combine(AppContext.BaseDirectory, "data");
 
+        // A scene's root objects that the host holds inactive while its SceneContext installs (Unity runs that before
+        // any other Awake): FindObjectOfType already sees them, as Unity does.
+        public static readonly List<GameObject> Waking = new List<GameObject>();
+
+        internal static bool IsWaking(GameObject go)
+        {
+            for (var t = go.transform; t.parent != null; t = t.parent)
+                if (!t.gameObject.activeSelf) return false;
+            return Waking.Contains(go.transform.root.gameObject);
+        }
+
         public static void Frame()
         {
             PerformPendingLoads();
@@ -91,6 +102,7 @@ namespace UnityEngine.StandIn
             Invokes.Clear();
             DestroyQueue.Clear();
             Loads.Clear();
+            Waking.Clear();
             Assets.Clear();
             _fixedTime = 0d;
             SceneManager.Reset();
@@ -517,7 +529,8 @@ namespace UnityEngine.StandIn
                 return art;
             }
             // Engine components (Transform, Button, Text, Animator…) get their own child object; game components
-            // are looked up in the loaded scenes, else made as a prefab-like object outside the scenes.
+            // are looked up in the loaded scenes, else made as a prefab-like object outside the scenes: a child of
+            // an owner that is itself a prefab (its widgets are copied and injected with it), unless named a prefab.
             var engineType = type.Assembly == EngineAssembly;
             if (!engineType)
             {
@@ -529,7 +542,9 @@ namespace UnityEngine.StandIn
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
-            if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
+            var part = !engineType && owner != null && owner.gameObject.SceneData == null
+                && name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0 && name.IndexOf("template", StringComparison.OrdinalIgnoreCase) < 0;
+            if ((engineType || part) && owner != null) go.transform.SetParent(owner.transform, false);
             return comp;
         }
     }

@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             foreach (var go in SceneManager.AllSceneObjects())
             {
-                if (!includeInactive && !go.activeInHierarchy) continue;
+                if (!includeInactive && !go.activeInHierarchy && !Engine.IsWaking(go)) continue;
                 if (type.IsAssignableFrom(typeof(GameObject)))
                 {
                     yield return go;
