@@ -33,6 +33,7 @@ namespace UnityEngine.StandIn
         private static readonly List<KeyValuePair<Object, float>> DestroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly List<PendingLoad> Loads = new List<PendingLoad>();
         private static readonly Dictionary<Type, ScriptableObject> Assets = new Dictionary<Type, ScriptableObject>();
+        private static readonly HashSet<Object> Parts = new HashSet<Object>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> Methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static double _fixedTime;
 
@@ -92,6 +93,7 @@ namespace UnityEngine.StandIn
             DestroyQueue.Clear();
             Loads.Clear();
             Assets.Clear();
+            Parts.Clear();
             _fixedTime = 0d;
             SceneManager.Reset();
             Time.Reset();
@@ -477,8 +479,9 @@ namespace UnityEngine.StandIn
                     else if (ft.IsArray || ft.IsGenericType)
                     {
                         var element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
-                        // JSON cannot name assets: a list of settings assets or prefabs that the data leaves empty holds one of them.
-                        var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)) && !element.IsAbstract;
+                        // JSON cannot name assets: a list of settings assets, prefabs or a view's own parts (its buttons…) that the data leaves empty holds one of them.
+                        var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)
+                            || typeof(Component).IsAssignableFrom(element) && element.Assembly != EngineAssembly && typeof(IList).IsAssignableFrom(ft)) && !element.IsAbstract;
                         if (asset && (value == null || ((ICollection)value).Count == 0))
                         {
                             var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);
@@ -521,7 +524,7 @@ namespace UnityEngine.StandIn
             var engineType = type.Assembly == EngineAssembly;
             if (!engineType)
             {
-                var found = Object.FindObjectOfType(type, true);
+                var found = Object.FindObjectsOfType(type, true).FirstOrDefault(o => !Parts.Contains(o));
                 if (found) return found;
                 if (level > 3) return null;
             }
@@ -529,7 +532,10 @@ namespace UnityEngine.StandIn
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
-            if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
+            // a view's own part is its child (copied and injected with it); a field naming a prefab or template stays outside
+            var part = engineType || !name.ToLowerInvariant().Contains("prefab") && !name.ToLowerInvariant().Contains("template");
+            if (part && owner != null) go.transform.SetParent(owner.transform, false);
+            if (!engineType) Parts.Add(comp);
             return comp;
         }
     }

@@ -7,12 +7,15 @@ namespace UnityEngine
     {
         private Matrix4x4? _projection;
 
-        // The camera tagged MainCamera among the loaded scenes' cameras, else the first one.
+        // The camera tagged MainCamera among the loaded scenes' cameras, else the first one; while a scene installs,
+        // its objects wait inactive for the host to wake them, and its camera counts.
         public static Camera main
         {
             get
             {
-                var cameras = FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
+                var building = SceneManagement.SceneManager.Building;
+                var cameras = FindObjectsOfType<Camera>(true).Where(c => c.enabled && (c.gameObject.activeInHierarchy
+                    || building != null && c.gameObject.SceneData == building)).ToArray();
                 return cameras.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cameras.FirstOrDefault();
             }
         }

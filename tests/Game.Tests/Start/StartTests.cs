@@ -2,11 +2,16 @@ using System;
 using System.IO;
 using System.Reflection;
 using Acme.Gui;
+using Acme.Gui.Controllers;
 using Host;
 using MainScreen;
 using Statistics;
 using Statistics.Signals;
+using Survival.Views;
+using Survival.Views.Panels;
+using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
+using Survival.Windows.Panels;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -78,6 +83,17 @@ namespace Game.Tests.Start
             Click(main, "_playButton");
             GameHost.Run(1f);
             Assert.Equal("Game", Scene);
+
+            // the Game scene enters its HUD (SurvivalInstaller's EnterTo<HudPanelManager>): the HUD panel opens in the
+            // HUD's window layer and HudPanelManager attaches its panels to it, the controls among them
+            var container = Object.FindObjectOfType<SceneContext>().Container;
+            var hud = container.Resolve<HudPanelView>();
+            Assert.True(hud.gameObject.activeInHierarchy);
+            Assert.Same(Object.FindObjectOfType<UIHudController>().transform.Find("Windows"), hud.transform.parent);
+            Assert.Equal(1, container.Resolve<WindowsController>().OpenWindows());
+            Assert.NotNull(container.Resolve<HudControlsManager>());
+            Assert.Same(hud.transform, container.Resolve<UIHudControlsPanel>().transform.parent);
+            Assert.Same(hud.transform, container.Resolve<UIHudBeltPanel>().transform.parent);
         }
     }
 }

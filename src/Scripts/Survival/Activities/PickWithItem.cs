@@ -1,6 +1,6 @@
 namespace Survival.Activities
 {
-    // GameInstaller hands it the belt and backpack stacks; nothing in the game creates or calls it.
+    // GameInstaller hands the belt and backpack stacks to the tools that pick resources (PickResource).
     public class PickWithItem
     {
     }

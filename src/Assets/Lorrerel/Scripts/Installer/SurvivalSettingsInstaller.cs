@@ -52,6 +52,7 @@ namespace Installers
         [SerializeField] private Pickables _pickables;
         [SerializeField] private ResourcesDataBase _resources;
         [SerializeField] private Stations _stations;
+        [SerializeField] private Survival.Drag.ExtendableBackpackSettings _backpackSettings;
 
         [Header("Buildings")]
         [SerializeField] private Construct.Model.Coordinates.Settings _construction;
@@ -148,6 +149,7 @@ namespace Installers
             Container.BindInstance(_pickables);
             Container.BindInstance(_resources);
             Container.BindInstance(_stations);
+            Container.BindInstance(_backpackSettings);
             
             Container.BindInstance(_floating);
             Container.Bind<PoolManager>().FromComponentInNewPrefab(_pool).AsSingle();
