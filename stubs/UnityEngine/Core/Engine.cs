@@ -33,6 +33,7 @@ namespace UnityEngine.StandIn
         private static readonly List<KeyValuePair<Object, float>> DestroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly List<PendingLoad> Loads = new List<PendingLoad>();
         private static readonly Dictionary<Type, ScriptableObject> Assets = new Dictionary<Type, ScriptableObject>();
+        private static readonly HashSet<Object> MadeParts = new HashSet<Object>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> Methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static double _fixedTime;
 
@@ -104,6 +105,7 @@ namespace UnityEngine.StandIn
             Loads.Clear();
             Waking.Clear();
             Assets.Clear();
+            MadeParts.Clear();
             _fixedTime = 0d;
             SceneManager.Reset();
             Time.Reset();
@@ -489,8 +491,9 @@ namespace UnityEngine.StandIn
                     else if (ft.IsArray || ft.IsGenericType)
                     {
                         var element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
-                        // JSON cannot name assets: a list of settings assets or prefabs that the data leaves empty holds one of them.
-                        var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)) && !element.IsAbstract;
+                        // JSON cannot name assets: a list of settings assets, prefabs or a view's own parts (its buttons…) that the data leaves empty holds one of them.
+                        var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)
+                            || typeof(Component).IsAssignableFrom(element) && element.Assembly != EngineAssembly && typeof(IList).IsAssignableFrom(ft)) && !element.IsAbstract;
                         if (asset && (value == null || ((ICollection)value).Count == 0))
                         {
                             var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);
@@ -529,12 +532,11 @@ namespace UnityEngine.StandIn
                 return art;
             }
             // Engine components (Transform, Button, Text, Animator…) get their own child object; game components
-            // are looked up in the loaded scenes, else made as a prefab-like object outside the scenes: a child of
-            // an owner that is itself a prefab (its widgets are copied and injected with it), unless named a prefab.
+            // are looked up in the loaded scenes, else made as a prefab-like object outside the scenes.
             var engineType = type.Assembly == EngineAssembly;
             if (!engineType)
             {
-                var found = Object.FindObjectOfType(type, true);
+                var found = Object.FindObjectsOfType(type, true).FirstOrDefault(o => !MadeParts.Contains(o));
                 if (found) return found;
                 if (level > 3) return null;
             }
@@ -542,9 +544,10 @@ namespace UnityEngine.StandIn
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
-            var part = !engineType && owner != null && owner.gameObject.SceneData == null
-                && name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0 && name.IndexOf("template", StringComparison.OrdinalIgnoreCase) < 0;
-            if ((engineType || part) && owner != null) go.transform.SetParent(owner.transform, false);
+            // a view's own part is its child (copied and injected with it); a field naming a prefab or template stays outside
+            var part = engineType || !name.ToLowerInvariant().Contains("prefab") && !name.ToLowerInvariant().Contains("template");
+            if (part && owner != null) go.transform.SetParent(owner.transform, false);
+            if (!engineType) MadeParts.Add(comp);
             return comp;
         }
     }
