@@ -90,6 +90,12 @@ namespace Host
             ["GameOver"] = new[] { Hud, Interface },
         };
 
+        // The parts of the game's prefabs that the code implies beside a blank object: "Type.field" → its engine components.
+        public static readonly Dictionary<string, string> PrefabParts = new Dictionary<string, string>
+        {
+            ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
+        };
+
         // The HUD canvas with the layer that its windows are created under, and the interface root.
         private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController /Windows";
         private const string Interface = "UnityEngine.RectTransform Acme.Gui.UIHudInterface";
@@ -106,6 +112,7 @@ namespace Host
             Engine.Reset();
             Engine.BuildScenes = BuildScenes;
             Engine.SceneBuilder = Build;
+            Engine.Parts = PrefabParts.ToDictionary(p => p.Key, p => p.Value.Split(' ').Select(Find).ToArray());
             ProjectContext.Setup = context => AddInstallers(context, ProjectInstallers);
             Engine.LoadSceneNow(scene ?? BuildScenes[0]);
         }

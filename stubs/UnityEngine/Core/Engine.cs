@@ -45,6 +45,9 @@ namespace UnityEngine.StandIn
         // any other Awake): FindObjectOfType already sees them, as Unity does.
         public static readonly List<GameObject> Waking = new List<GameObject>();
 
+        // The engine components that a blank part of a game prefab holds, by "Type.field" (the host's table).
+        public static Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
+
         internal static bool IsWaking(GameObject go)
         {
             for (var t = go.transform; t.parent != null; t = t.parent)
@@ -541,6 +544,8 @@ namespace UnityEngine.StandIn
             if (type.IsAbstract) return null;
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
+            if (owner != null && Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts))
+                foreach (var extra in parts.Where(p => go.GetComponent(p) == null)) go.AddComponent(extra);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
             var part = !engineType && owner != null && owner.gameObject.SceneData == null
                 && name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0 && name.IndexOf("template", StringComparison.OrdinalIgnoreCase) < 0;

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Containers;
+using Host;
+using Save.Models;
+using Survival.Controllers;
+using Survival.Signals;
+using Survival.Views;
+using Survival.Views.Panels;
+using Survival.Widgets;
+using Survival.Widgets.UI.Cells_Controllers;
+using Survival.Windows.Panels;
+using UnityEngine.EventSystems;
+using Xunit;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests.Inventory
+{
+    public class BackpackTests
+    {
+        private static string Cells(IStorage storage) =>
+            string.Join(",", storage.Cells.Select(c => c.Thing == null ? "-" : c.Thing.Uid.Uid + ":" + c.Quantity));
+
+        private static List<UIDragItemCell> Display(object panel, string field) =>
+            ((UIDragContainerDisplay)panel.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Cells;
+
+        // As a player drags one cell of the open backpack onto another.
+        private static void Drag(UIDragItemCell from, UIDragItemCell to)
+        {
+            from.OnPointerDown(new PointerEventData(null));
+            from.OnBeginDrag(new PointerEventData(null));
+            from.OnEndDrag(new PointerEventData(null) {pointerEnter = to.gameObject});
+        }
+
+        [Fact]
+        public void ItemsGoOnTheBeltThenTheBackpackWhoseWindowShowsBothAndTakesACellDraggedFromTheBelt()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                // the player's save that the new game writes (the player panel shows its name)
+                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
+                var belt = container.ResolveId<IStorage>("belt");
+                var backpack = container.ResolveId<IStorage>("backpack");
+
+                container.Resolve<AddItem>().Fire("Thatch", 25);
+                Assert.Equal("Thatch:20,Thatch:5,-,-,-", Cells(belt));
+
+                container.Resolve<HudControlsManager.Transitions>().Backpack.Fire("InventoryInfoNEW");
+                GameHost.Run(0.1f);
+                Assert.True(Object.FindObjectOfType<UIBackpackView>().gameObject.activeInHierarchy);
+                var inventory = Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory");
+                var beltCells = Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft");
+                Assert.Equal(15, inventory.Count(c => c.gameObject.activeInHierarchy));
+
+                Drag(beltCells[1], inventory[0]);
+                Assert.Equal("Thatch:20,-,-,-,-", Cells(belt));
+                Assert.Equal("Thatch:5", Cells(backpack).Split(',')[0]);
+
+                container.Resolve<AddItem>().Fire("Thatch", 7);
+                container.Resolve<RemoveItem>().Fire("Thatch", 30);
+                Assert.Equal(2, belt.Cells.Concat(backpack.Cells).Where(c => c.Thing != null).Sum(c => c.Quantity));
+            }
+        }
+    }
+}
