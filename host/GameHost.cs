@@ -2,6 +2,7 @@
 // that the code implies: a SceneContext running that scene's installers, each on its own GameObject.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -159,6 +160,9 @@ namespace Host
                 gameObject.transform.SetParent(context.transform, false);
                 var installer = (MonoInstaller)gameObject.AddComponent(type);
                 Engine.Fill(installer);
+                // the values that the scene file gives the installer, where the game needs them: data/Scenes/<Installer>.json
+                var values = Path.Combine(Engine.DataPath, "Scenes", type.Name + ".json");
+                if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), installer);
                 context.MonoInstallers.Add(installer);
                 objects.Add(gameObject);
             }

@@ -45,7 +45,12 @@ namespace Statistics
 
         public void SaveGlobal() => _dataService.SetObject(GLOBAL_KEY, _global);
 
-        public void Listen(string key) => _listened.Add(key);
+        // a listened key has its local entry, counted from nought
+        public void Listen(string key)
+        {
+            _listened.Add(key);
+            Find(_local, key);
+        }
 
         public void Unlisten(string key) => _listened.Remove(key);
 

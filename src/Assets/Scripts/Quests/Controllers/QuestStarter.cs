@@ -1,53 +1,42 @@
 using System;
-using Survival.Signals;
+using Survival.Windows.Panels;
 
 namespace Quests
 {
+    // Hands the quests that QuestManager starts, refreshes and ends on to the quest window's list (which gives the
+    // rewards and then calls back) and to the HUD's quest button, which shows the first main quest.
     public class QuestStarter
     {
-        private readonly QuestsDatabase _db;
-        private readonly AddItemInsensibly _addItem;
+        private readonly QuestsNewManager _quests;
         private readonly NewHudQuestManager _hud;
-        private Action<Quest> _onDone;
 
-        public QuestStarter(QuestsDatabase db, AddItemInsensibly addItem, NewHudQuestManager hud)
+        public QuestStarter(QuestsNewManager quests, NewHudQuestManager hud)
         {
-            _db = db;
-            _addItem = addItem;
+            _quests = quests;
             _hud = hud;
         }
 
-        public void Listen(Action<Quest> onDone) => _onDone += onDone;
+        public void Listen(Action<Quest> onDone) => _quests.ListenDone(onDone);
 
-        public void Unlisten() => _onDone = null;
+        public void Unlisten() => _quests.UnlistenDone();
 
         public void AddQuestToWindow(QuestEntry entry, QuestEntry main)
         {
+            _quests.StartQuest(entry);
             _hud.ShowButton(true, main ?? entry);
             _hud.ShowNewQuest();
         }
 
         public void RefreshQuest(QuestEntry entry, QuestEntry main)
         {
+            _quests.RefreshQuest(entry);
             _hud.ShowButton(true, main ?? entry);
         }
 
         public void DoneQuest(QuestEntry entry)
         {
             _hud.ShowDoneQuest();
-            var quest = _db.Get(entry.Uid);
-            if (quest == null)
-            {
-                return;
-            }
-            if (quest.Rewards != null)
-            {
-                foreach (var reward in quest.Rewards)
-                {
-                    _addItem.Fire(reward.Thing.Uid, reward.Amount);
-                }
-            }
-            _onDone?.Invoke(quest);
+            _quests.DoneQuest(entry);
         }
     }
 }

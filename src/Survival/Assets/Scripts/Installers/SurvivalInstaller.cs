@@ -20,6 +20,7 @@ using DefaultNamespace.RatingRaft;
 using DefaultNamespace.Survival.Days;
 using DefaultNamespace.Survival.GameOver;
 using DefaultNamespace.Survival.StopTraining;
+using Dialogs.Signals;
 using DefaultNamespace.TimeOffers;
 using DropContainers01;
 using EnemyNotificationSystem.Static;
@@ -194,6 +195,8 @@ namespace Installers
       Container.DeclareSignal<QuestDone>();
       Container.DeclareSignal<QuestChange>();
       Container.DeclareSignal<QuestStepStart>();
+      Container.DeclareSignal<StartDialog>();
+      Container.BindInterfacesAndSelfTo<DialogSignals>().AsSingle();
       
       Container.DeclareSignal<ListenMarker>();
       Container.DeclareSignal<UnlistenMarker>();

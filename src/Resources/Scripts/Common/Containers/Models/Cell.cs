@@ -1,17 +1,22 @@
 using System;
 using Things.Models;
+using UnityEngine;
 
 namespace Containers.Models
 {
+    // Serializable: the quest window keeps its rewards' cells in the saved data.
+    [Serializable]
     public class Cell
     {
+        [SerializeField] private Item _thing;
+        [SerializeField] private int _quantity;
         private int _stackSize;
         private bool _available = true;
 
         public Action OnUpdateDurability;
 
-        public Item Thing { get; private set; }
-        public int Quantity { get; private set; }
+        public Item Thing { get => _thing; private set => _thing = value; }
+        public int Quantity { get => _quantity; private set => _quantity = value; }
         public int Durability { get; private set; }
         public bool Selected { get; set; }
 
