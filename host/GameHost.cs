@@ -91,10 +91,12 @@ namespace Host
             ["GameOver"] = new[] { Hud, Interface },
         };
 
-        // The parts of the game's prefabs that the code implies beside a blank object: "Type.field" → its engine components.
+        // The parts of the game's prefabs that the code implies beside a blank object: "Type.field" → its components.
         public static readonly Dictionary<string, string> PrefabParts = new Dictionary<string, string>
         {
             ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
+            ["Survival.Views.UIView.UIHudControlsPanel.joystickLook"] = "Survival.Widgets.UI.Controll.UITouchpad",
+            ["Survival.Views.UIView.UIHudControlsPanel.joystickMove"] = "Survival.Widgets.UI.Controll.UIStick",
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.

@@ -522,10 +522,21 @@ namespace UnityEngine.StandIn
             }
         }
 
+        // A blank object; one whose parts the host names holds them and is a part of its owner.
+        private static GameObject MakeGameObject(string name, Component owner, int level)
+        {
+            var go = GameObject.CreateAsset(name, true);
+            if (owner == null || !Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts)) return go;
+            foreach (var part in parts)
+                if (go.AddComponent(part) is MonoBehaviour mb) FillFields(mb, mb, level + 1, 0);
+            go.transform.SetParent(owner.transform, false);
+            return go;
+        }
+
         private static Object MakeObject(Type type, string name, Component owner, int level)
         {
             if (type == typeof(Object) || type.IsInterface) return null;
-            if (type == typeof(GameObject)) return GameObject.CreateAsset(name, true);
+            if (type == typeof(GameObject)) return MakeGameObject(name, owner, level);
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : LoadAsset(type);
             if (!typeof(Component).IsAssignableFrom(type))
             {

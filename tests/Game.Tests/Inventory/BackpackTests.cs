@@ -48,7 +48,7 @@ namespace Game.Tests.Inventory
                 var backpack = container.ResolveId<IStorage>("backpack");
 
                 container.Resolve<AddItem>().Fire("Thatch", 25);
-                Assert.Equal("Thatch:20,Thatch:5,-,-,-", Cells(belt));
+                Assert.Equal("Hook:1,Thatch:20,Thatch:5,-,-", Cells(belt)); // the hook: the start ingredients
 
                 container.Resolve<HudControlsManager.Transitions>().Backpack.Fire("InventoryInfoNEW");
                 GameHost.Run(0.1f);
@@ -57,13 +57,13 @@ namespace Game.Tests.Inventory
                 var beltCells = Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft");
                 Assert.Equal(15, inventory.Count(c => c.gameObject.activeInHierarchy));
 
-                Drag(beltCells[1], inventory[0]);
-                Assert.Equal("Thatch:20,-,-,-,-", Cells(belt));
+                Drag(beltCells[2], inventory[0]);
+                Assert.Equal("Hook:1,Thatch:20,-,-,-", Cells(belt));
                 Assert.Equal("Thatch:5", Cells(backpack).Split(',')[0]);
 
                 container.Resolve<AddItem>().Fire("Thatch", 7);
                 container.Resolve<RemoveItem>().Fire("Thatch", 30);
-                Assert.Equal(2, belt.Cells.Concat(backpack.Cells).Where(c => c.Thing != null).Sum(c => c.Quantity));
+                Assert.Equal(3, belt.Cells.Concat(backpack.Cells).Where(c => c.Thing != null).Sum(c => c.Quantity));
             }
         }
     }

@@ -482,8 +482,6 @@ namespace Installers
 
       Container.BindInterfacesAndSelfTo<HudQuestManager>().AsSingle();
       Container.BindInterfacesAndSelfTo<QuestSignals>().AsSingle();
-      Container.DeclareSignal<Dialogs.Signals.StartDialog>();
-      Container.Bind<Dialogs.Signals.DialogSignals>().AsSingle();
       Container.BindInterfacesAndSelfTo<ExpirienceManager>().AsSingle();
       Container.BindInterfacesAndSelfTo<ExpirienceManager.Transitions>().AsSingle();
       Container.BindInterfacesAndSelfTo<ProcessesManager>().AsSingle();
