@@ -529,7 +529,8 @@ namespace UnityEngine.StandIn
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
-            if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
+            // a prefab's (an object outside the scenes) own parts are its children, copied and injected with it
+            if (owner != null && (engineType || owner.gameObject.SceneData == null)) go.transform.SetParent(owner.transform, false);
             return comp;
         }
     }

@@ -2,18 +2,32 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Acme.Gui.Controllers;
+using Acme.Interfaces;
 using Acme.Cloud.DataService;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Market;
 using Acme.Merchant;
+using Containers;
+using DefaultNamespace.ModernShop.Other;
+using Dublons.Signals;
+using Host;
+using MainScreen;
+using DefaultNamespace.ModernShop;
 using DefaultNamespace.ModernShop.Mail;
 using DefaultNamespace.RatingRaft;
+using Survival.Controllers;
 using Survival.Signals;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
+using Survival.Windows;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Shop
 {
@@ -55,6 +69,102 @@ namespace Game.Tests.Shop
             purchases.SetValues(new[] { new Purchase("thatch", Of("Thatch", 5), new Price { Currency = Of("Dublon", 15) }) });
             inventory = new MerchantInventory(products, new MockDataService(), null, null);
             return new MerchantController(inventory, purchases);
+        }
+
+        private static void Click(object view, string button)
+        {
+            var type = view.GetType();
+            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
+        }
+
+        // A player whose save holds the given dublons comes back to the main screen
+        private static DiContainer StartMap(int dublons)
+        {
+            GameHost.Start("Splash");
+            var player = ProjectContext.Instance.Container.Resolve<PlayerManager>();
+            player.Create().Dublon = dublons;
+            player.Save();
+            GameHost.Start();
+            GameHost.Run(1f);
+            return Scene;
+        }
+
+        // ... and plays on
+        private static DiContainer StartGame(int dublons)
+        {
+            StartMap(dublons);
+            Click(Object.FindObjectOfType<MainScreenWindow2>(), "_playButton");
+            GameHost.Run(1f);
+            return Scene;
+        }
+
+        // The Game scene's shop and backpack need ExtendableBackpackSettings, which area inventory binds: drop the skips once merged.
+        private const string Backpack = "needs the ExtendableBackpackSettings binding of area inventory";
+
+        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+
+        [Fact(Skip = Backpack)]
+        public void TheBankShowsTheShopsRubricsAndCellsWhoseFreeDublonsArePaidWhileTheBillingLeavesPurchasesUnpaid()
+        {
+            var container = StartGame(10);
+            var balance = container.Resolve<ICurrencyAmount>();
+            // the bank prefab's top bar holds an Image (no prefab files here)
+            var top = (Transform)typeof(UIBankView).GetField("_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container.Resolve<UIBankView>());
+            top.gameObject.AddComponent<UnityEngine.UI.Image>();
+            container.Resolve<WindowsController>().Window<BankManager, string>().Fire("Best");
+            GameHost.Run(0.5f);
+
+            var shop = Object.FindObjectOfType<ModernShopView>();
+            Assert.True(shop.gameObject.activeInHierarchy);
+            // the rubrics of ModernShopData (Best, Mail) and the cells of the first: dublons pack, thatch pack, a filler; free dublons, premium
+            var cells = (List<ModernShopBaseCellView>)typeof(ModernShopView).GetField("_cells", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shop);
+            Assert.Equal(new[] { "ModernShopOneItemCellView", "ModernShopSmallCellView", "ModernShopMockCellView", "ModernShopOneItemCellView", "ModernShopOneItemCellView" },
+                cells.Select(c => c.GetType().Name));
+
+            Click(cells[0], "_button");
+            Assert.Equal(10, balance.Currency);
+            Assert.Null(Object.FindObjectOfType<PurchaseDonePopup>());
+
+            Click(cells[3], "_button");
+            Assert.Equal(13, balance.Currency);
+            Assert.True(Object.FindObjectOfType<PurchaseDonePopup>().gameObject.activeInHierarchy);
+        }
+
+        [Fact(Skip = Backpack)]
+        public void DublonsPayForExtendingTheBackpackAndForSpeedingUp()
+        {
+            var container = StartGame(1000);
+            var windows = container.Resolve<WindowsController>();
+            var balance = container.Resolve<ICurrencyAmount>();
+            var backpack = container.ResolveId<IStorage>("backpack");
+            var cells = backpack.Cells.Length;
+
+            // extend storage: the popup asks the next level's cost and the backpack grows when it is paid
+            windows.Window<ExtendStoragePopupManager, ExtendStoragePopupManager.Data>().Fire(new ExtendStoragePopupManager.Data
+            {
+                Actions = new Action[] { container.Resolve<BackpackExtender>().Extend }, Storage = backpack, Type = "Backpack"
+            });
+            Click(Object.FindObjectOfType<UINotEnoughSpacePopup>(), "_extendButton");
+            Assert.True(backpack.Cells.Length > cells);
+            Assert.True(balance.Currency < 1000);
+
+            // speed up: the dublons button pays the cost the popup shows
+            var paid = balance.Currency;
+            windows.Window<SpeedUpPopupManager, SpeedUpPopupManager.Data>().Fire(new SpeedUpPopupManager.Data
+            {
+                DublonsCost = 5, VideoSpeedUp = "- 00:30", RemainingTime = 60,
+                OnDublons = () => container.Resolve<DublonSignals>().DublonSubtract.Fire(5, null, null, "test")
+            });
+            Click(Object.FindObjectOfType<SpeedUpPopup>(), "_dublonsButton");
+            Assert.Equal(paid - 5, balance.Currency);
+
+            GameHost.Start("Splash");
+            Assert.Equal(paid - 5, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
         }
 
         [Fact]
