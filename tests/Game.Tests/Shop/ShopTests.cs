@@ -71,7 +71,7 @@ namespace Game.Tests.Shop
             return new MerchantController(inventory, purchases);
         }
 
-        private static void Click(object view, string button)
+        internal static void Click(object view, string button)
         {
             var type = view.GetType();
             while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
@@ -83,7 +83,7 @@ namespace Game.Tests.Shop
         }
 
         // A player whose save holds the given dublons comes back to the main screen
-        private static DiContainer StartMap(int dublons)
+        internal static DiContainer StartMap(int dublons)
         {
             GameHost.Start("Splash");
             var player = ProjectContext.Instance.Container.Resolve<PlayerManager>();
@@ -95,7 +95,7 @@ namespace Game.Tests.Shop
         }
 
         // ... and plays on
-        private static DiContainer StartGame(int dublons)
+        internal static DiContainer StartGame(int dublons)
         {
             StartMap(dublons);
             Click(Object.FindObjectOfType<MainScreenWindow2>(), "_playButton");
@@ -104,9 +104,9 @@ namespace Game.Tests.Shop
         }
 
         // The Game scene's shop and backpack need ExtendableBackpackSettings, which area inventory binds: drop the skips once merged.
-        private const string Backpack = "needs the ExtendableBackpackSettings binding of area inventory";
+        internal const string Backpack = "needs the ExtendableBackpackSettings binding of area inventory";
 
-        private static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+        internal static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
 
         [Fact(Skip = Backpack)]
         public void TheBankShowsTheShopsRubricsAndCellsWhoseFreeDublonsArePaidWhileTheBillingLeavesPurchasesUnpaid()

@@ -105,14 +105,46 @@ namespace DefaultNamespace
         
         public void ShowInterstitial(string place, Action onSuccess = null)
         {
+            var interstitial = _advertise.Controller.Interstitial();
+            if (_advDisabled || SubscriptionManager.IsPremium || interstitial == null || !interstitial.IsReady())
+            {
+                return;
+            }
+
+            IsAdvertiseShowNow = true;
+            interstitial.Show(result =>
+            {
+                IsAdvertiseShowNow = false;
+                _dataService.SetInt(ADV_COUNT_KEY, _dataService.GetInt(ADV_COUNT_KEY) + 1);
+                if (result == Result.Success)
+                {
+                    onSuccess?.Invoke();
+                }
+            });
         }
 
+        // A video not loaded yet is waited for a few seconds (Step), then it is unavailable.
         public void ShowVideo(string place, Action<Result> onComplete, string addAnalyticsData = null)
         {
+            _videoShowResult = onComplete;
+            _placeShowVideo = place;
+            _addAnalyticsData = addAnalyticsData;
+            if (IsVideoReady())
+            {
+                ShowReadyVideo();
+                return;
+            }
+
+            _loading.Run();
+            _isWaitingVideo = true;
+            _waitingVideoTime = DateTime.Now.Ticks;
         }
 
         private void ShowReadyVideo()
         {
+            _loading.Stop();
+            IsAdvertiseShowNow = true;
+            _advertise.Controller.Video().Show(OnComplete);
         }
         
         private void OnComplete(Result result)
@@ -129,19 +161,33 @@ namespace DefaultNamespace
 
         private void CompleteVideo(Result result)
         {
+            IsAdvertiseShowNow = false;
+            _loading.Stop();
+            if (result == Result.NoAdvertise && CanShowWindowVideoUnavailable())
+            {
+                _transitions.VideoUnavailable.Fire();
+            }
         }
 
         public void ShowBanner(BannerPlace place)
         {
+            if (_advDisabled || SubscriptionManager.IsPremium)
+            {
+                return;
+            }
+
+            _advertise.Controller.Banner()?.Show(BannerPosition.HorizontalBottomCenter, (int)place);
         }
 
         public void HideBanner()
         {
+            _advertise.Controller.Banner()?.Hide();
         }
 
         public bool IsVideoReady()
         {
-            return false;
+            var video = _advertise.Controller.Video();
+            return video != null && video.IsReady();
         }
         
         public static bool NoInternet()
