@@ -14,11 +14,13 @@ using DefaultNamespace.ModernShop.Other;
 using Dublons.Signals;
 using Host;
 using MainScreen;
+using DefaultNamespace;
 using DefaultNamespace.ModernShop;
 using DefaultNamespace.ModernShop.Mail;
 using DefaultNamespace.RatingRaft;
 using Survival.Controllers;
 using Survival.Signals;
+using Survival.Views;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
@@ -109,7 +111,7 @@ namespace Game.Tests.Shop
         internal static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
 
         [Fact(Skip = Backpack)]
-        public void TheBankShowsTheShopsRubricsAndCellsWhoseFreeDublonsArePaidWhileTheBillingLeavesPurchasesUnpaid()
+        public void TheBankShowsTheShopsRubricsAndCellsWhoseFreeDublonsArePaidWhileTheBillingLeavesPurchasesAndPremiumUnpaid()
         {
             var container = StartGame(10);
             var balance = container.Resolve<ICurrencyAmount>();
@@ -130,9 +132,44 @@ namespace Game.Tests.Shop
             Assert.Equal(10, balance.Currency);
             Assert.Null(Object.FindObjectOfType<PurchaseDonePopup>());
 
+            // the premium subscription stays unpaid: no premium, the ads stay on
+            Click(cells[4], "_button");
+            Assert.False(SubscriptionManager.IsPremium);
+            Assert.False((bool)typeof(AdvertiseShow).GetField("_advDisabled", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container.Resolve<AdvertiseShow>()));
+
             Click(cells[3], "_button");
             Assert.Equal(13, balance.Currency);
             Assert.True(Object.FindObjectOfType<PurchaseDonePopup>().gameObject.activeInHierarchy);
+        }
+
+        [Fact(Skip = Backpack)]
+        public void ASuperboxBoughtForDublonsDrawsAPrizeIntoTheMailWhichTheBackpackTakes()
+        {
+            var container = StartGame(10);
+            var balance = container.Resolve<ICurrencyAmount>();
+            var mail = container.Resolve<MailManager>();
+
+            // the HUD's superbox button; its dublons button pays 5, then the wheel turns to the prize
+            container.Resolve<WindowsController>().Window<SuperboxManager, SuperboxManager.SuperboxWindowValue>()
+                .Fire(new SuperboxManager.SuperboxWindowValue(SuperboxManager.TypeSuperbox.Ordinary));
+            Click(Object.FindObjectOfType<SuperboxWindow>(), "_dublonButton");
+            Assert.Equal(5, balance.Currency);
+            var wheel = Object.FindObjectOfType<SuperboxWindowReceivePrize>();
+            var take = (UISimpleButton)typeof(SuperboxWindowReceivePrize).GetField("_onTakeButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wheel);
+            for (var i = 0; i < 100 && !take.gameObject.activeSelf; i++)
+            {
+                GameHost.Run(1f);
+            }
+
+            Click(wheel, "_onTakeButton");
+            Assert.Equal(1, mail.CountMessages());
+            var prize = mail.GetMessages()[0];
+            Assert.Contains(prize.Item, new[] { "Thatch", "Fish", "Hook" });
+
+            // the shop's mail rubric hands it to the backpack
+            container.Resolve<ModernShopManager>().OnMailTakeClick(0);
+            Assert.Equal(0, mail.CountMessages());
+            Assert.Equal(prize.Quantity, container.ResolveId<IStorage>("backpack").Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == prize.Item).Sum(c => c.Quantity));
         }
 
         [Fact(Skip = Backpack)]
