@@ -1,11 +1,20 @@
+using System.Collections;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using Acme.AbTest;
+using Acme.AbTest.Model;
+using Acme.Cloud.DataService;
 using Acme.Gui;
 using Acme.Interfaces;
 using DefaultNamespace;
+using Push.Local;
 using Survival.ShowFreeCoins;
 using Survival.Views.UIView;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using Zenject;
 using static Game.Tests.Shop.ShopTests;
 using Object = UnityEngine.Object;
 
@@ -47,6 +56,49 @@ namespace Game.Tests.Ads
                 var advertise = container.Resolve<AdvertiseShow>();
                 Assert.True(RunUntil(() => Object.FindObjectOfType<UIVideoUnavailablePopup>() != null, advertise.Step, 10));
                 Assert.Equal(10, balance.Currency);
+            }
+        }
+
+        [Fact(Skip = "StationPushListener's StationManager needs QuestManager's DialogSignals binding of area quests")]
+        public void LeavingTheGameSchedulesItsLocalPushesAndComingBackCancelsThem()
+        {
+            using (new TempDataPath())
+            {
+                StartGame(10);
+                var provider = ProjectContext.Instance.Container.Resolve<IPushProvider>();
+                var pending = (IDictionary)provider.GetType().GetField("_pending", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(provider);
+
+                // StationPushListener (of the Game scene) schedules the free coins, come back and box notifications
+                Engine.SendApplicationMessage("OnApplicationPause", true);
+                Assert.Contains(114, pending.Keys.Cast<int>());
+                Assert.Contains(200, pending.Keys.Cast<int>());
+
+                Engine.SendApplicationMessage("OnApplicationPause", false);
+                Assert.Empty(pending);
+            }
+        }
+
+        [Fact]
+        public void APlayerKeepsTheAbTestGroupFirstDrawnAndAnInactiveTestGivesTheFirstData()
+        {
+            using (new TempDataPath())
+            {
+                var setting = ScriptableObject.CreateInstance<AbTestSetting>();
+                JsonUtility.FromJsonOverwrite("{\"_isActive\": true, \"_groups\": [{\"Percent\": 50}, {\"Percent\": 50}]}", setting);
+                var group = new AbTestManager(new MockDataService(), setting).Group;
+                Assert.Contains(group, new[] { 0, 1 });
+                Assert.Equal(new[] { "A", "B" }[group], new AbTestManager(new MockDataService(), setting).GetGroupData(new[] { "A", "B" }));
+
+                Engine.Reset();
+                for (var i = 0; i < 10; i++)
+                {
+                    Assert.Equal(group, new AbTestManager(new MockDataService(), setting).Group);
+                }
+
+                var inactive = new AbTestManager(new MockDataService(), ScriptableObject.CreateInstance<AbTestSetting>());
+                Assert.Equal(-1, inactive.Group);
+                Assert.Equal("", inactive.GetGroupName());
+                Assert.Equal("A", inactive.GetGroupData(new[] { "A", "B" }));
             }
         }
     }

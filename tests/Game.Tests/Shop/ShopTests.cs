@@ -10,9 +10,12 @@ using Acme.Cloud.DataService.Interfaces;
 using Acme.Market;
 using Acme.Merchant;
 using Containers;
+using Containers.Controllers;
 using DefaultNamespace.ModernShop.Other;
 using Dublons.Signals;
 using Host;
+using ItemsPurchase;
+using ItemsPurchase.Signals01;
 using MainScreen;
 using DefaultNamespace;
 using DefaultNamespace.ModernShop;
@@ -170,6 +173,26 @@ namespace Game.Tests.Shop
             container.Resolve<ModernShopManager>().OnMailTakeClick(0);
             Assert.Equal(0, mail.CountMessages());
             Assert.Equal(prize.Quantity, container.ResolveId<IStorage>("backpack").Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == prize.Item).Sum(c => c.Quantity));
+        }
+
+        [Fact]
+        public void IngredientsThatTheInventoryLacksAreBoughtForDublonsAndTheActionGoesOn()
+        {
+            var container = StartGame(10);
+            var balance = container.Resolve<ICurrencyAmount>();
+            var thatch = container.Resolve<Items>().Get("Thatch");
+            var done = false;
+
+            // what a station or storage asks (TryRemoveItems01): 3 thatch that the inventory lacks are offered at their price
+            container.Resolve<TryRemoveItems01>().Fire(new ItemsPurchaseManager.IngredientData
+            {
+                Ingredients = new[] { new Ingredient { Thing = thatch.Uid, Amount = 3, Item = thatch } }, OnEnough = () => done = true, Placement = "test"
+            });
+            Click(Object.FindObjectOfType<UIItemPurchseWithVideoPopup>(), "_coinsButton");
+
+            Assert.True(done);
+            Assert.Equal(7, balance.Currency);
+            Assert.Equal(3, container.Resolve<StackContainer>().Count(thatch.Uid));
         }
 
         [Fact(Skip = Backpack)]

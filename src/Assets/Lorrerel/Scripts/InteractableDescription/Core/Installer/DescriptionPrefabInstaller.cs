@@ -21,6 +21,7 @@ namespace InteractableDescription.Installer
         public override void InstallBindings()
         {
             Container.Bind<LinkObjectDescription>().FromComponentInNewPrefab(_linkDescription).AsSingle();
+            Container.Bind<StationPushListener>().FromComponentInNewPrefab(_stationPush).AsSingle().NonLazy();
             foreach (var description in _descriptions)
             {
                 Container.Bind<BaseDescription>().FromComponentInNewPrefab(description).WhenInjectedInto<DescriptionManager>();   
