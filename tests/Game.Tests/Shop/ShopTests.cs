@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Acme.Gui;
 using Acme.Gui.Controllers;
 using Acme.Interfaces;
 using Acme.Cloud.DataService;
@@ -21,6 +22,8 @@ using DefaultNamespace;
 using DefaultNamespace.ModernShop;
 using DefaultNamespace.ModernShop.Mail;
 using DefaultNamespace.RatingRaft;
+using DefaultNamespace.TimeOffers;
+using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Signals;
 using Survival.Views;
@@ -193,6 +196,25 @@ namespace Game.Tests.Shop
             Assert.True(done);
             Assert.Equal(7, balance.Currency);
             Assert.Equal(3, container.Resolve<StackContainer>().Count(thatch.Uid));
+        }
+
+        [Fact(Skip = Backpack)]
+        public void AnEventStartsATimeOfferWhoseButtonOpensItsWindowAndWhichOutlastsARestart()
+        {
+            var container = StartGame(10);
+            container.Resolve<TimeOfferIconPanelManager>().Attach(Object.FindObjectOfType<UIHudInterface>().transform); // as HudPanelManager does
+
+            // TimeOffersData: the traveler set's showing starts the thatch pack's offer, with a button on the HUD
+            container.Resolve<StatisticsAdd>().Fire("traveler.set.show", 1);
+            var button = Object.FindObjectOfType<TimeOfferButton>();
+            Assert.Equal("thatch_pack", button.Uid);
+            button.OnPointerClick(null);
+            Assert.Equal("thatch_pack", Object.FindObjectOfType<TimeOfferWindow>().Offer.ShopUid);
+
+            // buying it goes to the billing, which leaves it unpaid: the offer stays, after a restart too
+            Click(Object.FindObjectOfType<TimeOfferWindow>(), "_buyButton");
+            StartGame(10).Resolve<TimeOfferIconPanelManager>().Attach(Object.FindObjectOfType<UIHudInterface>().transform);
+            Assert.Equal("thatch_pack", Object.FindObjectOfType<TimeOfferButton>().Uid);
         }
 
         [Fact(Skip = Backpack)]

@@ -279,6 +279,9 @@ namespace Installers
             BindInterfaceWindow(_specialOfferIcon);
             BindInterfaceWindow(_timeOfferIconPanel);
             BindInterfaceWindow(_infoWindowNoAdv);
+            BindInterfaceWindow(_newYearWindow);
+            BindInterfaceWindow(_newYearInfoWindow);
+            BindInterfaceWindow(_newYearItemPurchase);
 
             BindControllWindow(_hintStatusView);
 
