@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
@@ -8,6 +9,9 @@ using Acme.Cloud.DataService;
 using Acme.Gui;
 using Acme.Interfaces;
 using DefaultNamespace;
+using DefaultNamespace.ModernShop;
+using Host;
+using Survival.Windows;
 using Push.Local;
 using Survival.ShowFreeCoins;
 using Survival.Views.UIView;
@@ -99,6 +103,29 @@ namespace Game.Tests.Ads
                 Assert.Equal(-1, inactive.Group);
                 Assert.Equal("", inactive.GetGroupName());
                 Assert.Equal("A", inactive.GetGroupData(new[] { "A", "B" }));
+            }
+        }
+
+        [Fact(Skip = Backpack)]
+        public void TheNoAdsPopupLeadsToTheBankWhoseDublonsTurnTheAdsOffForGood()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame(10);
+                var top = (Transform)typeof(UIBankView).GetField("_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container.Resolve<UIBankView>());
+                top.gameObject.AddComponent<UnityEngine.UI.Image>(); // the bank prefab's top bar holds an Image
+
+                container.Resolve<AdvertiseShow.Transitions>().DisableAdv.Fire();
+                Click(Object.FindObjectOfType<UIInfoWindowNoAdv>(), "_okButton");
+                Assert.True(container.Resolve<BankManager>().IsOpen);
+
+                // dublons that the shop gives (its free dublons cell) turn the ads off, kept after a restart
+                var cells = (List<ModernShopBaseCellView>)typeof(ModernShopView).GetField("_cells", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<ModernShopView>());
+                Click(cells[3], "_button");
+                Assert.Equal(13, container.Resolve<ICurrencyAmount>().Currency);
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                Assert.True((bool)typeof(AdvertiseShow).GetField("_advDisabled", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene.Resolve<AdvertiseShow>()));
             }
         }
     }
