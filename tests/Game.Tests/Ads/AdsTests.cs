@@ -1,11 +1,24 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using Acme.AbTest;
+using Acme.AbTest.Model;
+using Acme.Cloud.DataService;
 using Acme.Gui;
 using Acme.Interfaces;
 using DefaultNamespace;
+using DefaultNamespace.ModernShop;
+using Host;
+using Survival.Windows;
+using Push.Local;
 using Survival.ShowFreeCoins;
 using Survival.Views.UIView;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using Zenject;
 using static Game.Tests.Shop.ShopTests;
 using Object = UnityEngine.Object;
 
@@ -47,6 +60,71 @@ namespace Game.Tests.Ads
                 var advertise = container.Resolve<AdvertiseShow>();
                 Assert.True(RunUntil(() => Object.FindObjectOfType<UIVideoUnavailablePopup>() != null, advertise.Step, 10));
                 Assert.Equal(10, balance.Currency);
+            }
+        }
+
+        [Fact]
+        public void LeavingTheGameSchedulesItsLocalPushesAndComingBackCancelsThem()
+        {
+            using (new TempDataPath())
+            {
+                StartGame(10);
+                var provider = ProjectContext.Instance.Container.Resolve<IPushProvider>();
+                var pending = (IDictionary)provider.GetType().GetField("_pending", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(provider);
+
+                // StationPushListener (of the Game scene) schedules the free coins notifications
+                Engine.SendApplicationMessage("OnApplicationPause", true);
+                Assert.Contains(114, pending.Keys.Cast<int>());
+
+                Engine.SendApplicationMessage("OnApplicationPause", false);
+                Assert.Empty(pending);
+            }
+        }
+
+        [Fact]
+        public void APlayerKeepsTheAbTestGroupFirstDrawnAndAnInactiveTestGivesTheFirstData()
+        {
+            using (new TempDataPath())
+            {
+                var setting = ScriptableObject.CreateInstance<AbTestSetting>();
+                JsonUtility.FromJsonOverwrite("{\"_isActive\": true, \"_groups\": [{\"Percent\": 50}, {\"Percent\": 50}]}", setting);
+                var group = new AbTestManager(new MockDataService(), setting).Group;
+                Assert.Contains(group, new[] { 0, 1 });
+                Assert.Equal(new[] { "A", "B" }[group], new AbTestManager(new MockDataService(), setting).GetGroupData(new[] { "A", "B" }));
+
+                Engine.Reset();
+                for (var i = 0; i < 10; i++)
+                {
+                    Assert.Equal(group, new AbTestManager(new MockDataService(), setting).Group);
+                }
+
+                var inactive = new AbTestManager(new MockDataService(), ScriptableObject.CreateInstance<AbTestSetting>());
+                Assert.Equal(-1, inactive.Group);
+                Assert.Equal("", inactive.GetGroupName());
+                Assert.Equal("A", inactive.GetGroupData(new[] { "A", "B" }));
+            }
+        }
+
+        [Fact]
+        public void TheNoAdsPopupLeadsToTheBankWhoseDublonsTurnTheAdsOffForGood()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame(10);
+                var top = (Transform)typeof(UIBankView).GetField("_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container.Resolve<UIBankView>());
+                top.gameObject.AddComponent<UnityEngine.UI.Image>(); // the bank prefab's top bar holds an Image
+
+                container.Resolve<AdvertiseShow.Transitions>().DisableAdv.Fire();
+                Click(Object.FindObjectOfType<UIInfoWindowNoAdv>(), "_okButton");
+                Assert.True(container.Resolve<BankManager>().IsOpen);
+
+                // dublons that the shop gives (its free dublons cell) turn the ads off, kept after a restart
+                var cells = (List<ModernShopBaseCellView>)typeof(ModernShopView).GetField("_cells", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<ModernShopView>());
+                Click(cells[3], "_button");
+                Assert.Equal(13, container.Resolve<ICurrencyAmount>().Currency);
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                Assert.True((bool)typeof(AdvertiseShow).GetField("_advDisabled", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene.Resolve<AdvertiseShow>()));
             }
         }
     }

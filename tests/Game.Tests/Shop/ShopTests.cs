@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Acme.Gui;
 using Acme.Gui.Controllers;
 using Acme.Interfaces;
 using Acme.Cloud.DataService;
@@ -10,14 +11,19 @@ using Acme.Cloud.DataService.Interfaces;
 using Acme.Market;
 using Acme.Merchant;
 using Containers;
+using Containers.Controllers;
 using DefaultNamespace.ModernShop.Other;
 using Dublons.Signals;
 using Host;
+using ItemsPurchase;
+using ItemsPurchase.Signals01;
 using MainScreen;
 using DefaultNamespace;
 using DefaultNamespace.ModernShop;
 using DefaultNamespace.ModernShop.Mail;
 using DefaultNamespace.RatingRaft;
+using DefaultNamespace.TimeOffers;
+using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Signals;
 using Survival.Views;
@@ -167,6 +173,45 @@ namespace Game.Tests.Shop
             container.Resolve<ModernShopManager>().OnMailTakeClick(0);
             Assert.Equal(0, mail.CountMessages());
             Assert.Equal(prize.Quantity, container.ResolveId<IStorage>("backpack").Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == prize.Item).Sum(c => c.Quantity));
+        }
+
+        [Fact]
+        public void IngredientsThatTheInventoryLacksAreBoughtForDublonsAndTheActionGoesOn()
+        {
+            var container = StartGame(10);
+            var balance = container.Resolve<ICurrencyAmount>();
+            var thatch = container.Resolve<Items>().Get("Thatch");
+            var done = false;
+
+            // what a station or storage asks (TryRemoveItems01): 3 thatch that the inventory lacks are offered at their price
+            container.Resolve<TryRemoveItems01>().Fire(new ItemsPurchaseManager.IngredientData
+            {
+                Ingredients = new[] { new Ingredient { Thing = thatch.Uid, Amount = 3, Item = thatch } }, OnEnough = () => done = true, Placement = "test"
+            });
+            Click(Object.FindObjectOfType<UIItemPurchseWithVideoPopup>(), "_coinsButton");
+
+            Assert.True(done);
+            Assert.Equal(7, balance.Currency);
+            Assert.Equal(3, container.Resolve<StackContainer>().Count(thatch.Uid));
+        }
+
+        [Fact]
+        public void AnEventStartsATimeOfferWhoseButtonOpensItsWindowAndWhichOutlastsARestart()
+        {
+            var container = StartGame(10);
+            container.Resolve<TimeOfferIconPanelManager>().Attach(Object.FindObjectOfType<UIHudInterface>().transform); // as HudPanelManager does
+
+            // TimeOffersData: the traveler set's showing starts the thatch pack's offer, with a button on the HUD
+            container.Resolve<StatisticsAdd>().Fire("traveler.set.show", 1);
+            var button = Object.FindObjectOfType<TimeOfferButton>();
+            Assert.Equal("thatch_pack", button.Uid);
+            button.OnPointerClick(null);
+            Assert.Equal("thatch_pack", Object.FindObjectOfType<TimeOfferWindow>().Offer.ShopUid);
+
+            // buying it goes to the billing, which leaves it unpaid: the offer stays, after a restart too
+            Click(Object.FindObjectOfType<TimeOfferWindow>(), "_buyButton");
+            StartGame(10).Resolve<TimeOfferIconPanelManager>().Attach(Object.FindObjectOfType<UIHudInterface>().transform);
+            Assert.Equal("thatch_pack", Object.FindObjectOfType<TimeOfferButton>().Uid);
         }
 
         [Fact]
