@@ -83,7 +83,7 @@ namespace Host
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
-                Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement", "Survival.Drawers.ArmsDrawer",
+                Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement @Player", "Survival.Drawers.ArmsDrawer",
                 "Survival.Widgets.BuilderPreview", "Survival.Player3d.Player3dView", "Construct.Model.Sun",
                 "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
             },
@@ -170,7 +170,8 @@ namespace Host
         {
             var names = components.Split(' ');
             var types = names.Where(n => !n.StartsWith("/")).Select(Find).Where(t => t != null).ToList();
-            var gameObject = new GameObject(types.Count > 0 ? types[types.Count - 1].Name : components);
+            var name = names.FirstOrDefault(n => n.StartsWith("@"))?.Substring(1); // "@Name": the object's name, which the game looks up
+            var gameObject = new GameObject(name ?? (types.Count > 0 ? types[types.Count - 1].Name : components));
             gameObject.SetActive(false);
             foreach (var type in types)
             {

@@ -58,7 +58,7 @@ namespace UnityEngine
                 return json == null ? null : ScriptableObject.Create(type, so => JsonUtility.FromJsonOverwrite(File.ReadAllText(json), so));
             if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
             {
-                var go = GameObject.CreateAsset(assetName, true);
+                var go = json != null ? PrefabFile.Load(assetName, File.ReadAllText(json)) : GameObject.CreateAsset(assetName, true);
                 if (type == typeof(GameObject)) return go;
                 return go.GetComponent(type) ?? (type.IsAbstract ? null : go.AddComponent(type));
             }

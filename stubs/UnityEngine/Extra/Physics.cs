@@ -108,12 +108,22 @@ namespace UnityEngine
 
         public override Bounds bounds => WorldBox(center, new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f));
 
-        // Moves without collision: nothing here is solid.
+        // Moves through everything but the ground: a fall stops on the top of a solid collider below the feet.
         public CollisionFlags Move(Vector3 motion)
         {
+            var flags = CollisionFlags.None;
+            var half = bounds.extents.y;
+            var middle = new Vector3(bounds.center.x + motion.x, bounds.center.y, bounds.center.z + motion.z);
+            var ground = motion.y > 0f ? null : (float?)Physics.RaycastAll(new Ray(middle, Vector3.down), half - motion.y)
+                .Where(h => h.collider != this && !h.collider.isTrigger).Select(h => h.distance).DefaultIfEmpty(-1f).Min();
+            if (ground >= 0f)
+            {
+                motion.y = half - ground.Value;
+                flags = CollisionFlags.Below;
+            }
             transform.position += motion;
             velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-            return CollisionFlags.None;
+            return flags;
         }
     }
 

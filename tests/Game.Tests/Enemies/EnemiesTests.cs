@@ -1,7 +1,20 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Acme.Gui.Signals;
+using Construct;
+using Construct.Controllers;
 using Construct.Model;
+using DamageSystem;
+using DamageSystem.HealthBar;
+using DefaultNamespace.Survival.Ai.Enemy;
+using DefaultNamespace.Survival.Ai.EnemyShark;
+using DropContainers01;
+using Host;
+using Survival.Ai;
+using Survival.Ai.Enemy;
+using Survival.Ai.Enemy.Models;
+using Survival.Controllers;
 using Survival.Activities;
 using Survival.Ai.SearchPath;
 using Survival.Islands.Data.Enemies;
@@ -15,6 +28,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Enemies
 {
@@ -23,6 +37,87 @@ namespace Game.Tests.Enemies
         private static void Seconds(float seconds)
         {
             for (var i = 0; i < seconds * 30; i++) Engine.Frame();
+        }
+
+        private static DiContainer GameScene()
+        {
+            GameHost.Start("Game");
+            var container = Object.FindObjectOfType<SceneContext>().Container;
+            container.Resolve<MovementController>().StopMoving();
+            container.Resolve<MovementController>().SetPosition(Vector3.up);
+            return container;
+        }
+
+        [Fact]
+        public void TheSharkSwimsToTheRaftAndBitesOffAConstruction()
+        {
+            using (new TempDataPath())
+            {
+                var container = GameScene();
+                var builder = container.Resolve<Builder>();
+                var thatch = container.Resolve<Constructions>().Find("ThatchFoundation");
+                var raft = new[] { 0, 1, 2 }.Select(x => builder.Create(thatch, Air.Ground, new Vector3(x, 0, 0), Quaternion.identity)).ToList();
+                var attacked = new List<bool>();
+                container.Resolve<SharkAttacked>().Listen(attacked.Add);
+                var shark = container.Resolve<EnemyFabric>().GetManagers().Values.OfType<ManagerEnemyShark>().Single();
+                GameHost.Run(12f);
+                Assert.InRange(shark.GetObject.transform.position.magnitude, 7f, 9f);
+
+                // the attack timer ran out: the shark leaves its round and swims to the nearest construction
+                container.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
+                var target = shark._targer.GetComponent<ConstructionInstance>();
+                Assert.Contains(target, raft);
+                Assert.Equal(new[] { true }, attacked);
+                GameHost.Run(2f);
+                Assert.True(Vector3.Distance(shark.GetObject.transform.position, target.transform.position) < 1f);
+                Assert.Equal(3, builder.GetConstructions().Count);
+
+                GameHost.Run(10f);
+                Assert.Equal(new[] { true, false }, attacked);
+                Assert.DoesNotContain(target, builder.GetConstructions());
+                Assert.Equal(2, builder.GetConstructions().Count);
+                GameHost.Run(2f);
+                Assert.True(shark.GetObject.transform.position.magnitude > 3f);
+            }
+        }
+
+        [Fact]
+        public void SpidersAndCrabsSeeThePlayerBiteTakeHitsAndDie()
+        {
+            using (new TempDataPath())
+            {
+                var container = GameScene();
+                var ground = new GameObject("Island").AddComponent<BoxCollider>();
+                ground.gameObject.layer = LayerMask.NameToLayer("Island");
+                ground.size = new Vector3(40, 1, 40);
+                ground.transform.position = Vector3.down * 0.5f;
+                var player = container.Resolve<PlayerManager>();
+                if (player.GetPlayerJson() == null) player.Create(); // a new game's player, as SaveGameManager makes it
+                var bites = new List<int>();
+                container.Resolve<Damage>().Listen((uid, amount) => bites.Add(amount));
+                var spawn = container.Resolve<EnemySpawingManagerForIsland>();
+                var spider = spawn.Spawn(new EnemyIndex("Spider", 1), new Vector3(3, 1, 3));
+                var crab = spawn.Spawn(new EnemyIndex("Crab", 1), new Vector3(-2, 1, 5));
+
+                // the spider sees the player 8 m away, comes up and bites for 3..6; the crab wanders in its place
+                GameHost.Run(4f);
+                Assert.True(Vector3.Distance(spider.GetObject.transform.position, Vector3.up) < 1.5f);
+                Assert.NotEmpty(bites);
+                Assert.All(bites, b => Assert.InRange(b, 3, 6));
+                Assert.True(Vector3.Distance(crab.GetObject.transform.position, Vector3.up) > 4f);
+
+                // a hit shows the crab's health bar at 20/30, and the crab goes for the player
+                Assert.True(container.Resolve<DamageManager>().DoDamage(crab.GetObject, 10));
+                var bar = Object.FindObjectsOfType<UIHealthBarPanel>(true).Single(b => b.AvailableToShow);
+                Assert.Equal(2f / 3f, bar.GetComponentInChildren<UnityEngine.UI.Slider>(true).value, 3);
+                GameHost.Run(6f);
+                Assert.True(Vector3.Distance(crab.GetObject.transform.position, Vector3.up) < 1.5f);
+
+                // the killed spider becomes a drop container and gives its experience
+                Assert.True(container.Resolve<DamageManager>().DoDamage(spider.GetObject, 100));
+                Assert.True(spider.GetObject.GetComponent<DropContainerComponent>().enabled);
+                Assert.Equal(15, player.GetPlayerJson().CurrentExpirience);
+            }
         }
 
         [Fact]

@@ -1,0 +1,37 @@
+// Stand-in for a prefab asset in Resources: data/Resources/<path>.json describes the GameObject: its "Name", "Tag", "Layer", its
+// "Components" (each by its full "Type" name, with its serialized fields and "enabled") and its "Children", alike. The serialized
+// references that the file leaves null are filled as in a blank scene (Engine.Fill).
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine.StandIn;
+
+namespace UnityEngine
+{
+    internal static class PrefabFile
+    {
+        internal static GameObject Load(string name, string json)
+        {
+            var go = Build(name, JObject.Parse(json));
+            foreach (var c in go.GetComponentsInChildren<MonoBehaviour>(true)) Engine.Fill(c);
+            return go;
+        }
+
+        private static GameObject Build(string name, JObject data)
+        {
+            var go = GameObject.CreateAsset((string)data["Name"] ?? name, false);
+            go.tag = (string)data["Tag"] ?? go.tag;
+            go.layer = data["Layer"] == null ? 0 : LayerMask.NameToLayer((string)data["Layer"]);
+            foreach (var c in data["Components"] ?? new JArray())
+            {
+                var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)c["Type"])).First(t => t != null);
+                var component = go.GetComponent(type) ?? go.AddComponent(type);
+                JsonUtility.FromJsonOverwrite(c.ToString(), component);
+                if (component is Behaviour behaviour) behaviour.enabled = (bool?)c["enabled"] ?? true;
+            }
+            foreach (var child in data["Children"] ?? new JArray())
+                Build(null, (JObject)child).transform.SetParent(go.transform, false);
+            return go;
+        }
+    }
+}
