@@ -2,6 +2,7 @@
 // that the code implies: a SceneContext running that scene's installers, each on its own GameObject.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -90,6 +91,12 @@ namespace Host
             ["GameOver"] = new[] { Hud, Interface },
         };
 
+        // The parts of the game's prefabs that the code implies beside a blank object: "Type.field" → its engine components.
+        public static readonly Dictionary<string, string> PrefabParts = new Dictionary<string, string>
+        {
+            ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
+        };
+
         // The HUD canvas with the layer that its windows are created under, and the interface root.
         private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController /Windows";
         private const string Interface = "UnityEngine.RectTransform Acme.Gui.UIHudInterface";
@@ -106,6 +113,7 @@ namespace Host
             Engine.Reset();
             Engine.BuildScenes = BuildScenes;
             Engine.SceneBuilder = Build;
+            Engine.Parts = PrefabParts.ToDictionary(p => p.Key, p => p.Value.Split(' ').Select(Find).ToArray());
             ProjectContext.Setup = context => AddInstallers(context, ProjectInstallers);
             Engine.LoadSceneNow(scene ?? BuildScenes[0]);
         }
@@ -136,7 +144,9 @@ namespace Host
                 objects.AddRange(roots.Select(AddObject));
             }
 
+            Engine.Waking.AddRange(objects);
             gameObject.SetActive(true);
+            Engine.Waking.Clear();
             foreach (var installer in objects)
             {
                 installer.SetActive(true);
@@ -159,6 +169,9 @@ namespace Host
                 gameObject.transform.SetParent(context.transform, false);
                 var installer = (MonoInstaller)gameObject.AddComponent(type);
                 Engine.Fill(installer);
+                // the values that the scene file gives the installer, where the game needs them: data/Scenes/<Installer>.json
+                var values = Path.Combine(Engine.DataPath, "Scenes", type.Name + ".json");
+                if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), installer);
                 context.MonoInstallers.Add(installer);
                 objects.Add(gameObject);
             }

@@ -33,6 +33,7 @@ namespace UnityEngine.StandIn
         private static readonly List<KeyValuePair<Object, float>> DestroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly List<PendingLoad> Loads = new List<PendingLoad>();
         private static readonly Dictionary<Type, ScriptableObject> Assets = new Dictionary<Type, ScriptableObject>();
+        private static readonly HashSet<Object> MadeParts = new HashSet<Object>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> Methods = new Dictionary<(Type, string, int), MethodInfo>();
         private static double _fixedTime;
 
@@ -40,6 +41,20 @@ namespace UnityEngine.StandIn
         public static string[] BuildScenes;
         public static bool QuitRequested;
         public static string DataPath = Path.Combine(AppContext.BaseDirectory, "data");
+
+        // A scene's root objects that the host holds inactive while its SceneContext installs (Unity runs that before
+        // any other Awake): FindObjectOfType already sees them, as Unity does.
+        public static readonly List<GameObject> Waking = new List<GameObject>();
+
+        // The engine components that a blank part of a game prefab holds, by "Type.field" (the host's table).
+        public static Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
+
+        internal static bool IsWaking(GameObject go)
+        {
+            for (var t = go.transform; t.parent != null; t = t.parent)
+                if (!t.gameObject.activeSelf) return false;
+            return Waking.Contains(go.transform.root.gameObject);
+        }
 
         public static void Frame()
         {
@@ -91,7 +106,9 @@ namespace UnityEngine.StandIn
             Invokes.Clear();
             DestroyQueue.Clear();
             Loads.Clear();
+            Waking.Clear();
             Assets.Clear();
+            MadeParts.Clear();
             _fixedTime = 0d;
             SceneManager.Reset();
             Time.Reset();
@@ -477,8 +494,9 @@ namespace UnityEngine.StandIn
                     else if (ft.IsArray || ft.IsGenericType)
                     {
                         var element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
-                        // JSON cannot name assets: a list of settings assets or prefabs that the data leaves empty holds one of them.
-                        var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)) && !element.IsAbstract;
+                        // JSON cannot name assets: a list of settings assets, prefabs or a view's own parts (its buttons…) that the data leaves empty holds one of them.
+                        var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)
+                            || typeof(Component).IsAssignableFrom(element) && element.Assembly != EngineAssembly && typeof(IList).IsAssignableFrom(ft)) && !element.IsAbstract;
                         if (asset && (value == null || ((ICollection)value).Count == 0))
                         {
                             var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);
@@ -521,15 +539,20 @@ namespace UnityEngine.StandIn
             var engineType = type.Assembly == EngineAssembly;
             if (!engineType)
             {
-                var found = Object.FindObjectOfType(type, true);
+                var found = Object.FindObjectsOfType(type, true).FirstOrDefault(o => !MadeParts.Contains(o));
                 if (found) return found;
                 if (level > 3) return null;
             }
             if (type.IsAbstract) return null;
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
+            if (owner != null && Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts))
+                foreach (var extra in parts.Where(p => go.GetComponent(p) == null)) go.AddComponent(extra);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
-            if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
+            // a view's own part is its child (copied and injected with it); a field naming a prefab or template stays outside
+            var part = engineType || !name.ToLowerInvariant().Contains("prefab") && !name.ToLowerInvariant().Contains("template");
+            if (part && owner != null) go.transform.SetParent(owner.transform, false);
+            if (!engineType) MadeParts.Add(comp);
             return comp;
         }
     }
