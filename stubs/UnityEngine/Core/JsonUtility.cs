@@ -1,4 +1,5 @@
-// Stand-in for Unity's JsonUtility on Newtonsoft.Json with Unity's field rules.
+// Stand-in for Unity's JsonUtility on Newtonsoft.Json with Unity's field rules; a field that references an engine object
+// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft".
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -78,9 +79,9 @@ namespace UnityEngine
         private class UnityFieldResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType) =>
-                SerializedFields(objectType).Where(f => !HoldsObjects(f.FieldType)).Cast<MemberInfo>().ToList();
+                SerializedFields(objectType).Where(f => typeof(Object).IsAssignableFrom(f.FieldType) || !HoldsObjects(f.FieldType)).Cast<MemberInfo>().ToList();
 
-            // References to engine objects are not written or read: JSON cannot name them.
+            // References to engine objects are not written; one is read only where the JSON names it by its Resources path.
             private static bool HoldsObjects(Type t) =>
                 typeof(Object).IsAssignableFrom(t)
                 || t.IsArray && HoldsObjects(t.GetElementType())
@@ -105,7 +106,26 @@ namespace UnityEngine
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = true;
                 p.Writable = true;
+                if (typeof(Object).IsAssignableFrom(p.PropertyType))
+                {
+                    p.Converter = new ResourcePath();
+                    p.ShouldSerialize = o => false;
+                }
                 return p;
+            }
+        }
+
+        private class ResourcePath : JsonConverter
+        {
+            public override bool CanWrite => false;
+            public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
+                reader.Skip();
+                return existingValue;
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for a prefab asset in Resources: data/Resources/<path>.json describes the GameObject: its "Name", "Tag", "Layer", its
+// Stand-in for a prefab asset in Resources: data/Resources/<path>.json describes the GameObject: its "Name", "Tag", "Layer", "Position", its
 // "Components" (each by its full "Type" name, with its serialized fields and "enabled") and its "Children", alike. The serialized
 // references that the file leaves null are filled as in a blank scene (Engine.Fill).
 using System;
@@ -22,6 +22,7 @@ namespace UnityEngine
             var go = GameObject.CreateAsset((string)data["Name"] ?? name, false);
             go.tag = (string)data["Tag"] ?? go.tag;
             go.layer = data["Layer"] == null ? 0 : LayerMask.NameToLayer((string)data["Layer"]);
+            go.transform.localPosition = data["Position"]?.ToObject<Vector3>() ?? Vector3.zero;
             foreach (var c in data["Components"] ?? new JArray())
             {
                 var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)c["Type"])).First(t => t != null);

@@ -121,6 +121,51 @@ namespace Game.Tests.Enemies
         }
 
         [Fact]
+        public void ABigRaftBringsZombiesAlongTheRaftDropsThemAndSailsAway()
+        {
+            using (new TempDataPath())
+            {
+                var container = GameScene();
+                var builder = container.Resolve<Builder>();
+                var thatch = container.Resolve<Constructions>().Find("ThatchFoundation");
+                foreach (var x in new[] { 0, 1, 2 }) builder.Create(thatch, Air.Ground, new Vector3(x, 0, 0), Quaternion.identity);
+                var arrived = new List<int>();
+                container.Resolve<VehicleArrivedToPoint>().Listen((uid, point) => arrived.Add(point));
+                var vehicles = container.Resolve<VehiclesSpawingManager>();
+
+                // as EnemySpawingManager's raft attack: the big raft with two zombie commandos aboard
+                var raft = vehicles.CreateRaft("BigRaft");
+                var zombies = new[] { -0.5f, 0.5f }.Select(x =>
+                {
+                    var zombie = container.Resolve<EnemyFabric>().Create(new EnemyIndex("ZombieCommandoOnRaft", 1), Vector3.zero, Vector3.zero).GetObject;
+                    raft.SetPassenger(zombie, new Vector3(x, 0.5f, 0f));
+                    return zombie;
+                }).ToList();
+                raft.StartMove();
+                var model = GameObject.Find("Vehicles").transform.GetChild(0);
+                Assert.Equal(new Vector3(-32, 0, -20), model.position); // its path, moved out by the raft's size
+                GameHost.Run(3f);
+                Assert.Equal(model.position + new Vector3(-0.5f, 0.5f, 0f), zombies[0].transform.position);
+
+                // slow along the raft, each zombie jumps off at its point while the big raft waits 6 s, then off and sunk
+                float still = 0f, longest = 0f;
+                for (var last = model.position; model && !arrived.Contains(7) && Time.time < 60f; GameHost.Run(0.5f))
+                {
+                    still = model.position == last ? still + 0.5f : 0f;
+                    longest = Mathf.Max(longest, still);
+                    last = model.position;
+                    if (arrived.Contains(5)) Assert.All(zombies, z => Assert.True(Vector3.Distance(z.transform.position, model.position) > 1f));
+                }
+                Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, arrived);
+                Assert.InRange(longest, 5.5f, 7f);
+                GameHost.Run(0.5f);
+                Assert.False(model);
+                Assert.False(vehicles.IsVehicleAlreadyInGame("BigRaft"));
+                Assert.All(zombies, z => Assert.True(z.transform.position.x > -13f));
+            }
+        }
+
+        [Fact]
         public void AVehicleCarriesItsPassengersToEachPointAndWaitsOutAPause()
         {
             Engine.Reset();
