@@ -55,13 +55,12 @@ namespace Game.Tests.Enemies
             {
                 var container = GameScene();
                 var builder = container.Resolve<Builder>();
-                var thatch = container.Resolve<Constructions>().Find("ThatchFoundation");
-                var raft = new[] { 0, 1, 2 }.Select(x => builder.Create(thatch, Air.Ground, new Vector3(x, 0, 0), Quaternion.identity)).ToList();
+                var raft = builder.GetConstructions(); // the starting raft of thatch foundations
                 var attacked = new List<bool>();
                 container.Resolve<SharkAttacked>().Listen(attacked.Add);
                 var shark = container.Resolve<EnemyFabric>().GetManagers().Values.OfType<ManagerEnemyShark>().Single();
                 GameHost.Run(12f);
-                Assert.InRange(shark.GetObject.transform.position.magnitude, 7f, 9f);
+                Assert.InRange(shark.GetObject.transform.position.magnitude, builder.GetRecommenedDistance() - 1f, builder.GetRecommenedDistance() + 1f);
 
                 // the attack timer ran out: the shark leaves its round and swims to the nearest construction
                 container.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
@@ -70,12 +69,12 @@ namespace Game.Tests.Enemies
                 Assert.Equal(new[] { true }, attacked);
                 GameHost.Run(2f);
                 Assert.True(Vector3.Distance(shark.GetObject.transform.position, target.transform.position) < 1f);
-                Assert.Equal(3, builder.GetConstructions().Count);
+                Assert.Equal(raft.Count, builder.GetConstructions().Count);
 
                 GameHost.Run(10f);
                 Assert.Equal(new[] { true, false }, attacked);
                 Assert.DoesNotContain(target, builder.GetConstructions());
-                Assert.Equal(2, builder.GetConstructions().Count);
+                Assert.Equal(raft.Count - 1, builder.GetConstructions().Count);
                 GameHost.Run(2f);
                 Assert.True(shark.GetObject.transform.position.magnitude > 3f);
             }
@@ -99,17 +98,23 @@ namespace Game.Tests.Enemies
                 var spider = spawn.Spawn(new EnemyIndex("Spider", 1), new Vector3(3, 1, 3));
                 var crab = spawn.Spawn(new EnemyIndex("Crab", 1), new Vector3(-2, 1, 5));
 
-                // the spider sees the player 8 m away, comes up and bites for 3..6; the crab wanders in its place
+                // the spider sees the player 8 m away, comes up and bites for 3..6, which the HUD shows; the crab wanders in its place
                 GameHost.Run(4f);
                 Assert.True(Vector3.Distance(spider.GetObject.transform.position, Vector3.up) < 1.5f);
                 Assert.NotEmpty(bites);
                 Assert.All(bites, b => Assert.InRange(b, 3, 6));
+                var flash = (UIAlphaDecaying)typeof(UIHudDamagePanel).GetField("_damageScreen", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(Object.FindObjectOfType<UIHudDamagePanel>(true));
+                for (var seen = bites.Count; bites.Count == seen && Time.time < 20f;) Engine.Frame();
+                Assert.True(flash.gameObject.activeInHierarchy); // the HUD flashes red at each bite
                 Assert.True(Vector3.Distance(crab.GetObject.transform.position, Vector3.up) > 4f);
 
                 // a hit shows the crab's health bar at 20/30, and the crab goes for the player
                 Assert.True(container.Resolve<DamageManager>().DoDamage(crab.GetObject, 10));
                 var bar = Object.FindObjectsOfType<UIHealthBarPanel>(true).Single(b => b.AvailableToShow);
                 Assert.Equal(2f / 3f, bar.GetComponentInChildren<UnityEngine.UI.Slider>(true).value, 3);
+                Engine.Frame();
+                Assert.True(bar.gameObject.activeInHierarchy);
                 GameHost.Run(6f);
                 Assert.True(Vector3.Distance(crab.GetObject.transform.position, Vector3.up) < 1.5f);
 
@@ -127,8 +132,6 @@ namespace Game.Tests.Enemies
             {
                 var container = GameScene();
                 var builder = container.Resolve<Builder>();
-                var thatch = container.Resolve<Constructions>().Find("ThatchFoundation");
-                foreach (var x in new[] { 0, 1, 2 }) builder.Create(thatch, Air.Ground, new Vector3(x, 0, 0), Quaternion.identity);
                 var arrived = new List<int>();
                 container.Resolve<VehicleArrivedToPoint>().Listen((uid, point) => arrived.Add(point));
                 var vehicles = container.Resolve<VehiclesSpawingManager>();
@@ -143,7 +146,7 @@ namespace Game.Tests.Enemies
                 }).ToList();
                 raft.StartMove();
                 var model = GameObject.Find("Vehicles").transform.GetChild(0);
-                Assert.Equal(new Vector3(-32, 0, -20), model.position); // its path, moved out by the raft's size
+                Assert.Equal(new Vector3(-24 - builder.GetRecommenedDistance(), 0, -20), model.position); // its path, moved out by the raft's size
                 GameHost.Run(3f);
                 Assert.Equal(model.position + new Vector3(-0.5f, 0.5f, 0f), zombies[0].transform.position);
 
@@ -161,7 +164,7 @@ namespace Game.Tests.Enemies
                 GameHost.Run(0.5f);
                 Assert.False(model);
                 Assert.False(vehicles.IsVehicleAlreadyInGame("BigRaft"));
-                Assert.All(zombies, z => Assert.True(z.transform.position.x > -13f));
+                Assert.All(zombies, z => Assert.True(z.transform.position.x > -5f - builder.GetRecommenedDistance())); // left in the water beside the raft
             }
         }
 
