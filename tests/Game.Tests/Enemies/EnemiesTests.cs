@@ -1,7 +1,20 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Acme.Gui.Signals;
+using Construct;
+using Construct.Controllers;
 using Construct.Model;
+using DamageSystem;
+using DamageSystem.HealthBar;
+using DefaultNamespace.Survival.Ai.Enemy;
+using DefaultNamespace.Survival.Ai.EnemyShark;
+using DropContainers01;
+using Host;
+using Survival.Ai;
+using Survival.Ai.Enemy;
+using Survival.Ai.Enemy.Models;
+using Survival.Controllers;
 using Survival.Activities;
 using Survival.Ai.SearchPath;
 using Survival.Islands.Data.Enemies;
@@ -15,6 +28,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Enemies
 {
@@ -23,6 +37,135 @@ namespace Game.Tests.Enemies
         private static void Seconds(float seconds)
         {
             for (var i = 0; i < seconds * 30; i++) Engine.Frame();
+        }
+
+        private static DiContainer GameScene()
+        {
+            GameHost.Start("Game");
+            var container = Object.FindObjectOfType<SceneContext>().Container;
+            container.Resolve<MovementController>().StopMoving();
+            container.Resolve<MovementController>().SetPosition(Vector3.up);
+            return container;
+        }
+
+        [Fact]
+        public void TheSharkSwimsToTheRaftAndBitesOffAConstruction()
+        {
+            using (new TempDataPath())
+            {
+                var container = GameScene();
+                var builder = container.Resolve<Builder>();
+                var raft = builder.GetConstructions(); // the starting raft of thatch foundations
+                var attacked = new List<bool>();
+                container.Resolve<SharkAttacked>().Listen(attacked.Add);
+                var shark = container.Resolve<EnemyFabric>().GetManagers().Values.OfType<ManagerEnemyShark>().Single();
+                GameHost.Run(12f);
+                Assert.InRange(shark.GetObject.transform.position.magnitude, builder.GetRecommenedDistance() - 1f, builder.GetRecommenedDistance() + 1f);
+
+                // the attack timer ran out: the shark leaves its round and swims to the nearest construction
+                container.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
+                var target = shark._targer.GetComponent<ConstructionInstance>();
+                Assert.Contains(target, raft);
+                Assert.Equal(new[] { true }, attacked);
+                GameHost.Run(2f);
+                Assert.True(Vector3.Distance(shark.GetObject.transform.position, target.transform.position) < 1f);
+                Assert.Equal(raft.Count, builder.GetConstructions().Count);
+
+                GameHost.Run(10f);
+                Assert.Equal(new[] { true, false }, attacked);
+                Assert.DoesNotContain(target, builder.GetConstructions());
+                Assert.Equal(raft.Count - 1, builder.GetConstructions().Count);
+                GameHost.Run(2f);
+                Assert.True(shark.GetObject.transform.position.magnitude > 3f);
+            }
+        }
+
+        [Fact]
+        public void SpidersAndCrabsSeeThePlayerBiteTakeHitsAndDie()
+        {
+            using (new TempDataPath())
+            {
+                var container = GameScene();
+                var ground = new GameObject("Island").AddComponent<BoxCollider>();
+                ground.gameObject.layer = LayerMask.NameToLayer("Island");
+                ground.size = new Vector3(40, 1, 40);
+                ground.transform.position = Vector3.down * 0.5f;
+                var player = container.Resolve<PlayerManager>();
+                if (player.GetPlayerJson() == null) player.Create(); // a new game's player, as SaveGameManager makes it
+                var bites = new List<int>();
+                container.Resolve<Damage>().Listen((uid, amount) => bites.Add(amount));
+                var spawn = container.Resolve<EnemySpawingManagerForIsland>();
+                var spider = spawn.Spawn(new EnemyIndex("Spider", 1), new Vector3(3, 1, 3));
+                var crab = spawn.Spawn(new EnemyIndex("Crab", 1), new Vector3(-2, 1, 5));
+
+                // the spider sees the player 8 m away, comes up and bites for 3..6, which the HUD shows; the crab wanders in its place
+                GameHost.Run(4f);
+                Assert.True(Vector3.Distance(spider.GetObject.transform.position, Vector3.up) < 1.5f);
+                Assert.NotEmpty(bites);
+                Assert.All(bites, b => Assert.InRange(b, 3, 6));
+                var flash = (UIAlphaDecaying)typeof(UIHudDamagePanel).GetField("_damageScreen", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .GetValue(Object.FindObjectOfType<UIHudDamagePanel>(true));
+                for (var seen = bites.Count; bites.Count == seen && Time.time < 20f;) Engine.Frame();
+                Assert.True(flash.gameObject.activeInHierarchy); // the HUD flashes red at each bite
+                Assert.True(Vector3.Distance(crab.GetObject.transform.position, Vector3.up) > 4f);
+
+                // a hit shows the crab's health bar at 20/30, and the crab goes for the player
+                Assert.True(container.Resolve<DamageManager>().DoDamage(crab.GetObject, 10));
+                var bar = Object.FindObjectsOfType<UIHealthBarPanel>(true).Single(b => b.AvailableToShow);
+                Assert.Equal(2f / 3f, bar.GetComponentInChildren<UnityEngine.UI.Slider>(true).value, 3);
+                Engine.Frame();
+                Assert.True(bar.gameObject.activeInHierarchy);
+                GameHost.Run(6f);
+                Assert.True(Vector3.Distance(crab.GetObject.transform.position, Vector3.up) < 1.5f);
+
+                // the killed spider becomes a drop container and gives its experience
+                Assert.True(container.Resolve<DamageManager>().DoDamage(spider.GetObject, 100));
+                Assert.True(spider.GetObject.GetComponent<DropContainerComponent>().enabled);
+                Assert.Equal(15, player.GetPlayerJson().CurrentExpirience);
+            }
+        }
+
+        [Fact]
+        public void ABigRaftBringsZombiesAlongTheRaftDropsThemAndSailsAway()
+        {
+            using (new TempDataPath())
+            {
+                var container = GameScene();
+                var builder = container.Resolve<Builder>();
+                var arrived = new List<int>();
+                container.Resolve<VehicleArrivedToPoint>().Listen((uid, point) => arrived.Add(point));
+                var vehicles = container.Resolve<VehiclesSpawingManager>();
+
+                // as EnemySpawingManager's raft attack: the big raft with two zombie commandos aboard
+                var raft = vehicles.CreateRaft("BigRaft");
+                var zombies = new[] { -0.5f, 0.5f }.Select(x =>
+                {
+                    var zombie = container.Resolve<EnemyFabric>().Create(new EnemyIndex("ZombieCommandoOnRaft", 1), Vector3.zero, Vector3.zero).GetObject;
+                    raft.SetPassenger(zombie, new Vector3(x, 0.5f, 0f));
+                    return zombie;
+                }).ToList();
+                raft.StartMove();
+                var model = GameObject.Find("Vehicles").transform.GetChild(0);
+                Assert.Equal(new Vector3(-24 - builder.GetRecommenedDistance(), 0, -20), model.position); // its path, moved out by the raft's size
+                GameHost.Run(3f);
+                Assert.Equal(model.position + new Vector3(-0.5f, 0.5f, 0f), zombies[0].transform.position);
+
+                // slow along the raft, each zombie jumps off at its point while the big raft waits 6 s, then off and sunk
+                float still = 0f, longest = 0f;
+                for (var last = model.position; model && !arrived.Contains(7) && Time.time < 60f; GameHost.Run(0.5f))
+                {
+                    still = model.position == last ? still + 0.5f : 0f;
+                    longest = Mathf.Max(longest, still);
+                    last = model.position;
+                    if (arrived.Contains(5)) Assert.All(zombies, z => Assert.True(Vector3.Distance(z.transform.position, model.position) > 1f));
+                }
+                Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, arrived);
+                Assert.InRange(longest, 5.5f, 7f);
+                GameHost.Run(0.5f);
+                Assert.False(model);
+                Assert.False(vehicles.IsVehicleAlreadyInGame("BigRaft"));
+                Assert.All(zombies, z => Assert.True(z.transform.position.x > -5f - builder.GetRecommenedDistance())); // left in the water beside the raft
+            }
         }
 
         [Fact]
