@@ -1,10 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
+using Host;
 using LoadLevelManager.Signals;
 using Observer;
 using Other;
 using Save.Models;
 using Survival.Activities;
+using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
 using Survival.Islands.Data;
 using Survival.Islands.IslandDrop;
@@ -146,6 +148,42 @@ namespace Game.Tests.World
             Assert.Equal(3, environment.GetMaxContainerPlacesForIsland(IslandTypes.Bunker));
             Assert.Equal(2, environment.GetMaxTrashPlacesForIsland(IslandTypes.Bunker));
             Assert.Equal(0, environment.GetMaxEnemiesPlacesForIsland(IslandTypes.Small));
+        }
+
+        [Fact]
+        public void TheGlobalMapOpensARegionSailsToItsAnchorInTimeAndKeepsThePlaceAfterARestart()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var map = Object.FindObjectOfType<SceneContext>().Container.Resolve<GlobalMapManager>();
+                Assert.Equal(Position.Anchor, map.GetPlayerState());
+                Assert.Equal(new[] { 1 }, map.GetAvailableAnchors());
+                Assert.Equal(new[] { 2 }, map.GetAvailableToDiscoverRegions());
+
+                map.SetRegionOpen(2);
+                Assert.Equal(new[] { 1, 2 }, map.GetAvailableAnchors());
+                map.MoveToAnchor(2);
+                Assert.Equal(Position.ToAnchor, map.GetPlayerState());
+                GameHost.Run(30f);
+                var trip = map.GetCurrentAnchor();
+                Assert.Equal(1, trip.Start);
+                Assert.InRange(trip.Progress, 0.4f, 0.6f);
+
+                GameHost.Run(31f);
+                Assert.Equal(Position.Anchor, map.GetPlayerState());
+                Assert.Equal(2, map.GetCurrentAnchor().End);
+                Assert.Equal(new[] { 1, 2 }, map.GetVisitedAnchors());
+                Assert.True(map.IsIslandAvailable(new Index(3, 2)));
+
+                Engine.Reset();
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                map = Object.FindObjectOfType<SceneContext>().Container.Resolve<GlobalMapManager>();
+                Assert.Equal(Position.Anchor, map.GetPlayerState());
+                Assert.Equal(2, map.GetCurrentAnchor().End);
+            }
         }
     }
 }

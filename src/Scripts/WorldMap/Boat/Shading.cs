@@ -6,6 +6,7 @@ using Zenject;
 
 namespace Survival.Islands.View
 {
+    [RequireComponent(typeof(Image), typeof(Animator))]
     public class Shading : MonoBehaviour
     {
         [SerializeField] private float _timeToCreateBoat;

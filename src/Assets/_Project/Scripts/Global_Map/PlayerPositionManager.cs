@@ -45,7 +45,7 @@ namespace Survival.GlobalMap
             get => _positionObserver.Value;
             set
             {
-                if (PlayerPosition.State == value)
+                if (_positionObserver.Value == value)
                 {
                     return;
                 }
