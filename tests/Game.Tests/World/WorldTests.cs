@@ -8,9 +8,13 @@ using Save.Models;
 using Survival.Activities;
 using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
+using Survival.GlobalMap.MapView.MapGenerator;
+using Survival.GlobalMap.MapView.Other;
+using Survival.Islands;
 using Survival.Islands.Data;
 using Survival.Islands.IslandDrop;
 using Survival.Islands.ResOnIsland.Model;
+using Survival.Islands.View.Windows.View;
 using Survival.Map;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -183,6 +187,44 @@ namespace Game.Tests.World
                 map = Object.FindObjectOfType<SceneContext>().Container.Resolve<GlobalMapManager>();
                 Assert.Equal(Position.Anchor, map.GetPlayerState());
                 Assert.Equal(2, map.GetCurrentAnchor().End);
+            }
+        }
+
+        private static object Field(object target, string name) =>
+            target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+
+        [Fact(Skip = "The island windows inject the HUD (HudControlsManager), which waits for other areas: ExtendableBackpackSettings, DialogSignals, the activities' Belt, Camera.main while the scene is built, the HUD prefab's action buttons")]
+        public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenOffersTheSwim()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                // the map prefab's path to anchor 1 and an island point: a prefab's hierarchy cannot ship as JSON
+                var generator = Object.FindObjectOfType<MapIslandGenerator>(true);
+                var anchor = new GameObject("Anchor1");
+                anchor.AddComponent<PathMarker>();
+                anchor.AddComponent<AnchorViewUid>().Anchor = 1;
+                anchor.transform.SetParent(((GameObject[])Field(Field(generator, "_path"), "_placesOnPath"))[0].transform, false);
+                var point = new GameObject("Island1").transform;
+                point.SetParent(((GameObject)Field(generator, "_islandPositions")).transform, false);
+                point.position = anchor.transform.position + new Vector3(3f, 4f, 0f);
+                GameHost.Run(0.5f);
+
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<Installers.ConstructionCreate>().Fire("Radar");
+                var islands = container.Resolve<IslandsGenerator>().IslandManagers;
+                Assert.Equal(new[] { "1.1", "1.2" }, islands.Select(i => i.GetModel().Index.GetUid()));
+                Assert.InRange(Vector3.Distance(new Vector3(240f, 0f, 320f), islands[0].Island.transform.position), 0f, 0.01f);
+
+                islands[0].OnIslandClick();
+                Assert.True(Object.FindObjectOfType<IslandConditionsView>().gameObject.activeInHierarchy);
+                container.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+                var builder = container.Resolve<Construct.Controllers.Builder>();
+                builder.Create(container.Resolve<Construct.Model.Constructions>().Find("Boat"), Construct.Air.Center, Vector3.zero, Quaternion.identity); 
+                islands[0].OnIslandClick();
+                var swim = Object.FindObjectOfType<SwimToIslandWindow>();
+                Assert.True(swim.gameObject.activeInHierarchy);
+                Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
             }
         }
     }
