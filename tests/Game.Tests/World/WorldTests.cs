@@ -227,5 +227,30 @@ namespace Game.Tests.World
                 Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
             }
         }
+
+        [Fact]
+        public void ADropsMarkerShowsOnTheHudPicksUpItsContainerWhenClickedAndGoesWithIt()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<Markers.HudMarkerManager>();
+                var drop = new GameObject("Chest").AddComponent<DropContainers01.DropContainerComponent>();
+                DropContainers01.DropContainerComponent picked = null;
+                container.Resolve<Installers.OnPickupDropContainer>().Listen(d => picked = d);
+
+                container.Resolve<Installers.MarkerInstaller>().CreateMarkers(new List<DropContainers01.DropContainerComponent> { drop }, false);
+                var view = Object.FindObjectOfType<Markers.UIHudMarkerView>(true);
+                var panel = view.GetComponentsInChildren<Markers.UIMarkerPanel>(true).Single();
+                panel.GetComponent<Survival.Widgets.UI.Button.UISimpleButton>().OnPointerClick(null);
+                Assert.Same(drop, picked);
+
+                Object.Destroy(drop.gameObject);
+                GameHost.Run(0.1f);
+                Assert.Empty(view.GetComponentsInChildren<Markers.UIMarkerPanel>(true));
+            }
+        }
     }
 }
