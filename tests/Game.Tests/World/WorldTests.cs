@@ -252,5 +252,32 @@ namespace Game.Tests.World
                 Assert.Empty(view.GetComponentsInChildren<Markers.UIMarkerPanel>(true));
             }
         }
+
+        [Fact]
+        public void AMapEventRollsDistinctRewardsFromItsLocationAndIsKeptOnceStarted()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Map");
+                ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().Create(); // a new game, as SaveGameManager begins it
+                var events = ProjectContext.Instance.Container.Resolve<Survival.MapEvents.MapEventsManager>();
+                var temple = events.GetEvent("Temple");
+                Assert.Equal(3, temple.Rewards.Distinct().Count());
+                Assert.All(temple.Rewards, r => Assert.Contains(r, new[] { "Thatch", "Fish", "Hook", "CookedFish" }));
+                Assert.Equal(new[] { 20, 30 }, temple.Required);
+                Assert.Same(temple, events.GetEvent("Temple"));
+                Assert.Null(events.GetEvent("Nowhere"));
+                Assert.False(events.IsEventStarted());
+
+                events.StartEvent("Temple");
+                Engine.Reset();
+                GameHost.Start("Map");
+                events = ProjectContext.Instance.Container.Resolve<Survival.MapEvents.MapEventsManager>();
+                Assert.True(events.IsEventStarted());
+                Assert.Equal(temple.Rewards, events.GetEvent("Temple").Rewards);
+                events.FinishEvent("Temple");
+                Assert.False(events.IsEventStarted());
+            }
+        }
     }
 }
