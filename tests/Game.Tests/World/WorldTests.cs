@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Host;
-using LoadLevelManager.Signals;
-using Observer;
 using Other;
 using Save.Models;
 using Survival.Activities;
@@ -26,37 +24,38 @@ namespace Game.Tests.World
     public class WorldTests
     {
         [Fact]
-        public void TheWorldClockTurnsDayToNightAndTheNightLightFollows()
+        public void TheWorldClockTurnsDayToNightAndTheNightAndMoonLightsFollow()
         {
-            Engine.Reset();
-            var container = new DiContainer();
-            container.DeclareSignal<UnloadLevel>();
-            container.Bind<ObserverManager>().AsSingle();
-            var settings = ScriptableObject.CreateInstance<WorldTime>();
-            settings.SecondsInDay = 10f;
-            container.BindInstance(settings);
-            container.Bind<WorldTimeManager>().AsSingle();
-            var clock = container.Resolve<WorldTimeManager>();
-            var light = new GameObject("NightLight");
-            light.AddComponent<NightLight>();
-            container.InjectGameObject(light);
-            Engine.Frame();
-            Assert.False(light.activeSelf);
-
-            clock.AddDay(0.5f);
-            Assert.True(light.activeSelf);
-            Assert.Equal(5f, container.Resolve<ObserverManager>().GetObserver<float>("WorldTime").Value);
-
-            for (var i = 0; i < 1000 && light.activeSelf; i++)
+            using (new TempDataPath())
             {
-                Engine.Frame();
-                clock.Tick();
-            }
-            Assert.False(light.activeSelf);
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var clock = container.Resolve<WorldTimeManager>();
+                // lights of the scene or of a built prefab, injected as the game injects them
+                var night = new GameObject("NightLight");
+                night.AddComponent<NightLight>();
+                var moon = new GameObject("MoonLight");
+                var moonLight = moon.AddComponent<Light>();
+                JsonUtility.FromJsonOverwrite(@"{""_maxLight"":0.5}", moon.AddComponent<MoonLight>());
+                container.InjectGameObject(night);
+                container.InjectGameObject(moon);
+                GameHost.Run(0.1f);
+                Assert.False(night.activeSelf);
 
-            clock.SetTime(new PlayerJson { CurrentWorldTime = 17f });
-            Assert.True(light.activeSelf);
-            Engine.Reset();
+                clock.AddDay(0.5f);
+                Assert.True(night.activeSelf);
+                GameHost.Run(5f);
+                Assert.InRange(moonLight.intensity, 0.2f, 0.3f);
+                GameHost.Run(6f);
+                Assert.Equal(0.5f, moonLight.intensity, 2);
+
+                clock.SetTime(new PlayerJson { CurrentWorldTime = 0f });
+                Assert.False(night.activeSelf);
+                Assert.True(moon.activeSelf);
+                GameHost.Run(5f);
+                Assert.InRange(moonLight.intensity, 0.2f, 0.3f);
+            }
         }
 
         [Fact]
