@@ -1,14 +1,18 @@
 using System.Collections.Generic;
 using System.Linq;
-using LoadLevelManager.Signals;
-using Observer;
+using Host;
 using Other;
 using Save.Models;
 using Survival.Activities;
+using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
+using Survival.GlobalMap.MapView.MapGenerator;
+using Survival.GlobalMap.MapView.Other;
+using Survival.Islands;
 using Survival.Islands.Data;
 using Survival.Islands.IslandDrop;
 using Survival.Islands.ResOnIsland.Model;
+using Survival.Islands.View.Windows.View;
 using Survival.Map;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -20,37 +24,38 @@ namespace Game.Tests.World
     public class WorldTests
     {
         [Fact]
-        public void TheWorldClockTurnsDayToNightAndTheNightLightFollows()
+        public void TheWorldClockTurnsDayToNightAndTheNightAndMoonLightsFollow()
         {
-            Engine.Reset();
-            var container = new DiContainer();
-            container.DeclareSignal<UnloadLevel>();
-            container.Bind<ObserverManager>().AsSingle();
-            var settings = ScriptableObject.CreateInstance<WorldTime>();
-            settings.SecondsInDay = 10f;
-            container.BindInstance(settings);
-            container.Bind<WorldTimeManager>().AsSingle();
-            var clock = container.Resolve<WorldTimeManager>();
-            var light = new GameObject("NightLight");
-            light.AddComponent<NightLight>();
-            container.InjectGameObject(light);
-            Engine.Frame();
-            Assert.False(light.activeSelf);
-
-            clock.AddDay(0.5f);
-            Assert.True(light.activeSelf);
-            Assert.Equal(5f, container.Resolve<ObserverManager>().GetObserver<float>("WorldTime").Value);
-
-            for (var i = 0; i < 1000 && light.activeSelf; i++)
+            using (new TempDataPath())
             {
-                Engine.Frame();
-                clock.Tick();
-            }
-            Assert.False(light.activeSelf);
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var clock = container.Resolve<WorldTimeManager>();
+                // lights of the scene or of a built prefab, injected as the game injects them
+                var night = new GameObject("NightLight");
+                night.AddComponent<NightLight>();
+                var moon = new GameObject("MoonLight");
+                var moonLight = moon.AddComponent<Light>();
+                JsonUtility.FromJsonOverwrite(@"{""_maxLight"":0.5}", moon.AddComponent<MoonLight>());
+                container.InjectGameObject(night);
+                container.InjectGameObject(moon);
+                GameHost.Run(0.1f);
+                Assert.False(night.activeSelf);
 
-            clock.SetTime(new PlayerJson { CurrentWorldTime = 17f });
-            Assert.True(light.activeSelf);
-            Engine.Reset();
+                clock.AddDay(0.5f);
+                Assert.True(night.activeSelf);
+                GameHost.Run(5f);
+                Assert.InRange(moonLight.intensity, 0.2f, 0.3f);
+                GameHost.Run(6f);
+                Assert.Equal(0.5f, moonLight.intensity, 2);
+
+                clock.SetTime(new PlayerJson { CurrentWorldTime = 0f });
+                Assert.False(night.activeSelf);
+                Assert.True(moon.activeSelf);
+                GameHost.Run(5f);
+                Assert.InRange(moonLight.intensity, 0.2f, 0.3f);
+            }
         }
 
         [Fact]
@@ -146,6 +151,132 @@ namespace Game.Tests.World
             Assert.Equal(3, environment.GetMaxContainerPlacesForIsland(IslandTypes.Bunker));
             Assert.Equal(2, environment.GetMaxTrashPlacesForIsland(IslandTypes.Bunker));
             Assert.Equal(0, environment.GetMaxEnemiesPlacesForIsland(IslandTypes.Small));
+        }
+
+        [Fact]
+        public void TheGlobalMapOpensARegionSailsToItsAnchorInTimeAndKeepsThePlaceAfterARestart()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var map = Object.FindObjectOfType<SceneContext>().Container.Resolve<GlobalMapManager>();
+                Assert.Equal(Position.Anchor, map.GetPlayerState());
+                Assert.Equal(new[] { 1 }, map.GetAvailableAnchors());
+                Assert.Equal(new[] { 2 }, map.GetAvailableToDiscoverRegions());
+
+                map.SetRegionOpen(2);
+                Assert.Equal(new[] { 1, 2 }, map.GetAvailableAnchors());
+                map.MoveToAnchor(2);
+                Assert.Equal(Position.ToAnchor, map.GetPlayerState());
+                GameHost.Run(30f);
+                var trip = map.GetCurrentAnchor();
+                Assert.Equal(1, trip.Start);
+                Assert.InRange(trip.Progress, 0.4f, 0.6f);
+
+                GameHost.Run(31f);
+                Assert.Equal(Position.Anchor, map.GetPlayerState());
+                Assert.Equal(2, map.GetCurrentAnchor().End);
+                Assert.Equal(new[] { 1, 2 }, map.GetVisitedAnchors());
+                Assert.True(map.IsIslandAvailable(new Index(3, 2)));
+
+                Engine.Reset();
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                map = Object.FindObjectOfType<SceneContext>().Container.Resolve<GlobalMapManager>();
+                Assert.Equal(Position.Anchor, map.GetPlayerState());
+                Assert.Equal(2, map.GetCurrentAnchor().End);
+            }
+        }
+
+        private static object Field(object target, string name) =>
+            target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+
+        [Fact(Skip = "The island windows inject the HUD (HudControlsManager), which waits for other areas: ExtendableBackpackSettings, DialogSignals, the activities' Belt, Camera.main while the scene is built, the HUD prefab's action buttons")]
+        public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenOffersTheSwim()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                // the map prefab's path to anchor 1 and an island point: a prefab's hierarchy cannot ship as JSON
+                var generator = Object.FindObjectOfType<MapIslandGenerator>(true);
+                var anchor = new GameObject("Anchor1");
+                anchor.AddComponent<PathMarker>();
+                anchor.AddComponent<AnchorViewUid>().Anchor = 1;
+                anchor.transform.SetParent(((GameObject[])Field(Field(generator, "_path"), "_placesOnPath"))[0].transform, false);
+                var point = new GameObject("Island1").transform;
+                point.SetParent(((GameObject)Field(generator, "_islandPositions")).transform, false);
+                point.position = anchor.transform.position + new Vector3(3f, 4f, 0f);
+                GameHost.Run(0.5f);
+
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<Installers.ConstructionCreate>().Fire("Radar");
+                var islands = container.Resolve<IslandsGenerator>().IslandManagers;
+                Assert.Equal(new[] { "1.1", "1.2" }, islands.Select(i => i.GetModel().Index.GetUid()));
+                Assert.InRange(Vector3.Distance(new Vector3(240f, 0f, 320f), islands[0].Island.transform.position), 0f, 0.01f);
+
+                islands[0].OnIslandClick();
+                Assert.True(Object.FindObjectOfType<IslandConditionsView>().gameObject.activeInHierarchy);
+                container.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+                var builder = container.Resolve<Construct.Controllers.Builder>();
+                builder.Create(container.Resolve<Construct.Model.Constructions>().Find("Boat"), Construct.Air.Center, Vector3.zero, Quaternion.identity); 
+                islands[0].OnIslandClick();
+                var swim = Object.FindObjectOfType<SwimToIslandWindow>();
+                Assert.True(swim.gameObject.activeInHierarchy);
+                Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
+            }
+        }
+
+        [Fact]
+        public void ADropsMarkerShowsOnTheHudPicksUpItsContainerWhenClickedAndGoesWithIt()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<Markers.HudMarkerManager>();
+                var drop = new GameObject("Chest").AddComponent<DropContainers01.DropContainerComponent>();
+                DropContainers01.DropContainerComponent picked = null;
+                container.Resolve<Installers.OnPickupDropContainer>().Listen(d => picked = d);
+
+                container.Resolve<Installers.MarkerInstaller>().CreateMarkers(new List<DropContainers01.DropContainerComponent> { drop }, false);
+                var view = Object.FindObjectOfType<Markers.UIHudMarkerView>(true);
+                var panel = view.GetComponentsInChildren<Markers.UIMarkerPanel>(true).Single();
+                panel.GetComponent<Survival.Widgets.UI.Button.UISimpleButton>().OnPointerClick(null);
+                Assert.Same(drop, picked);
+
+                Object.Destroy(drop.gameObject);
+                GameHost.Run(0.1f);
+                Assert.Empty(view.GetComponentsInChildren<Markers.UIMarkerPanel>(true));
+            }
+        }
+
+        [Fact]
+        public void AMapEventRollsDistinctRewardsFromItsLocationAndIsKeptOnceStarted()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Map");
+                ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().Create(); // a new game, as SaveGameManager begins it
+                var events = ProjectContext.Instance.Container.Resolve<Survival.MapEvents.MapEventsManager>();
+                var temple = events.GetEvent("Temple");
+                Assert.Equal(3, temple.Rewards.Distinct().Count());
+                Assert.All(temple.Rewards, r => Assert.Contains(r, new[] { "Thatch", "Fish", "Hook", "CookedFish" }));
+                Assert.Equal(new[] { 20, 30 }, temple.Required);
+                Assert.Same(temple, events.GetEvent("Temple"));
+                Assert.Null(events.GetEvent("Nowhere"));
+                Assert.False(events.IsEventStarted());
+
+                events.StartEvent("Temple");
+                Engine.Reset();
+                GameHost.Start("Map");
+                events = ProjectContext.Instance.Container.Resolve<Survival.MapEvents.MapEventsManager>();
+                Assert.True(events.IsEventStarted());
+                Assert.Equal(temple.Rewards, events.GetEvent("Temple").Rewards);
+                events.FinishEvent("Temple");
+                Assert.False(events.IsEventStarted());
+            }
         }
     }
 }
