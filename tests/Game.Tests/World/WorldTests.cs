@@ -192,7 +192,7 @@ namespace Game.Tests.World
         private static object Field(object target, string name) =>
             target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
 
-        [Fact(Skip = "The island windows inject the HUD (HudControlsManager), which waits for other areas: ExtendableBackpackSettings, DialogSignals, the activities' Belt, Camera.main while the scene is built, the HUD prefab's action buttons")]
+        [Fact]
         public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenOffersTheSwim()
         {
             using (new TempDataPath())
@@ -240,15 +240,16 @@ namespace Game.Tests.World
                 DropContainers01.DropContainerComponent picked = null;
                 container.Resolve<Installers.OnPickupDropContainer>().Listen(d => picked = d);
 
-                container.Resolve<Installers.MarkerInstaller>().CreateMarkers(new List<DropContainers01.DropContainerComponent> { drop }, false);
                 var view = Object.FindObjectOfType<Markers.UIHudMarkerView>(true);
-                var panel = view.GetComponentsInChildren<Markers.UIMarkerPanel>(true).Single();
+                var before = view.GetComponentsInChildren<Markers.UIMarkerPanel>(true);
+                container.Resolve<Installers.MarkerInstaller>().CreateMarkers(new List<DropContainers01.DropContainerComponent> { drop }, false);
+                var panel = view.GetComponentsInChildren<Markers.UIMarkerPanel>(true).Except(before).Single();
                 panel.GetComponent<Survival.Widgets.UI.Button.UISimpleButton>().OnPointerClick(null);
                 Assert.Same(drop, picked);
 
                 Object.Destroy(drop.gameObject);
                 GameHost.Run(0.1f);
-                Assert.Empty(view.GetComponentsInChildren<Markers.UIMarkerPanel>(true));
+                Assert.Equal(before, view.GetComponentsInChildren<Markers.UIMarkerPanel>(true));
             }
         }
 
