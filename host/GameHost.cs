@@ -86,7 +86,8 @@ namespace Host
             {
                 Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement", "Survival.Drawers.ArmsDrawer",
                 "Survival.Widgets.BuilderPreview", "Survival.Player3d.Player3dView", "Construct.Model.Sun",
-                "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
+                "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", 
+                "DefaultNamespace.Tutorial.TutorialScene _tutorialBox:Survival.Components.PickableComponent _tutorialThachGroup:Survival.Components.PickableComponent",
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
@@ -189,6 +190,14 @@ namespace Host
             foreach (var child in names.Where(n => n.StartsWith("/")))
             {
                 new GameObject(child.Substring(1)).transform.SetParent(gameObject.transform, false);
+            }
+
+            // "_field:Type": the prefab in the last component's field holds a component of that type
+            foreach (var prefab in names.Where(n => n.Contains(":")).Select(n => n.Split(':')))
+            {
+                var owner = gameObject.GetComponent(types[types.Count - 1]);
+                var field = owner.GetType().GetField(prefab[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                ((GameObject)field.GetValue(owner)).AddComponent(Find(prefab[1]));
             }
 
             return gameObject;

@@ -1,12 +1,18 @@
 using System.Linq;
 using System.Reflection;
+using Acme.Gui.Signals;
 using Containers.Controllers;
 using Host;
 using MainScreen;
 using Quests;
 using Quests.Enums;
+using DefaultNamespace.Tutorial;
 using Statistics;
 using Statistics.Signals;
+using Stories01.Managers;
+using Stories01.Signals;
+using Stories01.Views;
+using Survival.Components;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine.SceneManagement;
@@ -19,7 +25,7 @@ namespace Game.Tests.Quests
     public class QuestsTests
     {
         // From the program's start: the splash, the main screen's Play, then the Game scene's container.
-        private static DiContainer StartGame()
+        internal static DiContainer StartGame()
         {
             GameHost.Start();
             GameHost.Run(1f);
@@ -30,6 +36,9 @@ namespace Game.Tests.Quests
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             return Object.FindObjectOfType<SceneContext>().Container;
         }
+
+        private static UISimpleButton Button(object view, string name) =>
+            (UISimpleButton)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
 
         [Fact]
         public void OnANewGameTheStartQuestAwakesAndItsProgressEndsItWithItsRewards()
@@ -52,6 +61,54 @@ namespace Game.Tests.Quests
                 Assert.Empty(quests.Started);
                 Assert.Equal(1, container.Resolve<StatisticsManager>().Get("quest.end.Quest1"));
                 Assert.Equal(2, container.Resolve<StackContainer>().Count(new ThingType("Fish")));
+            }
+        }
+    
+        [Fact]
+        public void TheTutorialSceneShowsTheBoxOfTheFirstQuestAndClearsItWhenTheQuestIsDone()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                var scene = Object.FindObjectOfType<TutorialScene>();
+                var box = Assert.Single(Object.FindObjectsOfType<PickableComponent>(), p => p.transform.position == scene.transform.position);
+                Assert.True(box.gameObject.activeInHierarchy);
+
+                container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 3);
+                GameHost.Run(1f);
+                Assert.Empty(container.Resolve<QuestManager>().Started);
+                Assert.True(box == null);
+            }
+        }
+
+        [Fact]
+        public void AStoryOpensItsWindowAfterAPauseAndTurnsItsStepsUntilItCloses()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                var stories = container.Resolve<StoryManager>(); // as the StepableManager gets it, which steps it each frame
+                container.Resolve<StoriesSignals.StoryStart>().Fire("Raft");
+                for (var i = 0; i < 150 && Object.FindObjectOfType<StorieWindowView>() == null; i++)
+                {
+                    GameHost.Run(0.01f);
+                    stories.Step();
+                }
+
+                var view = Object.FindObjectOfType<StorieWindowView>();
+                Assert.True(view.gameObject.activeInHierarchy);
+                Assert.True(Button(view, "_next").gameObject.activeSelf);
+                Assert.False(Button(view, "_continue").gameObject.activeSelf);
+
+                Button(view, "_next").OnPointerClick(null);
+                Assert.False(Button(view, "_next").gameObject.activeSelf);
+                Assert.True(Button(view, "_continue").gameObject.activeSelf);
+
+                // Continue goes back, as the window's close does (the navigation stack then hides it over the HUD)
+                var back = false;
+                container.Resolve<OnBack>().Listen(() => back = true);
+                Button(view, "_continue").OnPointerClick(null);
+                Assert.True(back);
             }
         }
     }

@@ -45,6 +45,7 @@ namespace Installers
 
         [Header("Quests")]
         [SerializeField] private QuestsDatabase[] _questsData;
+        [SerializeField] private Stories01.ScriptableObjects.Stories _stories;
         
         [Header("Inventory")]
         [SerializeField] private Items _items;
@@ -52,6 +53,7 @@ namespace Installers
         [SerializeField] private Pickables _pickables;
         [SerializeField] private ResourcesDataBase _resources;
         [SerializeField] private Stations _stations;
+        [SerializeField] private Survival.Drag.ExtendableBackpackSettings _backpackSettings;
 
         [Header("Buildings")]
         [SerializeField] private Construct.Model.Coordinates.Settings _construction;
@@ -141,6 +143,7 @@ namespace Installers
             Container.BindInstance(_motion);
             Container.BindInstance(_startIngredient);
             Container.BindInstance(_abTest.GetGroupData(_questsData));
+            Container.BindInstance(_stories);
             Container.BindInstance(_player);
             Container.BindInstance(_construction);
             Container.BindInstance(_constructions);
@@ -148,6 +151,7 @@ namespace Installers
             Container.BindInstance(_pickables);
             Container.BindInstance(_resources);
             Container.BindInstance(_stations);
+            Container.BindInstance(_backpackSettings);
             
             Container.BindInstance(_floating);
             Container.Bind<PoolManager>().FromComponentInNewPrefab(_pool).AsSingle();

@@ -20,7 +20,6 @@ using DefaultNamespace.RatingRaft;
 using DefaultNamespace.Survival.Days;
 using DefaultNamespace.Survival.GameOver;
 using DefaultNamespace.Survival.StopTraining;
-using Dialogs.Signals;
 using DefaultNamespace.TimeOffers;
 using DropContainers01;
 using EnemyNotificationSystem.Static;
@@ -35,6 +34,8 @@ using Quests.Signals;
 using Save;
 using Setting.Models;
 using Spreadsheets.Stepables;
+using Stories01.Managers;
+using Stories01.Signals;
 using Survival;
 using Survival.Activities;
 using Survival.Ai;
@@ -195,8 +196,6 @@ namespace Installers
       Container.DeclareSignal<QuestDone>();
       Container.DeclareSignal<QuestChange>();
       Container.DeclareSignal<QuestStepStart>();
-      Container.DeclareSignal<StartDialog>();
-      Container.BindInterfacesAndSelfTo<DialogSignals>().AsSingle();
       
       Container.DeclareSignal<ListenMarker>();
       Container.DeclareSignal<UnlistenMarker>();
@@ -204,6 +203,8 @@ namespace Installers
       Container.DeclareSignal<TutorialStepDone>();
       Container.DeclareSignal<TutorialDone>();
       Container.DeclareSignal<TutorialQuestStart>();
+      Container.DeclareSignal<StoriesSignals.StoryStart>();
+      Container.BindInterfacesAndSelfTo<StoriesSignals.Story>().AsSingle();
       
       Container.DeclareSignal<AddSpecialItem>();
       Container.DeclareSignal<RemoveSpecialItem>();
@@ -482,6 +483,8 @@ namespace Installers
 
       Container.BindInterfacesAndSelfTo<HudQuestManager>().AsSingle();
       Container.BindInterfacesAndSelfTo<QuestSignals>().AsSingle();
+      Container.DeclareSignal<Dialogs.Signals.StartDialog>();
+      Container.Bind<Dialogs.Signals.DialogSignals>().AsSingle();
       Container.BindInterfacesAndSelfTo<ExpirienceManager>().AsSingle();
       Container.BindInterfacesAndSelfTo<ExpirienceManager.Transitions>().AsSingle();
       Container.BindInterfacesAndSelfTo<ProcessesManager>().AsSingle();
@@ -504,6 +507,9 @@ namespace Installers
 
       Container.BindInterfacesAndSelfTo<StopTrainingManager>().AsSingle();
       Container.BindInterfacesAndSelfTo<StopTrainingManager.Transitions>().AsSingle();
+      Container.BindInterfacesAndSelfTo<StoryManager>().AsSingle();
+      Container.BindInterfacesAndSelfTo<StoryManager.Transitions>().AsSingle();
+      Container.BindInterfacesAndSelfTo<StorieWindowManager>().AsSingle();
 
       Container.BindInterfacesAndSelfTo<ConsoleManager>().AsSingle().NonLazy();
       Container.BindInterfacesAndSelfTo<InventoryObserver>().AsSingle().NonLazy();
