@@ -80,7 +80,7 @@ namespace Host
         // The objects that each scene holds beside its SceneContext: one root object a line, with its components.
         public static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
         {
-            ["Splash"] = new[] { "Survival.Views.SplashScreenView" }, // it moves on to Map
+            ["Splash"] = new[] { "Survival.Views.SplashScreenView", "Survival.Hints.HintView" }, // it moves on to Map; a hint under it
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {

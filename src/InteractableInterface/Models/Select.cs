@@ -2,6 +2,7 @@ using InteractableInterface.Models;
 
 namespace InteractableInterface
 {
+    [System.Serializable]
     public struct Select
     {
         public string Path;

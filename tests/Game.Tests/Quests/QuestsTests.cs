@@ -13,9 +13,12 @@ using Stories01.Managers;
 using Stories01.Signals;
 using Stories01.Views;
 using Survival.Components;
+using Survival.Hints;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -109,6 +112,28 @@ namespace Game.Tests.Quests
                 container.Resolve<OnBack>().Listen(() => back = true);
                 Button(view, "_continue").OnPointerClick(null);
                 Assert.True(back);
+            }
+        }
+    
+        [Fact]
+        public void TheSplashShowsTheVisibleHintsInTheirOrderOneAStart()
+        {
+            using (new TempDataPath())
+            {
+                string Hint()
+                {
+                    var view = Object.FindObjectOfType<HintView>();
+                    return ((Text)typeof(HintView).GetField("_hint", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).text;
+                }
+
+                GameHost.Start();
+                Assert.Equal("Build your raft wider to carry stations", Hint());
+                Engine.Reset();
+                GameHost.Start();
+                Assert.Equal("Cook fish before you eat it", Hint());
+                Engine.Reset();
+                GameHost.Start();
+                Assert.Equal("Build your raft wider to carry stations", Hint());
             }
         }
     }
