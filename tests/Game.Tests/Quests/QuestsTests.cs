@@ -6,7 +6,13 @@ using Host;
 using MainScreen;
 using Quests;
 using Quests.Enums;
+using Quests.Signals;
+using DefaultNamespace.Survival.StopTraining;
 using DefaultNamespace.Tutorial;
+using InteractableInterface;
+using InteractableTutorial;
+using Observer;
+using Observer.Models;
 using Statistics;
 using Statistics.Signals;
 using Stories01.Managers;
@@ -14,6 +20,7 @@ using Stories01.Signals;
 using Stories01.Views;
 using Survival.Components;
 using Survival.Hints;
+using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine.SceneManagement;
@@ -134,6 +141,51 @@ namespace Game.Tests.Quests
                 Engine.Reset();
                 GameHost.Start();
                 Assert.Equal("Build your raft wider to carry stations", Hint());
+            }
+        }
+    
+        [Fact]
+        public void AQuestsInteractableTutorialLeadsFromComponentToComponentAsThePlayerPressesThem()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                container.Resolve<QuestSignals>().Awake.Fire("Quest18");
+                var steps = container.Resolve<InteractableTutorialStepManager>();
+                string Now(string field) => (string)typeof(InteractableTutorialStepManager)
+                    .GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps);
+                Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
+
+                // what InteractableManager sets when the player presses a component
+                var pressed = (Observable<Select>)container.Resolve<ObserverManager>().GetObserver<Select>("ComponentClicked");
+                pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
+                Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
+                pressed.SetValue(new Select { Path = "Hud", ComponentUid = "Backpack" });
+                Assert.Equal(("Backpack", "Fish"), (Now("_nowPath"), Now("_nowComponentUid")));
+                pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
+                Assert.Null(typeof(InteractableTutorialStepManager).GetField("_selectSteps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps));
+            }
+        }
+
+        [Fact]
+        public void StopTrainingAsksAtItsQuestsAndANoStopsTheTrainingForGood()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                var training = container.Resolve<StopTrainingManager>();
+                var db = container.Resolve<QuestsDatabase>();
+                training.Start(db.Get("Quest1")); // as HudControlsManager does on the way back to the raft
+                Assert.Null(Object.FindObjectOfType<YesNoPopup>());
+
+                training.Start(db.Get("Quest18"));
+                var popup = Object.FindObjectOfType<YesNoPopup>();
+                Assert.True(popup.gameObject.activeInHierarchy);
+                Button(popup, "_noButton").OnPointerClick(null);
+                Assert.True(training.IsStop);
+
+                Engine.Reset();
+                Assert.True(StartGame().Resolve<StopTrainingManager>().IsStop);
             }
         }
     }
