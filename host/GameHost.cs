@@ -86,8 +86,7 @@ namespace Host
             {
                 Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement", "Survival.Drawers.ArmsDrawer",
                 "Survival.Widgets.BuilderPreview", "Survival.Player3d.Player3dView", "Construct.Model.Sun",
-                "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", 
-                "DefaultNamespace.Tutorial.TutorialScene _tutorialBox:Survival.Components.PickableComponent _tutorialThachGroup:Survival.Components.PickableComponent",
+                "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
@@ -95,6 +94,13 @@ namespace Host
         // The HUD canvas with the layer that its windows are created under, and the interface root.
         private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController /Windows";
         private const string Interface = "UnityEngine.RectTransform Acme.Gui.UIHudInterface";
+
+        // The game component that a prefab in a scene object's GameObject field holds, by "Type.field".
+        public static readonly Dictionary<string, string> PrefabComponents = new Dictionary<string, string>
+        {
+            ["DefaultNamespace.Tutorial.TutorialScene._tutorialBox"] = "Survival.Components.PickableComponent", // the first quest's box
+            ["DefaultNamespace.Tutorial.TutorialScene._tutorialThachGroup"] = "Survival.Components.PickableComponent",
+        };
 
         private static readonly Type[] GameTypes = System.Reflection.Assembly.Load("Game").GetTypes();
 
@@ -192,12 +198,13 @@ namespace Host
                 new GameObject(child.Substring(1)).transform.SetParent(gameObject.transform, false);
             }
 
-            // "_field:Type": the prefab in the last component's field holds a component of that type
-            foreach (var prefab in names.Where(n => n.Contains(":")).Select(n => n.Split(':')))
+            foreach (var prefab in PrefabComponents)
             {
-                var owner = gameObject.GetComponent(types[types.Count - 1]);
-                var field = owner.GetType().GetField(prefab[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                ((GameObject)field.GetValue(owner)).AddComponent(Find(prefab[1]));
+                var dot = prefab.Key.LastIndexOf('.');
+                var owner = gameObject.GetComponent(Find(prefab.Key.Substring(0, dot)));
+                if (owner == null) continue;
+                var field = owner.GetType().GetField(prefab.Key.Substring(dot + 1), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                ((GameObject)field.GetValue(owner)).AddComponent(Find(prefab.Value));
             }
 
             return gameObject;
