@@ -15,11 +15,16 @@ namespace Tutorial
         [Inject] private TutorialQuestStart _questStart;
         [Inject] private TutorialStepDone _stepDone;
 
+        private bool _listening;
         private bool _looked;
         private bool _moved;
 
+        // The HUD's controls listen each time the HUD opens.
         public void Listen()
         {
+            if (_listening)
+                return;
+            _listening = true;
             _stepDone.Listen(OnStepDone);
         }
 
@@ -36,6 +41,7 @@ namespace Tutorial
             if (!_looked || !_moved)
                 return;
             _stepDone.Unlisten(OnStepDone);
+            _listening = false;
             gameObject.SetActive(false);
         }
     }

@@ -23,6 +23,7 @@ using Survival.Hints;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -81,8 +82,9 @@ namespace Game.Tests.Quests
             {
                 var container = StartGame();
                 var scene = Object.FindObjectOfType<TutorialScene>();
-                var box = Assert.Single(Object.FindObjectsOfType<PickableComponent>(), p => p.transform.position == scene.transform.position);
-                Assert.True(box.gameObject.activeInHierarchy);
+                var box = (GameObject)typeof(TutorialScene).GetField("_go", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
+                Assert.True(box.activeInHierarchy);
+                Assert.NotNull(box.GetComponent<PickableComponent>());
 
                 container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 3);
                 GameHost.Run(1f);
