@@ -80,7 +80,7 @@ namespace Host
         // The objects that each scene holds beside its SceneContext: one root object a line, with its components.
         public static readonly Dictionary<string, string[]> SceneObjects = new Dictionary<string, string[]>
         {
-            ["Splash"] = new[] { "Survival.Views.SplashScreenView" }, // it moves on to Map
+            ["Splash"] = new[] { "Survival.Views.SplashScreenView", "Survival.Hints.HintView" }, // it moves on to Map; a hint under it
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
@@ -102,6 +102,13 @@ namespace Host
         // The HUD canvas with the layer that its windows are created under, and the interface root.
         private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController /Windows";
         private const string Interface = "UnityEngine.RectTransform Acme.Gui.UIHudInterface";
+
+        // The game component that a prefab in a scene object's GameObject field holds, by "Type.field".
+        public static readonly Dictionary<string, string> PrefabComponents = new Dictionary<string, string>
+        {
+            ["DefaultNamespace.Tutorial.TutorialScene._tutorialBox"] = "Survival.Components.PickableComponent", // the first quest's box
+            ["DefaultNamespace.Tutorial.TutorialScene._tutorialThachGroup"] = "Survival.Components.PickableComponent",
+        };
 
         private static readonly Type[] GameTypes = System.Reflection.Assembly.Load("Game").GetTypes();
 
@@ -201,6 +208,15 @@ namespace Host
             foreach (var child in names.Where(n => n.StartsWith("/")))
             {
                 new GameObject(child.Substring(1)).transform.SetParent(gameObject.transform, false);
+            }
+
+            foreach (var prefab in PrefabComponents)
+            {
+                var dot = prefab.Key.LastIndexOf('.');
+                var owner = gameObject.GetComponent(Find(prefab.Key.Substring(0, dot)));
+                if (owner == null) continue;
+                var field = owner.GetType().GetField(prefab.Key.Substring(dot + 1), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                ((GameObject)field.GetValue(owner)).AddComponent(Find(prefab.Value));
             }
 
             return gameObject;

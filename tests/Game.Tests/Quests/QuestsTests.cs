@@ -1,15 +1,32 @@
 using System.Linq;
 using System.Reflection;
+using Acme.Gui.Signals;
 using Containers.Controllers;
 using Host;
 using MainScreen;
 using Quests;
 using Quests.Enums;
+using Quests.Signals;
+using DefaultNamespace.Survival.StopTraining;
+using DefaultNamespace.Tutorial;
+using InteractableInterface;
+using InteractableTutorial;
+using Observer;
+using Observer.Models;
 using Statistics;
 using Statistics.Signals;
+using Stories01.Managers;
+using Stories01.Signals;
+using Stories01.Views;
+using Survival.Components;
+using Survival.Hints;
+using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
+using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -19,7 +36,7 @@ namespace Game.Tests.Quests
     public class QuestsTests
     {
         // From the program's start: the splash, the main screen's Play, then the Game scene's container.
-        private static DiContainer StartGame()
+        internal static DiContainer StartGame()
         {
             GameHost.Start();
             GameHost.Run(1f);
@@ -30,6 +47,9 @@ namespace Game.Tests.Quests
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             return Object.FindObjectOfType<SceneContext>().Container;
         }
+
+        private static UISimpleButton Button(object view, string name) =>
+            (UISimpleButton)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
 
         [Fact]
         public void OnANewGameTheStartQuestAwakesAndItsProgressEndsItWithItsRewards()
@@ -52,6 +72,122 @@ namespace Game.Tests.Quests
                 Assert.Empty(quests.Started);
                 Assert.Equal(1, container.Resolve<StatisticsManager>().Get("quest.end.Quest1"));
                 Assert.Equal(2, container.Resolve<StackContainer>().Count(new ThingType("Fish")));
+            }
+        }
+    
+        [Fact]
+        public void TheTutorialSceneShowsTheBoxOfTheFirstQuestAndClearsItWhenTheQuestIsDone()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                var scene = Object.FindObjectOfType<TutorialScene>();
+                var box = (GameObject)typeof(TutorialScene).GetField("_go", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
+                Assert.True(box.activeInHierarchy);
+                Assert.NotNull(box.GetComponent<PickableComponent>());
+
+                container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 3);
+                GameHost.Run(1f);
+                Assert.Empty(container.Resolve<QuestManager>().Started);
+                Assert.True(box == null);
+            }
+        }
+
+        [Fact]
+        public void AStoryOpensItsWindowAfterAPauseAndTurnsItsStepsUntilItCloses()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                var stories = container.Resolve<StoryManager>(); // as the StepableManager gets it, which steps it each frame
+                container.Resolve<StoriesSignals.StoryStart>().Fire("Raft");
+                for (var i = 0; i < 150 && Object.FindObjectOfType<StorieWindowView>() == null; i++)
+                {
+                    GameHost.Run(0.01f);
+                    stories.Step();
+                }
+
+                var view = Object.FindObjectOfType<StorieWindowView>();
+                Assert.True(view.gameObject.activeInHierarchy);
+                Assert.True(Button(view, "_next").gameObject.activeSelf);
+                Assert.False(Button(view, "_continue").gameObject.activeSelf);
+
+                Button(view, "_next").OnPointerClick(null);
+                Assert.False(Button(view, "_next").gameObject.activeSelf);
+                Assert.True(Button(view, "_continue").gameObject.activeSelf);
+
+                // Continue goes back, as the window's close does (the navigation stack then hides it over the HUD)
+                var back = false;
+                container.Resolve<OnBack>().Listen(() => back = true);
+                Button(view, "_continue").OnPointerClick(null);
+                Assert.True(back);
+            }
+        }
+    
+        [Fact]
+        public void TheSplashShowsTheVisibleHintsInTheirOrderOneAStart()
+        {
+            using (new TempDataPath())
+            {
+                string Hint()
+                {
+                    var view = Object.FindObjectOfType<HintView>();
+                    return ((Text)typeof(HintView).GetField("_hint", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).text;
+                }
+
+                GameHost.Start();
+                Assert.Equal("Build your raft wider to carry stations", Hint());
+                Engine.Reset();
+                GameHost.Start();
+                Assert.Equal("Cook fish before you eat it", Hint());
+                Engine.Reset();
+                GameHost.Start();
+                Assert.Equal("Build your raft wider to carry stations", Hint());
+            }
+        }
+    
+        [Fact]
+        public void AQuestsInteractableTutorialLeadsFromComponentToComponentAsThePlayerPressesThem()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                container.Resolve<QuestSignals>().Awake.Fire("Quest18");
+                var steps = container.Resolve<InteractableTutorialStepManager>();
+                string Now(string field) => (string)typeof(InteractableTutorialStepManager)
+                    .GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps);
+                Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
+
+                // what InteractableManager sets when the player presses a component
+                var pressed = (Observable<Select>)container.Resolve<ObserverManager>().GetObserver<Select>("ComponentClicked");
+                pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
+                Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
+                pressed.SetValue(new Select { Path = "Hud", ComponentUid = "Backpack" });
+                Assert.Equal(("Backpack", "Fish"), (Now("_nowPath"), Now("_nowComponentUid")));
+                pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
+                Assert.Null(typeof(InteractableTutorialStepManager).GetField("_selectSteps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps));
+            }
+        }
+
+        [Fact]
+        public void StopTrainingAsksAtItsQuestsAndANoStopsTheTrainingForGood()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                var training = container.Resolve<StopTrainingManager>();
+                var db = container.Resolve<QuestsDatabase>();
+                training.Start(db.Get("Quest1")); // as HudControlsManager does on the way back to the raft
+                Assert.Null(Object.FindObjectOfType<YesNoPopup>());
+
+                training.Start(db.Get("Quest18"));
+                var popup = Object.FindObjectOfType<YesNoPopup>();
+                Assert.True(popup.gameObject.activeInHierarchy);
+                Button(popup, "_noButton").OnPointerClick(null);
+                Assert.True(training.IsStop);
+
+                Engine.Reset();
+                Assert.True(StartGame().Resolve<StopTrainingManager>().IsStop);
             }
         }
     }

@@ -47,6 +47,7 @@ namespace Installers
 
         [Header("Quests")]
         [SerializeField] private QuestsDatabase[] _questsData;
+        [SerializeField] private Stories01.ScriptableObjects.Stories _stories;
         
         [Header("Inventory")]
         [SerializeField] private Items _items;
@@ -143,6 +144,7 @@ namespace Installers
             Container.BindInstance(_motion);
             Container.BindInstance(_startIngredient);
             Container.BindInstance(_abTest.GetGroupData(_questsData));
+            Container.BindInstance(_stories);
             Container.BindInstance(_player);
             Container.BindInstance(_backpackSettings);
             Container.BindInstance(_construction);
