@@ -529,7 +529,9 @@ namespace UnityEngine.StandIn
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
-            if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
+            // a prefab's own parts are inside it (so a copy and its injection reach them), prefabs it names are not
+            var part = owner != null && (engineType || owner.gameObject.SceneData == null && name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0);
+            if (part) go.transform.SetParent(owner.transform, false);
             return comp;
         }
     }

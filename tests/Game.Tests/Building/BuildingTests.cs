@@ -1,14 +1,24 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Construct;
 using Construct.Model;
+using Construct.Controllers;
 using Construct.Replace.Signals;
+using Containers.Models;
+using Game.Tests.Crafting;
 using LoadLevelManager.Signals;
+using Save;
+using Survival.Activities;
+using Survival.Controllers;
+using Survival.Signals;
+using Survival.Windows;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Building
 {
@@ -116,19 +126,43 @@ namespace Game.Tests.Building
         }
 
         [Fact]
-        public void TheSavedRaftKeepsItsSectionsAndLevels()
+        public void ACraftedConstructionIsPreviewedAtAFreePlaceBuiltThereAndTheRaftComesBackAfterARestart()
         {
-            var section = new Section(new Location(18, 19, 2), Air.Wall, "ThatchWall", new Vector3(1.5f, 2, 2), Quaternion.Euler(0, 270, 0));
-            var instance = new GameObject("Wall").AddComponent<ConstructionInstance>().Set(section);
-            instance.LevelUp();
-            var json = new BuilderJson();
-            json.Sections.Add(instance.Section);
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                // what a new game makes (SaveGameManager.Create): the player, and the raft of 3 x 3 foundations
+                c.Resolve<PlayerManager>().Create();
+                c.Resolve<SaveGameManager>().CreateStartingRaft();
+                var raft = c.Resolve<Building>();
+                var foundation = c.Resolve<Constructions>().Find("ThatchFoundation");
+                var preview = c.Resolve<BuilderPreviewManager>();
+                var cell = new Cell();
+                cell.Put(c.Resolve<Items>().Get(new ThingType("ThatchFoundation")), 1);
+                var build = c.Resolve<Build>();
+                var built = 0;
+                c.Resolve<CraftBuilding>().Fire(cell, () => built++, null, null);
+                Assert.Equal(9, raft.GetSectionsByAir(Air.Ground).Count());
 
-            var loaded = JsonUtility.FromJson<BuilderJson>(JsonUtility.ToJson(json)).Sections[0];
+                // where the Build activity's look hits the raft's plane: a taken place, then the free one beside the raft
+                Assert.True(preview.Show(new Vector3(2, 0, 1), new Vector3(1.1f, 0, 1.1f), foundation, out _, out var free));
+                Assert.False(free);
+                preview.Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), foundation, out _, out free);
+                Assert.True(free && preview.View.gameObject.activeSelf);
+                Assert.Equal(new Vector3(3, 0, 1), preview.View.transform.position);
+                build.Release();
 
-            Assert.Equal(2, instance.Level);
-            Assert.Equal((section.Uid, "ThatchWall", 18, 19, 2, Air.Wall, 270, 1), (loaded.Uid, loaded.Element, loaded.X, loaded.Y, loaded.Z, loaded.Orientation, loaded.Angle, loaded.Level));
-            Assert.Equal(new Vector3(1.5f, 2, 2), loaded.Position);
+                Assert.Equal(1, built);
+                Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
+                Assert.Contains(Object.FindObjectsOfType<ConstructionInstance>(), i => i.Element == "ThatchFoundation" && i.transform.position == new Vector3(3, 0, 1));
+
+                Engine.Reset();
+                c = GameScene.Start();
+                c.Resolve<Builder>().Load(); // as SaveGameManager loads a saved game
+                raft = c.Resolve<Building>();
+                Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
+                Assert.Contains(raft.GetSectionsByAir(Air.Ground), s => (s.X, s.Y, s.Z) == (21, 17, 0));
+            }
         }
 
         [Fact]

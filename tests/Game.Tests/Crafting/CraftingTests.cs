@@ -1,34 +1,23 @@
+using System.Linq;
 using System.Reflection;
-using Acme.Gui;
-using Acme.Gui.Controllers;
-using Acme.Gui.Signals;
-using Acme.Localization;
-using Acme.Localization.Controllers;
-using Acme.Localization.Enums;
-using Acme.Localization.Interfaces;
-using Acme.Localization.Signals;
-using Analytics;
 using Acme.Analytics;
+using Analytics;
+using Containers;
 using Containers.Controllers;
 using Containers.Models;
-using Installers;
-using LoadLevelManager.Signals;
+using Host;
+using InteractableInterface.StandartView;
 using Manufactures;
-using Observer;
-using Statistics.Signals;
 using Survival.Controllers;
 using Survival.Models;
-using Survival.Signals;
 using Survival.Views.Panels;
-using Survival.Views.UIView;
+using Survival.Widgets;
 using Survival.Widgets.UI.Button;
-using Survival.Windows;
 using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
-using UnityEngine.StandIn;
 using Xunit;
-using Zenject;
+using Object = UnityEngine.Object;
 using ItemDb = Things.Models.Items;
 
 namespace Game.Tests.Crafting
@@ -52,31 +41,6 @@ namespace Game.Tests.Crafting
         }
 
 
-        // What the ProjectContext and the Game scene bind for these windows: localization, analytics, the windows.
-        private static DiContainer Game()
-        {
-            var c = new DiContainer();
-            c.DeclareSignal<LocalizationSignal.OnLanguageChanged>();
-            c.BindInstance(ScriptableObject.CreateInstance<PlainLocalizationData>());
-            c.BindInstance(ScriptableObject.CreateInstance<LanguageGroups>());
-            c.BindInstance(new[] {Language.English});
-            c.Bind<ILocalizationLanguage>().To<LanguageDetector>().AsSingle();
-            c.Bind<ILocalizationInternal>().To<PlainLocalizationProvider>().AsSingle();
-            c.Bind<LocalizationManager>().AsSingle();
-            c.Bind<AnalyticsController>().AsSingle();
-            c.Bind<AnalyticsManager>().AsSingle();
-            c.BindInstance(new GameObject("Interface").AddComponent<UIHudInterface>());
-            c.DeclareSignal<OnBack>();
-            c.DeclareSignal<OnBackFull>();
-            c.DeclareSignal<Pause>();
-            c.DeclareSignal<UnloadLevel>();
-            c.Bind<NavigationStack>().AsSingle();
-            c.Bind<PrefabsFactory>().AsSingle();
-            c.Bind<WindowsController>().AsSingle();
-            c.Bind<ObserverManager>().AsSingle();
-            return c;
-        }
-
         private static void Click(object view, string button)
         {
             var field = view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic);
@@ -84,62 +48,48 @@ namespace Game.Tests.Crafting
         }
 
         [Fact]
-        public void CraftingTakesTheIngredientsFromBackpackAndBeltAndTheQueuePutsTheResultInAfterItsTime()
+        public void TheRecipeListCraftsWithTheIngredientsOfBackpackAndBeltAndTheQueuePutsTheResultInAfterItsTime()
         {
-            Engine.Reset();
-            var backpack = new Storage.Settings {Uid = "Backpack", Size = 2};
-            var belt = new Storage.Settings {Uid = "Belt", Size = 2};
-            var factory = new ContainersFactory(Db());
-            factory.Stack(backpack).Put(new ThingType("Log"), 1);
-            factory.Stack(belt).Put(new ThingType("Log"), 1);
-            factory.Stack(belt).Put(new ThingType("Rope"), 1);
-
-            var c = Game();
-            c.DeclareSignal<RecipeSelect>();
-            c.DeclareSignal<StatisticsInc>();
-            var alert = new GameObject("Alert").AddComponent<UIAlertPopup>();
-            Engine.Fill(alert);
-            WindowBindings.BindWindow<UIAlertPopup, UiInterfaceFactory<UIAlertPopup>>(c, alert);
-            c.Bind<AlertPopupManager>().AsSingle();
-            var view = new GameObject("CraftInfo").AddComponent<UICraftInfoPanel>();
-            Engine.Fill(view);
-            c.BindInstance(view);
-            c.BindInstance(factory.SuperStack(backpack, belt));
-            c.Bind<CraftingQueue>().AsSingle();
-            c.Bind<CraftInfoManager.Transitions>().AsSingle();
-            c.Bind<CraftInfoManager>().AsSingle();
-
-            var manager = c.Resolve<CraftInfoManager>();
-            var queue = c.Resolve<CraftingQueue>();
-            var stack = factory.SuperStack(backpack, belt);
-            var isCrafting = c.Resolve<ObserverManager>().GetObserver<bool>("IsCrafting");
-            var spear = new Recipe {Uid = "Spear", Time = 1, Result = Of("Spear", 1), Ingredients = new[] {Of("Log", 2), Of("Rope", 1)}};
-            manager.Listen();
-            c.Resolve<RecipeSelect>().Fire(spear);
-
-            Click(view, "_craft");
-            Assert.Equal(0, stack.Count(new ThingType("Log")));
-            Assert.Equal(0, stack.Count(new ThingType("Rope")));
-            Assert.Equal(1, queue.Count);
-            Assert.True(isCrafting.Value);
-            for (var i = 0; i < 10; i++)
+            using (new TempDataPath())
             {
-                Engine.Frame();
-                queue.Tick();
-            }
-            Assert.Equal(0, stack.Count(new ThingType("Spear")));
-            for (var i = 0; i < 30 && queue.Count > 0; i++)
-            {
-                Engine.Frame();
-                queue.Tick();
-            }
-            Assert.Equal(1, stack.Count(new ThingType("Spear")));
-            Assert.False(isCrafting.Value);
+                var c = GameScene.Start();
+                var thatch = new ThingType("Thatch");
+                var backpack = c.ResolveId<IStorage>("backpack");
+                var belt = c.ResolveId<IStorage>("belt");
+                backpack.Cells[3].Put(c.Resolve<ItemDb>().Get(thatch), 1);
+                belt.Cells[4].Put(c.Resolve<ItemDb>().Get(thatch), 2);
+                var stack = c.Resolve<StackContainer>();
+                var queue = c.Resolve<CraftingQueue>();
 
-            Click(view, "_craft");
-            Assert.Equal(0, queue.Count);
-            Assert.Equal(1, stack.Count(new ThingType("Spear")));
+                // the list's slot prefab holds an InteractableComponent in the game (a blank one here)
+                var list = c.Resolve<UIRecipesPanel>();
+                ((Component)typeof(UIRecipesPanel).GetField("_recipePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list))
+                    .gameObject.AddComponent<InteractableComponent>();
+                // the crafting window's panels as CraftingManager listens to them
+                c.Resolve<CraftInfoManager>().Listen();
+                c.Resolve<RecipesManager>().Listen();
+                var slots = list.GetComponentsInChildren<UIRecipeSlot>(true);
+                Assert.Equal(2, slots.Length);
+                slots.Single(s => Index(s) == 1).OnPointerClick(null);
+                Click(c.Resolve<UICraftInfoPanel>(), "_craft");
+
+                Assert.Equal(1, stack.Count(thatch));
+                Assert.Equal(1, queue.Count);
+                GameHost.Run(2f);
+                Assert.Equal(0, stack.Count(new ThingType("ThatchPants")));
+                GameHost.Run(1.5f);
+                Assert.Equal(0, queue.Count);
+                Assert.Equal("ThatchPants", belt.Cells[0].Thing.Uid.Uid);
+
+                // one thatch is not enough for another pair: nothing is taken
+                Click(c.Resolve<UICraftInfoPanel>(), "_craft");
+                Assert.Equal(1, stack.Count(thatch));
+                Assert.Equal(0, queue.Count);
+            }
         }
+
+        private static int Index(UIRecipeSlot slot) =>
+            (int)typeof(UIRecipeSlot).GetField("_index", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(slot);
 
         [Fact]
         public void AStationCooksWhatItsInputHoldsIntoItsResultSlotsAsItsTimePassesAndStopsWhenTheyAreFull()

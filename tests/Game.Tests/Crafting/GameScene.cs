@@ -1,0 +1,43 @@
+using System;
+using Dialogs.Signals;
+using Host;
+using Survival.Drag;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests.Crafting
+{
+    // The Game scene started by the host after the splash's ProjectContext, as Play does; returns the scene's container.
+    public static class GameScene
+    {
+        public static DiContainer Start()
+        {
+            GameHost.Start("Splash");
+            var project = ProjectContext.Instance.Container;
+            // what the inventory and quests areas bind (on their branches): the scene's own bindings win over these
+            Fallback<ExtendableBackpackSettings>(project, () => project.BindInstance(ScriptableObject.CreateInstance<ExtendableBackpackSettings>()));
+            Fallback<DialogSignals>(project, () =>
+            {
+                project.DeclareSignal<StartDialog>();
+                project.Bind<DialogSignals>().AsSingle();
+            });
+            Engine.LoadSceneNow("Game");
+            GameHost.Run(0.5f);
+            return Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        private static void Fallback<T>(DiContainer project, Action bind)
+        {
+            try
+            {
+                project.Resolve<T>();
+            }
+            catch (ZenjectException)
+            {
+                bind();
+            }
+        }
+    }
+}
