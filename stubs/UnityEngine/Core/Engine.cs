@@ -477,8 +477,10 @@ namespace UnityEngine.StandIn
                     else if (ft.IsArray || ft.IsGenericType)
                     {
                         var element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
-                        // JSON cannot name assets: a list of settings assets or prefabs that the data leaves empty holds one of them.
-                        var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)) && !element.IsAbstract;
+                        // JSON cannot name assets: a list of settings assets or prefabs that the data leaves empty holds one of them,
+                        // and so does an array of the game's components in a view (its buttons, bars…).
+                        var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)
+                            || ft.IsArray && owner != null && typeof(Component).IsAssignableFrom(element) && element.Assembly != EngineAssembly) && !element.IsAbstract;
                         if (asset && (value == null || ((ICollection)value).Count == 0))
                         {
                             var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);

@@ -4,14 +4,21 @@ using System.Reflection;
 using Construct;
 using Construct.Model;
 using Construct.Controllers;
+using Construct.Replace;
 using Construct.Replace.Signals;
+using Construct.Replace.View;
+using Containers;
+using Containers.Controllers;
 using Containers.Models;
 using Game.Tests.Crafting;
+using Host;
 using LoadLevelManager.Signals;
 using Save;
 using Survival.Activities;
 using Survival.Controllers;
 using Survival.Signals;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using Things.Models;
 using UnityEngine;
@@ -163,6 +170,66 @@ namespace Game.Tests.Building
                 Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
                 Assert.Contains(raft.GetSectionsByAir(Air.Ground), s => (s.X, s.Y, s.Z) == (21, 17, 0));
             }
+        }
+
+        [Fact]
+        public void AChosenConstructionIsUpgradedWithItsIngredientsAndMovedToAFreePlace()
+        {
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                c.Resolve<PlayerManager>().Create();
+                c.Resolve<SaveGameManager>().CreateStartingRaft();
+                var thatch = new ThingType("Thatch");
+                c.ResolveId<IStorage>("backpack").Cells[0].Put(c.Resolve<Items>().Get(thatch), 5);
+                var signals = c.Resolve<ReplaceSignals>();
+                var panel = c.Resolve<ReplacePanel>();
+                c.Resolve<ReplacePanelManager>().Listen();
+                var build = c.Resolve<Build>();
+                var corner = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(2, 0, 0));
+
+                // the replace button, a look at the corner foundation, then "take it" and "upgrade" on the replace panel
+                signals.InitReplace.Fire();
+                signals.HighLight.Fire(true, corner.gameObject);
+                Click(panel, "_getForReplace");
+                Click(panel, "_upgrade");
+                Click(Object.FindObjectOfType<UIConstructionUpgradePopup>(), "_upgrade");
+                GameHost.Run(0.1f);
+
+                var upgraded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(2, 0, 0));
+                Assert.Equal(2, upgraded.Level);
+                Assert.Equal(1, c.Resolve<StackContainer>().Count(thatch));
+                Assert.Equal(9, Object.FindObjectsOfType<ConstructionInstance>().Count(i => i.Element == "ThatchFoundation"));
+
+                // taken again, it goes where the preview is free
+                signals.InitReplace.Fire();
+                signals.HighLight.Fire(true, upgraded.gameObject);
+                Click(panel, "_getForReplace");
+                c.Resolve<BuilderPreviewManager>().Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), c.Resolve<Constructions>().Find("ThatchFoundation"), out _, out var free);
+                Assert.True(free);
+                build.Release();
+
+                Assert.Equal(new Vector3(3, 0, 1), upgraded.transform.position);
+                Assert.Equal((21, 17, 2), (upgraded.Section.X, upgraded.Section.Y, upgraded.Level));
+                Assert.Equal(9, c.Resolve<Building>().GetSectionsByAir(Air.Ground).Count());
+
+                c.Resolve<Builder>().Save(); // as SaveGameManager.Save does first when the scene is left
+                Engine.Reset();
+                GameScene.Start().Resolve<Builder>().Load();
+                var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(3, 0, 1));
+                Assert.Equal(("ThatchFoundation", 2), (loaded.Element, loaded.Level));
+            }
+        }
+
+        private static void Click(object view, string button)
+        {
+            var type = view.GetType();
+            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
         }
 
         [Fact]
