@@ -83,8 +83,9 @@ namespace Host
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
-                Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement", "Survival.Drawers.ArmsDrawer",
-                "Survival.Widgets.BuilderPreview", "Survival.Player3d.Player3dView", "Construct.Model.Sun",
+                Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement",
+                "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
+                "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
                 "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
             },
             ["GameOver"] = new[] { Hud, Interface },

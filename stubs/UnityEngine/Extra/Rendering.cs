@@ -7,12 +7,13 @@ namespace UnityEngine
     {
         private Matrix4x4? _projection;
 
-        // The camera tagged MainCamera among the loaded scenes' cameras, else the first one.
+        // The camera tagged MainCamera among the loaded scenes' cameras, else the first one; while a scene is built, its
+        // objects (held inactive until injected, active in Unity) count too.
         public static Camera main
         {
             get
             {
-                var cameras = FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
+                var cameras = FindObjectsOfType<Camera>(SceneManagement.SceneManager.Building != null).Where(c => c.enabled).ToArray();
                 return cameras.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cameras.FirstOrDefault();
             }
         }

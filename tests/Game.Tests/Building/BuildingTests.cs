@@ -138,9 +138,7 @@ namespace Game.Tests.Building
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
-                // what a new game makes (SaveGameManager.Create): the player, and the raft of 3 x 3 foundations
-                c.Resolve<PlayerManager>().Create();
-                c.Resolve<SaveGameManager>().CreateStartingRaft();
+                GameScene.NewOrSavedGame(c);
                 var raft = c.Resolve<Building>();
                 var foundation = c.Resolve<Constructions>().Find("ThatchFoundation");
                 var preview = c.Resolve<BuilderPreviewManager>();
@@ -165,7 +163,7 @@ namespace Game.Tests.Building
 
                 Engine.Reset();
                 c = GameScene.Start();
-                c.Resolve<Builder>().Load(); // as SaveGameManager loads a saved game
+                GameScene.NewOrSavedGame(c);
                 raft = c.Resolve<Building>();
                 Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
                 Assert.Contains(raft.GetSectionsByAir(Air.Ground), s => (s.X, s.Y, s.Z) == (21, 17, 0));
@@ -178,8 +176,7 @@ namespace Game.Tests.Building
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
-                c.Resolve<PlayerManager>().Create();
-                c.Resolve<SaveGameManager>().CreateStartingRaft();
+                GameScene.NewOrSavedGame(c);
                 var thatch = new ThingType("Thatch");
                 c.ResolveId<IStorage>("backpack").Cells[0].Put(c.Resolve<Items>().Get(thatch), 5);
                 var signals = c.Resolve<ReplaceSignals>();
@@ -215,7 +212,7 @@ namespace Game.Tests.Building
 
                 c.Resolve<Builder>().Save(); // as SaveGameManager.Save does first when the scene is left
                 Engine.Reset();
-                GameScene.Start().Resolve<Builder>().Load();
+                GameScene.NewOrSavedGame(GameScene.Start());
                 var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(3, 0, 1));
                 Assert.Equal(("ThatchFoundation", 2), (loaded.Element, loaded.Level));
             }

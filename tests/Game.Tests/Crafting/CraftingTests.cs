@@ -69,7 +69,7 @@ namespace Game.Tests.Crafting
                 c.Resolve<CraftInfoManager>().Listen();
                 c.Resolve<RecipesManager>().Listen();
                 var slots = list.GetComponentsInChildren<UIRecipeSlot>(true);
-                Assert.Equal(2, slots.Length);
+                Assert.Equal(3, slots.Length);
                 slots.Single(s => Index(s) == 1).OnPointerClick(null);
                 Click(c.Resolve<UICraftInfoPanel>(), "_craft");
 
@@ -79,7 +79,7 @@ namespace Game.Tests.Crafting
                 Assert.Equal(0, stack.Count(new ThingType("ThatchPants")));
                 GameHost.Run(1.5f);
                 Assert.Equal(0, queue.Count);
-                Assert.Equal("ThatchPants", belt.Cells[0].Thing.Uid.Uid);
+                Assert.Equal(1, c.Resolve<StackContainer>().Count(new ThingType("ThatchPants")));
 
                 // one thatch is not enough for another pair: nothing is taken
                 Click(c.Resolve<UICraftInfoPanel>(), "_craft");

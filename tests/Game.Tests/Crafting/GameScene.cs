@@ -1,6 +1,11 @@
 using System;
+using System.Linq;
+using Construct;
+using Construct.Controllers;
 using Dialogs.Signals;
 using Host;
+using Save;
+using Survival.Controllers;
 using Survival.Drag;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -26,6 +31,25 @@ namespace Game.Tests.Crafting
             Engine.LoadSceneNow("Game");
             GameHost.Run(0.5f);
             return Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        // What SaveGameManager.Load does when the HUD comes up, where it does not yet: a new game's player and raft, or the saved raft.
+        public static void NewOrSavedGame(DiContainer c)
+        {
+            if (c.Resolve<Construct.Model.Building>().GetSectionsByAir(Air.Ground).Any())
+            {
+                return;
+            }
+
+            if (c.Resolve<PlayerManager>().LoadData() == null)
+            {
+                c.Resolve<PlayerManager>().Create();
+                c.Resolve<SaveGameManager>().CreateStartingRaft();
+                return;
+            }
+
+            c.Resolve<PlayerManager>().Load();
+            c.Resolve<Builder>().Load();
         }
 
         private static void Fallback<T>(DiContainer project, Action bind)

@@ -16,7 +16,7 @@ using UnityEngine;
 
 namespace Survival.Windows.Panels
 {
-    public class CraftRecipesStudiedManager : ICrafting
+    public class CraftRecipesStudiedManager : ICrafting, IStepable
     {
         public const string DEFAULT_TABSWITCH = "Raft";
 

@@ -32,7 +32,7 @@ using ItemsPurchase.Signals01;
 
 namespace Survival.Windows.Panels
 {
-    public class CraftStudiedInfoManager : ICrafting
+    public class CraftStudiedInfoManager : ICrafting, IStepable
     {
         private readonly UICraftStudiedInfoPanel _view;
         private readonly StackContainer _container;
