@@ -9,6 +9,7 @@ using Host;
 using InteractableInterface.StandartView;
 using Manufactures;
 using Survival.Controllers;
+using Survival.Controllers.Windows.NeedMore;
 using Survival.Models;
 using Survival.Views.Panels;
 using Survival.Widgets;
@@ -16,6 +17,7 @@ using Survival.Widgets.UI.Button;
 using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 using ItemDb = Things.Models.Items;
@@ -85,6 +87,28 @@ namespace Game.Tests.Crafting
                 Click(c.Resolve<UICraftInfoPanel>(), "_craft");
                 Assert.Equal(1, stack.Count(thatch));
                 Assert.Equal(0, queue.Count);
+            }
+        }
+
+        [Fact]
+        public void ProcessesRunUpToTheirLimitThenNeedMoreOpensAndAnEndedOneFreesItsPlace()
+        {
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                var processes = c.Resolve<ProcessesManager>();
+                GameScene.Holds<Text>("_needMoreProcesses", "_cancel"); // the button's label
+
+                for (var i = 0; i < processes.GetMax(); i++)
+                {
+                    Assert.True(processes.StartProcess(1 + i));
+                }
+                Assert.False(processes.StartProcess(10));
+                Assert.True(Object.FindObjectOfType<NeedMoreProcessesView>().gameObject.activeInHierarchy);
+
+                GameHost.Run(1.5f);
+                Assert.Equal(processes.GetMax() - 1, processes.GetCurrent());
+                Assert.True(processes.StartProcess(10));
             }
         }
 

@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Construct;
 using Construct.Controllers;
 using Dialogs.Signals;
 using Host;
+using Installers;
 using Save;
 using Survival.Controllers;
 using Survival.Drag;
@@ -50,6 +52,24 @@ namespace Game.Tests.Crafting
 
             c.Resolve<PlayerManager>().Load();
             c.Resolve<Builder>().Load();
+        }
+
+        // A component that a part of a window prefab holds in the game (the part is blank here): the installer's prefab field, the part's.
+        public static void Holds<T>(string window, string part) where T : Component
+        {
+            var prefab = Field(Object.FindObjectOfType<SceneContext>().ScriptableObjectInstallers.OfType<PrefabsInstaller>().Single(), window);
+            ((Component)Field(prefab, part)).gameObject.AddComponent<T>();
+        }
+
+        private static object Field(object target, string name)
+        {
+            var type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         private static void Fallback<T>(DiContainer project, Action bind)
