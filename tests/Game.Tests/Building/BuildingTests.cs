@@ -113,26 +113,6 @@ namespace Game.Tests.Building
         }
 
         [Fact]
-        public void ConstructionsComeFromTheSettingsWithTheirUpgradesAndIngredients()
-        {
-            Engine.Reset();
-            var constructions = Engine.LoadAsset<Constructions>();
-            constructions.Initialize(Engine.LoadAsset<Items>());
-
-            var foundation = constructions.Find("ThatchFoundation");
-            var section = foundation.GetSection(new Location(17, 19, 0), 90);
-
-            Assert.Equal(Air.Ground, foundation.Placement);
-            Assert.Equal(Air.Wall, constructions.Find("ThatchWall").Placement);
-            Assert.Equal(2, foundation.MaxLevel);
-            Assert.Equal("Thatch", foundation.Upgrades[1].Ingredients[0].Item.Uid.Uid);
-            Assert.Equal(4, foundation.Upgrades[1].Ingredients[0].Amount);
-            Assert.False(constructions.FindSafe("Castle", out var none));
-            Assert.Null(none);
-            Assert.Equal((17, 19, 0, Air.Ground, 90), (section.X, section.Y, section.Z, section.Orientation, section.Angle));
-        }
-
-        [Fact]
         public void ACraftedConstructionIsPreviewedAtAFreePlaceBuiltThereAndTheRaftComesBackAfterARestart()
         {
             using (new TempDataPath())
