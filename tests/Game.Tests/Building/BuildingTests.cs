@@ -1,14 +1,31 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Construct;
 using Construct.Model;
+using Construct.Controllers;
+using Construct.Replace;
 using Construct.Replace.Signals;
+using Construct.Replace.View;
+using Containers;
+using Containers.Controllers;
+using Containers.Models;
+using Game.Tests.Crafting;
+using Host;
 using LoadLevelManager.Signals;
+using Save;
+using Survival.Activities;
+using Survival.Controllers;
+using Survival.Signals;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
+using Survival.Windows;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Building
 {
@@ -96,39 +113,100 @@ namespace Game.Tests.Building
         }
 
         [Fact]
-        public void ConstructionsComeFromTheSettingsWithTheirUpgradesAndIngredients()
+        public void ACraftedConstructionIsPreviewedAtAFreePlaceBuiltThereAndTheRaftComesBackAfterARestart()
         {
-            Engine.Reset();
-            var constructions = Engine.LoadAsset<Constructions>();
-            constructions.Initialize(Engine.LoadAsset<Items>());
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                GameScene.NewOrSavedGame(c);
+                var raft = c.Resolve<Building>();
+                var foundation = c.Resolve<Constructions>().Find("ThatchFoundation");
+                var preview = c.Resolve<BuilderPreviewManager>();
+                var cell = new Cell();
+                cell.Put(c.Resolve<Items>().Get(new ThingType("ThatchFoundation")), 1);
+                var build = c.Resolve<Build>();
+                var built = 0;
+                c.Resolve<CraftBuilding>().Fire(cell, () => built++, null, null);
+                Assert.Equal(9, raft.GetSectionsByAir(Air.Ground).Count());
 
-            var foundation = constructions.Find("ThatchFoundation");
-            var section = foundation.GetSection(new Location(17, 19, 0), 90);
+                // where the Build activity's look hits the raft's plane: a taken place, then the free one beside the raft
+                Assert.True(preview.Show(new Vector3(2, 0, 1), new Vector3(1.1f, 0, 1.1f), foundation, out _, out var free));
+                Assert.False(free);
+                preview.Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), foundation, out _, out free);
+                Assert.True(free && preview.View.gameObject.activeSelf);
+                Assert.Equal(new Vector3(3, 0, 1), preview.View.transform.position);
+                build.Release();
 
-            Assert.Equal(Air.Ground, foundation.Placement);
-            Assert.Equal(Air.Wall, constructions.Find("ThatchWall").Placement);
-            Assert.Equal(2, foundation.MaxLevel);
-            Assert.Equal("Thatch", foundation.Upgrades[1].Ingredients[0].Item.Uid.Uid);
-            Assert.Equal(4, foundation.Upgrades[1].Ingredients[0].Amount);
-            Assert.False(constructions.FindSafe("Castle", out var none));
-            Assert.Null(none);
-            Assert.Equal((17, 19, 0, Air.Ground, 90), (section.X, section.Y, section.Z, section.Orientation, section.Angle));
+                Assert.Equal(1, built);
+                Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
+                Assert.Contains(Object.FindObjectsOfType<ConstructionInstance>(), i => i.Element == "ThatchFoundation" && i.transform.position == new Vector3(3, 0, 1));
+
+                Engine.Reset();
+                c = GameScene.Start();
+                GameScene.NewOrSavedGame(c);
+                raft = c.Resolve<Building>();
+                Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
+                Assert.Contains(raft.GetSectionsByAir(Air.Ground), s => (s.X, s.Y, s.Z) == (21, 17, 0));
+            }
         }
 
         [Fact]
-        public void TheSavedRaftKeepsItsSectionsAndLevels()
+        public void AChosenConstructionIsUpgradedWithItsIngredientsAndMovedToAFreePlace()
         {
-            var section = new Section(new Location(18, 19, 2), Air.Wall, "ThatchWall", new Vector3(1.5f, 2, 2), Quaternion.Euler(0, 270, 0));
-            var instance = new GameObject("Wall").AddComponent<ConstructionInstance>().Set(section);
-            instance.LevelUp();
-            var json = new BuilderJson();
-            json.Sections.Add(instance.Section);
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                GameScene.NewOrSavedGame(c);
+                var thatch = new ThingType("Thatch");
+                c.ResolveId<IStorage>("backpack").Cells[0].Put(c.Resolve<Items>().Get(thatch), 5);
+                var signals = c.Resolve<ReplaceSignals>();
+                var panel = c.Resolve<ReplacePanel>();
+                c.Resolve<ReplacePanelManager>().Listen();
+                var build = c.Resolve<Build>();
+                var corner = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(2, 0, 0));
 
-            var loaded = JsonUtility.FromJson<BuilderJson>(JsonUtility.ToJson(json)).Sections[0];
+                // the replace button, a look at the corner foundation, then "take it" and "upgrade" on the replace panel
+                signals.InitReplace.Fire();
+                signals.HighLight.Fire(true, corner.gameObject);
+                Click(panel, "_getForReplace");
+                Click(panel, "_upgrade");
+                Click(Object.FindObjectOfType<UIConstructionUpgradePopup>(), "_upgrade");
+                GameHost.Run(0.1f);
 
-            Assert.Equal(2, instance.Level);
-            Assert.Equal((section.Uid, "ThatchWall", 18, 19, 2, Air.Wall, 270, 1), (loaded.Uid, loaded.Element, loaded.X, loaded.Y, loaded.Z, loaded.Orientation, loaded.Angle, loaded.Level));
-            Assert.Equal(new Vector3(1.5f, 2, 2), loaded.Position);
+                var upgraded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(2, 0, 0));
+                Assert.Equal(2, upgraded.Level);
+                Assert.Equal(1, c.Resolve<StackContainer>().Count(thatch));
+                Assert.Equal(9, Object.FindObjectsOfType<ConstructionInstance>().Count(i => i.Element == "ThatchFoundation"));
+
+                // taken again, it goes where the preview is free
+                signals.InitReplace.Fire();
+                signals.HighLight.Fire(true, upgraded.gameObject);
+                Click(panel, "_getForReplace");
+                c.Resolve<BuilderPreviewManager>().Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), c.Resolve<Constructions>().Find("ThatchFoundation"), out _, out var free);
+                Assert.True(free);
+                build.Release();
+
+                Assert.Equal(new Vector3(3, 0, 1), upgraded.transform.position);
+                Assert.Equal((21, 17, 2), (upgraded.Section.X, upgraded.Section.Y, upgraded.Level));
+                Assert.Equal(9, c.Resolve<Building>().GetSectionsByAir(Air.Ground).Count());
+
+                c.Resolve<Builder>().Save(); // as SaveGameManager.Save does first when the scene is left
+                Engine.Reset();
+                GameScene.NewOrSavedGame(GameScene.Start());
+                var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(3, 0, 1));
+                Assert.Equal(("ThatchFoundation", 2), (loaded.Element, loaded.Level));
+            }
+        }
+
+        private static void Click(object view, string button)
+        {
+            var type = view.GetType();
+            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
         }
 
         [Fact]
