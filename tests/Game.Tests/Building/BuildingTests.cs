@@ -118,7 +118,6 @@ namespace Game.Tests.Building
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
-                GameScene.NewOrSavedGame(c);
                 var raft = c.Resolve<Building>();
                 var foundation = c.Resolve<Constructions>().Find("ThatchFoundation");
                 var preview = c.Resolve<BuilderPreviewManager>();
@@ -143,7 +142,6 @@ namespace Game.Tests.Building
 
                 Engine.Reset();
                 c = GameScene.Start();
-                GameScene.NewOrSavedGame(c);
                 raft = c.Resolve<Building>();
                 Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
                 Assert.Contains(raft.GetSectionsByAir(Air.Ground), s => (s.X, s.Y, s.Z) == (21, 17, 0));
@@ -156,7 +154,6 @@ namespace Game.Tests.Building
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
-                GameScene.NewOrSavedGame(c);
                 var thatch = new ThingType("Thatch");
                 c.ResolveId<IStorage>("backpack").Cells[0].Put(c.Resolve<Items>().Get(thatch), 5);
                 var signals = c.Resolve<ReplaceSignals>();
@@ -192,7 +189,7 @@ namespace Game.Tests.Building
 
                 c.Resolve<Builder>().Save(); // as SaveGameManager.Save does first when the scene is left
                 Engine.Reset();
-                GameScene.NewOrSavedGame(GameScene.Start());
+                GameScene.Start();
                 var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(3, 0, 1));
                 Assert.Equal(("ThatchFoundation", 2), (loaded.Element, loaded.Level));
             }
