@@ -84,7 +84,7 @@ namespace Host
             ["Game"] = new[]
             {
                 Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement", "Survival.Drawers.ArmsDrawer",
-                "Survival.Widgets.BuilderPreview", "Survival.Player3d.Player3dView", "Construct.Model.Sun",
+                "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
                 "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
             },
             ["GameOver"] = new[] { Hud, Interface },

@@ -67,6 +67,7 @@ namespace UnityEngine
             copy.tag = source.tag;
             copy.layer = source.layer;
             copy.hideFlags = source.hideFlags;
+            copy.Blank = source.Blank;
             copy.SetActive(source.activeSelf);
             map[source] = copy;
             map[source.transform] = copy.transform;

@@ -510,7 +510,7 @@ namespace UnityEngine.StandIn
         private static Object MakeObject(Type type, string name, Component owner, int level)
         {
             if (type == typeof(Object) || type.IsInterface) return null;
-            if (type == typeof(GameObject)) return GameObject.CreateAsset(name, true);
+            if (type == typeof(GameObject)) return Part(GameObject.CreateAsset(name, true), name, owner);
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : LoadAsset(type);
             if (!typeof(Component).IsAssignableFrom(type))
             {
@@ -532,11 +532,18 @@ namespace UnityEngine.StandIn
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
-            // a view's own part is its child (copied and injected with it); a field naming a prefab or template stays outside
-            var part = engineType || !name.ToLowerInvariant().Contains("prefab") && !name.ToLowerInvariant().Contains("template");
-            if (part && owner != null) go.transform.SetParent(owner.transform, false);
-            if (!engineType) Parts.Add(comp);
+            if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
+            else if (!engineType) Parts.Add(Part(go, name, owner).GetComponent(type));
             return comp;
+        }
+
+        // A view's own part is its child (copied and injected with it); a field naming a prefab or template stays outside.
+        private static GameObject Part(GameObject go, string name, Component owner)
+        {
+            go.Blank = true;
+            name = name.ToLowerInvariant();
+            if (owner != null && !name.Contains("prefab") && !name.Contains("template")) go.transform.SetParent(owner.transform, false);
+            return go;
         }
     }
 }

@@ -13,6 +13,7 @@ namespace UnityEngine
 
         internal readonly List<Component> ComponentList = new List<Component>();
         private bool _activeSelf = true;
+        internal bool Blank;
         private SceneData _scene;
 
         public GameObject() : this("New Game Object") { }
@@ -136,7 +137,11 @@ namespace UnityEngine
         {
             foreach (var c in ComponentList)
                 if (type.IsInstanceOfType(c) && !c._destroyed) return c;
-            return null;
+            // a blank part that Engine.Fill made for a view holds the component its code looks for
+            if (!Blank || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
+            var part = AddComponent(type);
+            if (part is MonoBehaviour behaviour) Engine.Fill(behaviour);
+            return part;
         }
 
         public bool TryGetComponent<T>(out T component)

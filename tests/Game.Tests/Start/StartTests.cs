@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using Acme.Gui;
 using Acme.Gui.Controllers;
+using Acme.Gui.Signals;
 using Host;
 using MainScreen;
 using Statistics;
@@ -11,6 +12,7 @@ using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
+using Survival.Windows;
 using Survival.Windows.Panels;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -94,6 +96,82 @@ namespace Game.Tests.Start
             Assert.NotNull(container.Resolve<HudControlsManager>());
             Assert.Same(hud.transform, container.Resolve<UIHudControlsPanel>().transform.parent);
             Assert.Same(hud.transform, container.Resolve<UIHudBeltPanel>().transform.parent);
+        }
+
+        [Fact]
+        public void WindowsAndPopupsOpenAndCloseThroughTheWindowsController()
+        {
+            GameHost.Start("Game");
+            GameHost.Run(0.5f);
+            var container = Object.FindObjectOfType<SceneContext>().Container;
+            var windows = container.Resolve<WindowsController>();
+            var hud = container.Resolve<HudControlsManager.Transitions>();
+            var paused = false;
+            container.Resolve<PauseSettings>().Listen(p => paused = p);
+
+            // pause over the HUD, then resume
+            hud.Pause.Fire();
+            var pause = container.Resolve<UIPauseView>();
+            Assert.True(pause.gameObject.activeSelf);
+            Assert.Equal(2, windows.OpenWindows());
+            Assert.True(paused);
+            Click(pause, "_close");
+            GameHost.Run(0.5f);
+            Assert.False(pause.gameObject.activeSelf);
+            Assert.Equal(1, windows.OpenWindows());
+            Assert.False(paused);
+
+            // the attention popup over the pause closes by back; the pause stays
+            hud.Pause.Fire();
+            container.Resolve<PauseManager.Transitions>().Alert.Fire("RestorePurchases");
+            var alert = container.Resolve<UIAlertAttentionPopup>();
+            Assert.True(alert.gameObject.activeSelf);
+            Assert.Equal(3, windows.OpenWindows());
+            container.Resolve<OnBack>().Fire();
+            Assert.False(alert.gameObject.activeSelf);
+            Assert.True(pause.gameObject.activeSelf);
+
+            // not enough space: cancel closes it and tells the caller
+            var notExtended = 0;
+            windows.Window<NotEnoughSpacePopupManager, Action[]>().Fire(new Action[] { () => { }, () => notExtended++ });
+            var space = container.Resolve<UINotEnoughSpacePopup>();
+            Assert.True(space.gameObject.activeSelf);
+            Click(space, "_cancelButton");
+            Assert.Equal(1, notExtended);
+            Assert.False(space.gameObject.activeSelf);
+
+            // back full closes every window down to the HUD; the sandbox window closes by its button
+            container.Resolve<OnBackFull>().Fire();
+            Assert.Equal(1, windows.OpenWindows());
+            windows.Window<SandboxWindowManager>().Fire();
+            var sandbox = container.Resolve<SandboxWindow>();
+            Assert.True(sandbox.gameObject.activeSelf);
+            Click(sandbox, "_closeButton");
+            Assert.False(sandbox.gameObject.activeSelf);
+
+            // exit from the game: stay keeps the game, exit quits
+            hud.ExitFromGame.Fire();
+            var exit = container.Resolve<UIExitFromGameView>();
+            Click(exit, "_cancel");
+            Assert.False(exit.gameObject.activeSelf);
+            Assert.False(Engine.QuitRequested);
+            hud.ExitFromGame.Fire();
+            Click(exit, "_ok");
+            Assert.True(Engine.QuitRequested);
+            Engine.QuitRequested = false;
+
+            // pause → main menu asks yes/no: no stays, yes goes to the map
+            hud.Pause.Fire();
+            Click(pause, "_mainMenuButton");
+            var yesNo = container.Resolve<YesNoPopup>();
+            Assert.True(yesNo.gameObject.activeSelf);
+            Click(yesNo, "_noButton");
+            Assert.False(yesNo.gameObject.activeSelf);
+            Assert.True(pause.gameObject.activeSelf);
+            Click(pause, "_mainMenuButton");
+            Click(yesNo, "_yesButton");
+            GameHost.Run(1f);
+            Assert.Equal("Map", Scene);
         }
     }
 }
