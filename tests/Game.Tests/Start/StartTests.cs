@@ -149,6 +149,14 @@ namespace Game.Tests.Start
             Click(sandbox, "_closeButton");
             Assert.False(sandbox.gameObject.activeSelf);
 
+            // back to the raft: cancel keeps the player where he is
+            hud.BackToRaft.Fire();
+            var raft = container.Resolve<UIBackToRaftPopup>();
+            Assert.True(raft.gameObject.activeSelf);
+            Click(raft, "_cancel");
+            Assert.False(raft.gameObject.activeSelf);
+            Assert.Equal(1, windows.OpenWindows());
+
             // exit from the game: stay keeps the game, exit quits
             hud.ExitFromGame.Fire();
             var exit = container.Resolve<UIExitFromGameView>();
