@@ -510,7 +510,7 @@ namespace UnityEngine.StandIn
         private static Object MakeObject(Type type, string name, Component owner, int level)
         {
             if (type == typeof(Object) || type.IsInterface) return null;
-            if (type == typeof(GameObject)) return Part(GameObject.CreateAsset(name, true), name, owner);
+            if (type == typeof(GameObject)) return Part(GameObject.CreateAsset(name, true), name, owner, owner != null);
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : LoadAsset(type);
             if (!typeof(Component).IsAssignableFrom(type))
             {
@@ -533,16 +533,18 @@ namespace UnityEngine.StandIn
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
             if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
-            else if (!engineType) Parts.Add(Part(go, name, owner).GetComponent(type));
+            else if (!engineType) Parts.Add(Part(go, name, owner, true).GetComponent(type));
             return comp;
         }
 
-        // A view's own part is its child (copied and injected with it); a field naming a prefab or template stays outside.
-        private static GameObject Part(GameObject go, string name, Component owner)
+        // A view's own part is its child (copied and injected with it) and holds what its code asks of it (a blank part);
+        // a field naming a prefab or template stays outside, as it is.
+        private static GameObject Part(GameObject go, string name, Component owner, bool blank)
         {
-            go.Blank = true;
             name = name.ToLowerInvariant();
-            if (owner != null && !name.Contains("prefab") && !name.Contains("template")) go.transform.SetParent(owner.transform, false);
+            if (name.Contains("prefab") || name.Contains("template")) return go;
+            go.Blank = blank;
+            if (owner != null) go.transform.SetParent(owner.transform, false);
             return go;
         }
     }

@@ -1,0 +1,64 @@
+using System.Linq;
+using Construct;
+using Construct.Controllers;
+using Containers;
+using Host;
+using Other;
+using Survival.Controllers;
+using Survival.Scales;
+using Survival.Scales.DataBase;
+using Survival.Scales.Interfaces;
+using Survival.Signals;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+
+namespace Game.Tests.Save
+{
+    public class SaveTests
+    {
+        private static DiContainer StartGame()
+        {
+            GameHost.Start("Game");
+            GameHost.Run(0.5f);
+            return Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        [Fact]
+        public void TheGameIsSavedWhenItLeavesTheSceneAndRestoredAfterARestart()
+        {
+            using (new TempDataPath())
+            {
+                // a new game: the starting raft, the hook on the belt, the characteristics at their start
+                var container = StartGame();
+                var builder = container.Resolve<Builder>();
+                var raft = builder.GetConstructions().Count;
+                Assert.True(raft > 0);
+                Assert.Equal("Hook", container.ResolveId<IStorage>("belt").Cells[0].Thing.Uid);
+                var temperature = container.Resolve<ICharacteristicManager>().GetCharacteristic("Temperature");
+                Assert.Equal(20, temperature.Value);
+
+                container.Resolve<AddItem>().Fire("Thatch", 3);
+                builder.Create(builder.GetElement("ThatchFoundation"), Air.Ground, new Vector3(3, 0, 0), Quaternion.identity);
+                temperature.Change(new ChangesData(EffectType.down, 0, 7));
+                container.Resolve<PlayerManager>().GetPlayerJson().RecipeUids.Add("ThatchWall");
+
+                // to the main screen: the level unloads and SaveGameManager saves; then the game is closed and started again
+                container.Resolve<Loading>().LoadScene("Map");
+                GameHost.Run(1f);
+                Assert.Equal("Map", SceneManager.GetActiveScene().name);
+                Engine.Reset();
+                container = StartGame();
+
+                var belt = container.ResolveId<IStorage>("belt").Cells;
+                Assert.Equal(new[] { "Hook", "Thatch" }, belt.Where(c => c.Thing != null).Select(c => c.Thing.Uid.ToString()));
+                Assert.Equal(3, belt[1].Quantity);
+                Assert.Equal(raft + 1, container.Resolve<Builder>().GetConstructions().Count);
+                Assert.Equal(13, container.Resolve<ICharacteristicManager>().GetCharacteristic("Temperature").Value);
+                Assert.Contains("ThatchWall", container.Resolve<PlayerManager>().GetPlayerJson().RecipeUids);
+            }
+        }
+    }
+}
