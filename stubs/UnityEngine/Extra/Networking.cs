@@ -13,7 +13,7 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            var path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : null;
+            var path = url != null && url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? url.Substring(7) : null;
             if (path != null && File.Exists(path))
                 bytes = File.ReadAllBytes(path);
             else

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Threading;
+using Acme.Timer;
 using Construct;
 using Construct.Controllers;
 using Containers;
@@ -58,6 +60,25 @@ namespace Game.Tests.Save
                 Assert.Equal(raft + 1, container.Resolve<Builder>().GetConstructions().Count);
                 Assert.Equal(13, container.Resolve<ICharacteristicManager>().GetCharacteristic("Temperature").Value);
                 Assert.Contains("ThatchWall", container.Resolve<PlayerManager>().GetPlayerJson().RecipeUids);
+            }
+        }
+
+        [Fact]
+        public void ATimerRunsOnWhileTheGameIsClosed()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start();
+                var timers = ProjectContext.Instance.Container.Resolve<TimersManager>();
+                timers.ActiveTimer("FreeGift");
+                Assert.False(timers.IsFinish("FreeGift"));
+                Assert.InRange(timers.GetTime("FreeGift"), 1, 2);
+
+                // closed for longer than the timer: the next start finds it finished
+                Engine.Reset();
+                Thread.Sleep(2100);
+                GameHost.Start();
+                Assert.True(ProjectContext.Instance.Container.Resolve<TimersManager>().IsFinish("FreeGift"));
             }
         }
     }
