@@ -1,5 +1,8 @@
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using Acme.Gui.Signals;
+using Acme.Localization.Controllers;
 using Acme.Timer;
 using Construct;
 using Construct.Controllers;
@@ -11,7 +14,10 @@ using Survival.Scales;
 using Survival.Scales.DataBase;
 using Survival.Scales.Interfaces;
 using Survival.Signals;
+using Survival.Views.UIView;
+using Survival.Windows;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
@@ -27,6 +33,9 @@ namespace Game.Tests.Save
             GameHost.Run(0.5f);
             return Object.FindObjectOfType<SceneContext>().Container;
         }
+
+        private static T Field<T>(object view, string name) =>
+            (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
 
         [Fact]
         public void TheGameIsSavedWhenItLeavesTheSceneAndRestoredAfterARestart()
@@ -79,6 +88,28 @@ namespace Game.Tests.Save
                 Thread.Sleep(2100);
                 GameHost.Start();
                 Assert.True(ProjectContext.Instance.Container.Resolve<TimersManager>().IsFinish("FreeGift"));
+            }
+        }
+
+        [Fact]
+        public void TextsAreLookedUpByKeyInTheShippedDataInTheDetectedLanguage()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                var yesNo = container.Resolve<PauseManager.Transitions>().YesNo;
+                var popup = container.Resolve<YesNoPopup>();
+
+                // the detected language's own text, else the key's first one
+                yesNo.Fire(new YesNoPopupManager.Data { Uid = "MainMenu" });
+                Assert.Equal("主選單", Field<Text>(popup, "_header").text);
+                Assert.Equal("Leave the raft for the main menu?", Field<Text>(popup, "_description").text);
+                container.Resolve<OnBack>().Fire();
+
+                // a key the data lacks: no translation, and the header falls back to the attention text
+                yesNo.Fire(new YesNoPopupManager.Data { Uid = "Unknown" });
+                Assert.Equal(LocalizationManager.NO_TRANSLATE, Field<Text>(popup, "_description").text);
+                Assert.Equal("ATTENTION", Field<Text>(popup, "_header").text);
             }
         }
     }
