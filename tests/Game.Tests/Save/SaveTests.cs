@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -9,7 +11,9 @@ using Construct.Controllers;
 using Containers;
 using Host;
 using Other;
+using Statistics.Signals;
 using Survival.Controllers;
+using Survival.GameOver;
 using Survival.Scales;
 using Survival.Scales.DataBase;
 using Survival.Scales.Interfaces;
@@ -22,6 +26,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Save
 {
@@ -110,6 +115,40 @@ namespace Game.Tests.Save
                 yesNo.Fire(new YesNoPopupManager.Data { Uid = "Unknown" });
                 Assert.Equal(LocalizationManager.NO_TRANSLATE, Field<Text>(popup, "_description").text);
                 Assert.Equal("ATTENTION", Field<Text>(popup, "_header").text);
+            }
+        }
+
+        [Fact]
+        public void TheStatisticsWindowShowsTheGameAfterDeathAndTheAnalyticsHearOfIt()
+        {
+            using (new TempDataPath())
+            {
+                var log = new StringWriter();
+                var console = Console.Out;
+                Console.SetOut(log);
+                try
+                {
+                    var container = StartGame();
+                    var add = container.Resolve<StatisticsAdd>();
+                    add.Fire("player.enemyKills", 2);
+                    add.Fire("resource.collected.all", 5);
+                    container.Resolve<Die>().Fire("SpiderTutorial");
+                    GameHost.Run(1f);
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+
+                // GameOver enters the statistics window: the death's reason and hint, the kills and resources of this life
+                Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
+                var view = Object.FindObjectOfType<StatisticsWindowView>();
+                Assert.True(view.gameObject.activeInHierarchy);
+                Assert.Equal("KILLED BY A SPIDER", Field<Text>(view, "_heading").text);
+                Assert.Equal("Craft a weapon before you fight", Field<Text>(view, "_subHeader").text);
+                Assert.Equal("2", Field<Text>(view, "_sharkKills").text);
+                Assert.Equal("5", Field<Text>(view, "_resource").text);
+                Assert.Contains("[Analytics] island.spider.die", log.ToString());
             }
         }
     }
