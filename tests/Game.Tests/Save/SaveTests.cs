@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using Acme.Cloud.DataService.Interfaces;
+using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Acme.Localization.Controllers;
 using Acme.Timer;
@@ -10,6 +12,7 @@ using Construct;
 using Construct.Controllers;
 using Containers;
 using Host;
+using MainScreen;
 using Other;
 using Statistics.Signals;
 using Survival.Controllers;
@@ -18,8 +21,12 @@ using Survival.Scales;
 using Survival.Scales.DataBase;
 using Survival.Scales.Interfaces;
 using Survival.Signals;
+using Survival.Views;
 using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
+using TMPro;
 using Survival.Windows;
+using Survival.Windows.Panels;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -41,6 +48,17 @@ namespace Game.Tests.Save
 
         private static T Field<T>(object view, string name) =>
             (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+
+        private static void Click(object view, string button)
+        {
+            var type = view.GetType();
+            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
+        }
 
         [Fact]
         public void TheGameIsSavedWhenItLeavesTheSceneAndRestoredAfterARestart()
@@ -149,6 +167,49 @@ namespace Game.Tests.Save
                 Assert.Equal("2", Field<Text>(view, "_sharkKills").text);
                 Assert.Equal("5", Field<Text>(view, "_resource").text);
                 Assert.Contains("[Analytics] island.spider.die", log.ToString());
+            }
+        }
+
+        [Fact]
+        public void TheUpdatesAnnounceThePrivacyUpdateAndTheChangeOfName()
+        {
+            using (new TempDataPath())
+            {
+                // the main screen: the updates announce with its texts, closed by its button
+                GameHost.Start("Map");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<WindowsController>().Window<UpdatesAnnounceManager>().Fire();
+                var announce = container.Resolve<UIUpdatesAnnounceView>();
+                Assert.True(announce.gameObject.activeSelf);
+                Assert.Equal("Version 1.0.0", Field<Text>(announce, "_version").text);
+                Assert.Equal("What's new", Field<Text>(announce, "_header").text);
+                Assert.Equal("Version 1.0.0: new islands to sail to", Field<TMP_Text>(announce, "_text").text);
+                Click(announce, "_close");
+                Assert.False(announce.gameObject.activeSelf);
+
+                // the privacy update: accepted once, it is kept across a restart
+                var data = ProjectContext.Instance.Container.Resolve<IDataService>();
+                Assert.False(data.GetBool("IsPermissionShow", false));
+                container.Resolve<MainScreenWindowManager2.Transitions>().Privacy.Fire();
+                var privacy = container.Resolve<UIPrivacyUpdateView>();
+                Click(privacy, "_accept");
+                Assert.False(privacy.gameObject.activeSelf);
+
+                // the player changes his name in the game, and it is saved with him
+                container = StartGame();
+                Assert.True(ProjectContext.Instance.Container.Resolve<IDataService>().GetBool("IsPermissionShow", false));
+                container.Resolve<InventoryInfoManagerNEW.Transitions>().ChangeName.Fire();
+                var popup = container.Resolve<ChangeNamePopup>();
+                Assert.Equal("玩家", Field<InputField>(popup, "_name").text);
+                Field<InputField>(popup, "_name").text = "Captain";
+                Click(popup, "_acceptButton");
+                Assert.False(popup.gameObject.activeSelf);
+                container.Resolve<Loading>().LoadScene("Map");
+                GameHost.Run(1f);
+                Engine.Reset();
+                StartGame();
+                Assert.Equal("Captain", ProjectContext.Instance.Container.Resolve<PlayerManager>().GetPlayerJson().Name);
             }
         }
     }
