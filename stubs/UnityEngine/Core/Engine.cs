@@ -481,7 +481,7 @@ namespace UnityEngine.StandIn
                         var element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                         // JSON cannot name assets: a list of settings assets, prefabs or a view's own parts (its buttons…) that the data leaves empty holds one of them.
                         var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)
-                            || typeof(Component).IsAssignableFrom(element) && element.Assembly != EngineAssembly && typeof(IList).IsAssignableFrom(ft)) && !element.IsAbstract;
+                            || typeof(Component).IsAssignableFrom(element) && typeof(IList).IsAssignableFrom(ft)) && !element.IsAbstract;
                         if (asset && (value == null || ((ICollection)value).Count == 0))
                         {
                             var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);

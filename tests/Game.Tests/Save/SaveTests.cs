@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -15,6 +16,7 @@ using Host;
 using MainScreen;
 using Other;
 using Statistics.Signals;
+using Survival.Components;
 using Survival.Controllers;
 using Survival.GameOver;
 using Survival.Scales;
@@ -171,7 +173,7 @@ namespace Game.Tests.Save
         }
 
         [Fact]
-        public void TheUpdatesAnnounceThePrivacyUpdateAndTheChangeOfName()
+        public void TheUpdatesAnnounceThePrivacyUpdateTheConsoleAndTheChangeOfName()
         {
             using (new TempDataPath())
             {
@@ -196,8 +198,17 @@ namespace Game.Tests.Save
                 Click(privacy, "_accept");
                 Assert.False(privacy.gameObject.activeSelf);
 
-                // the player changes his name in the game, and it is saved with him
+                // in the game the console tells of the items gained (its prefab holds its message hidden until then)
                 container = StartGame();
+                var console = Object.FindObjectOfType<UIConsoleView>();
+                var message = Field<List<UIConsoleElementComponent>>(console, "_elements")[0];
+                message.gameObject.SetActive(false);
+                container.Resolve<AddItem>().Fire("Thatch", 3);
+                GameHost.Run(0.5f);
+                Assert.True(message.gameObject.activeSelf);
+                Assert.Equal("<color=white>3 x Thatch</color>", Field<Text>(message, "_label").text);
+
+                // the player changes his name, and it is saved with him
                 Assert.True(ProjectContext.Instance.Container.Resolve<IDataService>().GetBool("IsPermissionShow", false));
                 container.Resolve<InventoryInfoManagerNEW.Transitions>().ChangeName.Fire();
                 var popup = container.Resolve<ChangeNamePopup>();
