@@ -1,13 +1,16 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Acme.Gui;
+using Containers;
 using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Host;
 using MainScreen;
 using Statistics;
 using Statistics.Signals;
+using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
@@ -96,6 +99,25 @@ namespace Game.Tests.Start
             Assert.NotNull(container.Resolve<HudControlsManager>());
             Assert.Same(hud.transform, container.Resolve<UIHudControlsPanel>().transform.parent);
             Assert.Same(hud.transform, container.Resolve<UIHudBeltPanel>().transform.parent);
+
+        }
+
+        [Fact]
+        public void ANewGameFromThePauseStartsTheGameSceneAgainAsANewGame()
+        {
+            GameHost.Start("Game");
+            GameHost.Run(0.5f);
+            var container = Object.FindObjectOfType<SceneContext>().Container;
+            container.Resolve<AddItem>().Fire("Thatch", 3);
+
+            // NewGameManager asks yes/no; yes starts the Game scene again with what a new game holds
+            container.Resolve<HudControlsManager.Transitions>().Pause.Fire();
+            Click(container.Resolve<UIPauseView>(), "_newGame");
+            Click(container.Resolve<YesNoPopup>(), "_yesButton");
+            GameHost.Run(1f);
+            Assert.NotSame(container, Object.FindObjectOfType<SceneContext>().Container);
+            container = Object.FindObjectOfType<SceneContext>().Container;
+            Assert.Equal(new[] { "Hook" }, container.ResolveId<IStorage>("belt").Cells.Where(c => c.Thing != null).Select(c => c.Thing.Uid.ToString()));
         }
 
         [Fact]
