@@ -533,7 +533,7 @@ namespace UnityEngine.StandIn
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
             if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
-            else if (!engineType) Parts.Add(Part(go, name, owner, true).GetComponent(type));
+            else if (!engineType && Part(go, name, owner, true)) Parts.Add(comp);
             return comp;
         }
 
