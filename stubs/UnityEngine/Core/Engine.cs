@@ -496,7 +496,7 @@ namespace UnityEngine.StandIn
                         var element = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
                         // JSON cannot name assets: a list of settings assets, prefabs or a view's own parts (its buttons…) that the data leaves empty holds one of them.
                         var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)
-                            || typeof(Component).IsAssignableFrom(element) && element.Assembly != EngineAssembly && typeof(IList).IsAssignableFrom(ft)) && !element.IsAbstract;
+                            || typeof(Component).IsAssignableFrom(element) && typeof(IList).IsAssignableFrom(ft)) && !element.IsAbstract;
                         if (asset && (value == null || ((ICollection)value).Count == 0))
                         {
                             var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);
@@ -526,7 +526,7 @@ namespace UnityEngine.StandIn
         private static GameObject MakeGameObject(string name, Component owner, int level)
         {
             var go = GameObject.CreateAsset(name, true);
-            if (owner == null || !Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts)) return go;
+            if (owner == null || !Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts)) return Part(go, name, owner, owner != null);
             foreach (var part in parts)
                 if (go.AddComponent(part) is MonoBehaviour mb) FillFields(mb, mb, level + 1, 0);
             go.transform.SetParent(owner.transform, false);
@@ -560,11 +560,20 @@ namespace UnityEngine.StandIn
             if (owner != null && Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts))
                 foreach (var extra in parts.Where(p => go.GetComponent(p) == null)) go.AddComponent(extra);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
-            // a view's own part is its child (copied and injected with it); a field naming a prefab or template stays outside
-            var part = engineType || !name.ToLowerInvariant().Contains("prefab") && !name.ToLowerInvariant().Contains("template");
-            if (part && owner != null) go.transform.SetParent(owner.transform, false);
-            if (!engineType) MadeParts.Add(comp);
+            if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
+            else if (!engineType && Part(go, name, owner, true)) MadeParts.Add(comp);
             return comp;
+        }
+
+        // A view's own part is its child (copied and injected with it) and holds what its code asks of it (a blank part);
+        // a field naming a prefab or template stays outside, as it is.
+        private static GameObject Part(GameObject go, string name, Component owner, bool blank)
+        {
+            name = name.ToLowerInvariant();
+            if (name.Contains("prefab") || name.Contains("template")) return go;
+            go.Blank = blank;
+            if (owner != null) go.transform.SetParent(owner.transform, false);
+            return go;
         }
     }
 }

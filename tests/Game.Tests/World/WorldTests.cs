@@ -199,7 +199,7 @@ namespace Game.Tests.World
             {
                 GameHost.Start("Game");
                 // the map prefab's path to anchor 1 and an island point: a prefab's hierarchy cannot ship as JSON
-                var generator = Object.FindObjectOfType<MapIslandGenerator>(true);
+                var generator = Object.FindObjectOfType<SceneContext>().Container.Resolve<MapIslandGenerator>();
                 var anchor = new GameObject("Anchor1");
                 anchor.AddComponent<PathMarker>();
                 anchor.AddComponent<AnchorViewUid>().Anchor = 1;

@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Acme.Cloud.DataService.Interfaces;
+using Acme.Gui.Controllers;
+using Acme.Gui.Signals;
+using Acme.Localization.Controllers;
+using Acme.Timer;
+using Construct;
+using Construct.Controllers;
+using Containers;
+using Host;
+using MainScreen;
+using Other;
+using Statistics.Signals;
+using Survival.Components;
+using Survival.Controllers;
+using Survival.GameOver;
+using Survival.Scales;
+using Survival.Scales.DataBase;
+using Survival.Scales.Interfaces;
+using Survival.Signals;
+using Survival.Views;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
+using TMPro;
+using Survival.Windows;
+using Survival.Windows.Panels;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+using Zenject;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests.Save
+{
+    public class SaveTests
+    {
+        private static DiContainer StartGame()
+        {
+            GameHost.Start("Game");
+            GameHost.Run(0.5f);
+            return Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        private static T Field<T>(object view, string name) =>
+            (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+
+        private static void Click(object view, string button)
+        {
+            var type = view.GetType();
+            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
+        }
+
+        [Fact]
+        public void TheGameIsSavedWhenItLeavesTheSceneAndRestoredAfterARestart()
+        {
+            using (new TempDataPath())
+            {
+                // a new game: the starting raft, the hook on the belt, the characteristics at their start
+                var container = StartGame();
+                var builder = container.Resolve<Builder>();
+                var raft = builder.GetConstructions().Count;
+                Assert.True(raft > 0);
+                Assert.Equal("Hook", container.ResolveId<IStorage>("belt").Cells[0].Thing.Uid);
+                var temperature = container.Resolve<ICharacteristicManager>().GetCharacteristic("Temperature");
+                Assert.Equal(20, temperature.Value);
+
+                container.Resolve<AddItem>().Fire("Thatch", 3);
+                builder.Create(builder.GetElement("ThatchFoundation"), Air.Ground, new Vector3(3, 0, 0), Quaternion.identity);
+                temperature.Change(new ChangesData(EffectType.down, 0, 7));
+                container.Resolve<PlayerManager>().GetPlayerJson().RecipeUids.Add("ThatchWall");
+
+                // to the main screen: the level unloads and SaveGameManager saves; then the game is closed and started again
+                container.Resolve<Loading>().LoadScene("Map");
+                GameHost.Run(1f);
+                Assert.Equal("Map", SceneManager.GetActiveScene().name);
+                Engine.Reset();
+                container = StartGame();
+
+                var belt = container.ResolveId<IStorage>("belt").Cells;
+                Assert.Equal(new[] { "Hook", "Thatch" }, belt.Where(c => c.Thing != null).Select(c => c.Thing.Uid.ToString()));
+                Assert.Equal(3, belt[1].Quantity);
+                Assert.Equal(raft + 1, container.Resolve<Builder>().GetConstructions().Count);
+                Assert.Equal(13, container.Resolve<ICharacteristicManager>().GetCharacteristic("Temperature").Value);
+                Assert.Contains("ThatchWall", container.Resolve<PlayerManager>().GetPlayerJson().RecipeUids);
+            }
+        }
+
+        [Fact]
+        public void ATimerRunsOnWhileTheGameIsClosed()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start();
+                var timers = ProjectContext.Instance.Container.Resolve<TimersManager>();
+                timers.ActiveTimer("FreeGift");
+                Assert.False(timers.IsFinish("FreeGift"));
+                Assert.InRange(timers.GetTime("FreeGift"), 1, 2);
+
+                // closed for longer than the timer: the next start finds it finished
+                Engine.Reset();
+                Thread.Sleep(2100);
+                GameHost.Start();
+                Assert.True(ProjectContext.Instance.Container.Resolve<TimersManager>().IsFinish("FreeGift"));
+            }
+        }
+
+        [Fact]
+        public void TextsAreLookedUpByKeyInTheShippedDataInTheDetectedLanguage()
+        {
+            using (new TempDataPath())
+            {
+                var container = StartGame();
+                var yesNo = container.Resolve<PauseManager.Transitions>().YesNo;
+                var popup = container.Resolve<YesNoPopup>();
+
+                // the detected language's own text, else the key's first one
+                yesNo.Fire(new YesNoPopupManager.Data { Uid = "MainMenu" });
+                Assert.Equal("主選單", Field<Text>(popup, "_header").text);
+                Assert.Equal("Leave the raft for the main menu?", Field<Text>(popup, "_description").text);
+                container.Resolve<OnBack>().Fire();
+
+                // a key the data lacks: no translation, and the header falls back to the attention text
+                yesNo.Fire(new YesNoPopupManager.Data { Uid = "Unknown" });
+                Assert.Equal(LocalizationManager.NO_TRANSLATE, Field<Text>(popup, "_description").text);
+                Assert.Equal("ATTENTION", Field<Text>(popup, "_header").text);
+            }
+        }
+
+        [Fact]
+        public void TheStatisticsWindowShowsTheGameAfterDeathAndTheAnalyticsHearOfIt()
+        {
+            using (new TempDataPath())
+            {
+                var log = new StringWriter();
+                var console = Console.Out;
+                Console.SetOut(log);
+                try
+                {
+                    var container = StartGame();
+                    var add = container.Resolve<StatisticsAdd>();
+                    add.Fire("player.enemyKills", 2);
+                    add.Fire("resource.collected.all", 5);
+                    container.Resolve<Die>().Fire("SpiderTutorial");
+                    GameHost.Run(1f);
+                }
+                finally
+                {
+                    Console.SetOut(console);
+                }
+
+                // GameOver enters the statistics window: the death's reason and hint, the kills and resources of this life
+                Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
+                var view = Object.FindObjectOfType<StatisticsWindowView>();
+                Assert.True(view.gameObject.activeInHierarchy);
+                Assert.Equal("KILLED BY A SPIDER", Field<Text>(view, "_heading").text);
+                Assert.Equal("Craft a weapon before you fight", Field<Text>(view, "_subHeader").text);
+                Assert.True(int.Parse(Field<Text>(view, "_sharkKills").text) >= 2); // and those the game's own enemies made meanwhile
+                Assert.Equal("5", Field<Text>(view, "_resource").text);
+                Assert.Contains("[Analytics] island.spider.die", log.ToString());
+            }
+        }
+
+        [Fact]
+        public void TheUpdatesAnnounceThePrivacyUpdateTheConsoleAndTheChangeOfName()
+        {
+            using (new TempDataPath())
+            {
+                // the main screen: the updates announce with its texts, closed by its button
+                GameHost.Start("Map");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<WindowsController>().Window<UpdatesAnnounceManager>().Fire();
+                var announce = container.Resolve<UIUpdatesAnnounceView>();
+                Assert.True(announce.gameObject.activeSelf);
+                Assert.Equal("Version 1.0.0", Field<Text>(announce, "_version").text);
+                Assert.Equal("What's new", Field<Text>(announce, "_header").text);
+                Assert.Equal("Version 1.0.0: new islands to sail to", Field<TMP_Text>(announce, "_text").text);
+                Click(announce, "_close");
+                Assert.False(announce.gameObject.activeSelf);
+
+                // the privacy update: accepted once, it is kept across a restart
+                var data = ProjectContext.Instance.Container.Resolve<IDataService>();
+                Assert.False(data.GetBool("IsPermissionShow", false));
+                container.Resolve<MainScreenWindowManager2.Transitions>().Privacy.Fire();
+                var privacy = container.Resolve<UIPrivacyUpdateView>();
+                Click(privacy, "_accept");
+                Assert.False(privacy.gameObject.activeSelf);
+
+                // in the game the console tells of the items gained (its prefab holds its message hidden until then)
+                container = StartGame();
+                var console = Object.FindObjectOfType<UIConsoleView>();
+                var message = Field<List<UIConsoleElementComponent>>(console, "_elements")[0];
+                message.gameObject.SetActive(false);
+                container.Resolve<AddItem>().Fire("Thatch", 3);
+                GameHost.Run(0.5f);
+                Assert.True(message.gameObject.activeSelf);
+                Assert.Equal("<color=white>3 x Thatch</color>", Field<Text>(message, "_label").text);
+
+                // the player changes his name, and it is saved with him
+                Assert.True(ProjectContext.Instance.Container.Resolve<IDataService>().GetBool("IsPermissionShow", false));
+                container.Resolve<InventoryInfoManagerNEW.Transitions>().ChangeName.Fire();
+                var popup = container.Resolve<ChangeNamePopup>();
+                Assert.Equal("玩家", Field<InputField>(popup, "_name").text);
+                Field<InputField>(popup, "_name").text = "Captain";
+                Click(popup, "_acceptButton");
+                Assert.False(popup.gameObject.activeSelf);
+                container.Resolve<Loading>().LoadScene("Map");
+                GameHost.Run(1f);
+                Engine.Reset();
+                StartGame();
+                Assert.Equal("Captain", ProjectContext.Instance.Container.Resolve<PlayerManager>().GetPlayerJson().Name);
+            }
+        }
+    }
+}
