@@ -84,7 +84,7 @@ namespace Host
             ["Game"] = new[]
             {
                 Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement", "Survival.Drawers.ArmsDrawer",
-                "Survival.Widgets.BuilderPreview", "Survival.Player3d.Player3dView", "Construct.Model.Sun",
+                "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
                 "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
             },
             ["GameOver"] = new[] { Hud, Interface },
@@ -94,6 +94,7 @@ namespace Host
         public static readonly Dictionary<string, string> PrefabParts = new Dictionary<string, string>
         {
             ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
+            ["Survival.Views.UIPanels.UIDropContainerPanel.inventory"] = "UnityEngine.UI.GridLayoutGroup", // Set sets its columns
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.
