@@ -5,7 +5,15 @@ using Host;
 using InteractionObjects;
 using Markers.Models;
 using Markers.Signals;
+using Containers.Models;
+using InteractionObjects.LongUnlock;
+using Save.Models;
+using Survival.Controllers;
+using Survival.Signals;
 using Survival.Views.UIPanels;
+using Survival.Widgets;
+using Things.Models;
+using UnityEngine.EventSystems;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
 using Xunit;
@@ -19,6 +27,26 @@ namespace Game.Tests.Inventory
         private static void Click(object view, string button) =>
             ((UISimpleButton)view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
 
+        // An interaction object on an island, awake from the start, as the island's prefab holds it; its marker is clicked.
+        private static InteractionObjectComponent Awake(DiContainer container, string uid)
+        {
+            Marker marker = null;
+            container.Resolve<ListenMarker>().Listen(m => marker = m);
+            var go = new GameObject(uid);
+            go.SetActive(false);
+            var component = go.AddComponent<InteractionObjectComponent>();
+            component.Uid = uid;
+            component.MarkerPosition = go.transform;
+            typeof(InteractionObjectComponent).GetField("_enableOnStart", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, true);
+            container.InjectGameObject(go);
+            go.SetActive(true);
+            GameHost.Run(0.1f);
+            Assert.Equal(uid, marker.Uid);
+            marker.OnClick();
+            GameHost.Run(1f);
+            return component;
+        }
+
         [Fact]
         public void AnObjectThatGivesShowsItsMarkerWhoseClickOpensItsGiftAndTakingItEndsTheInteraction()
         {
@@ -27,23 +55,7 @@ namespace Game.Tests.Inventory
                 GameHost.Start("Game");
                 GameHost.Run(0.5f);
                 var container = Object.FindObjectOfType<SceneContext>().Container;
-                Marker marker = null;
-                container.Resolve<ListenMarker>().Listen(m => marker = m);
-
-                // a fisherman on an island, awake from the start, as the island's prefab holds him
-                var fisherman = new GameObject("Fisherman");
-                fisherman.SetActive(false);
-                var component = fisherman.AddComponent<InteractionObjectComponent>();
-                component.Uid = "Fisherman";
-                component.MarkerPosition = fisherman.transform;
-                typeof(InteractionObjectComponent).GetField("_enableOnStart", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, true);
-                container.InjectGameObject(fisherman);
-                fisherman.SetActive(true);
-                GameHost.Run(0.1f);
-                Assert.Equal("Fisherman", marker.Uid);
-
-                marker.OnClick();
-                GameHost.Run(1f);
+                var component = Awake(container, "Fisherman");
                 var panel = Object.FindObjectOfType<UIDropContainerPanel>();
                 Assert.True(panel.gameObject.activeInHierarchy);
 
@@ -53,6 +65,39 @@ namespace Game.Tests.Inventory
                 Assert.Equal(2, backpack.Cells.Where(c => c.Thing != null && c.Thing.Uid.Uid == "Fish").Sum(c => c.Quantity));
                 Assert.True(component == null);
                 Assert.Empty(container.Resolve<InteractionManager>().MyComponents);
+            }
+        }
+
+        [Fact]
+        public void ALockOpensWithItsItemsDraggedIntoItAndPaysDublons()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
+                var thatch = new Cell();
+                thatch.Put(container.Resolve<Items>().Get("Thatch"), 4);
+                container.Resolve<AddItemGroup>().Fire(new InventoryObserver.Data {Cells = new[] {thatch}});
+                var dublons = container.Resolve<PlayerManager>().GetPlayerJson().Dublon;
+
+                Awake(container, "Gate");
+                var panel = Object.FindObjectOfType<UILongUnlockPanel>();
+                Assert.True(panel.gameObject.activeInHierarchy);
+                var inventory = ((UIDragContainerDisplay)typeof(UIInventoryPanelExtendable).GetField("_inventory", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(Object.FindObjectOfType<UIInventoryPanelExtendable>())).Cells;
+                var lockCells = ((LockContainerDisplay)typeof(UILongUnlockPanel).GetField("_container", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Cells;
+
+                inventory[0].OnPointerDown(new PointerEventData(null));
+                inventory[0].OnBeginDrag(new PointerEventData(null));
+                inventory[0].OnEndDrag(new PointerEventData(null) {pointerEnter = lockCells[0].gameObject});
+                var backpack = container.ResolveId<IStorage>("backpack");
+                Assert.Equal(1, backpack.Cells[0].Quantity);
+
+                Click(panel, "_button");
+                GameHost.Run(0.1f);
+                Assert.Equal(dublons + 5, container.Resolve<PlayerManager>().GetPlayerJson().Dublon);
             }
         }
     }
