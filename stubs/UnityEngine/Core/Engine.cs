@@ -548,7 +548,7 @@ namespace UnityEngine.StandIn
                 foreach (var extra in parts.Where(p => go.GetComponent(p) == null)) go.AddComponent(extra);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
             var part = !engineType && owner != null && owner.gameObject.SceneData == null
-                && name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) < 0 && name.IndexOf("template", StringComparison.OrdinalIgnoreCase) < 0;
+                && name.IndexOf("pref", StringComparison.OrdinalIgnoreCase) < 0 && name.IndexOf("template", StringComparison.OrdinalIgnoreCase) < 0;
             if ((engineType || part) && owner != null) go.transform.SetParent(owner.transform, false);
             return comp;
         }

@@ -2,6 +2,9 @@ using System.Linq;
 using System.Reflection;
 using Containers;
 using Host;
+using InteractableInterface.Signals;
+using InteractableInterface.StandartView;
+using InteractableInterface.View;
 using InteractionObjects;
 using Markers.Models;
 using Markers.Signals;
@@ -98,6 +101,43 @@ namespace Game.Tests.Inventory
                 Click(panel, "_button");
                 GameHost.Run(0.1f);
                 Assert.Equal(dublons + 5, container.Resolve<PlayerManager>().GetPlayerJson().Dublon);
+            }
+        }
+
+        [Fact]
+        public void AQuestsSelectorSelectsItsComponentInTheInterfaceTreeUntilItIsUnregistered()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var view = Object.FindObjectOfType<InteractableView>();
+
+                // the HUD's belt window in the interface with a slot, found when the tree is refreshed
+                var window = new GameObject("Belt", typeof(RectTransform));
+                window.SetActive(false);
+                typeof(InteractableWindow).GetField("_uid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window.AddComponent<InteractableWindow>(), "Belt");
+                var slot = new GameObject("Slot", typeof(RectTransform));
+                var component = slot.AddComponent<InteractableComponentBelt>();
+                component.SetComponentUid("Slot");
+                slot.transform.SetParent(window.transform, false);
+                container.InjectGameObject(window);
+                window.transform.SetParent(view.transform, false);
+                window.SetActive(true);
+                container.Resolve<UpdateInterfaceTree>().Fire();
+                GameHost.Run(0.1f);
+
+                // a quest's selector
+                container.Resolve<RegisterInteractable>().Fire("Main.Belt", "Slot");
+                GameHost.Run(0.5f);
+                Assert.True(component.IsSelected);
+                var selecter = Object.FindObjectOfType<InteractableSelecter>();
+                Assert.True(selecter.gameObject.activeInHierarchy);
+
+                container.Resolve<UnregisterInteractable>().Fire("Main.Belt", "Slot");
+                GameHost.Run(0.5f);
+                Assert.False(component.IsSelected);
             }
         }
     }
