@@ -10,10 +10,13 @@ using Markers.Models;
 using Markers.Signals;
 using Containers.Models;
 using InteractionObjects.LongUnlock;
+using InteractionObjects.Windows.View;
 using Save.Models;
 using Survival.Controllers;
 using Survival.Signals;
 using Survival.Views.UIPanels;
+using Survival.Views.UIView;
+using Acme.Gui.Signals;
 using Survival.Widgets;
 using Things.Models;
 using UnityEngine.EventSystems;
@@ -101,6 +104,39 @@ namespace Game.Tests.Inventory
                 Click(panel, "_button");
                 GameHost.Run(0.1f);
                 Assert.Equal(dublons + 5, container.Resolve<PlayerManager>().GetPlayerJson().Dublon);
+            }
+        }
+
+        [Fact]
+        public void AnUnknownContainerTradesItsOfferForTheItemsItAsksForOnceTheyAreHeld()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var belt = container.ResolveId<IStorage>("belt");
+                container.Resolve<AddItem>().Fire("Thatch", 2);
+
+                var trader = Awake(container, "Trader");
+                var panel = Object.FindObjectOfType<UIUnknownContainer>();
+                Assert.True(panel.gameObject.activeInHierarchy);
+                Click(panel, "_onTakeAll");
+                GameHost.Run(0.1f);
+                Assert.Equal(2, belt.Cells[0].Quantity);
+                Assert.NotNull(trader);
+                // what is missing is offered for sale; the player closes the offer
+                Assert.True(Object.FindObjectOfType<UIItemPurchseWithVideoPopup>().gameObject.activeInHierarchy);
+                container.Resolve<OnBack>().Fire();
+                GameHost.Run(0.5f);
+
+                container.Resolve<AddItem>().Fire("Thatch", 2);
+                Click(panel, "_onTakeAll");
+                GameHost.Run(0.1f);
+                var all = belt.Cells.Concat(container.ResolveId<IStorage>("backpack").Cells).Where(c => c.Thing != null).ToList();
+                Assert.Equal(1, all.Where(c => c.Thing.Uid.Uid == "Thatch").Sum(c => c.Quantity));
+                Assert.Equal(1, all.Where(c => c.Thing.Uid.Uid == "Hook").Sum(c => c.Quantity));
+                Assert.True(trader == null);
             }
         }
 
