@@ -90,11 +90,15 @@ namespace Host
             ["GameOver"] = new[] { Hud, Interface },
         };
 
-        // The parts of the game's prefabs that the code implies beside a blank object: "Type.field" → its engine components.
+        // The parts of the game's prefabs that the code implies beside a blank object: "Type.field" → its engine components,
+        // or the prefabs that a list of them holds.
         public static readonly Dictionary<string, string> PrefabParts = new Dictionary<string, string>
         {
             ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
             ["Survival.Views.UIPanels.UIDropContainerPanel.inventory"] = "UnityEngine.UI.GridLayoutGroup", // Set sets its columns
+            ["InteractableDescription.Installer.DescriptionPrefabInstaller.descriptions"] = "InteractableDescription.Views.SimpleDescription " +
+                "InteractableDescription.Views.ItemDescriptionView InteractableDescription.Views.FoodDescription " +
+                "InteractableDescription.Views.LinkDescription InteractableDescription.Views.QuestDescription", // a window for each kind
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.

@@ -45,14 +45,15 @@ namespace UnityEngine.StandIn
         // any other Awake): FindObjectOfType already sees them, as Unity does.
         public static readonly List<GameObject> Waking = new List<GameObject>();
 
-        // The engine components that a blank part of a game prefab holds, by "Type.field" (the host's table).
+        // By "Type.field" (the host's table): the engine components that a blank part of a game prefab holds,
+        // or the prefabs, one of each type, that an empty list of prefabs holds.
         public static Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
 
         internal static bool IsWaking(GameObject go)
         {
-            for (var t = go.transform; t.parent != null; t = t.parent)
-                if (!t.gameObject.activeSelf) return false;
-            return Waking.Contains(go.transform.root.gameObject);
+            for (var t = go.transform; t != null; t = t.parent)
+                if (!t.gameObject.activeSelf && !Waking.Contains(t.gameObject)) return false;
+            return true;
         }
 
         public static void Frame()
@@ -501,6 +502,12 @@ namespace UnityEngine.StandIn
                             list.SetValue(one, 0);
                             f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
                         }
+                        else if ((value == null || ((ICollection)value).Count == 0) && Parts.TryGetValue(target.GetType().FullName + "." + f.Name.TrimStart('_'), out var kinds))
+                        {
+                            var list = Array.CreateInstance(element, kinds.Length);
+                            for (var i = 0; i < kinds.Length; i++) list.SetValue(MakeObject(kinds[i], kinds[i].Name, owner, level, true), i);
+                            f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
+                        }
                         else if (value == null) f.SetValue(target, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                         else if (depth < 3)
                             foreach (var item in (IEnumerable)value)
@@ -519,7 +526,7 @@ namespace UnityEngine.StandIn
             }
         }
 
-        private static Object MakeObject(Type type, string name, Component owner, int level)
+        private static Object MakeObject(Type type, string name, Component owner, int level, bool fresh = false)
         {
             if (type == typeof(Object) || type.IsInterface) return null;
             if (type == typeof(GameObject)) return GameObject.CreateAsset(name, true);
@@ -537,7 +544,7 @@ namespace UnityEngine.StandIn
             var engineType = type.Assembly == EngineAssembly;
             if (!engineType)
             {
-                var found = Object.FindObjectOfType(type, true);
+                var found = fresh ? null : Object.FindObjectOfType(type, true);
                 if (found) return found;
                 if (level > 3) return null;
             }
