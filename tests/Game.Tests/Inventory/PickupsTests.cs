@@ -1,6 +1,16 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using Containers;
 using Containers.Controllers;
 using Containers.Models;
+using Host;
+using Save.Models;
+using Survival.Controllers;
+using Survival.Activities;
+using Survival.Components;
+using Survival.Interfaces;
+using Survival.Signals;
 using Survival.Ux;
 using Things.Enums;
 using Things.Models;
@@ -9,6 +19,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 using ItemDb = Things.Models.Items;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Inventory
 {
@@ -53,6 +64,33 @@ namespace Game.Tests.Inventory
             manager.Take(palm, ThingUse.Axe);
             manager.Take(palm, ThingUse.Axe);
             Assert.Equal(6, backpack.Count(new ThingType("Wood")));
+        }
+
+        [Fact]
+        public void AFloatingBarrelTappedIsPickedUpIntoTheBeltAndHidden()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
+                // the player's activities, which the HUD's ActivityController holds
+                Assert.Contains(container.Resolve<List<IActivity>>(), a => a is Pickup);
+
+                // a barrel floating by, as the pool spawns it
+                var barrel = new GameObject("Barrel");
+                barrel.SetActive(false);
+                var pickable = barrel.AddComponent<PickableComponent>();
+                pickable.Uid = "Barrel";
+                container.InjectGameObject(barrel);
+                barrel.SetActive(true);
+
+                container.Resolve<DoPickup>().Fire(pickable);
+                var belt = container.ResolveId<IStorage>("belt");
+                Assert.Equal("Thatch:2,Fish:1", string.Join(",", belt.Cells.Where(c => c.Thing != null).Select(c => c.Thing.Uid.Uid + ":" + c.Quantity)));
+                Assert.False(barrel.activeSelf);
+            }
         }
     }
 }

@@ -1,6 +1,6 @@
 namespace Survival.Activities
 {
-    // GameInstaller hands it the belt and backpack stacks; nothing in the game creates or calls it.
+    // GameInstaller hands it the belt and backpack stacks: the base of the activities that pick resources with a tool.
     public class PickWithItem
     {
     }
