@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Containers;
+using Dublons.Signals;
 using Host;
 using Save.Models;
 using Survival.Controllers;
@@ -9,6 +10,7 @@ using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Widgets;
+using Survival.Widgets.UI.Button;
 using Survival.Widgets.UI.Cells_Controllers;
 using Survival.Windows.Panels;
 using UnityEngine.EventSystems;
@@ -25,6 +27,9 @@ namespace Game.Tests.Inventory
 
         private static List<UIDragItemCell> Display(object panel, string field) =>
             ((UIDragContainerDisplay)panel.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Cells;
+
+        private static void Click(object view, string button) =>
+            ((UISimpleButton)view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
 
         // As a player drags one cell of the open backpack onto another.
         private static void Drag(UIDragItemCell from, UIDragItemCell to)
@@ -64,6 +69,35 @@ namespace Game.Tests.Inventory
                 container.Resolve<AddItem>().Fire("Thatch", 7);
                 container.Resolve<RemoveItem>().Fire("Thatch", 30);
                 Assert.Equal(2, belt.Cells.Concat(backpack.Cells).Where(c => c.Thing != null).Sum(c => c.Quantity));
+            }
+        }
+
+        [Fact]
+        public void TheBackpackGrowsToItsNextLevelForItsCostInDublonsAndNotWithoutThem()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
+                var backpack = container.ResolveId<IStorage>("backpack");
+                container.Resolve<HudControlsManager.Transitions>().Backpack.Fire("InventoryInfoNEW");
+                GameHost.Run(0.1f);
+                var panel = Object.FindObjectOfType<UIInventoryPanelExtendable>();
+
+                Click(panel, "_buy");
+                GameHost.Run(0.1f);
+                Assert.Equal(15, backpack.Cells.Length);
+
+                var player = container.Resolve<PlayerManager>().GetPlayerJson();
+                var dublons = player.Dublon;
+                container.Resolve<DublonSignals>().DublonAdd.Fire(12, "test");
+                Click(panel, "_buy");
+                GameHost.Run(0.1f);
+                Assert.Equal(20, backpack.Cells.Length);
+                Assert.Equal(dublons + 2, player.Dublon);
+                Assert.Equal(20, Display(panel, "_inventory").Count(c => c.gameObject.activeInHierarchy));
             }
         }
     }
