@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Containers;
@@ -10,7 +11,10 @@ using Markers.Models;
 using Markers.Signals;
 using Containers.Models;
 using InteractionObjects.LongUnlock;
+using InteractionObjects.Windows.InteractionWithItems;
 using InteractionObjects.Windows.View;
+using DefaultNamespace.InteractionObjects.Windows.WindowNoHaveItem;
+using Survival.Widgets.UI.Cells_Controllers;
 using Save.Models;
 using Survival.Controllers;
 using Survival.Signals;
@@ -32,6 +36,16 @@ namespace Game.Tests.Inventory
     {
         private static void Click(object view, string button) =>
             ((UISimpleButton)view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
+
+        private static List<UIDragItemCell> Display(object panel, string field) =>
+            ((UIDragContainerDisplay)panel.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Cells;
+
+        private static void Drag(UIDragItemCell from, UIDragItemCell to)
+        {
+            from.OnPointerDown(new PointerEventData(null));
+            from.OnBeginDrag(new PointerEventData(null));
+            from.OnEndDrag(new PointerEventData(null) {pointerEnter = to.gameObject});
+        }
 
         // An interaction object on an island, awake from the start, as the island's prefab holds it; its marker is clicked.
         private static InteractionObjectComponent Awake(DiContainer container, string uid)
@@ -137,6 +151,45 @@ namespace Game.Tests.Inventory
                 Assert.Equal(1, all.Where(c => c.Thing.Uid.Uid == "Thatch").Sum(c => c.Quantity));
                 Assert.Equal(1, all.Where(c => c.Thing.Uid.Uid == "Hook").Sum(c => c.Quantity));
                 Assert.True(trader == null);
+            }
+        }
+
+        [Fact]
+        public void AnNpcsBackpackShowsWhatItLacksForOtherItemsAndTakesTheOnesItNeeds()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
+                var items = container.Resolve<Items>();
+                var thatch = new Cell();
+                thatch.Put(items.Get("Thatch"), 3);
+                var fish = new Cell();
+                fish.Put(items.Get("Fish"), 2);
+                container.Resolve<AddItemGroup>().Fire(new InventoryObserver.Data {Cells = new[] {thatch, fish}});
+
+                // the fisherman asks for two fish in his own backpack (a backpack panel by its uid: InteractionManager
+                // itself opens only ItemGiver, Exchange and LongUnlock in this version)
+                var fisherman = Awake(container, "Fisherman");
+                container.Resolve<InteractionManager.Transitions>().Backpack.Fire("NpcBackpack");
+                GameHost.Run(0.1f);
+                var inventory = Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory");
+                var npc = Display(Object.FindObjectOfType<UIInteractionWithItem>(), "_inventory");
+
+                Drag(inventory[0], npc[0]);
+                GameHost.Run(0.1f);
+                Assert.True(Object.FindObjectOfType<NoHaveItemView>().gameObject.activeInHierarchy);
+                container.Resolve<OnBack>().Fire();
+                GameHost.Run(0.5f);
+
+                Drag(inventory[1], npc[0]);
+                GameHost.Run(0.1f);
+                var backpack = container.ResolveId<IStorage>("backpack");
+                Assert.DoesNotContain(backpack.Cells, c => c.Thing != null && c.Thing.Uid.Uid == "Fish");
+                Assert.Equal(3, backpack.Cells.Where(c => c.Thing != null && c.Thing.Uid.Uid == "Thatch").Sum(c => c.Quantity));
+                Assert.True(fisherman == null);
             }
         }
 
