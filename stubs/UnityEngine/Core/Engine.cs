@@ -46,14 +46,15 @@ namespace UnityEngine.StandIn
         // any other Awake): FindObjectOfType already sees them, as Unity does.
         public static readonly List<GameObject> Waking = new List<GameObject>();
 
-        // The engine components that a blank part of a game prefab holds, by "Type.field" (the host's table).
+        // By "Type.field" (the host's table): the engine components that a blank part of a game prefab holds,
+        // or the prefabs, one of each type, that an empty list of prefabs holds.
         public static Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
 
         internal static bool IsWaking(GameObject go)
         {
-            for (var t = go.transform; t.parent != null; t = t.parent)
-                if (!t.gameObject.activeSelf) return false;
-            return Waking.Contains(go.transform.root.gameObject);
+            for (var t = go.transform; t != null; t = t.parent)
+                if (!t.gameObject.activeSelf && !Waking.Contains(t.gameObject)) return false;
+            return true;
         }
 
         public static void Frame()
@@ -497,7 +498,13 @@ namespace UnityEngine.StandIn
                         // JSON cannot name assets: a list of settings assets, prefabs or a view's own parts (its buttons…) that the data leaves empty holds one of them.
                         var asset = (typeof(ScriptableObject).IsAssignableFrom(element) || element == typeof(GameObject)
                             || typeof(Component).IsAssignableFrom(element) && typeof(IList).IsAssignableFrom(ft)) && !element.IsAbstract;
-                        if (asset && (value == null || ((ICollection)value).Count == 0))
+                        if ((value == null || ((ICollection)value).Count == 0) && Parts.TryGetValue(target.GetType().FullName + "." + f.Name.TrimStart('_'), out var kinds))
+                        {
+                            var list = Array.CreateInstance(element, kinds.Length);
+                            for (var i = 0; i < kinds.Length; i++) list.SetValue(MakeObject(kinds[i], kinds[i].Name, owner, level, true), i);
+                            f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
+                        }
+                        else if (asset && (value == null || ((ICollection)value).Count == 0))
                         {
                             var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);
                             var list = Array.CreateInstance(element, 1);
@@ -533,7 +540,7 @@ namespace UnityEngine.StandIn
             return go;
         }
 
-        private static Object MakeObject(Type type, string name, Component owner, int level)
+        private static Object MakeObject(Type type, string name, Component owner, int level, bool fresh = false)
         {
             if (type == typeof(Object) || type.IsInterface) return null;
             if (type == typeof(GameObject)) return MakeGameObject(name, owner, level);
@@ -550,7 +557,7 @@ namespace UnityEngine.StandIn
             var engineType = type.Assembly == EngineAssembly;
             if (!engineType)
             {
-                var found = Object.FindObjectsOfType(type, true).FirstOrDefault(o => !MadeParts.Contains(o));
+                var found = fresh ? null : Object.FindObjectsOfType(type, true).FirstOrDefault(o => !MadeParts.Contains(o));
                 if (found) return found;
                 if (level > 3) return null;
             }
