@@ -5,6 +5,7 @@ using Acme.Cloud.DataService;
 using Acme.Joys;
 using Acme.Localization.Enums;
 using Acme.Localization.Interfaces;
+using Host;
 using Setting.Models;
 using Index = Survival.Activities.Index;
 using Range = Survival.Helpers.Range;
@@ -18,11 +19,38 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Player
 {
     public class PlayerTests
     {
+        [Fact]
+        public void InTheGameHungerAndThirstFallOverTimeAndStarvingHurts()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var status = container.Resolve<PlayerStatus>();
+                var characteristics = container.Resolve<ICharacteristicManager>();
+                Assert.Equal(100, status.Hunger.Value);
+
+                // the Fed and Watered states' effects take 1 hunger each 5 s and 1 thirst each 4 s
+                GameHost.Run(10f);
+                Assert.Equal(98, status.Hunger.Value);
+                Assert.Equal(98, status.Thirst.Value);
+                Assert.Equal(100, status.Health.Value);
+
+                // starving: health falls, hunger no longer does
+                characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
+                GameHost.Run(4.1f);
+                Assert.Equal(0, status.Hunger.Value);
+                Assert.Equal(96, status.Health.Value);
+            }
+        }
+
         [Fact]
         public void CharacteristicStaysWithinItsRangeAndReportsItsStates()
         {
