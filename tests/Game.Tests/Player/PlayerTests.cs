@@ -52,6 +52,37 @@ namespace Game.Tests.Player
         }
 
         [Fact]
+        public void EatingFoodFromTheInventoryFeedsThePlayerAndUsesItUp()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var status = container.Resolve<PlayerStatus>();
+                container.Resolve<ICharacteristicManager>().Change("Hunger", new ChangesData(EffectType.increment, 0, -50));
+                var inventory = container.Resolve<Containers.Controllers.StackContainer>();
+                inventory.Put(new Things.Models.ThingType("CookedFish"), 2);
+                inventory.Put(new Things.Models.ThingType("Thatch"), 1);
+
+                // as the eat button does: the selected cell goes to the Consumator, whose Consume signal starts the item's effect
+                var consumator = container.Resolve<Survival.Windows.Consumator>();
+                inventory.Select(new Things.Models.ThingType("CookedFish"));
+                consumator.Consume(inventory.Selected());
+                GameHost.Run(0.2f);
+                Assert.Equal(80, status.Hunger.Value);
+                Assert.Equal(1, inventory.Count(new Things.Models.ThingType("CookedFish")));
+
+                // what is not food stays in the inventory and feeds nobody
+                inventory.Select(new Things.Models.ThingType("Thatch"));
+                consumator.Consume(inventory.Selected());
+                GameHost.Run(0.2f);
+                Assert.Equal(80, status.Hunger.Value);
+                Assert.Equal(1, inventory.Count(new Things.Models.ThingType("Thatch")));
+            }
+        }
+
+        [Fact]
         public void CharacteristicStaysWithinItsRangeAndReportsItsStates()
         {
             var states = new List<string>();
