@@ -83,6 +83,29 @@ namespace Game.Tests.Player
         }
 
         [Fact]
+        public void StarvingToDeathEndsTheGameInTheGameOverScene()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var characteristics = Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacteristicManager>();
+                characteristics.Change("Health", new ChangesData(EffectType.increment, 0, -97));
+                characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
+                GameHost.Run(5f);
+
+                // the death is kept, and the game over scene opens its statistics window
+                Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
+                Assert.True(player.IsDie);
+                Assert.Equal("Hunger", player.Death);
+                var statistics = Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>();
+                Assert.True(statistics.gameObject.activeInHierarchy);
+                Assert.Equal("0", ((UnityEngine.UI.Text)typeof(Survival.GameOver.StatisticsWindowView).GetField("_sharkKills", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(statistics)).text);
+            }
+        }
+
+        [Fact]
         public void CharacteristicStaysWithinItsRangeAndReportsItsStates()
         {
             var states = new List<string>();

@@ -87,9 +87,9 @@ namespace Survival.GameOver
 
             int day = _dataService.GetInt("days.in.game", 1) - 1;
             double enemyKills = _statisticsManager
-                .GetLocalEntry("player.enemyKills").Total;
+                .Get("player.enemyKills");
             double resourceRecieved = _statisticsManager
-                .GetLocalEntry("resource.collected.all").Total;
+                .Get("resource.collected.all");
             statistic.Add(day);
             statistic.Add((long) enemyKills);
             statistic.Add((long) resourceRecieved);
