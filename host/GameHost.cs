@@ -98,6 +98,7 @@ namespace Host
             ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
             ["Survival.Views.UIView.UIHudControlsPanel.joystickLook"] = "Survival.Widgets.UI.Controll.UITouchpad",
             ["Survival.Views.UIView.UIHudControlsPanel.joystickMove"] = "Survival.Widgets.UI.Controll.UIStick",
+            ["Survival.Models.Tools.MeshObject"] = "UnityEngine.MeshFilter UnityEngine.MeshRenderer", // a tool's model in the arms (the hook copies its mesh)
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.

@@ -484,7 +484,7 @@ namespace UnityEngine.StandIn
                     if (typeof(Object).IsAssignableFrom(ft))
                     {
                         if (value as Object) continue;
-                        var made = MakeObject(ft, f.Name.TrimStart('_'), owner, level);
+                        var made = MakeObject(ft, f.Name.TrimStart('_'), owner, level, t);
                         if (made != null) f.SetValue(target, made);
                     }
                     else if (ft == typeof(string))
@@ -522,21 +522,22 @@ namespace UnityEngine.StandIn
             }
         }
 
-        // A blank object; one whose parts the host names holds them and is a part of its owner.
-        private static GameObject MakeGameObject(string name, Component owner, int level)
+        // A blank object; one whose parts the host names holds them and is a part of its owner (a field of a class
+        // inside a settings asset has no owner: the class declaring it names it).
+        private static GameObject MakeGameObject(string name, Component owner, int level, Type holder = null)
         {
             var go = GameObject.CreateAsset(name, true);
-            if (owner == null || !Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts)) return go;
+            if (!Parts.TryGetValue((owner != null ? owner.GetType() : holder)?.FullName + "." + name, out var parts)) return go;
             foreach (var part in parts)
                 if (go.AddComponent(part) is MonoBehaviour mb) FillFields(mb, mb, level + 1, 0);
-            go.transform.SetParent(owner.transform, false);
+            if (owner != null) go.transform.SetParent(owner.transform, false);
             return go;
         }
 
-        private static Object MakeObject(Type type, string name, Component owner, int level)
+        private static Object MakeObject(Type type, string name, Component owner, int level, Type holder = null)
         {
             if (type == typeof(Object) || type.IsInterface) return null;
-            if (type == typeof(GameObject)) return MakeGameObject(name, owner, level);
+            if (type == typeof(GameObject)) return MakeGameObject(name, owner, level, holder);
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : LoadAsset(type);
             if (!typeof(Component).IsAssignableFrom(type))
             {

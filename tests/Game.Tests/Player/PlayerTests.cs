@@ -15,6 +15,8 @@ using Survival.Scales;
 using Survival.Scales.DataBase;
 using Survival.Scales.Interfaces;
 using Survival.Scales.Statuses;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -43,8 +45,15 @@ namespace Game.Tests.Player
                 Assert.Equal(98, status.Thirst.Value);
                 Assert.Equal(100, status.Health.Value);
 
-                // starving: health falls, hunger no longer does
+                // starving: its alert shows the hunger and holds the needs until closed; then health falls, hunger no longer does
                 characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
+                GameHost.Run(0.5f);
+                var alert = Object.FindObjectOfType<UIThirstHungerAlertView>();
+                Assert.True(alert.gameObject.activeInHierarchy);
+                Assert.Equal("0", ((UnityEngine.UI.Text)Field(alert, "_hungerText")).text);
+                GameHost.Run(4f);
+                Assert.Equal(100, status.Health.Value);
+                Click(alert, "_close");
                 GameHost.Run(4.1f);
                 Assert.Equal(0, status.Hunger.Value);
                 Assert.Equal(96, status.Health.Value);
@@ -91,7 +100,11 @@ namespace Game.Tests.Player
                 GameHost.Run(0.5f);
                 var characteristics = Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacteristicManager>();
                 characteristics.Change("Health", new ChangesData(EffectType.increment, 0, -97));
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<UIHpAlertView>(), "_close");
                 characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<UIThirstHungerAlertView>(), "_close");
                 GameHost.Run(5f);
 
                 // the death is kept, and the game over scene opens its statistics window
@@ -101,7 +114,30 @@ namespace Game.Tests.Player
                 Assert.Equal("Hunger", player.Death);
                 var statistics = Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>();
                 Assert.True(statistics.gameObject.activeInHierarchy);
-                Assert.Equal("0", ((UnityEngine.UI.Text)typeof(Survival.GameOver.StatisticsWindowView).GetField("_sharkKills", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(statistics)).text);
+                Assert.Equal("0", ((UnityEngine.UI.Text)Field(statistics, "_sharkKills")).text);
+            }
+        }
+
+        [Fact]
+        public void AHookOnTheBeltIsDrawnInTheArmsAndThrownByTheActionButton()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<Survival.Signals.AddItem>().Fire("Hook", 1);
+                GameHost.Run(0.2f);
+
+                // the action button shows the belt's tool; pressing it (as HudControlsManager does) draws the hook and throws it
+                var activities = container.Resolve<Survival.Activities.ActivityController>();
+                Assert.Equal(new[] { "Hook" }, activities.GetActiveIcons());
+                Assert.True(activities.PressButton(0));
+                GameHost.Run(1f);
+                var arms = Object.FindObjectOfType<Survival.Drawers.ArmsDrawer>();
+                Assert.True(arms.IsDrawing);
+                Assert.NotNull(arms.Current);
+                Assert.True(Object.FindObjectOfType<Survival.Drawers.HookDrawer>().gameObject.activeSelf);
             }
         }
 
@@ -237,6 +273,11 @@ namespace Game.Tests.Player
                 Directory.Delete(path, true);
             }
         }
+
+        private static object Field(object view, string name) =>
+            view.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+
+        private static void Click(object view, string button) => ((UISimpleButton)Field(view, button)).OnPointerClick(null);
 
         private class Languages : ILocalizationLanguage
         {
