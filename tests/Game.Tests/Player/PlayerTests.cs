@@ -142,6 +142,32 @@ namespace Game.Tests.Player
         }
 
         [Fact]
+        public void ThePhotoButtonOpensPhotoModeWhoseShotShowsThePictureWithShareAndSave()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_photoButton");
+                GameHost.Run(0.5f);
+                var photoMode = Object.FindObjectOfType<Survival.PhotoMode.UIPhotoModeView>();
+                Assert.True(photoMode.gameObject.activeInHierarchy);
+
+                // the shot is saved, loaded back and shown in the share/save window
+                Click(photoMode, "_action");
+                GameHost.Run(1f);
+                var picture = Object.FindObjectOfType<Survival.PhotoMode.View.TwoButtonView>();
+                Assert.True(picture.gameObject.activeInHierarchy);
+                Assert.NotNull(((UnityEngine.UI.Image)Field(picture, "_picture")).sprite);
+
+                Click(picture, "_close");
+                Click(photoMode, "_home");
+                GameHost.Run(1f);
+                Assert.False(photoMode.gameObject.activeInHierarchy);
+            }
+        }
+
+        [Fact]
         public void CharacteristicStaysWithinItsRangeAndReportsItsStates()
         {
             var states = new List<string>();
