@@ -92,13 +92,22 @@ namespace Game.Tests.Player
         }
 
         [Fact]
-        public void StarvingToDeathEndsTheGameInTheGameOverScene()
+        public void ExperienceRaisesTheLevelAndStarvingToDeathEndsTheGameInTheGameOverScene()
         {
             using (new TempDataPath())
             {
                 GameHost.Start("Game");
                 GameHost.Run(0.5f);
-                var characteristics = Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacteristicManager>();
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
+
+                // experience: 100 reaches the second level, the rest counts on
+                container.Resolve<Survival.Signals.AddExpirience>().Fire(100);
+                container.Resolve<Survival.Signals.AddExpirience>().Fire(30);
+                Assert.Equal(1, player.Level);
+                Assert.Equal(30, player.CurrentExpirience);
+
+                var characteristics = container.Resolve<ICharacteristicManager>();
                 characteristics.Change("Health", new ChangesData(EffectType.increment, 0, -97));
                 GameHost.Run(0.5f);
                 Click(Object.FindObjectOfType<UIHpAlertView>(), "_close");
@@ -109,7 +118,6 @@ namespace Game.Tests.Player
 
                 // the death is kept, and the game over scene opens its statistics window
                 Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-                var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
                 Assert.True(player.IsDie);
                 Assert.Equal("Hunger", player.Death);
                 var statistics = Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>();
