@@ -103,6 +103,13 @@ namespace Host
             ["Survival.Models.Tools.MeshObject"] = "UnityEngine.MeshFilter UnityEngine.MeshRenderer", // a tool's model in the arms (the hook copies its mesh)
         };
 
+        // How many parts a view's list holds where its code needs more than one: "Type.field" → count.
+        public static readonly Dictionary<string, int> PrefabPartCounts = new Dictionary<string, int>
+        {
+            ["Survival.GameOver.RespawnWindowView.respawnPanels"] = 3, // Show swaps the second and third
+            ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
+        };
+
         // The HUD canvas with the layer that its windows are created under, and the interface root.
         private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController /Windows";
         private const string Interface = "UnityEngine.RectTransform Acme.Gui.UIHudInterface";
@@ -127,6 +134,7 @@ namespace Host
             Engine.BuildScenes = BuildScenes;
             Engine.SceneBuilder = Build;
             Engine.Parts = PrefabParts.ToDictionary(p => p.Key, p => p.Value.Split(' ').Select(Find).ToArray());
+            Engine.Counts = new Dictionary<string, int>(PrefabPartCounts);
             ProjectContext.Setup = context => AddInstallers(context, ProjectInstallers);
             Engine.LoadSceneNow(scene ?? BuildScenes[0]);
         }

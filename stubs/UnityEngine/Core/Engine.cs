@@ -48,6 +48,7 @@ namespace UnityEngine.StandIn
 
         // The engine components that a blank part of a game prefab holds, by "Type.field" (the host's table).
         public static Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
+        public static Dictionary<string, int> Counts = new Dictionary<string, int>();
 
         internal static bool IsWaking(GameObject go)
         {
@@ -499,9 +500,11 @@ namespace UnityEngine.StandIn
                             || typeof(Component).IsAssignableFrom(element) && element.Assembly != EngineAssembly && typeof(IList).IsAssignableFrom(ft)) && !element.IsAbstract;
                         if (asset && (value == null || ((ICollection)value).Count == 0))
                         {
-                            var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);
-                            var list = Array.CreateInstance(element, 1);
-                            list.SetValue(one, 0);
+                            // as many as the host's table gives the view's field (Type.field), else one
+                            var name = f.Name.TrimStart('_');
+                            var count = owner != null && Counts.TryGetValue(owner.GetType().FullName + "." + name, out var n) ? n : 1;
+                            var list = Array.CreateInstance(element, count);
+                            for (var i = 0; i < count; i++) list.SetValue(MakeObject(element, name, owner, level), i);
                             f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
                         }
                         else if (value == null) f.SetValue(target, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));

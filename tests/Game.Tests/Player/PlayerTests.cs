@@ -92,7 +92,7 @@ namespace Game.Tests.Player
         }
 
         [Fact]
-        public void ExperienceRaisesTheLevelAndStarvingToDeathEndsTheGameInTheGameOverScene()
+        public void ExperienceRaisesTheLevelStarvingToDeathLeadsToGameOverAndARespawnBack()
         {
             using (new TempDataPath())
             {
@@ -123,6 +123,16 @@ namespace Game.Tests.Player
                 var statistics = Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>();
                 Assert.True(statistics.gameObject.activeInHierarchy);
                 Assert.Equal("0", ((UnityEngine.UI.Text)Field(statistics, "_sharkKills")).text);
+
+                // next: the respawn window; its free respawn starts the game again
+                ((UnityEngine.UI.Button)Field(statistics, "_next")).onClick.Invoke();
+                GameHost.Run(1.5f);
+                var respawn = Object.FindObjectOfType<Survival.GameOver.RespawnWindowView>();
+                Assert.True(respawn.gameObject.activeInHierarchy);
+                ((UISimpleButton)((System.Array)Field(respawn, "_respawnButtons")).GetValue(1)).OnPointerClick(null);
+                GameHost.Run(1.5f);
+                Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.Equal(Save.RespawnType.Free, player.RespawnType);
             }
         }
 
