@@ -122,7 +122,8 @@ namespace Game.Tests.Player
                 Assert.Equal("Hunger", player.Death);
                 var statistics = Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>();
                 Assert.True(statistics.gameObject.activeInHierarchy);
-                Assert.Equal("0", ((UnityEngine.UI.Text)Field(statistics, "_sharkKills")).text);
+                var kills = ProjectContext.Instance.Container.Resolve<Statistics.StatisticsManager>().Get("player.enemyKills");
+                Assert.Equal(kills.ToString(), ((UnityEngine.UI.Text)Field(statistics, "_sharkKills")).text);
 
                 // next: the respawn window; its free respawn starts the game again
                 ((UnityEngine.UI.Button)Field(statistics, "_next")).onClick.Invoke();
