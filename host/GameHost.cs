@@ -108,6 +108,7 @@ namespace Host
         {
             ["Survival.GameOver.RespawnWindowView.respawnPanels"] = 3, // Show swaps the second and third
             ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
+            ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.
