@@ -87,7 +87,7 @@ namespace Host
                 Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement @Player",
                 "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
-                "Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
+                "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
@@ -103,6 +103,17 @@ namespace Host
                 "InteractableDescription.Views.LinkDescription InteractableDescription.Views.QuestDescription", // a window for each kind
             ["Survival.Views.UIView.UIHudControlsPanel.joystickLook"] = "Survival.Widgets.UI.Controll.UITouchpad",
             ["Survival.Views.UIView.UIHudControlsPanel.joystickMove"] = "Survival.Widgets.UI.Controll.UIStick",
+            ["Survival.PhotoMode.UIPhotoModeView.move"] = "Survival.Widgets.UI.Controll.UIStick", // the photo camera's joypads
+            ["Survival.PhotoMode.UIPhotoModeView.look"] = "Survival.Widgets.UI.Controll.UITouchpad",
+            ["Survival.Models.Tools.MeshObject"] = "UnityEngine.MeshFilter UnityEngine.MeshRenderer", // a tool's model in the arms (the hook copies its mesh)
+        };
+
+        // How many parts a view's list holds where its code needs more than one: "Type.field" → count.
+        public static readonly Dictionary<string, int> PrefabPartCounts = new Dictionary<string, int>
+        {
+            ["Survival.GameOver.RespawnWindowView.respawnPanels"] = 3, // Show swaps the second and third
+            ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
+            ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.
@@ -129,6 +140,7 @@ namespace Host
             Engine.BuildScenes = BuildScenes;
             Engine.SceneBuilder = Build;
             Engine.Parts = PrefabParts.ToDictionary(p => p.Key, p => p.Value.Split(' ').Select(Find).ToArray());
+            Engine.Counts = new Dictionary<string, int>(PrefabPartCounts);
             ProjectContext.Setup = context => AddInstallers(context, ProjectInstallers);
             Engine.LoadSceneNow(scene ?? BuildScenes[0]);
         }

@@ -49,6 +49,7 @@ namespace UnityEngine.StandIn
         // By "Type.field" (the host's table): the engine components that a blank part of a game prefab holds,
         // or the prefabs, one of each type, that an empty list of prefabs holds.
         public static Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
+        public static Dictionary<string, int> Counts = new Dictionary<string, int>();
 
         internal static bool IsWaking(GameObject go)
         {
@@ -485,7 +486,7 @@ namespace UnityEngine.StandIn
                     if (typeof(Object).IsAssignableFrom(ft))
                     {
                         if (value as Object) continue;
-                        var made = MakeObject(ft, f.Name.TrimStart('_'), owner, level);
+                        var made = MakeObject(ft, f.Name.TrimStart('_'), owner, level, holder: t);
                         if (made != null) f.SetValue(target, made);
                     }
                     else if (ft == typeof(string))
@@ -506,9 +507,11 @@ namespace UnityEngine.StandIn
                         }
                         else if (asset && (value == null || ((ICollection)value).Count == 0))
                         {
-                            var one = MakeObject(element, f.Name.TrimStart('_'), owner, level);
-                            var list = Array.CreateInstance(element, 1);
-                            list.SetValue(one, 0);
+                            // as many as the host's table gives the view's field (Type.field), else one
+                            var name = f.Name.TrimStart('_');
+                            var count = owner != null && Counts.TryGetValue(owner.GetType().FullName + "." + name, out var n) ? n : 1;
+                            var list = Array.CreateInstance(element, count);
+                            for (var i = 0; i < count; i++) list.SetValue(MakeObject(element, name, owner, level), i);
                             f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
                         }
                         else if (value == null) f.SetValue(target, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
@@ -529,21 +532,22 @@ namespace UnityEngine.StandIn
             }
         }
 
-        // A blank object; one whose parts the host names holds them and is a part of its owner.
-        private static GameObject MakeGameObject(string name, Component owner, int level)
+        // A blank object; one whose parts the host names holds them and is a part of its owner (a field of a class
+        // inside a settings asset has no owner: the class declaring it names it).
+        private static GameObject MakeGameObject(string name, Component owner, int level, Type holder = null)
         {
             var go = GameObject.CreateAsset(name, true);
-            if (owner == null || !Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts)) return Part(go, name, owner, owner != null);
+            if (!Parts.TryGetValue((owner != null ? owner.GetType() : holder)?.FullName + "." + name, out var parts)) return Part(go, name, owner, owner != null);
             foreach (var part in parts)
                 if (go.AddComponent(part) is MonoBehaviour mb) FillFields(mb, mb, level + 1, 0);
-            go.transform.SetParent(owner.transform, false);
+            if (owner != null) go.transform.SetParent(owner.transform, false);
             return go;
         }
 
-        private static Object MakeObject(Type type, string name, Component owner, int level, bool fresh = false)
+        private static Object MakeObject(Type type, string name, Component owner, int level, bool fresh = false, Type holder = null)
         {
             if (type == typeof(Object) || type.IsInterface) return null;
-            if (type == typeof(GameObject)) return MakeGameObject(name, owner, level);
+            if (type == typeof(GameObject)) return MakeGameObject(name, owner, level, holder);
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return type.IsAbstract ? null : LoadAsset(type);
             if (!typeof(Component).IsAssignableFrom(type))
             {

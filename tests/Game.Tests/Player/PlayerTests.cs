@@ -5,6 +5,7 @@ using Acme.Cloud.DataService;
 using Acme.Joys;
 using Acme.Localization.Enums;
 using Acme.Localization.Interfaces;
+using Host;
 using Setting.Models;
 using Index = Survival.Activities.Index;
 using Range = Survival.Helpers.Range;
@@ -14,15 +15,177 @@ using Survival.Scales;
 using Survival.Scales.DataBase;
 using Survival.Scales.Interfaces;
 using Survival.Scales.Statuses;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests.Player
 {
     public class PlayerTests
     {
+        [Fact]
+        public void InTheGameHungerAndThirstFallOverTimeAndStarvingHurts()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var status = container.Resolve<PlayerStatus>();
+                var characteristics = container.Resolve<ICharacteristicManager>();
+                Assert.Equal(100, status.Hunger.Value);
+
+                // the Fed and Watered states' effects take 1 hunger each 5 s and 1 thirst each 4 s
+                GameHost.Run(10f);
+                Assert.Equal(98, status.Hunger.Value);
+                Assert.Equal(98, status.Thirst.Value);
+                Assert.Equal(100, status.Health.Value);
+
+                // starving: its alert shows the hunger and holds the needs until closed; then health falls, hunger no longer does
+                characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
+                GameHost.Run(0.5f);
+                var alert = Object.FindObjectOfType<UIThirstHungerAlertView>();
+                Assert.True(alert.gameObject.activeInHierarchy);
+                Assert.Equal("0", ((UnityEngine.UI.Text)Field(alert, "_hungerText")).text);
+                GameHost.Run(4f);
+                Assert.Equal(100, status.Health.Value);
+                Click(alert, "_close");
+                GameHost.Run(4.1f);
+                Assert.Equal(0, status.Hunger.Value);
+                Assert.Equal(96, status.Health.Value);
+            }
+        }
+
+        [Fact]
+        public void EatingFoodFromTheInventoryFeedsThePlayerAndUsesItUp()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var status = container.Resolve<PlayerStatus>();
+                container.Resolve<ICharacteristicManager>().Change("Hunger", new ChangesData(EffectType.increment, 0, -50));
+                var inventory = container.Resolve<Containers.Controllers.StackContainer>();
+                inventory.Put(new Things.Models.ThingType("CookedFish"), 2);
+                inventory.Put(new Things.Models.ThingType("Thatch"), 1);
+
+                // as the eat button does: the selected cell goes to the Consumator, whose Consume signal starts the item's effect
+                var consumator = container.Resolve<Survival.Windows.Consumator>();
+                inventory.Select(new Things.Models.ThingType("CookedFish"));
+                consumator.Consume(inventory.Selected());
+                GameHost.Run(0.2f);
+                Assert.Equal(80, status.Hunger.Value);
+                Assert.Equal(1, inventory.Count(new Things.Models.ThingType("CookedFish")));
+
+                // what is not food stays in the inventory and feeds nobody
+                inventory.Select(new Things.Models.ThingType("Thatch"));
+                consumator.Consume(inventory.Selected());
+                GameHost.Run(0.2f);
+                Assert.Equal(80, status.Hunger.Value);
+                Assert.Equal(1, inventory.Count(new Things.Models.ThingType("Thatch")));
+            }
+        }
+
+        [Fact]
+        public void ExperienceRaisesTheLevelStarvingToDeathLeadsToGameOverAndARespawnBack()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
+
+                // experience: 100 reaches the second level, the rest counts on
+                container.Resolve<Survival.Signals.AddExpirience>().Fire(100);
+                container.Resolve<Survival.Signals.AddExpirience>().Fire(30);
+                Assert.Equal(1, player.Level);
+                Assert.Equal(30, player.CurrentExpirience);
+
+                var characteristics = container.Resolve<ICharacteristicManager>();
+                characteristics.Change("Health", new ChangesData(EffectType.increment, 0, -97));
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<UIHpAlertView>(), "_close");
+                characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<UIThirstHungerAlertView>(), "_close");
+                GameHost.Run(5f);
+
+                // the death is kept, and the game over scene opens its statistics window
+                Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.True(player.IsDie);
+                Assert.Equal("Hunger", player.Death);
+                var statistics = Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>();
+                Assert.True(statistics.gameObject.activeInHierarchy);
+                var kills = ProjectContext.Instance.Container.Resolve<Statistics.StatisticsManager>().Get("player.enemyKills");
+                Assert.Equal(kills.ToString(), ((UnityEngine.UI.Text)Field(statistics, "_sharkKills")).text);
+
+                // next: the respawn window; its free respawn starts the game again
+                ((UnityEngine.UI.Button)Field(statistics, "_next")).onClick.Invoke();
+                GameHost.Run(1.5f);
+                var respawn = Object.FindObjectOfType<Survival.GameOver.RespawnWindowView>();
+                Assert.True(respawn.gameObject.activeInHierarchy);
+                ((UISimpleButton)((System.Array)Field(respawn, "_respawnButtons")).GetValue(1)).OnPointerClick(null);
+                GameHost.Run(1.5f);
+                Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.Equal(Save.RespawnType.Free, player.RespawnType);
+            }
+        }
+
+        [Fact]
+        public void AHookOnTheBeltIsDrawnInTheArmsAndThrownByTheActionButton()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                container.Resolve<Survival.Signals.AddItem>().Fire("Hook", 1);
+                GameHost.Run(0.2f);
+
+                // the action button shows the belt's tool; pressing it (as HudControlsManager does) draws the hook and throws it
+                var activities = container.Resolve<Survival.Activities.ActivityController>();
+                Assert.Equal(new[] { "Hook" }, activities.GetActiveIcons());
+                Assert.True(activities.PressButton(0));
+                GameHost.Run(1f);
+                var arms = Object.FindObjectOfType<Survival.Drawers.ArmsDrawer>();
+                Assert.True(arms.IsDrawing);
+                Assert.NotNull(arms.Current);
+                Assert.True(Object.FindObjectOfType<Survival.Drawers.HookDrawer>().gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void ThePhotoButtonOpensPhotoModeWhoseShotShowsThePictureWithShareAndSave()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_photoButton");
+                GameHost.Run(0.5f);
+                var photoMode = Object.FindObjectOfType<Survival.PhotoMode.UIPhotoModeView>();
+                Assert.True(photoMode.gameObject.activeInHierarchy);
+
+                // the shot is saved, loaded back and shown in the share/save window
+                Click(photoMode, "_action");
+                GameHost.Run(1f);
+                var picture = Object.FindObjectOfType<Survival.PhotoMode.View.TwoButtonView>();
+                Assert.True(picture.gameObject.activeInHierarchy);
+                Assert.NotNull(((UnityEngine.UI.Image)Field(picture, "_picture")).sprite);
+
+                Click(picture, "_close");
+                Click(photoMode, "_home");
+                GameHost.Run(1f);
+                Assert.False(photoMode.gameObject.activeInHierarchy);
+            }
+        }
+
         [Fact]
         public void CharacteristicStaysWithinItsRangeAndReportsItsStates()
         {
@@ -155,6 +318,11 @@ namespace Game.Tests.Player
                 Directory.Delete(path, true);
             }
         }
+
+        private static object Field(object view, string name) =>
+            view.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
+
+        private static void Click(object view, string button) => ((UISimpleButton)Field(view, button)).OnPointerClick(null);
 
         private class Languages : ILocalizationLanguage
         {
