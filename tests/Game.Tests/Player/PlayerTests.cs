@@ -133,7 +133,7 @@ namespace Game.Tests.Player
                 ((UISimpleButton)((System.Array)Field(respawn, "_respawnButtons")).GetValue(1)).OnPointerClick(null);
                 GameHost.Run(1.5f);
                 Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-                Assert.Equal(Save.RespawnType.Free, player.RespawnType);
+                Assert.Equal(global::Save.RespawnType.Free, player.RespawnType);
             }
         }
 
