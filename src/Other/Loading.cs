@@ -19,6 +19,9 @@ namespace Other
         private IEnumerator LoadLevel(string name)
         {
             var async = _levelManager.LoadAsyncScene(name);
+            // the scene whose canvas shows it unloads: back under the ProjectContext, as AdvertiseSplash.Hide does
+            var project = FindObjectOfType<ProjectContext>();
+            if (project != null) transform.SetParent(project.transform);
             yield return async;
 
             Stop();

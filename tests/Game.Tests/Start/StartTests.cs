@@ -100,6 +100,17 @@ namespace Game.Tests.Start
             Assert.Same(hud.transform, container.Resolve<UIHudControlsPanel>().transform.parent);
             Assert.Same(hud.transform, container.Resolve<UIHudBeltPanel>().transform.parent);
 
+            // pause → main menu → yes goes back to the map, whose play button loads the game again: the loading outlives each scene
+            container.Resolve<HudControlsManager.Transitions>().Pause.Fire();
+            Click(container.Resolve<UIPauseView>(), "_mainMenuButton");
+            Click(container.Resolve<YesNoPopup>(), "_yesButton");
+            GameHost.Run(1f);
+            Assert.Equal("Map", Scene);
+            Click(Object.FindObjectOfType<MainScreenWindow2>(), "_playButton");
+            GameHost.Run(1f);
+            Assert.Equal("Game", Scene);
+            Assert.NotSame(container, Object.FindObjectOfType<SceneContext>().Container);
+            Assert.False(ProjectContext.Instance.Container.Resolve<Other.Loading>().gameObject.activeSelf);
         }
 
         [Fact]
