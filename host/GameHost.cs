@@ -196,10 +196,10 @@ namespace Host
                 gameObject.SetActive(false);
                 gameObject.transform.SetParent(context.transform, false);
                 var installer = (MonoInstaller)gameObject.AddComponent(type);
-                Engine.Fill(installer);
                 // the values that the scene file gives the installer, where the game needs them: data/Scenes/<Installer>.json
                 var values = Path.Combine(Engine.DataPath, "Scenes", type.Name + ".json");
                 if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), installer);
+                Engine.Fill(installer);
                 context.MonoInstallers.Add(installer);
                 objects.Add(gameObject);
             }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's JsonUtility on Newtonsoft.Json with Unity's field rules; a field that references an engine object
-// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft".
+// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft", and a list of them a list of paths.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,7 +79,7 @@ namespace UnityEngine
         private class UnityFieldResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType) =>
-                SerializedFields(objectType).Where(f => typeof(Object).IsAssignableFrom(f.FieldType) || !HoldsObjects(f.FieldType)).Cast<MemberInfo>().ToList();
+                SerializedFields(objectType).Cast<MemberInfo>().ToList();
 
             // References to engine objects are not written; one is read only where the JSON names it by its Resources path.
             private static bool HoldsObjects(Type t) =>
@@ -111,6 +111,11 @@ namespace UnityEngine
                     p.Converter = new ResourcePath();
                     p.ShouldSerialize = o => false;
                 }
+                else if (HoldsObjects(p.PropertyType))
+                {
+                    p.Converter = new ResourcePaths();
+                    p.ShouldSerialize = o => false;
+                }
                 return p;
             }
         }
@@ -126,6 +131,24 @@ namespace UnityEngine
                 if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
                 reader.Skip();
                 return existingValue;
+            }
+        }
+
+        // A list of engine objects: read only where the JSON names each by its Resources path.
+        private class ResourcePaths : JsonConverter
+        {
+            public override bool CanWrite => false;
+            public override bool CanConvert(Type objectType) => true;
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                var items = Newtonsoft.Json.Linq.JToken.Load(reader) as Newtonsoft.Json.Linq.JArray;
+                if (items == null || items.Count == 0 || items.Any(i => i.Type != Newtonsoft.Json.Linq.JTokenType.String)) return existingValue;
+                var element = objectType.IsArray ? objectType.GetElementType() : objectType.GetGenericArguments()[0];
+                var list = Array.CreateInstance(element, items.Count);
+                for (var i = 0; i < items.Count; i++) list.SetValue(Resources.Load((string)items[i], element), i);
+                return objectType.IsArray ? list : Activator.CreateInstance(objectType, list);
             }
         }
     }

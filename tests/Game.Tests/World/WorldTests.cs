@@ -198,15 +198,11 @@ namespace Game.Tests.World
             using (new TempDataPath())
             {
                 GameHost.Start("Game");
-                // the map prefab's path to anchor 1 and an island point: a prefab's hierarchy cannot ship as JSON
+                // an island point on the map beside anchor 1 (the map's path to its anchors is data/Resources/Map)
                 var generator = Object.FindObjectOfType<SceneContext>().Container.Resolve<MapIslandGenerator>();
-                var anchor = new GameObject("Anchor1");
-                anchor.AddComponent<PathMarker>();
-                anchor.AddComponent<AnchorViewUid>().Anchor = 1;
-                anchor.transform.SetParent(((GameObject[])Field(Field(generator, "_path"), "_placesOnPath"))[0].transform, false);
                 var point = new GameObject("Island1").transform;
                 point.SetParent(((GameObject)Field(generator, "_islandPositions")).transform, false);
-                point.position = anchor.transform.position + new Vector3(3f, 4f, 0f);
+                point.position = generator.GetAnchor(1) + new Vector3(3f, 4f, 0f);
                 GameHost.Run(0.5f);
 
                 var container = Object.FindObjectOfType<SceneContext>().Container;
