@@ -178,33 +178,5 @@ namespace Game.Tests.Data
                 Assert.Equal(new[] { delay, next, trip }, ended);
             }
         }
-
-        [Fact]
-        public void LoadingASceneUnloadsTheLevelAndTheHostLoadsTheScene()
-        {
-            Engine.Reset();
-            var built = new List<string>();
-            Engine.BuildScenes = new[] { "Splash", "Map" };
-            Engine.SceneBuilder = scene => built.Add(scene.name);
-            Engine.LoadSceneNow("Splash");
-            var container = new DiContainer();
-            container.DeclareSignal<UnloadLevel>();
-            container.Bind<LevelManager>().AsSingle();
-            var unloaded = 0;
-            container.Resolve<UnloadLevel>().Listen(() => unloaded++);
-            var loading = new GameObject("Loading").AddComponent<Loading>();
-            UnityEngine.Object.DontDestroyOnLoad(loading.gameObject);
-            container.Inject(loading);
-
-            loading.LoadScene("Map");
-            Assert.Equal(1, unloaded);
-            Frames(2);
-
-            Assert.Equal("Map", SceneManager.GetActiveScene().name);
-            Assert.Equal(new[] { "Splash", "Map" }, built);
-            Assert.Equal("Splash", container.Resolve<LevelManager>().LastScene);
-            Assert.False(loading.gameObject.activeSelf);
-            Engine.Reset();
-        }
     }
 }

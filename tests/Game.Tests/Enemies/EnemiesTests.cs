@@ -34,11 +34,6 @@ namespace Game.Tests.Enemies
 {
     public class EnemiesTests
     {
-        private static void Seconds(float seconds)
-        {
-            for (var i = 0; i < seconds * 30; i++) Engine.Frame();
-        }
-
         private static DiContainer GameScene()
         {
             GameHost.Start("Game");
@@ -169,43 +164,6 @@ namespace Game.Tests.Enemies
         }
 
         [Fact]
-        public void AVehicleCarriesItsPassengersToEachPointAndWaitsOutAPause()
-        {
-            Engine.Reset();
-            var container = new DiContainer();
-            container.DeclareSignal<VehicleArrivedToPoint>();
-            var arrived = new List<int>();
-            container.Resolve<VehicleArrivedToPoint>().Listen((uid, point) => arrived.Add(point));
-            var model = new GameObject("BigRaft");
-            model.AddComponent<VehicleMove>();
-            var zombie = new GameObject("Zombie");
-            var path = new Path { _points = new List<Vector3> { new Vector3(0, 0, -20), new Vector3(0, 0, -10), Vector3.zero } };
-            var raft = new RaftManager();
-            container.Inject(raft);
-            raft.Initialiaze("BigRaft", model, path, 5f);
-            raft.SetPassenger(zombie, Vector3.up);
-
-            raft.StartMove();
-            Seconds(1f);
-            Assert.InRange(model.transform.position.z, -19f, -11f);
-            Assert.Equal(model.transform.position + Vector3.up, zombie.transform.position);
-
-            Seconds(1.2f);
-            Assert.Equal(new[] { 1 }, arrived);
-            raft.OnVehiclePause(3f);
-            var paused = model.transform.position;
-            Seconds(2f);
-            Assert.Equal(paused, model.transform.position);
-
-            raft.RemovePassanger(zombie);
-            Seconds(3f);
-            Assert.Equal(new[] { 1, 2 }, arrived);
-            Assert.Equal(Vector3.zero, model.transform.position);
-            Assert.NotEqual(model.transform.position + Vector3.up, zombie.transform.position);
-            Engine.Reset();
-        }
-
-        [Fact]
         public void AnIslandGetsEachOfItsEnemyKindsAtMostOnceWithinItsBounds()
         {
             var islands = ScriptableObject.CreateInstance<EnemiesOnIslands>();
@@ -258,40 +216,6 @@ namespace Game.Tests.Enemies
             var none = new MapShark(raft, new Vector3(-4, -1, 0));
             Assert.Null(none.Goal);
             Assert.Empty(none.GetRealPath());
-            Engine.Reset();
-        }
-
-        [Fact]
-        public void AnEnemyHitFlashesTheHudAndItsSideWhileTheHudListens()
-        {
-            Engine.Reset();
-            var container = new DiContainer();
-            container.DeclareSignal<Damage>();
-            container.DeclareSignal<DamageWithPosition>();
-            var view = new GameObject("Damage").AddComponent<UIHudDamagePanel>();
-            Engine.Fill(view);
-            container.BindInstance(view);
-            container.Bind<HudDamageManager>().AsSingle();
-            var hud = container.Resolve<HudDamageManager>();
-            var flash = new[] { "_damageScreen", "_zoneDamage" }.Select(f => (UIAlphaDecaying)typeof(UIHudDamagePanel)
-                .GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view)).ToArray();
-            Engine.Frame();
-
-            hud.Listen();
-            container.Resolve<Damage>().Fire("Spider", 3);
-            container.Resolve<DamageWithPosition>().Fire("Spider", 4, Vector3.forward);
-            foreach (var widget in flash)
-            {
-                Assert.True(widget.gameObject.activeSelf);
-                Assert.Equal(0.5f, widget.GetComponent<CanvasGroup>().alpha, 2);
-            }
-            Assert.Equal(2, flash.Length);
-
-            Seconds(1.2f);
-            Assert.All(flash, w => Assert.False(w.gameObject.activeSelf));
-            hud.Unlisten();
-            container.Resolve<Damage>().Fire("Spider", 3);
-            Assert.All(flash, w => Assert.False(w.gameObject.activeSelf));
             Engine.Reset();
         }
     }

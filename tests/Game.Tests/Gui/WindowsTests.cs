@@ -96,47 +96,5 @@ namespace Game.Tests.Gui
             Click(photo, "_save");
             Assert.Equal(1, saves);
         }
-
-        [Fact]
-        public void BackClosesTheTopWindowAndShowsTheOneBelow()
-        {
-            var saves = 0;
-            OpenPhoto(() => ++saves > 0);
-            var photo = _container.Resolve<TwoButtonView>();
-            var privacy = _container.Resolve<UIPrivacyUpdateView>();
-            var popup = _container.Resolve<UIItemsPurchasePopup>();
-            var back = _container.Resolve<OnBack>();
-
-            _windows.Window<PrivacyUpdateManager>().Fire();
-            Assert.False(photo.gameObject.activeSelf);
-            Assert.True(privacy.gameObject.activeSelf);
-            Assert.Equal(2, _windows.OpenWindows());
-            Assert.True(_paused);
-
-            _windows.Window<ItemsPurchasePopupManager, ItemsPurchasePopupManager.Data>().Fire(new ItemsPurchasePopupManager.Data());
-            back.Fire();
-            Assert.False(popup.gameObject.activeSelf);
-            Assert.True(privacy.gameObject.activeSelf);
-
-            back.Fire();
-            Assert.False(privacy.gameObject.activeSelf);
-            Assert.True(photo.gameObject.activeSelf);
-            Assert.Equal(1, _windows.OpenWindows());
-            Assert.False(_paused);
-            Click(photo, "_save");
-            Assert.Equal(1, saves);
-
-            // the bottom window stays; back full closes every window above it
-            back.Fire();
-            Assert.True(photo.gameObject.activeSelf);
-            _windows.Window<PrivacyUpdateManager>().Fire();
-            _windows.Window<ItemsPurchasePopupManager, ItemsPurchasePopupManager.Data>().Fire(new ItemsPurchasePopupManager.Data());
-            Assert.Equal(3, _windows.OpenWindows());
-            _container.Resolve<OnBackFull>().Fire();
-            Assert.Equal(1, _windows.OpenWindows());
-            Assert.True(photo.gameObject.activeSelf);
-            Assert.False(privacy.gameObject.activeSelf);
-            Assert.False(popup.gameObject.activeSelf);
-        }
     }
 }

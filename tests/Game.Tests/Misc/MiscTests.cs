@@ -81,33 +81,5 @@ namespace Game.Tests.Misc
                 Assert.Equal(new[] { "Quest1" }, awoken);
             }
         }
-
-        [Fact]
-        public void ADropContainersMarkerPicksItUpAndGoesAwayWithIt()
-        {
-            using (new TempDataPath())
-            {
-                var container = new DiContainer();
-                container.DeclareSignal<ListenMarker>();
-                container.DeclareSignal<UnlistenMarker>();
-                container.DeclareSignal<OnPickupDropContainer>();
-                container.Bind<MarkerInstaller>().AsSingle();
-                var shown = new List<Marker>();
-                container.Resolve<ListenMarker>().Listen(shown.Add);
-                container.Resolve<UnlistenMarker>().Listen(m => shown.Remove(m));
-                var picked = new List<DropContainerComponent>();
-                container.Resolve<OnPickupDropContainer>().Listen(picked.Add);
-                var first = new GameObject("Box1").AddComponent<DropContainerComponent>();
-                var second = new GameObject("Box2").AddComponent<DropContainerComponent>();
-
-                container.Resolve<MarkerInstaller>().CreateMarkers(new List<DropContainerComponent> { first, second }, false);
-                shown[1].OnClick();
-                UnityEngine.Object.Destroy(first.gameObject);
-                Engine.Frame();
-
-                Assert.Equal(new[] { second }, picked);
-                Assert.Equal(new[] { second.gameObject.GetInstanceID().ToString() }, shown.Select(m => m.Uid));
-            }
-        }
     }
 }

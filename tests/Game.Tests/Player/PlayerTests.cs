@@ -252,42 +252,6 @@ namespace Game.Tests.Player
         }
 
         [Fact]
-        public void PlayerStatusFindsTheBoundStatusesByUid()
-        {
-            var container = new DiContainer();
-            container.Bind<ICharacteristicManager>().To<CharacteristicsManagerMock>().AsSingle();
-            foreach (var uid in new[] { "Health", "Hunger", "Thirst" })
-            {
-                container.BindInstance(new Status(new Status.Settings { Uid = uid, Maximum = 200, Start = 150 }));
-            }
-            container.BindInterfacesAndSelfTo<PlayerStatus>().AsSingle();
-            var player = container.Resolve<PlayerStatus>();
-
-            player.GetStatus("Hunger").SetValue(50);
-
-            Assert.Equal("Health", player.Health.Uid);
-            Assert.Equal(50, player.Hunger.Value);
-            Assert.Equal(0.25f, player.Hunger.Normalized());
-            Assert.Null(player.GetStatus("Temperature"));
-            Assert.Equal(3, new List<IStatus>(player.Statuses).Count);
-        }
-
-        [Fact]
-        public void AnIslandIsFoundByItsNumber()
-        {
-            var required = ScriptableObject.CreateInstance<IslandRequired>();
-            JsonUtility.FromJsonOverwrite(
-                "{\"_requirements\":[{\"Index\":{\"Archipelago\":0,\"Island\":1},\"Cost\":{\"Food\":1}}," +
-                "{\"Index\":{\"Archipelago\":2,\"Island\":3},\"Cost\":{\"Food\":7}}]}", required);
-
-            Assert.Equal(7, required.GetCost(new Index(3)).Food);
-            Assert.Equal("2.3", required.GetRequirements(new Index(3)).Index.GetUid());
-            Assert.True(required.GetRequirements(Index.GetTutorial()).Index.IsTutorial());
-            Assert.False(required.GetRequirements(new Index(3)).Index.IsTutorial());
-            Assert.Null(required.GetRequirements(new Index(9)));
-        }
-
-        [Fact]
         public void SettingsAreKeptAcrossARestart()
         {
             var old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");

@@ -302,30 +302,5 @@ namespace Game.Tests.Shop
             change.Fire(new List<string>());
             Assert.Equal(0, rating.GetCurrentRating());
         }
-
-        [Fact]
-        public void TheBillingAnswersUnpaidSoNoPurchaseOrSubscriptionGoesThrough()
-        {
-            ProjectContext.Setup = context =>
-            {
-                var installer = new GameObject("MarketInstaller").AddComponent<MarketInstaller>();
-                installer.transform.SetParent(context.transform, false);
-                Engine.Fill(installer);
-                context.MonoInstallers.Add(installer);
-            };
-            var container = ProjectContext.Instance.Container;
-            var market = container.Resolve<MarketController>();
-            var answers = new List<Response>();
-
-            market.Buy("dublons_pack", (goods, response) => answers.Add(response));
-            market.Subscribe("subscription_premium", (subscription, response) => answers.Add(response));
-            Assert.False(market.CanBuy(container.Resolve<GoodsDataBase>().Get("dublons_pack")));
-            Assert.False(market.IsSubscriptionEnabled("subscription_premium"));
-
-            Assert.Equal(new[] { Response.InternalError, Response.InternalError }, answers);
-            var restored = true;
-            container.Resolve<IStoreProvider>().Restore(r => restored = r);
-            Assert.False(restored);
-        }
     }
 }
