@@ -170,7 +170,7 @@ namespace Game.Tests.Data
                 Engine.Reset();
                 timer = Timer(out container);
                 container.Resolve<EndGameTimer>().Listen(ended.Add);
-                Assert.InRange(timer.GetRemainingTime(trip), 58f, 58.34f);
+                Assert.InRange(timer.GetRemainingTime(trip), 55f, 58.34f); // the real time the restart takes runs on
                 Assert.Equal(0f, timer.GetRemainingTime(cooldown));
                 var next = timer.Start(1f);
                 Assert.True(next > cooldown);
