@@ -20,6 +20,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 using static Game.Tests.Shop.ShopTests;
+using static Game.Tests.UiActions;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests.Ads

@@ -26,6 +26,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Building
 {
@@ -193,17 +194,6 @@ namespace Game.Tests.Building
                 var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(3, 0, 1));
                 Assert.Equal(("ThatchFoundation", 2), (loaded.Element, loaded.Level));
             }
-        }
-
-        private static void Click(object view, string button)
-        {
-            var type = view.GetType();
-            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-            {
-                type = type.BaseType;
-            }
-
-            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
         }
 
         [Fact]

@@ -14,6 +14,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Gui
 {
@@ -51,12 +52,6 @@ namespace Game.Tests.Gui
             var view = new GameObject(typeof(T).Name).AddComponent<T>();
             Engine.Fill(view);
             WindowBindings.BindWindow<T, UiInterfaceFactory<T>>(_container, view);
-        }
-
-        private static void Click(object view, string button)
-        {
-            var field = view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic);
-            ((UISimpleButton)field.GetValue(view)).OnPointerClick(null);
         }
 
         private void OpenPhoto(System.Func<bool> onSave)

@@ -17,6 +17,7 @@ using UnityEngine.EventSystems;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Inventory
 {
@@ -24,20 +25,6 @@ namespace Game.Tests.Inventory
     {
         private static string Cells(IStorage storage) =>
             string.Join(",", storage.Cells.Select(c => c.Thing == null ? "-" : c.Thing.Uid.Uid + ":" + c.Quantity));
-
-        private static List<UIDragItemCell> Display(object panel, string field) =>
-            ((UIDragContainerDisplay)panel.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Cells;
-
-        private static void Click(object view, string button) =>
-            ((UISimpleButton)view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
-
-        // As a player drags one cell of the open backpack onto another.
-        private static void Drag(UIDragItemCell from, UIDragItemCell to)
-        {
-            from.OnPointerDown(new PointerEventData(null));
-            from.OnBeginDrag(new PointerEventData(null));
-            from.OnEndDrag(new PointerEventData(null) {pointerEnter = to.gameObject});
-        }
 
         [Fact]
         public void ItemsGoOnTheBeltThenTheBackpackWhoseWindowShowsBothAndTakesACellDraggedFromTheBelt()

@@ -19,6 +19,7 @@ using Xunit;
 using Zenject;
 using ItemDb = Things.Models.Items;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Inventory
 {
@@ -64,9 +65,6 @@ namespace Game.Tests.Inventory
             Assert.Equal(3, container.ItemsToDrop.Cells.Length);
             Assert.Equal("Rifle", container.ItemsToDrop.Cells[2].Thing.Uid.Uid);
         }
-
-        private static void Click(object view, string button) =>
-            ((UISimpleButton)view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
 
         private static string Cells(IStorage storage) =>
             string.Join(",", storage.Cells.Where(c => c.Thing != null).Select(c => c.Thing.Uid.Uid + ":" + c.Quantity).OrderBy(c => c));

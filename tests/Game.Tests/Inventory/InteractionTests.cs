@@ -29,24 +29,12 @@ using UnityEngine;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Inventory
 {
     public class InteractionTests
     {
-        private static void Click(object view, string button) =>
-            ((UISimpleButton)view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
-
-        private static List<UIDragItemCell> Display(object panel, string field) =>
-            ((UIDragContainerDisplay)panel.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Cells;
-
-        private static void Drag(UIDragItemCell from, UIDragItemCell to)
-        {
-            from.OnPointerDown(new PointerEventData(null));
-            from.OnBeginDrag(new PointerEventData(null));
-            from.OnEndDrag(new PointerEventData(null) {pointerEnter = to.gameObject});
-        }
-
         // An interaction object on an island, awake from the start, as the island's prefab holds it; its marker is clicked.
         private static InteractionObjectComponent Awake(DiContainer container, string uid)
         {

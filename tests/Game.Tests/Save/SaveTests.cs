@@ -36,6 +36,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Save
 {
@@ -46,20 +47,6 @@ namespace Game.Tests.Save
             GameHost.Start("Game");
             GameHost.Run(0.5f);
             return Object.FindObjectOfType<SceneContext>().Container;
-        }
-
-        private static T Field<T>(object view, string name) =>
-            (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
-
-        private static void Click(object view, string button)
-        {
-            var type = view.GetType();
-            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-            {
-                type = type.BaseType;
-            }
-
-            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
         }
 
         [Fact]

@@ -36,6 +36,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Shop
 {
@@ -77,17 +78,6 @@ namespace Game.Tests.Shop
             purchases.SetValues(new[] { new Purchase("thatch", Of("Thatch", 5), new Price { Currency = Of("Dublon", 15) }) });
             inventory = new MerchantInventory(products, new MockDataService(), null, null);
             return new MerchantController(inventory, purchases);
-        }
-
-        internal static void Click(object view, string button)
-        {
-            var type = view.GetType();
-            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-            {
-                type = type.BaseType;
-            }
-
-            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
         }
 
         // A player whose save holds the given dublons comes back to the main screen

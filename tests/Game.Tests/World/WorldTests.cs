@@ -18,6 +18,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.World
 {
@@ -188,9 +189,6 @@ namespace Game.Tests.World
                 Assert.Equal(2, map.GetCurrentAnchor().End);
             }
         }
-
-        private static object Field(object target, string name) =>
-            target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
 
         [Fact]
         public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenOffersTheSwim()
