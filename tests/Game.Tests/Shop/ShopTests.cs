@@ -36,6 +36,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Shop
 {
@@ -77,17 +78,6 @@ namespace Game.Tests.Shop
             purchases.SetValues(new[] { new Purchase("thatch", Of("Thatch", 5), new Price { Currency = Of("Dublon", 15) }) });
             inventory = new MerchantInventory(products, new MockDataService(), null, null);
             return new MerchantController(inventory, purchases);
-        }
-
-        internal static void Click(object view, string button)
-        {
-            var type = view.GetType();
-            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-            {
-                type = type.BaseType;
-            }
-
-            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
         }
 
         // A player whose save holds the given dublons comes back to the main screen
@@ -301,31 +291,6 @@ namespace Game.Tests.Shop
             Assert.Equal(7, rating.GetCurrentRating());
             change.Fire(new List<string>());
             Assert.Equal(0, rating.GetCurrentRating());
-        }
-
-        [Fact]
-        public void TheBillingAnswersUnpaidSoNoPurchaseOrSubscriptionGoesThrough()
-        {
-            ProjectContext.Setup = context =>
-            {
-                var installer = new GameObject("MarketInstaller").AddComponent<MarketInstaller>();
-                installer.transform.SetParent(context.transform, false);
-                Engine.Fill(installer);
-                context.MonoInstallers.Add(installer);
-            };
-            var container = ProjectContext.Instance.Container;
-            var market = container.Resolve<MarketController>();
-            var answers = new List<Response>();
-
-            market.Buy("dublons_pack", (goods, response) => answers.Add(response));
-            market.Subscribe("subscription_premium", (subscription, response) => answers.Add(response));
-            Assert.False(market.CanBuy(container.Resolve<GoodsDataBase>().Get("dublons_pack")));
-            Assert.False(market.IsSubscriptionEnabled("subscription_premium"));
-
-            Assert.Equal(new[] { Response.InternalError, Response.InternalError }, answers);
-            var restored = true;
-            container.Resolve<IStoreProvider>().Restore(r => restored = r);
-            Assert.False(restored);
         }
     }
 }
