@@ -97,6 +97,8 @@ namespace Host
         public static readonly Dictionary<string, string> PrefabParts = new Dictionary<string, string>
         {
             ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
+            ["Survival.Views.UIView.UIQuestsView.top"] = "UnityEngine.UI.Image",
+            ["Prefabs.Ui.UI_New.Quests.UIRewardsSubPanel.slots"] = "UIUpgradableResultSlot", // a quest's reward
             ["Survival.Views.UIPanels.UIDropContainerPanel.inventory"] = "UnityEngine.UI.GridLayoutGroup", // Set sets its columns
             ["InteractableDescription.Installer.DescriptionPrefabInstaller.descriptions"] = "InteractableDescription.Views.SimpleDescription " +
                 "InteractableDescription.Views.ItemDescriptionView InteractableDescription.Views.FoodDescription " +

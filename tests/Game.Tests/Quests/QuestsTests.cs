@@ -9,9 +9,12 @@ using Quests.Enums;
 using Quests.Signals;
 using DefaultNamespace.Survival.StopTraining;
 using DefaultNamespace.Tutorial;
+using InteractableDescription.Views;
 using InteractableInterface;
 using InteractableTutorial;
 using Observer;
+using Prefabs.Ui.UI_New.Quests;
+using Quests.UI;
 using Observer.Models;
 using Statistics;
 using Statistics.Signals;
@@ -23,6 +26,7 @@ using Survival.Hints;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
+using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -48,8 +52,10 @@ namespace Game.Tests.Quests
             return Object.FindObjectOfType<SceneContext>().Container;
         }
 
-        private static UISimpleButton Button(object view, string name) =>
-            (UISimpleButton)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+        private static T Field<T>(object view, string name) =>
+            (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+
+        private static UISimpleButton Button(object view, string name) => Field<UISimpleButton>(view, name);
 
         [Fact]
         public void OnANewGameTheStartQuestAwakesAndItsProgressEndsItWithItsRewards()
@@ -60,6 +66,30 @@ namespace Game.Tests.Quests
                 var quests = container.Resolve<QuestManager>();
                 var quest = Assert.Single(quests.Started);
                 Assert.Equal(("Quest1", QuestState.Awake), (quest.Uid, quest.State));
+
+
+                // a quest's description shows its name, text and steps
+                var hud = Object.FindObjectOfType<UINewHudQuestPanel>();
+                var description = hud.gameObject.AddComponent<QuestObjectDescription>();
+                container.Inject(description);
+                description.SetName("Quest1");
+                description.OnPointerDown(null);
+                var shown = Object.FindObjectOfType<QuestDescription>();
+                Assert.True(shown.gameObject.activeInHierarchy);
+                Assert.Equal("A roof of thatch", Field<Text>(shown, "_title").text);
+                Assert.Equal("Collect thatch 0/3", Field<TMP_Text>(shown.Steps[0], "_text").text);
+
+                // the HUD's quest button opens the quests window: the quest with its condition and reward
+                Button(hud, "_button").OnPointerClick(null);
+                var window = Object.FindObjectOfType<UIQuestsView>();
+                Assert.True(window.gameObject.activeInHierarchy);
+                var panel = Object.FindObjectsOfType<UIQuestSubPanel>().Single(p => p.gameObject.activeInHierarchy);
+                Assert.Equal("Fish thatch out of the sea with your hook", Field<Text>(panel, "_description").text);
+                Assert.Equal("0/3", Field<Text[]>(Field<UIConditionsSubPanel>(panel, "_conditions"), "_counts")[0].text);
+                var reward = Field<UIUpgradableResultSlot[]>(Field<UIRewardsSubPanel>(panel, "_rewards"), "_slots")[0];
+                Assert.Equal(("Fish", "x2"), (reward.GetItem().Uid.Uid, Field<Text>(reward, "_count").text));
+                Button(window, "_close").OnPointerClick(null);
+                Assert.False(window.gameObject.activeInHierarchy);
 
                 // the game counts the thatch the player collects; three of them fulfil the quest's step
                 container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 2);
