@@ -99,6 +99,7 @@ namespace Host
             ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
             ["Survival.Views.UIView.UIQuestsView.top"] = "UnityEngine.UI.Image",
             ["Prefabs.Ui.UI_New.Quests.UIRewardsSubPanel.slots"] = "UIUpgradableResultSlot", // a quest's reward
+            ["Survival.Scales.UI.UiEffectPanel.effectPrefab"] = "Survival.Views.HintStatus.HintStatusComponent", // a tap shows the effect's hint
             ["Survival.Views.UIPanels.UIDropContainerPanel.inventory"] = "UnityEngine.UI.GridLayoutGroup", // Set sets its columns
             ["InteractableDescription.Installer.DescriptionPrefabInstaller.descriptions"] = "InteractableDescription.Views.SimpleDescription " +
                 "InteractableDescription.Views.ItemDescriptionView InteractableDescription.Views.FoodDescription " +
@@ -116,6 +117,7 @@ namespace Host
             ["Survival.GameOver.RespawnWindowView.respawnPanels"] = 3, // Show swaps the second and third
             ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
             ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
+            ["Survival.Views.HintStatus.HintStatusView.hints"] = 4, // one for each HintDirection
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.

@@ -569,7 +569,8 @@ namespace UnityEngine.StandIn
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
             if (owner != null && Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts))
-                foreach (var extra in parts.Where(p => go.GetComponent(p) == null)) go.AddComponent(extra);
+                foreach (var extra in parts.Where(p => go.GetComponent(p) == null))
+                    if (go.AddComponent(extra) is MonoBehaviour mb) FillFields(mb, mb, level + 1, 0);
             if (!engineType) FillFields(comp, comp, level + 1, 0);
             if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
             else if (!engineType && Part(go, name, owner, true)) MadeParts.Add(comp);

@@ -23,6 +23,11 @@ using Stories01.Signals;
 using Stories01.Views;
 using Survival.Components;
 using Survival.Hints;
+using Survival.Scales;
+using Survival.Scales.DataBase;
+using Survival.Scales.Interfaces;
+using Survival.Scales.UI;
+using Survival.Views.HintStatus;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
@@ -176,6 +181,30 @@ namespace Game.Tests.Quests
             }
         }
     
+        [Fact]
+        public void AStartedEffectsIconOnTheHudShowsItsHintStatusWhenTapped()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                // starving: once its alert is closed, its effect's icon shows on the HUD
+                container.Resolve<ICharacteristicManager>().Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
+                GameHost.Run(0.5f);
+                Button(Object.FindObjectOfType<UIThirstHungerAlertView>(), "_close").OnPointerClick(null);
+                GameHost.Run(0.5f);
+                var effect = Object.FindObjectsOfType<UiEffect>().Single(e => e.Uid == "Hunger.Starving");
+                Assert.True(effect.gameObject.activeInHierarchy);
+
+                effect.GetComponent<UISimpleButton>().OnPointerClick(null);
+                var view = Object.FindObjectOfType<HintStatusView>();
+                Assert.True(view.gameObject.activeInHierarchy);
+                var hint = Field<HintStatusObject[]>(view, "_hints")[(int)HintStatusManager.HintDirection.Under];
+                Assert.Equal(("Starving", "You lose health until you eat"), (Field<Text>(hint, "_header").text, Field<Text>(hint, "_text").text));
+            }
+        }
+
         [Fact]
         public void AQuestsInteractableTutorialLeadsFromComponentToComponentAsThePlayerPressesThem()
         {
