@@ -120,6 +120,12 @@ namespace Host
             ["Survival.Views.HintStatus.HintStatusView.hints"] = 4, // one for each HintDirection
         };
 
+        // The serialized values of each part that a view's list holds, where its code looks the parts up by them: "Type.field" → one JSON a part.
+        public static readonly Dictionary<string, string[]> PrefabPartValues = new Dictionary<string, string[]>
+        {
+            ["Survival.Views.Panels.UIHudStatusBar.uiStatus"] = new[] { "{\"_uid\":\"Health\"}", "{\"_uid\":\"Thirst\"}", "{\"_uid\":\"Hunger\"}" }, // SetStatus
+        };
+
         // The HUD canvas with the layer that its windows are created under, and the interface root.
         private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController /Windows";
         private const string Interface = "UnityEngine.RectTransform Acme.Gui.UIHudInterface";
@@ -145,6 +151,7 @@ namespace Host
             Engine.SceneBuilder = Build;
             Engine.Parts = PrefabParts.ToDictionary(p => p.Key, p => p.Value.Split(' ').Select(Find).ToArray());
             Engine.Counts = new Dictionary<string, int>(PrefabPartCounts);
+            Engine.Values = new Dictionary<string, string[]>(PrefabPartValues);
             ProjectContext.Setup = context => AddInstallers(context, ProjectInstallers);
             Engine.LoadSceneNow(scene ?? BuildScenes[0]);
         }

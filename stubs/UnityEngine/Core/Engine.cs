@@ -50,6 +50,7 @@ namespace UnityEngine.StandIn
         // or the prefabs, one of each type, that an empty list of prefabs holds.
         public static Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
         public static Dictionary<string, int> Counts = new Dictionary<string, int>();
+        public static Dictionary<string, string[]> Values = new Dictionary<string, string[]>(); // each part's serialized values (JSON)
 
         internal static bool IsWaking(GameObject go)
         {
@@ -509,9 +510,11 @@ namespace UnityEngine.StandIn
                         {
                             // as many as the host's table gives the view's field (Type.field), else one
                             var name = f.Name.TrimStart('_');
-                            var count = owner != null && Counts.TryGetValue(owner.GetType().FullName + "." + name, out var n) ? n : 1;
+                            var values = owner != null && Values.TryGetValue(owner.GetType().FullName + "." + name, out var v) ? v : null;
+                            var count = values?.Length ?? (owner != null && Counts.TryGetValue(owner.GetType().FullName + "." + name, out var n) ? n : 1);
                             var list = Array.CreateInstance(element, count);
                             for (var i = 0; i < count; i++) list.SetValue(MakeObject(element, name, owner, level), i);
+                            for (var i = 0; values != null && i < count; i++) JsonUtility.FromJsonOverwrite(values[i], list.GetValue(i));
                             f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
                         }
                         else if (value == null) f.SetValue(target, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));

@@ -15,6 +15,7 @@ using Survival.Scales;
 using Survival.Scales.DataBase;
 using Survival.Scales.Interfaces;
 using Survival.Scales.Statuses;
+using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
@@ -44,6 +45,11 @@ namespace Game.Tests.Player
                 Assert.Equal(98, status.Hunger.Value);
                 Assert.Equal(98, status.Thirst.Value);
                 Assert.Equal(100, status.Health.Value);
+
+                // the HUD's status bars show them (HealthManager refreshes the bar of each characteristic's Uid)
+                var bars = (UIStatus[])Field(Object.FindObjectOfType<UIHudStatusBar>(), "_uiStatus");
+                float Fill(string uid) => ((UnityEngine.UI.Image)Field(System.Array.Find(bars, b => b.Uid == uid), "_fill")).fillAmount;
+                Assert.Equal((1f, 0.98f, 0.98f), (Fill("Health"), Fill("Thirst"), Fill("Hunger")));
 
                 // starving: its alert shows the hunger and holds the needs until closed; then health falls, hunger no longer does
                 characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
