@@ -72,8 +72,7 @@ namespace Game.Tests.Quests
                 var quest = Assert.Single(quests.Started);
                 Assert.Equal(("Quest1", QuestState.Awake), (quest.Uid, quest.State));
 
-
-                // a quest's description shows its name, text and steps
+                // a quest's description shows its name, text and steps (no code places a QuestObjectDescription: the test puts one on the HUD's quest button)
                 var hud = Object.FindObjectOfType<UINewHudQuestPanel>();
                 var description = hud.gameObject.AddComponent<QuestObjectDescription>();
                 container.Inject(description);
