@@ -97,6 +97,9 @@ namespace Host
         public static readonly Dictionary<string, string> PrefabParts = new Dictionary<string, string>
         {
             ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
+            ["Survival.Views.UIView.UIQuestsView.top"] = "UnityEngine.UI.Image",
+            ["Prefabs.Ui.UI_New.Quests.UIRewardsSubPanel.slots"] = "UIUpgradableResultSlot", // a quest's reward
+            ["Survival.Scales.UI.UiEffectPanel.effectPrefab"] = "Survival.Views.HintStatus.HintStatusComponent", // a tap shows the effect's hint
             ["Survival.Views.UIPanels.UIDropContainerPanel.inventory"] = "UnityEngine.UI.GridLayoutGroup", // Set sets its columns
             ["InteractableDescription.Installer.DescriptionPrefabInstaller.descriptions"] = "InteractableDescription.Views.SimpleDescription " +
                 "InteractableDescription.Views.ItemDescriptionView InteractableDescription.Views.FoodDescription " +
@@ -115,6 +118,13 @@ namespace Host
             ["Survival.GameOver.RespawnWindowView.respawnPanels"] = 3, // Show swaps the second and third
             ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
             ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
+            ["Survival.Views.HintStatus.HintStatusView.hints"] = 4, // one for each HintDirection
+        };
+
+        // The serialized values of each part that a view's list holds, where its code looks the parts up by them: "Type.field" → one JSON a part.
+        public static readonly Dictionary<string, string[]> PrefabPartValues = new Dictionary<string, string[]>
+        {
+            ["Survival.Views.Panels.UIHudStatusBar.uiStatus"] = new[] { "{\"_uid\":\"Health\"}", "{\"_uid\":\"Thirst\"}", "{\"_uid\":\"Hunger\"}" }, // SetStatus
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.
@@ -142,6 +152,7 @@ namespace Host
             Engine.SceneBuilder = Build;
             Engine.Parts = PrefabParts.ToDictionary(p => p.Key, p => p.Value.Split(' ').Select(Find).ToArray());
             Engine.Counts = new Dictionary<string, int>(PrefabPartCounts);
+            Engine.Values = new Dictionary<string, string[]>(PrefabPartValues);
             ProjectContext.Setup = context => AddInstallers(context, ProjectInstallers);
             Engine.LoadSceneNow(scene ?? BuildScenes[0]);
         }
