@@ -23,6 +23,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Player
 {
@@ -288,11 +289,6 @@ namespace Game.Tests.Player
                 Directory.Delete(path, true);
             }
         }
-
-        private static object Field(object view, string name) =>
-            view.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
-
-        private static void Click(object view, string button) => ((UISimpleButton)Field(view, button)).OnPointerClick(null);
 
         private class Languages : ILocalizationLanguage
         {

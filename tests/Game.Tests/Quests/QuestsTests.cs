@@ -39,6 +39,7 @@ using UnityEngine.UI;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Quests
 {
@@ -56,9 +57,6 @@ namespace Game.Tests.Quests
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             return Object.FindObjectOfType<SceneContext>().Container;
         }
-
-        private static T Field<T>(object view, string name) =>
-            (T)view.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
 
         private static UISimpleButton Button(object view, string name) => Field<UISimpleButton>(view, name);
 

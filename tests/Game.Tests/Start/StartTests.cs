@@ -23,6 +23,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Start
 {
@@ -44,17 +45,6 @@ namespace Game.Tests.Start
             {
                 Directory.Delete(_path, true);
             }
-        }
-
-        private static void Click(object view, string button)
-        {
-            var type = view.GetType();
-            while (type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-            {
-                type = type.BaseType;
-            }
-
-            ((UISimpleButton)type.GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view)).OnPointerClick(null);
         }
 
         private static string Scene => SceneManager.GetActiveScene().name;
