@@ -97,6 +97,8 @@ namespace Host
         public static readonly Dictionary<string, string> PrefabParts = new Dictionary<string, string>
         {
             ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
+            ["Survival.Views.UICraftingView.top"] = "UnityEngine.UI.Image",
+            ["Survival.Views.UICraftUpgradableView.top"] = "UnityEngine.UI.Image",
             ["Survival.Views.UIPanels.UIDropContainerPanel.inventory"] = "UnityEngine.UI.GridLayoutGroup", // Set sets its columns
             ["InteractableDescription.Installer.DescriptionPrefabInstaller.descriptions"] = "InteractableDescription.Views.SimpleDescription " +
                 "InteractableDescription.Views.ItemDescriptionView InteractableDescription.Views.FoodDescription " +
@@ -105,6 +107,7 @@ namespace Host
             ["Survival.Views.UIView.UIHudControlsPanel.joystickMove"] = "Survival.Widgets.UI.Controll.UIStick",
             ["Survival.PhotoMode.UIPhotoModeView.move"] = "Survival.Widgets.UI.Controll.UIStick", // the photo camera's joypads
             ["Survival.PhotoMode.UIPhotoModeView.look"] = "Survival.Widgets.UI.Controll.UITouchpad",
+            ["Survival.Views.UIPanels.UICraftRecipesStudiedPanel.recipePrefab"] = "InteractableInterface.StandartView.InteractableComponent", // SetRecipes names each slot's
             ["Survival.Models.Tools.MeshObject"] = "UnityEngine.MeshFilter UnityEngine.MeshRenderer", // a tool's model in the arms (the hook copies its mesh)
         };
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Acme.Analytics;
 using Analytics;
 using Containers;
@@ -11,6 +12,7 @@ using Manufactures;
 using Survival.Controllers;
 using Survival.Controllers.Windows.NeedMore;
 using Survival.Models;
+using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Widgets;
 using Survival.Widgets.UI.Button;
@@ -43,50 +45,40 @@ namespace Game.Tests.Crafting
         }
 
 
-        private static void Click(object view, string button)
-        {
-            var field = view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic);
-            ((UISimpleButton)field.GetValue(view)).OnPointerClick(null);
-        }
+        private static UISimpleButton Button(object view, string button) =>
+            (UISimpleButton)view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+
+        private static void Click(object view, string button) => Button(view, button).OnPointerClick(null);
 
         [Fact]
-        public void TheRecipeListCraftsWithTheIngredientsOfBackpackAndBeltAndTheQueuePutsTheResultInAfterItsTime()
+        public void TheCraftingWindowStudiesARecipeThenCraftsItWithTheIngredientsOfBackpackAndBeltIntoTheBelt()
         {
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
+                GameHost.Run(1f); // the first quest's look at its box locks the HUD a while
                 var thatch = new ThingType("Thatch");
-                var backpack = c.ResolveId<IStorage>("backpack");
+                var pants = new ThingType("ThatchPants");
                 var belt = c.ResolveId<IStorage>("belt");
-                backpack.Cells[3].Put(c.Resolve<ItemDb>().Get(thatch), 1);
-                belt.Cells[4].Put(c.Resolve<ItemDb>().Get(thatch), 2);
-                var stack = c.Resolve<StackContainer>();
-                var queue = c.Resolve<CraftingQueue>();
+                c.ResolveId<IStorage>("backpack").Cells[3].Put(c.Resolve<ItemDb>().Get(thatch), 1);
+                belt.Cells[4].Put(c.Resolve<ItemDb>().Get(thatch), 1);
 
-                // the list's slot prefab holds an InteractableComponent in the game (a blank one here)
-                var list = c.Resolve<UIRecipesPanel>();
-                ((Component)typeof(UIRecipesPanel).GetField("_recipePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list))
-                    .gameObject.AddComponent<InteractableComponent>();
-                // the crafting window's panels as CraftingManager listens to them
-                c.Resolve<CraftInfoManager>().Listen();
-                c.Resolve<RecipesManager>().Listen();
-                var slots = list.GetComponentsInChildren<UIRecipeSlot>(true);
-                Assert.Equal(3, slots.Length);
-                slots.Single(s => Index(s) == 1).OnPointerClick(null);
-                Click(c.Resolve<UICraftInfoPanel>(), "_craft");
+                // as a quest's recipe opens it from the HUD: the window shows the recipe's tab with the recipe selected
+                c.Resolve<HudControlsManager>().OnCrafting("ThatchPants");
+                GameHost.Run(0.3f);
+                var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
+                Assert.True(Object.FindObjectOfType<UICraftingView>().gameObject.activeInHierarchy);
+                Assert.True(Button(info, "_study").gameObject.activeSelf);
+                Click(info, "_study");
+                Assert.False(Button(info, "_craft").gameObject.activeSelf);
+                Assert.Contains("ThatchPants", c.Resolve<PlayerManager>().GetPlayerJson().RecipeUids);
 
-                Assert.Equal(1, stack.Count(thatch));
-                Assert.Equal(1, queue.Count);
-                GameHost.Run(2f);
-                Assert.Equal(0, stack.Count(new ThingType("ThatchPants")));
-                GameHost.Run(1.5f);
-                Assert.Equal(0, queue.Count);
-                Assert.Equal(1, c.Resolve<StackContainer>().Count(new ThingType("ThatchPants")));
-
-                // one thatch is not enough for another pair: nothing is taken
-                Click(c.Resolve<UICraftInfoPanel>(), "_craft");
-                Assert.Equal(1, stack.Count(thatch));
-                Assert.Equal(0, queue.Count);
+                Thread.Sleep(1000); // the study's time (1 s in the data) runs on the clock
+                GameHost.Run(1.1f);
+                Assert.True(Button(info, "_craft").gameObject.activeSelf);
+                Click(info, "_craft");
+                Assert.Equal(0, c.Resolve<StackContainer>().Count(thatch));
+                Assert.Equal(1, belt.Cells.Count(cell => !cell.IsEmpty() && cell.Thing.Uid == pants));
             }
         }
 
@@ -111,9 +103,6 @@ namespace Game.Tests.Crafting
                 Assert.True(processes.StartProcess(10));
             }
         }
-
-        private static int Index(UIRecipeSlot slot) =>
-            (int)typeof(UIRecipeSlot).GetField("_index", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(slot);
 
         [Fact]
         public void AStationCooksWhatItsInputHoldsIntoItsResultSlotsAsItsTimePassesAndStopsWhenTheyAreFull()

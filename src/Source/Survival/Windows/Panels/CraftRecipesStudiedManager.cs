@@ -157,6 +157,7 @@ namespace Survival.Windows.Panels
             else
             {
                 CheckType(value.Recipe);
+                OnSwitch(_type);
                 _index = _recipes[_type].FindIndex(f => f.Uid == value.Recipe);
             }
 
