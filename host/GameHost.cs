@@ -108,6 +108,7 @@ namespace Host
             ["Survival.PhotoMode.UIPhotoModeView.move"] = "Survival.Widgets.UI.Controll.UIStick", // the photo camera's joypads
             ["Survival.PhotoMode.UIPhotoModeView.look"] = "Survival.Widgets.UI.Controll.UITouchpad",
             ["Survival.Views.UIPanels.UICraftRecipesStudiedPanel.recipePrefab"] = "InteractableInterface.StandartView.InteractableComponent", // SetRecipes names each slot's
+            ["Survival.Views.Panels.UIRecipesUpgradablePanel.recipePrefab"] = "InteractableInterface.StandartView.InteractableComponent",
             ["Survival.Models.Tools.MeshObject"] = "UnityEngine.MeshFilter UnityEngine.MeshRenderer", // a tool's model in the arms (the hook copies its mesh)
         };
 
@@ -117,6 +118,8 @@ namespace Host
             ["Survival.GameOver.RespawnWindowView.respawnPanels"] = 3, // Show swaps the second and third
             ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
             ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
+            ["Survival.Widgets.UIBonfireProgressContainerDisplay.slots"] = 4, // a station's four production slots
+            ["Survival.Windows.Panels.NewStations.BonusesPanel.bonuses"] = 2, // a station's bonus before and after its upgrade
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.

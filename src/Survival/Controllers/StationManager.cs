@@ -87,8 +87,8 @@ namespace Survival.Controllers
             var station = _stations.Find(component.Station);
             var storages = new[]
             {
-                _containers.Container(component.Uid + ".Input", Math.Max(1, station.Slots)),
-                _containers.Container(component.Uid + ".Output", Math.Max(1, station.Slots))
+                _containers.Container("Input." + component.Uid, Math.Max(1, station.Slots)),
+                _containers.Container("Output." + component.Uid, Math.Max(1, station.Slots))
             };
             if (station.Kind == "Fabric" || station.Kind == "Collector")
             {

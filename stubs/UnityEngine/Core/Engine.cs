@@ -563,7 +563,7 @@ namespace UnityEngine.StandIn
             {
                 var found = fresh ? null : Object.FindObjectsOfType(type, true).FirstOrDefault(o => !MadeParts.Contains(o));
                 if (found) return found;
-                if (level > 3) return null;
+                if (level > 4) return null;
             }
             if (type.IsAbstract) return null;
             var go = GameObject.CreateAsset(name, true);

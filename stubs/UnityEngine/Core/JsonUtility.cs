@@ -1,5 +1,5 @@
 // Stand-in for Unity's JsonUtility on Newtonsoft.Json with Unity's field rules; a field that references an engine object
-// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft".
+// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft", and so does each of a list of them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -79,7 +79,10 @@ namespace UnityEngine
         private class UnityFieldResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType) =>
-                SerializedFields(objectType).Where(f => typeof(Object).IsAssignableFrom(f.FieldType) || !HoldsObjects(f.FieldType)).Cast<MemberInfo>().ToList();
+                SerializedFields(objectType).Where(f => typeof(Object).IsAssignableFrom(Element(f.FieldType)) || !HoldsObjects(f.FieldType)).Cast<MemberInfo>().ToList();
+
+            private static Type Element(Type t) =>
+                t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : t;
 
             // References to engine objects are not written; one is read only where the JSON names it by its Resources path.
             private static bool HoldsObjects(Type t) =>
@@ -109,6 +112,11 @@ namespace UnityEngine
                 if (typeof(Object).IsAssignableFrom(p.PropertyType))
                 {
                     p.Converter = new ResourcePath();
+                    p.ShouldSerialize = o => false;
+                }
+                else if (typeof(Object).IsAssignableFrom(Element(p.PropertyType)))
+                {
+                    p.ItemConverter = new ResourcePath(); // a list of assets, each by its path
                     p.ShouldSerialize = o => false;
                 }
                 return p;

@@ -1,26 +1,34 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Acme.Analytics;
+using Acme.Gui.Signals;
 using Analytics;
+using Construct;
+using Construct.Controllers;
 using Containers;
 using Containers.Controllers;
 using Containers.Models;
 using Host;
-using InteractableInterface.StandartView;
 using Manufactures;
+using Survival.Components;
 using Survival.Controllers;
 using Survival.Controllers.Windows.NeedMore;
 using Survival.Models;
+using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
+using Survival.Views.UIPanels;
 using Survival.Widgets;
+using Survival.Widgets.UI;
 using Survival.Widgets.UI.Button;
 using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Zenject;
 using Object = UnityEngine.Object;
 using ItemDb = Things.Models.Items;
 
@@ -45,8 +53,7 @@ namespace Game.Tests.Crafting
         }
 
 
-        private static UISimpleButton Button(object view, string button) =>
-            (UISimpleButton)view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+        private static UISimpleButton Button(object view, string button) => (UISimpleButton)Field(view, button);
 
         private static void Click(object view, string button) => Button(view, button).OnPointerClick(null);
 
@@ -80,6 +87,85 @@ namespace Game.Tests.Crafting
                 Assert.Equal(0, c.Resolve<StackContainer>().Count(thatch));
                 Assert.Equal(1, belt.Cells.Count(cell => !cell.IsEmpty() && cell.Thing.Uid == pants));
             }
+        }
+
+        [Fact]
+        public void TheBonfireCooksItsInputIntoAResultSlotAndTheWorkbenchMakesItsRecipeAndIsUpgraded()
+        {
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                GameHost.Run(1f);
+                var stack = c.Resolve<StackContainer>();
+                var backpack = c.ResolveId<IStorage>("backpack");
+                backpack.Cells[3].Put(c.Resolve<ItemDb>().Get(new ThingType("Fish")), 1);
+                backpack.Cells[4].Put(c.Resolve<ItemDb>().Get(new ThingType("Thatch")), 5);
+                var bonfire = Build(c, "Bonfire");
+                var workbench = Build(c, "Workbench");
+
+                // the bonfire: the fish tapped in the window's inventory, dropped on the input and cooked into the first slot
+                c.Resolve<OpenStation>().Fire(bonfire);
+                GameHost.Run(0.3f);
+                var bonfireView = c.Resolve<UIStationBonfirePanel>();
+                Assert.True(bonfireView.gameObject.activeInHierarchy);
+                c.Resolve<SelectionManager>().OnClick(3, backpack);
+                ((ItemDropZone)Field(bonfireView, "_dropZone")).OnDrop(null);
+                Click(Field(bonfireView, "_resultDisplay"), "_cook");
+                var fire = c.Resolve<StationManager>().FindInstance(bonfire.Uid);
+                Assert.True(fire.StorageInput.Cells[0].IsEmpty() && backpack.Cells[3].IsEmpty());
+                Assert.Equal("CookedFish", fire.StorageOutput.Cells[0].Thing.Uid.Uid);
+                Assert.False(Button(Slot(bonfireView), "_take").gameObject.activeSelf);
+                c.Resolve<OnBack>().Fire();
+
+                // the workbench: its recipe made of the backpack's thatch; one made fills the level's progress, so it is upgraded
+                c.Resolve<OpenStation>().Fire(workbench);
+                GameHost.Run(0.3f);
+                var view = c.Resolve<UIStationUpgradablePanel>();
+                c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
+                Click(Field(view, "_resultDisplay"), "_cook");
+                var bench = c.Resolve<StationManager>().FindInstance(workbench.Uid);
+                Assert.Equal("ThatchShirt", bench.StorageOutput.Cells[0].Thing.Uid.Uid);
+                Assert.Equal(2, stack.Count(new ThingType("Thatch")));
+                Click(view, "_upgradeEnabled");
+                GameHost.Run(0.3f);
+                Click(c.Resolve<UIUpgradeStationPanel>(), "_upgrade");
+                GameHost.Run(0.3f);
+                Assert.Equal(1, bench.Data.Single(d => d.Key == "Level").Value);
+                Assert.Equal(0, stack.Count(new ThingType("Thatch")));
+                Assert.True(view.gameObject.activeInHierarchy);
+
+                // their times (1 s in the data) run on the clock: then each slot's take button puts the result in
+                Thread.Sleep(1000);
+                GameHost.Run(0.2f);
+                Click(Slot(view), "_take");
+                Assert.Equal(1, stack.Count(new ThingType("ThatchShirt")));
+                c.Resolve<OnBack>().Fire();
+                c.Resolve<OpenStation>().Fire(bonfire);
+                GameHost.Run(0.2f);
+                Click(Slot(bonfireView), "_take");
+                Assert.Equal(1, stack.Count(new ThingType("CookedFish")));
+                Assert.True(fire.StorageOutput.Cells[0].IsEmpty());
+            }
+        }
+
+        private static UIStationComponent Build(DiContainer c, string station)
+        {
+            var builder = c.Resolve<Builder>();
+            return builder.Create(builder.GetElement(station), Air.Center, new Vector3(Object.FindObjectsOfType<UIStationComponent>().Length + 3, 0, 0), Quaternion.identity)
+                .GetComponent<UIStationComponent>();
+        }
+
+        private static object Slot(UIStationBonfirePanel view) => ((Array)Field(Field(view, "_progressDisplay"), "_slots")).GetValue(0);
+
+        private static object Field(object target, string name)
+        {
+            var type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         [Fact]
