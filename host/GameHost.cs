@@ -109,6 +109,7 @@ namespace Host
             ["Survival.PhotoMode.UIPhotoModeView.look"] = "Survival.Widgets.UI.Controll.UITouchpad",
             ["Survival.Views.UIPanels.UICraftRecipesStudiedPanel.recipePrefab"] = "InteractableInterface.StandartView.InteractableComponent", // SetRecipes names each slot's
             ["Survival.Views.Panels.UIRecipesUpgradablePanel.recipePrefab"] = "InteractableInterface.StandartView.InteractableComponent",
+            ["Survival.Views.Panels.UIManufacturePanel.recieptIcon"] = "InteractableInterface.StandartView.InteractableComponent Survival.Widgets.UI.Cells_Controllers.UIRecipieCell", // a recipe of the list
             ["Survival.Models.Tools.MeshObject"] = "UnityEngine.MeshFilter UnityEngine.MeshRenderer", // a tool's model in the arms (the hook copies its mesh)
         };
 

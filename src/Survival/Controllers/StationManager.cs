@@ -21,7 +21,7 @@ namespace Survival.Controllers
 {
     // Every built station's instance: its storages (kept by the containers factory) and its entries (kept in the
     // data service under the station's uid), the station window it opens and the marker that shows it.
-    public class StationManager : IInitializable, IDisposable
+    public class StationManager : IInitializable, ITickable, IDisposable
     {
         private const string SAVE_KEY = "Station.";
         private const int CELLS = 4;
@@ -65,6 +65,19 @@ namespace Survival.Controllers
         public void Initialize()
         {
             _openStation.Listen(Open);
+        }
+
+        // The stations that run on their own (manufactures, fabrics, collectors) work off the seconds passed.
+        public void Tick()
+        {
+            var now = DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
+            foreach (var instance in _instances.Values)
+            {
+                if (instance.Manufacture != null && instance.Kind != "StationBonfire" && instance.Kind != "StationUpgradable")
+                {
+                    instance.Refresh(now);
+                }
+            }
         }
 
         public void Dispose()
@@ -222,7 +235,8 @@ namespace Survival.Controllers
                 return saved.Data;
             }
 
-            var keys = new List<string> {"Level", "Recipie", "ProcessCount"};
+            // a manufacture without a recipe entry starts at its first recipe (StationInstance.SetReciept); its window needs one
+            var keys = kind == "Manufacture" ? new List<string> {"Level", "ProcessCount"} : new List<string> {"Level", "Recipie", "ProcessCount"};
             if (kind == "StationBonfire" || kind == "StationUpgradable")
             {
                 for (var i = 0; i < CELLS; i++)

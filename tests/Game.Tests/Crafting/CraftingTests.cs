@@ -23,6 +23,7 @@ using Survival.Views.UIPanels;
 using Survival.Widgets;
 using Survival.Widgets.UI;
 using Survival.Widgets.UI.Button;
+using Survival.Widgets.UI.Cells_Controllers;
 using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
@@ -90,7 +91,7 @@ namespace Game.Tests.Crafting
         }
 
         [Fact]
-        public void TheBonfireCooksItsInputIntoAResultSlotAndTheWorkbenchMakesItsRecipeAndIsUpgraded()
+        public void TheBonfireCooksIntoAResultSlotTheWorkbenchMakesItsRecipeAndIsUpgradedAndAManufactureWorksOffItsInput()
         {
             using (new TempDataPath())
             {
@@ -102,6 +103,7 @@ namespace Game.Tests.Crafting
                 backpack.Cells[4].Put(c.Resolve<ItemDb>().Get(new ThingType("Thatch")), 5);
                 var bonfire = Build(c, "Bonfire");
                 var workbench = Build(c, "Workbench");
+                var smokehouse = Build(c, "Smokehouse");
 
                 // the bonfire: the fish tapped in the window's inventory, dropped on the input and cooked into the first slot
                 c.Resolve<OpenStation>().Fire(bonfire);
@@ -133,9 +135,27 @@ namespace Game.Tests.Crafting
                 Assert.Equal(1, bench.Data.Single(d => d.Key == "Level").Value);
                 Assert.Equal(0, stack.Count(new ThingType("Thatch")));
                 Assert.True(view.gameObject.activeInHierarchy);
+                c.Resolve<OnBack>().Fire();
 
-                // their times (1 s in the data) run on the clock: then each slot's take button puts the result in
+                // a manufacture: its recipe chosen from its list, it works off what its input is given
+                c.Resolve<OpenStation>().Fire(smokehouse);
+                GameHost.Run(0.3f);
+                var manufacture = c.Resolve<UIManufacturePanel>();
+                Click(manufacture, "_reciepts");
+                ((Component)Field(manufacture, "_gridReciepts")).GetComponentInChildren<UIRecipieCell>().OnPointerClick(null);
+                var smoke = c.Resolve<StationManager>().FindInstance(smokehouse.Uid);
+                Assert.Equal("CookedFish", smoke.Manufacture.Recipe.Result[0].Thing.Uid);
+                smoke.StorageInput.Cells[0].Put(c.Resolve<ItemDb>().Get(new ThingType("Fish")), 1);
+                smoke.StorageInput.Fire();
+
+                // their times (1 s in the data) run on the clock: then each take button puts the result in
                 Thread.Sleep(1000);
+                GameHost.Run(0.2f);
+                Assert.True(smoke.StorageInput.Cells[0].IsEmpty());
+                Click(manufacture, "_advertise");
+                Assert.Equal(1, stack.Count(new ThingType("CookedFish")));
+                c.Resolve<OnBack>().Fire();
+                c.Resolve<OpenStation>().Fire(workbench);
                 GameHost.Run(0.2f);
                 Click(Slot(view), "_take");
                 Assert.Equal(1, stack.Count(new ThingType("ThatchShirt")));
@@ -143,7 +163,7 @@ namespace Game.Tests.Crafting
                 c.Resolve<OpenStation>().Fire(bonfire);
                 GameHost.Run(0.2f);
                 Click(Slot(bonfireView), "_take");
-                Assert.Equal(1, stack.Count(new ThingType("CookedFish")));
+                Assert.Equal(2, stack.Count(new ThingType("CookedFish")));
                 Assert.True(fire.StorageOutput.Cells[0].IsEmpty());
             }
         }
