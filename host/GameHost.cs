@@ -100,6 +100,8 @@ namespace Host
             ["Survival.Views.UIView.UIQuestsView.top"] = "UnityEngine.UI.Image",
             ["Prefabs.Ui.UI_New.Quests.UIRewardsSubPanel.slots"] = "UIUpgradableResultSlot", // a quest's reward
             ["Survival.Scales.UI.UiEffectPanel.effectPrefab"] = "Survival.Views.HintStatus.HintStatusComponent", // a tap shows the effect's hint
+            ["Survival.Views.UICraftingView.top"] = "UnityEngine.UI.Image",
+            ["Survival.Views.UICraftUpgradableView.top"] = "UnityEngine.UI.Image",
             ["Survival.Views.UIPanels.UIDropContainerPanel.inventory"] = "UnityEngine.UI.GridLayoutGroup", // Set sets its columns
             ["InteractableDescription.Installer.DescriptionPrefabInstaller.descriptions"] = "InteractableDescription.Views.SimpleDescription " +
                 "InteractableDescription.Views.ItemDescriptionView InteractableDescription.Views.FoodDescription " +
@@ -108,8 +110,10 @@ namespace Host
             ["Survival.Views.UIView.UIHudControlsPanel.joystickMove"] = "Survival.Widgets.UI.Controll.UIStick",
             ["Survival.PhotoMode.UIPhotoModeView.move"] = "Survival.Widgets.UI.Controll.UIStick", // the photo camera's joypads
             ["Survival.PhotoMode.UIPhotoModeView.look"] = "Survival.Widgets.UI.Controll.UITouchpad",
-            ["Survival.Models.Tools.MeshObject"] = "UnityEngine.MeshFilter UnityEngine.MeshRenderer", // a tool's model in the arms (the hook copies its mesh)
             ["Survival.Views.UIPanels.UICraftRecipesStudiedPanel.recipePrefab"] = "InteractableInterface.StandartView.InteractableComponent", // SetRecipes names each slot's recipe on it
+            ["Survival.Views.Panels.UIRecipesUpgradablePanel.recipePrefab"] = "InteractableInterface.StandartView.InteractableComponent",
+            ["Survival.Views.Panels.UIManufacturePanel.recieptIcon"] = "InteractableInterface.StandartView.InteractableComponent Survival.Widgets.UI.Cells_Controllers.UIRecipieCell", // a recipe of the list
+            ["Survival.Models.Tools.MeshObject"] = "UnityEngine.MeshFilter UnityEngine.MeshRenderer", // a tool's model in the arms (the hook copies its mesh)
         };
 
         // How many parts a view's list holds where its code needs more than one: "Type.field" → count.
@@ -119,6 +123,8 @@ namespace Host
             ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
             ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
             ["Survival.Views.HintStatus.HintStatusView.hints"] = 4, // one for each HintDirection
+            ["Survival.Widgets.UIBonfireProgressContainerDisplay.slots"] = 4, // a station's four production slots
+            ["Survival.Windows.Panels.NewStations.BonusesPanel.bonuses"] = 2, // a station's bonus before and after its upgrade
         };
 
         // The serialized values of each part that a view's list holds, where its code looks the parts up by them: "Type.field" → one JSON a part.

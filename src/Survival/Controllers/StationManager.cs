@@ -21,7 +21,7 @@ namespace Survival.Controllers
 {
     // Every built station's instance: its storages (kept by the containers factory) and its entries (kept in the
     // data service under the station's uid), the station window it opens and the marker that shows it.
-    public class StationManager : IInitializable, IDisposable
+    public class StationManager : IInitializable, ITickable, IDisposable
     {
         private const string SAVE_KEY = "Station.";
         private const int CELLS = 4;
@@ -67,6 +67,19 @@ namespace Survival.Controllers
             _openStation.Listen(Open);
         }
 
+        // The stations that run on their own (manufactures, fabrics, collectors) work off the seconds passed.
+        public void Tick()
+        {
+            var now = DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
+            foreach (var instance in _instances.Values)
+            {
+                if (instance.Manufacture != null && instance.Kind != "StationBonfire" && instance.Kind != "StationUpgradable")
+                {
+                    instance.Refresh(now);
+                }
+            }
+        }
+
         public void Dispose()
         {
             _openStation.Unlisten(Open);
@@ -87,8 +100,8 @@ namespace Survival.Controllers
             var station = _stations.Find(component.Station);
             var storages = new[]
             {
-                _containers.Container(component.Uid + ".Input", Math.Max(1, station.Slots)),
-                _containers.Container(component.Uid + ".Output", Math.Max(1, station.Slots))
+                _containers.Container("Input." + component.Uid, Math.Max(1, station.Slots)),
+                _containers.Container("Output." + component.Uid, Math.Max(1, station.Slots))
             };
             if (station.Kind == "Fabric" || station.Kind == "Collector")
             {
@@ -222,7 +235,8 @@ namespace Survival.Controllers
                 return saved.Data;
             }
 
-            var keys = new List<string> {"Level", "Recipie", "ProcessCount"};
+            // a manufacture without a recipe entry starts at its first recipe (StationInstance.SetReciept); its window needs one
+            var keys = kind == "Manufacture" ? new List<string> {"Level", "ProcessCount"} : new List<string> {"Level", "Recipie", "ProcessCount"};
             if (kind == "StationBonfire" || kind == "StationUpgradable")
             {
                 for (var i = 0; i < CELLS; i++)

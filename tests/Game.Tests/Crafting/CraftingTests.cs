@@ -1,24 +1,35 @@
+using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Acme.Analytics;
+using Acme.Gui.Signals;
 using Analytics;
+using Construct;
+using Construct.Controllers;
 using Containers;
 using Containers.Controllers;
 using Containers.Models;
 using Host;
-using InteractableInterface.StandartView;
 using Manufactures;
+using Survival.Components;
 using Survival.Controllers;
 using Survival.Controllers.Windows.NeedMore;
 using Survival.Models;
+using Survival.Signals;
+using Survival.Views;
 using Survival.Views.Panels;
+using Survival.Views.UIPanels;
 using Survival.Widgets;
+using Survival.Widgets.UI;
 using Survival.Widgets.UI.Button;
+using Survival.Widgets.UI.Cells_Controllers;
 using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Zenject;
 using Object = UnityEngine.Object;
 using ItemDb = Things.Models.Items;
 
@@ -43,51 +54,138 @@ namespace Game.Tests.Crafting
         }
 
 
-        private static void Click(object view, string button)
-        {
-            var field = view.GetType().GetField(button, BindingFlags.Instance | BindingFlags.NonPublic);
-            ((UISimpleButton)field.GetValue(view)).OnPointerClick(null);
-        }
+        private static UISimpleButton Button(object view, string button) => (UISimpleButton)Field(view, button);
+
+        private static void Click(object view, string button) => Button(view, button).OnPointerClick(null);
 
         [Fact]
-        public void TheRecipeListCraftsWithTheIngredientsOfBackpackAndBeltAndTheQueuePutsTheResultInAfterItsTime()
+        public void TheCraftingWindowStudiesARecipeThenCraftsItWithTheIngredientsOfBackpackAndBeltIntoTheBelt()
         {
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
+                GameHost.Run(1f); // the first quest's look at its box locks the HUD a while
                 var thatch = new ThingType("Thatch");
-                var backpack = c.ResolveId<IStorage>("backpack");
+                var pants = new ThingType("ThatchPants");
                 var belt = c.ResolveId<IStorage>("belt");
-                backpack.Cells[3].Put(c.Resolve<ItemDb>().Get(thatch), 1);
-                belt.Cells[4].Put(c.Resolve<ItemDb>().Get(thatch), 2);
-                var stack = c.Resolve<StackContainer>();
-                var queue = c.Resolve<CraftingQueue>();
+                c.ResolveId<IStorage>("backpack").Cells[3].Put(c.Resolve<ItemDb>().Get(thatch), 1);
+                belt.Cells[4].Put(c.Resolve<ItemDb>().Get(thatch), 1);
 
-                // the list's slot prefab holds an InteractableComponent in the game (a blank one here)
-                var list = c.Resolve<UIRecipesPanel>();
-                ((Component)typeof(UIRecipesPanel).GetField("_recipePrefab", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list))
-                    .gameObject.AddComponent<InteractableComponent>();
-                // the crafting window's panels as CraftingManager listens to them
-                c.Resolve<CraftInfoManager>().Listen();
-                c.Resolve<RecipesManager>().Listen();
-                var slots = list.GetComponentsInChildren<UIRecipeSlot>(true);
-                Assert.Equal(3, slots.Length);
-                slots.Single(s => Index(s) == 1).OnPointerClick(null);
-                Click(c.Resolve<UICraftInfoPanel>(), "_craft");
+                // as a quest's recipe opens it from the HUD: the window shows the recipe's tab with the recipe selected
+                c.Resolve<HudControlsManager>().OnCrafting("ThatchPants");
+                GameHost.Run(0.3f);
+                var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
+                Assert.True(Object.FindObjectOfType<UICraftingView>().gameObject.activeInHierarchy);
+                Assert.True(Button(info, "_study").gameObject.activeSelf);
+                Click(info, "_study");
+                Assert.False(Button(info, "_craft").gameObject.activeSelf);
+                Assert.Contains("ThatchPants", c.Resolve<PlayerManager>().GetPlayerJson().RecipeUids);
 
-                Assert.Equal(1, stack.Count(thatch));
-                Assert.Equal(1, queue.Count);
-                GameHost.Run(2f);
-                Assert.Equal(0, stack.Count(new ThingType("ThatchPants")));
-                GameHost.Run(1.5f);
-                Assert.Equal(0, queue.Count);
-                Assert.Equal(1, c.Resolve<StackContainer>().Count(new ThingType("ThatchPants")));
-
-                // one thatch is not enough for another pair: nothing is taken
-                Click(c.Resolve<UICraftInfoPanel>(), "_craft");
-                Assert.Equal(1, stack.Count(thatch));
-                Assert.Equal(0, queue.Count);
+                Thread.Sleep(1000); // the study's time (1 s in the data) runs on the clock
+                GameHost.Run(1.1f);
+                Assert.True(Button(info, "_craft").gameObject.activeSelf);
+                Click(info, "_craft");
+                Assert.Equal(0, c.Resolve<StackContainer>().Count(thatch));
+                Assert.Equal(1, belt.Cells.Count(cell => !cell.IsEmpty() && cell.Thing.Uid == pants));
             }
+        }
+
+        [Fact]
+        public void TheBonfireCooksIntoAResultSlotTheWorkbenchMakesItsRecipeAndIsUpgradedAndAManufactureWorksOffItsInput()
+        {
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                GameHost.Run(1f);
+                var stack = c.Resolve<StackContainer>();
+                var backpack = c.ResolveId<IStorage>("backpack");
+                backpack.Cells[3].Put(c.Resolve<ItemDb>().Get(new ThingType("Fish")), 1);
+                backpack.Cells[4].Put(c.Resolve<ItemDb>().Get(new ThingType("Thatch")), 5);
+                var bonfire = Build(c, "Bonfire");
+                var workbench = Build(c, "Workbench");
+                var smokehouse = Build(c, "Smokehouse");
+
+                // the bonfire: the fish tapped in the window's inventory, dropped on the input and cooked into the first slot
+                c.Resolve<OpenStation>().Fire(bonfire);
+                GameHost.Run(0.3f);
+                var bonfireView = c.Resolve<UIStationBonfirePanel>();
+                Assert.True(bonfireView.gameObject.activeInHierarchy);
+                c.Resolve<SelectionManager>().OnClick(3, backpack);
+                ((ItemDropZone)Field(bonfireView, "_dropZone")).OnDrop(null);
+                Click(Field(bonfireView, "_resultDisplay"), "_cook");
+                var fire = c.Resolve<StationManager>().FindInstance(bonfire.Uid);
+                Assert.True(fire.StorageInput.Cells[0].IsEmpty() && backpack.Cells[3].IsEmpty());
+                Assert.Equal("CookedFish", fire.StorageOutput.Cells[0].Thing.Uid.Uid);
+                Assert.False(Button(Slot(bonfireView), "_take").gameObject.activeSelf);
+                c.Resolve<OnBack>().Fire();
+
+                // the workbench: its recipe made of the backpack's thatch; one made fills the level's progress, so it is upgraded
+                c.Resolve<OpenStation>().Fire(workbench);
+                GameHost.Run(0.3f);
+                var view = c.Resolve<UIStationUpgradablePanel>();
+                c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
+                Click(Field(view, "_resultDisplay"), "_cook");
+                var bench = c.Resolve<StationManager>().FindInstance(workbench.Uid);
+                Assert.Equal("ThatchShirt", bench.StorageOutput.Cells[0].Thing.Uid.Uid);
+                Assert.Equal(2, stack.Count(new ThingType("Thatch")));
+                Click(view, "_upgradeEnabled");
+                GameHost.Run(0.3f);
+                Click(c.Resolve<UIUpgradeStationPanel>(), "_upgrade");
+                GameHost.Run(0.3f);
+                Assert.Equal(1, bench.Data.Single(d => d.Key == "Level").Value);
+                Assert.Equal(0, stack.Count(new ThingType("Thatch")));
+                Assert.True(view.gameObject.activeInHierarchy);
+                c.Resolve<OnBack>().Fire();
+
+                // a manufacture: its recipe chosen from its list, it works off what its input is given
+                c.Resolve<OpenStation>().Fire(smokehouse);
+                GameHost.Run(0.3f);
+                var manufacture = c.Resolve<UIManufacturePanel>();
+                Click(manufacture, "_reciepts");
+                ((Component)Field(manufacture, "_gridReciepts")).GetComponentInChildren<UIRecipieCell>().OnPointerClick(null);
+                var smoke = c.Resolve<StationManager>().FindInstance(smokehouse.Uid);
+                Assert.Equal("CookedFish", smoke.Manufacture.Recipe.Result[0].Thing.Uid);
+                smoke.StorageInput.Cells[0].Put(c.Resolve<ItemDb>().Get(new ThingType("Fish")), 1);
+                smoke.StorageInput.Fire();
+
+                // their times (1 s in the data) run on the clock: then each take button puts the result in
+                Thread.Sleep(1000);
+                GameHost.Run(0.2f);
+                Assert.True(smoke.StorageInput.Cells[0].IsEmpty());
+                Click(manufacture, "_advertise");
+                Assert.Equal(1, stack.Count(new ThingType("CookedFish")));
+                c.Resolve<OnBack>().Fire();
+                c.Resolve<OpenStation>().Fire(workbench);
+                GameHost.Run(0.2f);
+                Click(Slot(view), "_take");
+                Assert.Equal(1, stack.Count(new ThingType("ThatchShirt")));
+                c.Resolve<OnBack>().Fire();
+                c.Resolve<OpenStation>().Fire(bonfire);
+                GameHost.Run(0.2f);
+                Click(Slot(bonfireView), "_take");
+                Assert.Equal(2, stack.Count(new ThingType("CookedFish")));
+                Assert.True(fire.StorageOutput.Cells[0].IsEmpty());
+            }
+        }
+
+        private static UIStationComponent Build(DiContainer c, string station)
+        {
+            var builder = c.Resolve<Builder>();
+            return builder.Create(builder.GetElement(station), Air.Center, new Vector3(Object.FindObjectsOfType<UIStationComponent>().Length + 3, 0, 0), Quaternion.identity)
+                .GetComponent<UIStationComponent>();
+        }
+
+        private static object Slot(UIStationBonfirePanel view) => ((Array)Field(Field(view, "_progressDisplay"), "_slots")).GetValue(0);
+
+        private static object Field(object target, string name)
+        {
+            var type = target.GetType();
+            while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+            {
+                type = type.BaseType;
+            }
+
+            return type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         [Fact]
@@ -111,9 +209,6 @@ namespace Game.Tests.Crafting
                 Assert.True(processes.StartProcess(10));
             }
         }
-
-        private static int Index(UIRecipeSlot slot) =>
-            (int)typeof(UIRecipeSlot).GetField("_index", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(slot);
 
         [Fact]
         public void AStationCooksWhatItsInputHoldsIntoItsResultSlotsAsItsTimePassesAndStopsWhenTheyAreFull()
