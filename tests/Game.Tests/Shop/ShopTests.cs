@@ -11,6 +11,8 @@ using Acme.Cloud.DataService.Interfaces;
 using Acme.Market;
 using Acme.Merchant;
 using Containers;
+using DropContainers01;
+using Survival.Models;
 using Containers.Controllers;
 using DefaultNamespace.ModernShop.Other;
 using Dublons.Signals;
@@ -234,6 +236,44 @@ namespace Game.Tests.Shop
 
             GameHost.Start("Splash");
             Assert.Equal(paid - 5, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
+        }
+
+        [Fact]
+        public void TheBoxesOpenForDublonsIntoTheBackpackWhileTheirVideosStayUnavailable()
+        {
+            var container = StartGame(100);
+            var balance = container.Resolve<ICurrencyAmount>();
+            var windows = container.Resolve<WindowsController>();
+            var items = container.Resolve<Items>();
+            var backpack = container.ResolveId<IStorage>("backpack");
+            int Count(string uid) => backpack.Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == uid).Sum(c => c.Quantity);
+
+            // the main box (a Main drop container): each prize costs 5 dublons, the first opens the prize window
+            var box = new DropContainers01.Models.Container(new List<ItemEntry> { new ItemEntry { Name = "Fish", Min = 2, Max = 2 }, new ItemEntry { Name = "Fish", Min = 2, Max = 2 } },
+                items, "MainBox", "", "", TypeDropContainers.Main, false);
+            windows.Window<MainBoxOpenManager, DropContainers01.Models.Container>().Fire(box);
+            Click(Object.FindObjectOfType<UIMainBoxOpenView>(), "_open");
+            Assert.Equal(95, balance.Currency);
+            Assert.Equal(2, Count("Fish"));
+            Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
+            var mainBox = Object.FindObjectOfType<UIMainBoxOpenView>();
+            Field<UISimpleButton[]>(Object.FindObjectOfType<UIMainBoxPrizeOpen>(), "_closeButtons")[0].OnPointerClick(null);
+            Click(mainBox, "_open");
+            Assert.Equal(90, balance.Currency);
+            Assert.Equal(4, Count("Fish"));
+            Assert.False(Field<UISimpleButton>(mainBox, "_open").gameObject.activeSelf);
+            Field<UISimpleButton[]>(mainBox, "_close")[0].OnPointerClick(null);
+            Assert.False(mainBox.gameObject.activeInHierarchy);
+
+            // the army box: its first prize is a video's, which no ad has loaded
+            windows.Window<ArmyBoxOpenManager>().Fire();
+            Click(Object.FindObjectOfType<UIArmyBoxOpenView>(), "_open");
+            Assert.Equal(90, balance.Currency);
+
+            // the dublon chest gives its dublons for a video only
+            windows.Window<DublonChestOpenManager>().Fire();
+            Click(Object.FindObjectOfType<UIDublonChestOpenView>(), "_video");
+            Assert.Equal(90, balance.Currency);
         }
 
         [Fact]
