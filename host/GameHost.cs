@@ -119,6 +119,9 @@ namespace Host
             ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
             ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
             ["Survival.Views.HintStatus.HintStatusView.hints"] = 4, // one for each HintDirection
+            ["Survival.Views.UIView.UIArmyBoxOpenView.cells"] = 3, // a cell for each of BoxSettings' ArmyBox costs
+            ["Survival.Views.UIView.UILotteryBoxWindow.close"] = 2, // Listen and SetCost use both
+            ["Survival.Views.UIView.UILotteryBoxWindow.slots"] = 3, // a slot for each of the LotteryBox drop's prizes
         };
 
         // The serialized values of each part that a view's list holds, where its code looks the parts up by them: "Type.field" → one JSON a part.

@@ -26,6 +26,7 @@ using DefaultNamespace.ModernShop.Mail;
 using DefaultNamespace.RatingRaft;
 using DefaultNamespace.TimeOffers;
 using Statistics.Signals;
+using Survival.Components;
 using Survival.Controllers;
 using Survival.Signals;
 using Survival.Views;
@@ -265,15 +266,28 @@ namespace Game.Tests.Shop
             Field<UISimpleButton[]>(mainBox, "_close")[0].OnPointerClick(null);
             Assert.False(mainBox.gameObject.activeInHierarchy);
 
+            // the lottery box, a station built on the raft (as Builder does) and opened by the Station activity: 3 dublons a prize
+            var station = new GameObject("LotteryBox").AddComponent<UIStationComponent>();
+            JsonUtility.FromJsonOverwrite("{\"_station\":\"LotteryBox\"}", station);
+            typeof(UIStationComponent).GetField("_sprite", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(station, Sprite.Create(null, default, default)); // the prefab's icon
+            station.Uid = "LotteryBox.1";
+            container.Resolve<StationManager>().InitializeStation(station);
+            container.Resolve<OpenStation>().Fire(station);
+            var had = Count("Thatch") + Count("Fish") + Count("Hook");
+            Click(Object.FindObjectOfType<UILotteryBoxWindow>(), "_open");
+            Assert.Equal(87, balance.Currency);
+            Assert.True(Count("Thatch") + Count("Fish") + Count("Hook") > had);
+            Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
+
             // the army box: its first prize is a video's, which no ad has loaded
             windows.Window<ArmyBoxOpenManager>().Fire();
             Click(Object.FindObjectOfType<UIArmyBoxOpenView>(), "_open");
-            Assert.Equal(90, balance.Currency);
+            Assert.Equal(87, balance.Currency);
 
             // the dublon chest gives its dublons for a video only
             windows.Window<DublonChestOpenManager>().Fire();
             Click(Object.FindObjectOfType<UIDublonChestOpenView>(), "_video");
-            Assert.Equal(90, balance.Currency);
+            Assert.Equal(87, balance.Currency);
         }
 
         [Fact]
