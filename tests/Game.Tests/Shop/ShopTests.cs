@@ -106,6 +106,17 @@ namespace Game.Tests.Shop
 
         internal static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
 
+        // A station built on the raft, as Builder does: its prefab's UIStationComponent
+        private static UIStationComponent BuildStation(DiContainer container, string kind)
+        {
+            var station = new GameObject(kind).AddComponent<UIStationComponent>();
+            JsonUtility.FromJsonOverwrite("{\"_station\":\"" + kind + "\"}", station);
+            typeof(UIStationComponent).GetField("_sprite", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(station, Sprite.Create(null, default, default)); // the prefab's icon
+            station.Uid = kind + ".1";
+            container.Resolve<StationManager>().InitializeStation(station);
+            return station;
+        }
+
         [Fact]
         public void TheBankShowsTheShopsRubricsAndCellsWhoseFreeDublonsArePaidWhileTheBillingLeavesPurchasesAndPremiumUnpaid()
         {
@@ -266,13 +277,8 @@ namespace Game.Tests.Shop
             Field<UISimpleButton[]>(mainBox, "_close")[0].OnPointerClick(null);
             Assert.False(mainBox.gameObject.activeInHierarchy);
 
-            // the lottery box, a station built on the raft (as Builder does) and opened by the Station activity: 3 dublons a prize
-            var station = new GameObject("LotteryBox").AddComponent<UIStationComponent>();
-            JsonUtility.FromJsonOverwrite("{\"_station\":\"LotteryBox\"}", station);
-            typeof(UIStationComponent).GetField("_sprite", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(station, Sprite.Create(null, default, default)); // the prefab's icon
-            station.Uid = "LotteryBox.1";
-            container.Resolve<StationManager>().InitializeStation(station);
-            container.Resolve<OpenStation>().Fire(station);
+            // the lottery box, a station on the raft: 3 dublons a prize
+            container.Resolve<OpenStation>().Fire(BuildStation(container, "LotteryBox")); // the Station activity
             var had = Count("Thatch") + Count("Fish") + Count("Hook");
             Click(Object.FindObjectOfType<UILotteryBoxWindow>(), "_open");
             Assert.Equal(87, balance.Currency);
@@ -288,6 +294,33 @@ namespace Game.Tests.Shop
             windows.Window<DublonChestOpenManager>().Fire();
             Click(Object.FindObjectOfType<UIDublonChestOpenView>(), "_video");
             Assert.Equal(87, balance.Currency);
+        }
+
+        [Fact]
+        public void AStationIsUpgradedForTheDublonsThatThePopupAsksAndKeepsItsLevel()
+        {
+            var container = StartGame(100);
+            var balance = container.Resolve<ICurrencyAmount>();
+            // a workbench on the raft, the station in hand (as the status storage popups choose one; its craft window is the crafting area's)
+            BuildStation(container, "Workbench");
+            container.Resolve<StationManager>().SetStatusStorage("Workbench");
+            var workbench = container.Resolve<StationManager>().Current;
+            var windows = container.Resolve<WindowsController>();
+
+            // what the station panel's upgrade button asks when the ingredients are missing; no is free
+            windows.Window<UpgradeForDublonsManager, int>().Fire(10);
+            Click(Object.FindObjectOfType<YesNoPopup>(), "_noButton");
+            Assert.Equal(100, balance.Currency);
+            windows.Window<UpgradeForDublonsManager, int>().Fire(10);
+            var popup = Object.FindObjectOfType<YesNoPopup>();
+            Click(popup, "_yesButton");
+            Assert.Equal(90, balance.Currency);
+            Assert.Equal(1, workbench.Data.First(d => d.Key == "Level").Value);
+            Assert.False(popup.gameObject.activeInHierarchy);
+
+            // the station keeps its level when the raft is built again after a restart
+            BuildStation(StartGame(0), "Workbench");
+            Assert.Equal(1, Scene.Resolve<StationManager>().FindInstance("Workbench.1").Data.First(d => d.Key == "Level").Value);
         }
 
         [Fact]
