@@ -30,6 +30,7 @@ using Survival.Components;
 using Survival.Controllers;
 using Survival.Signals;
 using Survival.Views;
+using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
@@ -321,6 +322,16 @@ namespace Game.Tests.Shop
             // the station keeps its level when the raft is built again after a restart
             BuildStation(StartGame(0), "Workbench");
             Assert.Equal(1, Scene.Resolve<StationManager>().FindInstance("Workbench.1").Data.First(d => d.Key == "Level").Value);
+        }
+
+        [Fact]
+        public void TheHudShowsTheRaftsRatingFromItsBuildings()
+        {
+            GameHost.Start("Game");
+            GameHost.Run(0.5f);
+
+            // the start raft: nine thatch foundations of rating 1 (their recipe's)
+            Assert.Equal("9", Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UIHudStatusBar>(), "_ratingValue").text);
         }
 
         [Fact]
