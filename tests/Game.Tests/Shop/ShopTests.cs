@@ -10,6 +10,7 @@ using Acme.Cloud.DataService;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Market;
 using Acme.Merchant;
+using Construct.Model;
 using Containers;
 using DropContainers01;
 using Survival.Models;
@@ -26,6 +27,7 @@ using DefaultNamespace.ModernShop.Mail;
 using DefaultNamespace.RatingRaft;
 using DefaultNamespace.TimeOffers;
 using Statistics.Signals;
+using Survival.Activities;
 using Survival.Components;
 using Survival.Controllers;
 using Survival.Signals;
@@ -325,13 +327,23 @@ namespace Game.Tests.Shop
         }
 
         [Fact]
-        public void TheHudShowsTheRaftsRatingFromItsBuildings()
+        public void TheHudShowsTheRaftsRatingWhichANewBuildingRaises()
         {
             GameHost.Start("Game");
             GameHost.Run(0.5f);
 
             // the start raft: nine thatch foundations of rating 1 (their recipe's)
-            Assert.Equal("9", Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UIHudStatusBar>(), "_ratingValue").text);
+            var rating = Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UIHudStatusBar>(), "_ratingValue");
+            Assert.Equal("9", rating.text);
+
+            // a crafted foundation built beside the raft (where the Build activity's look hits) raises it
+            var foundation = new Containers.Models.Cell();
+            foundation.Put(Scene.Resolve<Items>().Get(new ThingType("ThatchFoundation")), 1);
+            Scene.Resolve<CraftBuilding>().Fire(foundation, () => { }, null, null);
+            Scene.Resolve<BuilderPreviewManager>().Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), Scene.Resolve<Constructions>().Find("ThatchFoundation"), out _, out _);
+            Scene.Resolve<Build>().Release();
+            GameHost.Run(0.5f);
+            Assert.Equal("10", rating.text);
         }
 
         [Fact]
