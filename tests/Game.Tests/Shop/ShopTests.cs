@@ -293,8 +293,8 @@ namespace Game.Tests.Shop
             Click(Object.FindObjectOfType<UIArmyBoxOpenView>(), "_open");
             Assert.Equal(87, balance.Currency);
 
-            // the dublon chest gives its dublons for a video only
-            windows.Window<DublonChestOpenManager>().Fire();
+            // the dublon chest, opened when its special item is picked up, gives its dublons for a video only
+            container.Resolve<AddSpecialItem>().Fire("DublonStatic");
             Click(Object.FindObjectOfType<UIDublonChestOpenView>(), "_video");
             Assert.Equal(87, balance.Currency);
         }
