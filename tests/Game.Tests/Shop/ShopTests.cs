@@ -288,8 +288,13 @@ namespace Game.Tests.Shop
             Assert.True(Count("Thatch") + Count("Fish") + Count("Hook") > had);
             Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
 
-            // the army box: its first prize is a video's, which no ad has loaded
-            windows.Window<ArmyBoxOpenManager>().Fire();
+            // the army box, a closed drop container the player picks up: its first prize is a video's, which no ad has loaded
+            var drops = container.Resolve<DropContainerManager>();
+            var drop = new GameObject("ArmyBox").AddComponent<DropContainerComponent>();
+            drop.TypeDropContainers = TypeDropContainers.Close2;
+            drop.transform.position = Field<Component>(drops, "_movement").transform.position;
+            drops.CreateContainer(drop);
+            container.Resolve<Installers.OnPickupDropContainer>().Fire(drop);
             Click(Object.FindObjectOfType<UIArmyBoxOpenView>(), "_open");
             Assert.Equal(87, balance.Currency);
 
