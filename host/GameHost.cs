@@ -125,6 +125,9 @@ namespace Host
             ["Survival.Views.HintStatus.HintStatusView.hints"] = 4, // one for each HintDirection
             ["Survival.Widgets.UIBonfireProgressContainerDisplay.slots"] = 4, // a station's four production slots
             ["Survival.Windows.Panels.NewStations.BonusesPanel.bonuses"] = 2, // a station's bonus before and after its upgrade
+            ["Survival.Views.UIView.UIArmyBoxOpenView.cells"] = 3, // a cell for each of BoxSettings' ArmyBox costs
+            ["Survival.Views.UIView.UILotteryBoxWindow.close"] = 2, // Listen and SetCost use both
+            ["Survival.Views.UIView.UILotteryBoxWindow.slots"] = 3, // a slot for each of the LotteryBox drop's prizes
         };
 
         // The serialized values of each part that a view's list holds, where its code looks the parts up by them: "Type.field" → one JSON a part.

@@ -10,7 +10,10 @@ using Acme.Cloud.DataService;
 using Acme.Cloud.DataService.Interfaces;
 using Acme.Market;
 using Acme.Merchant;
+using Construct.Model;
 using Containers;
+using DropContainers01;
+using Survival.Models;
 using Containers.Controllers;
 using DefaultNamespace.ModernShop.Other;
 using Dublons.Signals;
@@ -24,9 +27,12 @@ using DefaultNamespace.ModernShop.Mail;
 using DefaultNamespace.RatingRaft;
 using DefaultNamespace.TimeOffers;
 using Statistics.Signals;
+using Survival.Activities;
+using Survival.Components;
 using Survival.Controllers;
 using Survival.Signals;
 using Survival.Views;
+using Survival.Views.Panels;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
@@ -102,6 +108,17 @@ namespace Game.Tests.Shop
         }
 
         internal static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
+
+        // A station built on the raft, as Builder does: its prefab's UIStationComponent
+        private static UIStationComponent BuildStation(DiContainer container, string kind)
+        {
+            var station = new GameObject(kind).AddComponent<UIStationComponent>();
+            JsonUtility.FromJsonOverwrite("{\"_station\":\"" + kind + "\"}", station);
+            typeof(UIStationComponent).GetField("_sprite", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(station, Sprite.Create(null, default, default)); // the prefab's icon
+            station.Uid = kind + ".1";
+            container.Resolve<StationManager>().InitializeStation(station);
+            return station;
+        }
 
         [Fact]
         public void TheBankShowsTheShopsRubricsAndCellsWhoseFreeDublonsArePaidWhileTheBillingLeavesPurchasesAndPremiumUnpaid()
@@ -234,6 +251,104 @@ namespace Game.Tests.Shop
 
             GameHost.Start("Splash");
             Assert.Equal(paid - 5, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
+        }
+
+        [Fact]
+        public void TheBoxesOpenForDublonsIntoTheBackpackWhileTheirVideosStayUnavailable()
+        {
+            var container = StartGame(100);
+            var balance = container.Resolve<ICurrencyAmount>();
+            var windows = container.Resolve<WindowsController>();
+            var items = container.Resolve<Items>();
+            var backpack = container.ResolveId<IStorage>("backpack");
+            int Count(string uid) => backpack.Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == uid).Sum(c => c.Quantity);
+
+            // the main box (a Main drop container): each prize costs 5 dublons, the first opens the prize window
+            var box = new DropContainers01.Models.Container(new List<ItemEntry> { new ItemEntry { Name = "Fish", Min = 2, Max = 2 }, new ItemEntry { Name = "Fish", Min = 2, Max = 2 } },
+                items, "MainBox", "", "", TypeDropContainers.Main, false);
+            windows.Window<MainBoxOpenManager, DropContainers01.Models.Container>().Fire(box);
+            Click(Object.FindObjectOfType<UIMainBoxOpenView>(), "_open");
+            Assert.Equal(95, balance.Currency);
+            Assert.Equal(2, Count("Fish"));
+            Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
+            var mainBox = Object.FindObjectOfType<UIMainBoxOpenView>();
+            Field<UISimpleButton[]>(Object.FindObjectOfType<UIMainBoxPrizeOpen>(), "_closeButtons")[0].OnPointerClick(null);
+            Click(mainBox, "_open");
+            Assert.Equal(90, balance.Currency);
+            Assert.Equal(4, Count("Fish"));
+            Assert.False(Field<UISimpleButton>(mainBox, "_open").gameObject.activeSelf);
+            Field<UISimpleButton[]>(mainBox, "_close")[0].OnPointerClick(null);
+            Assert.False(mainBox.gameObject.activeInHierarchy);
+
+            // the lottery box, a station on the raft: 3 dublons a prize
+            container.Resolve<OpenStation>().Fire(BuildStation(container, "LotteryBox")); // the Station activity
+            var had = Count("Thatch") + Count("Fish") + Count("Hook");
+            Click(Object.FindObjectOfType<UILotteryBoxWindow>(), "_open");
+            Assert.Equal(87, balance.Currency);
+            Assert.True(Count("Thatch") + Count("Fish") + Count("Hook") > had);
+            Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
+
+            // the army box, a closed drop container the player picks up: its first prize is a video's, which no ad has loaded
+            var drops = container.Resolve<DropContainerManager>();
+            var drop = new GameObject("ArmyBox").AddComponent<DropContainerComponent>();
+            drop.TypeDropContainers = TypeDropContainers.Close2;
+            drop.transform.position = Field<Component>(drops, "_movement").transform.position;
+            drops.CreateContainer(drop);
+            container.Resolve<Installers.OnPickupDropContainer>().Fire(drop);
+            Click(Object.FindObjectOfType<UIArmyBoxOpenView>(), "_open");
+            Assert.Equal(87, balance.Currency);
+
+            // the dublon chest, opened when its special item is picked up, gives its dublons for a video only
+            container.Resolve<AddSpecialItem>().Fire("DublonStatic");
+            Click(Object.FindObjectOfType<UIDublonChestOpenView>(), "_video");
+            Assert.Equal(87, balance.Currency);
+        }
+
+        [Fact]
+        public void AStationIsUpgradedForTheDublonsThatThePopupAsksAndKeepsItsLevel()
+        {
+            var container = StartGame(100);
+            var balance = container.Resolve<ICurrencyAmount>();
+            // a workbench on the raft, the station in hand (as the status storage popups choose one; its craft window is the crafting area's)
+            BuildStation(container, "Workbench");
+            container.Resolve<StationManager>().SetStatusStorage("Workbench");
+            var workbench = container.Resolve<StationManager>().Current;
+            var windows = container.Resolve<WindowsController>();
+
+            // what the station panel's upgrade button asks when the ingredients are missing; no is free
+            windows.Window<UpgradeForDublonsManager, int>().Fire(10);
+            Click(Object.FindObjectOfType<YesNoPopup>(), "_noButton");
+            Assert.Equal(100, balance.Currency);
+            windows.Window<UpgradeForDublonsManager, int>().Fire(10);
+            var popup = Object.FindObjectOfType<YesNoPopup>();
+            Click(popup, "_yesButton");
+            Assert.Equal(90, balance.Currency);
+            Assert.Equal(1, workbench.Data.First(d => d.Key == "Level").Value);
+            Assert.False(popup.gameObject.activeInHierarchy);
+
+            // the station keeps its level when the raft is built again after a restart
+            BuildStation(StartGame(0), "Workbench");
+            Assert.Equal(1, Scene.Resolve<StationManager>().FindInstance("Workbench.1").Data.First(d => d.Key == "Level").Value);
+        }
+
+        [Fact]
+        public void TheHudShowsTheRaftsRatingWhichANewBuildingRaises()
+        {
+            GameHost.Start("Game");
+            GameHost.Run(0.5f);
+
+            // the start raft: nine thatch foundations of rating 1 (their recipe's)
+            var rating = Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UIHudStatusBar>(), "_ratingValue");
+            Assert.Equal("9", rating.text);
+
+            // a crafted foundation built beside the raft (where the Build activity's look hits) raises it
+            var foundation = new Containers.Models.Cell();
+            foundation.Put(Scene.Resolve<Items>().Get(new ThingType("ThatchFoundation")), 1);
+            Scene.Resolve<CraftBuilding>().Fire(foundation, () => { }, null, null);
+            Scene.Resolve<BuilderPreviewManager>().Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), Scene.Resolve<Constructions>().Find("ThatchFoundation"), out _, out _);
+            Scene.Resolve<Build>().Release();
+            GameHost.Run(0.5f);
+            Assert.Equal("10", rating.text);
         }
 
         [Fact]
