@@ -88,6 +88,7 @@ namespace Host
                 "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
+                "Survival.Islands.View.ExitFromScene", // the island's way out, which StartScene enables
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
@@ -119,6 +120,7 @@ namespace Host
             ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
             ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
             ["Survival.Views.HintStatus.HintStatusView.hints"] = 4, // one for each HintDirection
+            ["Survival.Islands.Data.EnvironmentModel.myDropContainers"] = 0, // an island prefab holds no containers of its own
         };
 
         // The serialized values of each part that a view's list holds, where its code looks the parts up by them: "Type.field" → one JSON a part.

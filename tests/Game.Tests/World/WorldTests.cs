@@ -191,7 +191,7 @@ namespace Game.Tests.World
         }
 
         [Fact]
-        public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenOffersTheSwim()
+        public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenSwimsThereAndBack()
         {
             using (new TempDataPath())
             {
@@ -218,6 +218,23 @@ namespace Game.Tests.World
                 var swim = Object.FindObjectOfType<SwimToIslandWindow>();
                 Assert.True(swim.gameObject.activeInHierarchy);
                 Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
+
+                var journey = container.Resolve<JourneyManager>();
+                var thirst = container.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>().GetCharacteristic("Thirst");
+                var water = thirst.Value;
+                Click(swim, "_ok");
+                Assert.Equal(water - 10, thirst.Value);
+                GameHost.Run(1f);
+                Assert.Equal(Position.ToIsland, journey.GetPlayerPosition());
+                GameHost.Run(2.5f);
+                Assert.Equal(Position.Island, journey.GetPlayerPosition());
+
+                // the HUD's map button on an island asks to go back to the raft
+                container.Resolve<Survival.Windows.Panels.HudControlsManager>().OnMap();
+                Click(Object.FindObjectOfType<Survival.Views.UIView.UIBackToRaftPopup>(), "_ok");
+                GameHost.Run(1f);
+                Assert.Equal(Position.Anchor, journey.GetPlayerPosition());
+                Assert.False(container.Resolve<Survival.Controllers.MovementController>().IsOnIsland());
             }
         }
 
