@@ -191,7 +191,7 @@ namespace Game.Tests.World
         }
 
         [Fact]
-        public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenSwimsThereAndBack()
+        public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenSwimsThereToGatherAndBack()
         {
             using (new TempDataPath())
             {
@@ -228,6 +228,14 @@ namespace Game.Tests.World
                 Assert.Equal(Position.ToIsland, journey.GetPlayerPosition());
                 GameHost.Run(2.5f);
                 Assert.Equal(Position.Island, journey.GetPlayerPosition());
+
+                // the island's reed (data/Settings/ResOnIslandData) is picked with empty hands: their hit gives its Thatch
+                var reed = Object.FindObjectOfType<Survival.Islands.ResOnIsland.ResOnIslandComponentMarker>();
+                Assert.Equal("None", reed.Tool);
+                var belt = container.Resolve<Containers.Controllers.StackContainer>(); // the belt and backpack
+                var thatch = belt.Count("Thatch");
+                container.Resolve<Survival.Islands.ResOnIsland.SpawningResOnIslandManager.PickaxeHit>().Fire(reed.gameObject);
+                Assert.Equal(thatch + 2, belt.Count("Thatch"));
 
                 // the HUD's map button on an island asks to go back to the raft
                 container.Resolve<Survival.Windows.Panels.HudControlsManager>().OnMap();
