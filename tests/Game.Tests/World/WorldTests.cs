@@ -229,6 +229,11 @@ namespace Game.Tests.World
                 GameHost.Run(2.5f);
                 Assert.Equal(Position.Island, journey.GetPlayerPosition());
 
+                // its crab (data/Settings/EnemiesOnIslands) waits there
+                var crab = islands[0].GetModel().Enemies.Single();
+                Assert.Equal("Crab", crab.Uid);
+                Assert.Contains(container.Resolve<Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values, e => e.GetUid == crab.UniqueUid);
+
                 // the island's reed (data/Settings/ResOnIslandData) is picked with empty hands: their hit gives its Thatch
                 var reed = Object.FindObjectOfType<Survival.Islands.ResOnIsland.ResOnIslandComponentMarker>();
                 Assert.Equal("None", reed.Tool);
