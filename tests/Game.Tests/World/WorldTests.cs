@@ -220,8 +220,18 @@ namespace Game.Tests.World
                 Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
 
                 var journey = container.Resolve<JourneyManager>();
-                var thirst = container.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>().GetCharacteristic("Thirst");
+                var characteristics = container.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>();
+                var thirst = characteristics.GetCharacteristic("Thirst");
                 var water = thirst.Value;
+                // with less water than the trip's 10 the swim window sends the player to get water first
+                characteristics.Change("Thirst", new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.down, int.MinValue, (int)water - 5));
+                Click(swim, "_ok");
+                Assert.True(Object.FindObjectOfType<NeedWaterFoodWindow>().gameObject.activeInHierarchy);
+                Assert.Equal(Position.Anchor, journey.GetPlayerPosition());
+                container.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+                characteristics.Change("Thirst", new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.up, int.MaxValue, (int)water - 5));
+                Assert.Equal(water, thirst.Value);
+                Assert.True(swim.gameObject.activeInHierarchy);
                 Click(swim, "_ok");
                 Assert.Equal(water - 10, thirst.Value);
                 GameHost.Run(1f);

@@ -38,8 +38,9 @@ namespace Survival.Islands.View.Windows.Managers
         public SwimToIslandWindowManager(SwimToIslandWindow view, OnBack onBack, LocalizationManager localizationManager,
             IslandPrefabs islands, EnemyFabric enemyFabric, IslandRequired islandRequired, ICharacteristicManager characteristicsManager,
             DropContainers dropContainers, ItemsPurchase.Signals01.TryRemoveStatus01 removeStatus, HudControlsManager hudControlsManager,
-            ResOnIslandData resOnIslandData, IslandsEnvironmentObjects islandsEnvironmentObjects) : base(view)
+            ResOnIslandData resOnIslandData, IslandsEnvironmentObjects islandsEnvironmentObjects, Acme.Gui.Controllers.WindowsController windows) : base(view)
         {
+            _needWaterWindowManager = windows.Window<NeedWaterFoodWindowManager, NeedWaterFoodWindowManager.Model>();
             _view = view;
             _onBack = onBack;
             _localizationManager = localizationManager;
@@ -99,6 +100,13 @@ namespace Survival.Islands.View.Windows.Managers
             var model = _island.GetModel();
 
             var cost = _islandRequired.GetCost(model.Index);
+            var needWater = _characteristicsManager.GetCharacteristic("Thirst").Value < cost.Water;
+            var needFood = _characteristicsManager.GetCharacteristic("Hunger").Value < cost.Food;
+            if (needWater || needFood)
+            {
+                _needWaterWindowManager.Fire(new NeedWaterFoodWindowManager.Model { CloseParent = OnClose, NeedWater = needWater, NeedFood = needFood });
+                return;
+            }
 
             var value = new ItemsPurchase.ItemsPurchaseManager.StatusData()
             {
