@@ -239,7 +239,9 @@ namespace Game.Tests.World
                 GameHost.Run(2.5f);
                 Assert.Equal(Position.Island, journey.GetPlayerPosition());
 
-                // its crab (data/Settings/EnemiesOnIslands) waits there
+                // its crab (data/Settings/EnemiesOnIslands) waits there, by its trash (IslandsEnvironmentObjects)
+                Assert.Equal("Log", islands[0].GetModel().Trash.Single().Uid);
+                Assert.NotNull(GameObject.Find("Log(Clone)"));
                 var crab = islands[0].GetModel().Enemies.Single();
                 Assert.Equal("Crab", crab.Uid);
                 Assert.Contains(container.Resolve<Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values, e => e.GetUid == crab.UniqueUid);
@@ -258,6 +260,7 @@ namespace Game.Tests.World
                 GameHost.Run(1f);
                 Assert.Equal(Position.Anchor, journey.GetPlayerPosition());
                 Assert.False(container.Resolve<Survival.Controllers.MovementController>().IsOnIsland());
+                Assert.Null(GameObject.Find("Log(Clone)")); // the island left behind is made anew
             }
         }
 
