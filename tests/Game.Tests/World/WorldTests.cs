@@ -242,6 +242,7 @@ namespace Game.Tests.World
                 // its crab (data/Settings/EnemiesOnIslands) waits there, by its trash (IslandsEnvironmentObjects)
                 Assert.Equal("Log", islands[0].GetModel().Trash.Single().Uid);
                 Assert.NotNull(GameObject.Find("Log(Clone)"));
+                Assert.Equal("Open", GameObject.Find("Box(Clone)").GetComponent<DropContainers01.DropContainerComponent>().Uid); // and its box (IslandDropData)
                 var crab = islands[0].GetModel().Enemies.Single();
                 Assert.Equal("Crab", crab.Uid);
                 Assert.Contains(container.Resolve<Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values, e => e.GetUid == crab.UniqueUid);
