@@ -84,7 +84,7 @@ namespace Host
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
-                Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement @Player",
+                Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement @Player #Player",
                 "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
@@ -226,6 +226,7 @@ namespace Host
             var types = names.Where(n => !n.StartsWith("/")).Select(Find).Where(t => t != null).ToList();
             var name = names.FirstOrDefault(n => n.StartsWith("@"))?.Substring(1); // "@Name": the object's name, which the game looks up
             var gameObject = new GameObject(name ?? (types.Count > 0 ? types[types.Count - 1].Name : components));
+            gameObject.tag = names.FirstOrDefault(n => n.StartsWith("#"))?.Substring(1) ?? gameObject.tag; // "#Tag": the object's tag
             gameObject.SetActive(false);
             foreach (var type in types)
             {
