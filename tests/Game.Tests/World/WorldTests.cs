@@ -238,6 +238,9 @@ namespace Game.Tests.World
                 Assert.Equal(Position.ToIsland, journey.GetPlayerPosition());
                 GameHost.Run(2.5f);
                 Assert.Equal(Position.Island, journey.GetPlayerPosition());
+                var spawn = islands[0].IslandView.Island.PlayerSpawn.position; // the island prefab data/Resources/Islands/Small
+                var player = container.Resolve<Survival.Controllers.MovementController>().GetPosition(); // (falling since: no ground there)
+                Assert.InRange(Vector2.Distance(new Vector2(spawn.x, spawn.z), new Vector2(player.x, player.z)), 0f, 0.01f);
 
                 // its crab (data/Settings/EnemiesOnIslands) waits there, by its trash (IslandsEnvironmentObjects)
                 Assert.Equal("Log", islands[0].GetModel().Trash.Single().Uid);
