@@ -191,7 +191,7 @@ namespace Game.Tests.World
         }
 
         [Fact]
-        public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenOffersTheSwim()
+        public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenSwimsThereToGatherAndBack()
         {
             using (new TempDataPath())
             {
@@ -218,6 +218,53 @@ namespace Game.Tests.World
                 var swim = Object.FindObjectOfType<SwimToIslandWindow>();
                 Assert.True(swim.gameObject.activeInHierarchy);
                 Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
+
+                var journey = container.Resolve<JourneyManager>();
+                var characteristics = container.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>();
+                var thirst = characteristics.GetCharacteristic("Thirst");
+                var water = thirst.Value;
+                // with less water than the trip's 10 the swim window sends the player to get water first
+                characteristics.Change("Thirst", new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.down, int.MinValue, (int)water - 5));
+                Click(swim, "_ok");
+                Assert.True(Object.FindObjectOfType<NeedWaterFoodWindow>().gameObject.activeInHierarchy);
+                Assert.Equal(Position.Anchor, journey.GetPlayerPosition());
+                container.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+                characteristics.Change("Thirst", new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.up, int.MaxValue, (int)water - 5));
+                Assert.Equal(water, thirst.Value);
+                Assert.True(swim.gameObject.activeInHierarchy);
+                Click(swim, "_ok");
+                Assert.Equal(water - 10, thirst.Value);
+                GameHost.Run(1f);
+                Assert.Equal(Position.ToIsland, journey.GetPlayerPosition());
+                GameHost.Run(2.5f);
+                Assert.Equal(Position.Island, journey.GetPlayerPosition());
+                var spawn = islands[0].IslandView.Island.PlayerSpawn.position; // the island prefab data/Resources/Islands/Small
+                var player = container.Resolve<Survival.Controllers.MovementController>().GetPosition(); // (falling since: no ground there)
+                Assert.InRange(Vector2.Distance(new Vector2(spawn.x, spawn.z), new Vector2(player.x, player.z)), 0f, 0.01f);
+
+                // its crab (data/Settings/EnemiesOnIslands) waits there, by its trash (IslandsEnvironmentObjects)
+                Assert.Equal("Log", islands[0].GetModel().Trash.Single().Uid);
+                Assert.NotNull(GameObject.Find("Log(Clone)"));
+                Assert.Equal("Open", GameObject.Find("Box(Clone)").GetComponent<DropContainers01.DropContainerComponent>().Uid); // and its box (IslandDropData)
+                var crab = islands[0].GetModel().Enemies.Single();
+                Assert.Equal("Crab", crab.Uid);
+                Assert.Contains(container.Resolve<Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values, e => e.GetUid == crab.UniqueUid);
+
+                // the island's reed (data/Settings/ResOnIslandData) is picked with empty hands: their hit gives its Thatch
+                var reed = Object.FindObjectOfType<Survival.Islands.ResOnIsland.ResOnIslandComponentMarker>();
+                Assert.Equal("None", reed.Tool);
+                var belt = container.Resolve<Containers.Controllers.StackContainer>(); // the belt and backpack
+                var thatch = belt.Count("Thatch");
+                container.Resolve<Survival.Islands.ResOnIsland.SpawningResOnIslandManager.PickaxeHit>().Fire(reed.gameObject);
+                Assert.Equal(thatch + 2, belt.Count("Thatch"));
+
+                // the HUD's map button on an island asks to go back to the raft
+                container.Resolve<Survival.Windows.Panels.HudControlsManager>().OnMap();
+                Click(Object.FindObjectOfType<Survival.Views.UIView.UIBackToRaftPopup>(), "_ok");
+                GameHost.Run(1f);
+                Assert.Equal(Position.Anchor, journey.GetPlayerPosition());
+                Assert.False(container.Resolve<Survival.Controllers.MovementController>().IsOnIsland());
+                Assert.Null(GameObject.Find("Log(Clone)")); // the island left behind is made anew
             }
         }
 
