@@ -48,21 +48,12 @@ namespace Game.Tests.Shop
 {
     public class ShopTests : IDisposable
     {
-        private readonly string _old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-        private readonly string _path = Path.Combine(Path.GetTempPath(), "shop-tests-" + Guid.NewGuid());
-
-        public ShopTests()
-        {
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _path);
-            Engine.Reset();
-        }
+        private readonly TempDataPath _data = new TempDataPath();
 
         public void Dispose()
         {
-            Engine.Reset();
             ProjectContext.Setup = null;
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _old);
-            if (Directory.Exists(_path)) Directory.Delete(_path, true);
+            _data.Dispose();
         }
 
         private static Items Items(params Recipe[] recipes)

@@ -29,22 +29,11 @@ namespace Game.Tests.Start
 {
     public class StartTests : IDisposable
     {
-        private readonly string _old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-        private readonly string _path = Path.Combine(Path.GetTempPath(), "start-tests-" + Guid.NewGuid());
-
-        public StartTests()
-        {
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _path);
-        }
+        private readonly TempDataPath _data = new TempDataPath();
 
         public void Dispose()
         {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", _old);
-            if (Directory.Exists(_path))
-            {
-                Directory.Delete(_path, true);
-            }
+            _data.Dispose();
         }
 
         private static string Scene => SceneManager.GetActiveScene().name;
