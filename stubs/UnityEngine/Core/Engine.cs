@@ -541,8 +541,7 @@ namespace UnityEngine.StandIn
         {
             var go = GameObject.CreateAsset(name, true);
             if (!Parts.TryGetValue((owner != null ? owner.GetType() : holder)?.FullName + "." + name, out var parts)) return Part(go, name, owner, owner != null);
-            foreach (var part in parts)
-                if (go.AddComponent(part) is MonoBehaviour mb) FillFields(mb, mb, level + 1, 0);
+            AddParts(go, parts, level);
             if (owner != null) go.transform.SetParent(owner.transform, false);
             return go;
         }
@@ -571,13 +570,23 @@ namespace UnityEngine.StandIn
             if (type.IsAbstract) return null;
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
-            if (owner != null && Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts))
-                foreach (var extra in parts.Where(p => go.GetComponent(p) == null))
-                    if (go.AddComponent(extra) is MonoBehaviour mb) FillFields(mb, mb, level + 1, 0);
-            if (!engineType) FillFields(comp, comp, level + 1, 0);
-            if (engineType && owner != null) go.transform.SetParent(owner.transform, false);
-            else if (!engineType && Part(go, name, owner, true)) MadeParts.Add(comp);
+            if (owner != null && Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts)) AddParts(go, parts, level);
+            if (engineType)
+            {
+                if (owner != null) go.transform.SetParent(owner.transform, false);
+                return comp;
+            }
+            FillFields(comp, comp, level + 1, 0);
+            Part(go, name, owner, true);
+            MadeParts.Add(comp);
             return comp;
+        }
+
+        // The components that the host's table names for a part, each filled as its own.
+        private static void AddParts(GameObject go, Type[] parts, int level)
+        {
+            foreach (var part in parts.Where(p => go.GetComponent(p) == null))
+                if (go.AddComponent(part) is MonoBehaviour mb) FillFields(mb, mb, level + 1, 0);
         }
 
         // A view's own part is its child (copied and injected with it) and holds what its code asks of it (a blank part);
