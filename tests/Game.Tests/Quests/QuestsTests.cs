@@ -50,9 +50,7 @@ namespace Game.Tests.Quests
         {
             GameHost.Start();
             GameHost.Run(1f);
-            var main = Object.FindObjectOfType<MainScreenWindow2>();
-            var play = typeof(MainScreenWindow2).GetField("_playButton", BindingFlags.Instance | BindingFlags.NonPublic);
-            ((UISimpleButton)play.GetValue(main)).OnPointerClick(null);
+            Click(Object.FindObjectOfType<MainScreenWindow2>(), "_playButton");
             GameHost.Run(1f);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             return Object.FindObjectOfType<SceneContext>().Container;
