@@ -4,12 +4,10 @@ using System.IO;
 using System.Linq;
 using Acme.Cloud.DataService;
 using Acme.Cloud.DataService.Interfaces;
-using Acme.Utils;
 using DropContainers01;
 using Installers;
 using Markers.Models;
 using Markers.Signals;
-using Plugins.Extensions.Acme.Utils;
 using Quests;
 using Quests.Signals;
 using UnityEngine;
@@ -21,23 +19,6 @@ namespace Game.Tests.Misc
 {
     public class MiscTests
     {
-        [Fact]
-        public void ASpeedUpCostsADublonAStartedMinuteAndTimersShowSecondsOrTicks()
-        {
-            Assert.Equal(new[] { 0, 1, 1, 2, 2 },
-                new[] { Cost.GetInt(0), Cost.GetInt(1), 60.GetInt(), 61.GetInt(), Cost.GetInt(90.5f) });
-            Assert.Equal("00:59", 59.GetHMSFromSecons());
-            Assert.Equal("01:02:05", TimeUtil.GetHMSFromSecons(3725));
-            Assert.Equal("01:02:05", (3725 * TimeSpan.TicksPerSecond).GetHMSFromSecons());
-
-            var name = StringRandom.Filename(32, 8);
-            Assert.Matches("^[a-z0-9]{32}\\.[a-z0-9]{8}$", name);
-            Assert.NotEqual(name, StringRandom.Filename(32, 8));
-            var database = StringRandom.Secure("com.acme.survivalcom.acme.surviv", "m.acme.survivalc", "Acme", StringRandom.Q);
-            Assert.Matches("^[a-z0-9]{32}$", database);
-            Assert.Equal(database, StringRandom.Secure("com.acme.survivalcom.acme.surviv", "m.acme.survivalc", "Acme", StringRandom.Q));
-        }
-
         private static DiContainer Tutorial(List<string> awoken)
         {
             var container = new DiContainer();

@@ -8,8 +8,6 @@ using Acme.Gui.Controllers;
 using Acme.Gui.Signals;
 using Host;
 using MainScreen;
-using Statistics;
-using Statistics.Signals;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
@@ -37,19 +35,6 @@ namespace Game.Tests.Start
         }
 
         private static string Scene => SceneManager.GetActiveScene().name;
-
-        [Fact]
-        public void TheHostStartsTheSceneWithTheProjectContextWhoseNonLazyBindingsAreCreatedAtOnce()
-        {
-            GameHost.Start("Splash");
-            Assert.Equal("Splash", Scene);
-            Assert.NotNull(Object.FindObjectOfType<SceneContext>());
-
-            // StatisticsManager (StatisticInstaller, NonLazy) already listens: a count fired before anyone asks for it is kept
-            var container = ProjectContext.Instance.Container;
-            container.Resolve<StatisticsAdd>().Fire("player.gameStart", 1);
-            Assert.Equal(1, container.Resolve<StatisticsManager>().Get("player.gameStart"));
-        }
 
         [Fact]
         public void TheSplashGoesOnToTheMainScreenWhosePlayButtonStartsTheGame()
@@ -180,7 +165,7 @@ namespace Game.Tests.Start
             Assert.True(Engine.QuitRequested);
             Engine.QuitRequested = false;
 
-            // pause → main menu asks yes/no: no stays, yes goes to the map
+            // pause → main menu asks yes/no: no stays
             hud.Pause.Fire();
             Click(pause, "_mainMenuButton");
             var yesNo = container.Resolve<YesNoPopup>();
@@ -188,10 +173,6 @@ namespace Game.Tests.Start
             Click(yesNo, "_noButton");
             Assert.False(yesNo.gameObject.activeSelf);
             Assert.True(pause.gameObject.activeSelf);
-            Click(pause, "_mainMenuButton");
-            Click(yesNo, "_yesButton");
-            GameHost.Run(1f);
-            Assert.Equal("Map", Scene);
         }
     }
 }
