@@ -4,7 +4,7 @@ namespace Helpers.Bezier
 {
     public class PathCreator : MonoBehaviour
     {
-        public Path Path = new Path(Vector2.zero);
+        public Path Path = new Path();
 
         public virtual void Paint()
         {
