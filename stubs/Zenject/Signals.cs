@@ -37,7 +37,7 @@ namespace Zenject
 
         public void Listen(TListener listener)
         {
-            Assert.That(!_listeners.Contains(listener), () => "Tried to add method '{0}' to signal '{1}' but it has already been added"
+            Assert.That(!_listeners.Contains(listener), () => "{1} already has {0} among its listeners"
                 .Fmt(listener.ToDebugString(), GetType().Name));
             _listeners.Add(listener);
         }
@@ -46,7 +46,7 @@ namespace Zenject
 
         public void Unlisten(TListener listener)
         {
-            Assert.That(_listeners.Remove(listener), () => "Tried to remove method '{0}' from signal '{1}' without adding it first"
+            Assert.That(_listeners.Remove(listener), () => "{1} cannot drop {0}: it is not one of its listeners"
                 .Fmt(listener.ToDebugString(), GetType().Name));
         }
 
