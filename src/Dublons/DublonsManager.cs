@@ -4,7 +4,6 @@ using Dublons.Signals;
 
 namespace Dublons
 {
-    // Adds what is earned to the balance and pays only what the balance covers.
     public class DublonsManager
     {
         private readonly ICurrencyAmount _balance;

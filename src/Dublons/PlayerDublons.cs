@@ -3,7 +3,6 @@ using Survival.Controllers;
 
 namespace Dublons
 {
-    // The player's dublons, kept in the player's save.
     public class PlayerDublons : ICurrencyAmount
     {
         private readonly PlayerManager _player;

@@ -1,4 +1,3 @@
-// Namespaces that the inventory, interaction and description files import but use nothing from.
 namespace Acme.Actions.Enums
 {
 }

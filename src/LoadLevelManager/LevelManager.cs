@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 
 namespace LoadLevelManager
 {
-    // Tells the level's listeners that it unloads, then asks the host to load the next scene.
     public class LevelManager
     {
         private readonly UnloadLevel _unloadLevel;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Other
 {
-    // The sun's course over the day: State runs from 0 to 1 and starts over at each new day.
     public class Sun : MonoBehaviour
     {
         [SerializeField] private float _dayDuration = 600f;

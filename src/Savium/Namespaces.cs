@@ -1,4 +1,3 @@
-// Namespaces of the saved-data packages that the game's files import but use nothing from.
 namespace Savium
 {
     internal static class Imported { }

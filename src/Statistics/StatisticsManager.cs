@@ -6,7 +6,6 @@ using Statistics.Signals;
 
 namespace Statistics
 {
-    // Counts what happens in the game: local entries belong to the current life, global ones to all of them.
     public class StatisticsManager
     {
         private const string LOCAL_KEY = "Statistics.Local";

@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace Survival.Models
 {
-    // The floating pickables, each drawn with its chance to spawn.
     [CreateAssetMenu(menuName = "Settings/Item Generator", fileName = "ItemGenerator")]
     public class ItemGenerator : ScriptableObject
     {

@@ -5,8 +5,6 @@ using Zenject;
 
 namespace Tutorial
 {
-    // The HUD's tutorial view: on a game whose tutorial is not done it starts the tutorial's first quest
-    // and stays up until the player has looked around and moved.
     public class UITutorialView : MonoBehaviour
     {
         public static bool IsStart => !EventQuestStarter.TutorialDone;

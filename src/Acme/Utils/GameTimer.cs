@@ -8,8 +8,6 @@ using Zenject;
 
 namespace Acme.Utils
 {
-    // Numbered timers that count down over the frames and fire EndGameTimer with their id when their time is up.
-    // A pausable timer stands still while the game is paused; a real-time one also counts the time the game was closed.
     public class GameTimer : MonoBehaviour
     {
         private const string SAVE_KEY = "GameTimer.Timers";

@@ -8,7 +8,6 @@ using Zenject;
 
 namespace EnemyNotificationSystem.Static
 {
-    // Enemy notification system: counts the enemies that come into the game and leave it, and keeps the HUD's warning up while any is there.
     public class StaticENSManager : IHud, IInitializable, IDisposable
     {
         private readonly UIStaticENSPanel _view;

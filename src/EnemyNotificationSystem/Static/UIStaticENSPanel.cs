@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace EnemyNotificationSystem.Static
 {
-    // The HUD's enemy warning: shown while enemies are in the game.
     public class UIStaticENSPanel : AbstractPanel
     {
         [SerializeField] private GameObject _warning;

@@ -2,7 +2,6 @@ using UnityEngine;
 
 namespace Extentons.Bridge
 {
-    // A bridge to the static methods of an Android Java class.
     public class AndroidStaticBridge : INativeBridge
     {
         private readonly AndroidJavaClass _class;

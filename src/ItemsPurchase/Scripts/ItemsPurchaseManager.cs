@@ -12,8 +12,6 @@ using Zenject;
 
 namespace ItemsPurchase
 {
-    // Lets an action go on only when the inventory holds its ingredients (missing ones are offered for dublons
-    // or a video) or when the player's hunger and thirst cover its cost.
     public class ItemsPurchaseManager : IInitializable, IDisposable
     {
         public class IngredientData

@@ -2,7 +2,6 @@ using System;
 
 namespace Push.Local
 {
-    // Schedules the local notifications through the device's provider.
     public class LocalPushManager : IPushController
     {
         [Serializable]

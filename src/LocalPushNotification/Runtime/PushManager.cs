@@ -2,7 +2,6 @@ using Push.Local;
 
 namespace DefaultNamespace
 {
-    // The game's access to the local notifications.
     public class PushManager
     {
         public PushManager(IPushProvider provider)

@@ -7,7 +7,6 @@ using Zenject;
 
 namespace Survival.Controllers
 {
-    // Drifts the items that the spawner puts in the sea past the raft, and puts away those gone out of reach.
     public class FloatingItemsManager : IInitializable, IStepable, IDisposable
     {
         [Serializable]

@@ -8,9 +8,6 @@ using Zenject;
 
 namespace Survival.Controllers
 {
-    // Bound by GameInstaller and SurvivalInstaller (with the belt and backpack stack). Crafts the recipes that
-    // CraftInfoManager hands on, one after another, each in its recipe's time; while it crafts, "IsCrafting" is
-    // true (RecipesManager refuses another recipe then). The results go to the belt first, then the backpack.
     public class CraftingQueue : ITickable
     {
         private readonly StackContainer _container;

@@ -12,8 +12,6 @@ using Zenject;
 
 namespace Survival.Controllers
 {
-    // Puts what the game gives into the belt and backpack; what does not fit waits in a buffer
-    // while the player is offered a bigger backpack.
     public class InventoryObserver : IInitializable, IDisposable
     {
         public class Data

@@ -19,8 +19,6 @@ using Zenject;
 
 namespace Survival.Controllers
 {
-    // Every built station's instance: its storages (kept by the containers factory) and its entries (kept in the
-    // data service under the station's uid), the station window it opens and the marker that shows it.
     public class StationManager : IInitializable, ITickable, IDisposable
     {
         private const string SAVE_KEY = "Station.";

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace Survival.Widgets
 {
-    // A production slot: 0 locked (bought for dublons, the first one by a video), 1 free, 2 cooking, 3 ready to take.
+    // SetState: 0 locked, 1 free, 2 cooking, 3 ready to take.
     public class UIBonfireProgressSlot : MonoBehaviour
     {
         [SerializeField] private UISimpleButton _buy;

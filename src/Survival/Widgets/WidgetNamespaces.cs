@@ -1,4 +1,3 @@
-// Namespaces of the windows and widgets that the game's files import but use nothing from.
 namespace Acme.Gui.Components { }
 namespace Acme.Gui.Managers { }
 namespace Acme.Gui.Panels { }

@@ -7,7 +7,6 @@ using UnityEngine;
 
 namespace Acme.Cloud.DataService
 {
-    // Keeps the game's data on the device: every change is written at once to a file under persistentDataPath.
     public class MockDataService : IDataService
     {
         private readonly string _path = Path.Combine(Application.persistentDataPath, "DataService.json");

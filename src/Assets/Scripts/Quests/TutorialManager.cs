@@ -5,8 +5,6 @@ using Zenject;
 
 namespace Quests
 {
-    // The tutorial is the chain of quests Quest1…Quest12 that begins with the start quest; the number of the
-    // tutorial quest awaited next is kept in the saved data (0 on a new game, 13 once the tutorial is over).
     public class TutorialManager : IInitializable, IDisposable
     {
         public const string AWAIT_INDEX = "Tutorial.Await.Index";

@@ -1,4 +1,3 @@
-// Namespaces of the quests that the game's files import but use nothing from.
 namespace Tutorial.Signals
 {
 }

@@ -3,7 +3,6 @@ using Zenject;
 
 namespace Acme.Market
 {
-    // What the Acme market package bound in the ProjectContext: the in-app data bases and the market.
     public class MarketInstaller : MonoInstaller
     {
         [SerializeField] private IAPsDataBase _iaps;

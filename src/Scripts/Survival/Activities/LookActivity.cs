@@ -7,7 +7,6 @@ using UnityEngine;
 
 namespace Survival.Activities
 {
-    // An activity on the thing of type T that the player looks at, within reach on its layer.
     public abstract class LookActivity<T> : IActivityNonThing where T : Component
     {
         [Serializable]

@@ -7,7 +7,6 @@ using Things.Models;
 
 namespace Survival.Activities
 {
-    // Hits the island resource the player looks at when it asks for this tool (HelperRaycastForPickRes), and the belt holds it.
     public abstract class PickResource : PickWithItem, IActivityNonThing
     {
         private readonly HelperRaycastForPickRes _helper;

@@ -5,7 +5,6 @@ using Survival.Signals;
 
 namespace Survival.Activities
 {
-    // Picks up the floating or lying item the player looks at, or the one tapped on an island (DoPickup).
     public class Pickup : LookActivity<PickableComponent>
     {
         private readonly PickablesManager _pickables;

@@ -4,7 +4,6 @@ using Survival.Helpers;
 
 namespace Survival.Activities
 {
-    // Opens the drop container the player looks at.
     public class PickupContainer : LookActivity<DropContainerComponent>
     {
         private readonly OnPickupDropContainer _onPickup;

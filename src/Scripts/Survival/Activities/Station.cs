@@ -4,7 +4,6 @@ using Survival.Signals;
 
 namespace Survival.Activities
 {
-    // Opens the station the player looks at.
     public class Station : LookActivity<UIStationComponent>
     {
         private readonly OpenStation _openStation;

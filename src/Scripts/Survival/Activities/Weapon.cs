@@ -14,7 +14,6 @@ using Zenject;
 
 namespace Survival.Activities
 {
-    // The fist, and the base of the tools that hit: a melee hit on what lies ahead within the weapon's range.
     public class Weapon : AudioActivity, IActivity
     {
         protected readonly WeaponModels _weaponModels;

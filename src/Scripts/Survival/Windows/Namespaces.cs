@@ -1,4 +1,3 @@
-// Namespaces that the start files (HUD, popups, main screen) import but use nothing from.
 namespace Acme.Joys.JoysAdditionals
 {
 }

@@ -6,7 +6,6 @@ using Zenject;
 
 namespace Installers
 {
-    // What the Acme packages' own installers bound in the ProjectContext: the items, the map events' settings, analytics.
     public class PackagesInstaller : MonoInstaller
     {
         [SerializeField] private Items _items;

@@ -8,8 +8,6 @@ using Survival.Signals;
 
 namespace Survival.Windows
 {
-    // Each time health, hunger or thirst falls under its next alert level (a percent of its maximum), tells the
-    // inventory (LowStatusSignal) and opens its alert window; climbing back over the last level readies that alert again.
     public class LowStatusManager : IStepable
     {
         public class Transitions

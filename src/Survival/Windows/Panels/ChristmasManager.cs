@@ -8,7 +8,6 @@ using Survival.Windows.Panels.ManufactureStation;
 
 namespace Survival.Windows.Panels
 {
-    // The Christmas station's panel: a manufacture (input, recipe, output) on its own window.
     public class ChristmasManager : ManufactureManager
     {
         public new class Transitions : ManufactureManager.Transitions

@@ -9,7 +9,6 @@ using Survival.Widgets;
 
 namespace Survival.Windows.Panels
 {
-    // The collector station's panel: the fabric's work (collect the output, double it for a video) on its own window.
     public class CollectorManager : FabricManager, IBackpack
     {
         public CollectorManager(UICollectorPanel view, SelectionManager selection, AdvertiseShow advertise,

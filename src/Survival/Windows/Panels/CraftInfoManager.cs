@@ -13,8 +13,6 @@ using UnityEngine;
 
 namespace Survival.Windows.Panels
 {
-    // The crafting window's info panel: shows the recipe chosen in the list; crafting takes the ingredients from
-    // the backpack and belt and hands the recipe to the crafting queue, which puts the result in.
     public class CraftInfoManager : ICrafting
     {
         public class Transitions

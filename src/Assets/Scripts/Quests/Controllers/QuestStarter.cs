@@ -3,8 +3,6 @@ using Survival.Windows.Panels;
 
 namespace Quests
 {
-    // Hands the quests that QuestManager starts, refreshes and ends on to the quest window's list (which gives the
-    // rewards and then calls back) and to the HUD's quest button, which shows the first main quest.
     public class QuestStarter
     {
         private readonly QuestsNewManager _quests;

@@ -5,7 +5,6 @@ using Zenject;
 
 namespace Quests
 {
-    // The HUD's text message names the quest that starts and goes when the quest is done.
     public class QuestTextMessage : IInitializable, IDisposable
     {
         private readonly QuestSignals _questSignals;

@@ -7,7 +7,6 @@ using Zenject;
 
 namespace Acme.Localization.Installers
 {
-    // The localization package's installer of the ProjectContext: the texts, the player's language, LocalizationManager.
     public class LocalizationInstaller : MonoInstaller
     {
         [SerializeField] private PlainLocalizationData _data;

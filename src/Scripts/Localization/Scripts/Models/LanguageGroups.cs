@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace Acme.Localization
 {
-    // Languages close enough to stand for one another when the device's own is not available.
     public class LanguageGroups : ScriptableObject
     {
         [Serializable]

@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace Acme.Localization
 {
-    // The texts of the game: each key ("Domain.Key") with its text in each language.
     public class PlainLocalizationData : ScriptableObject
     {
         [Serializable]

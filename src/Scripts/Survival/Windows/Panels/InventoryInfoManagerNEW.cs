@@ -10,7 +10,6 @@ using Zenject;
 
 namespace Survival.Windows.Panels
 {
-    // The backpack's player panel: the equipment and belt beside the backpack, the player's name and health.
     public class InventoryInfoManagerNEW : IBackpack
     {
         public class Transitions

@@ -8,7 +8,6 @@ using Stories01.Views;
 
 namespace Stories01.Managers
 {
-    // Shows a story step by step: Next turns to the following step, Continue on the last one closes the window.
     public class StorieWindowManager : AbstractWindowManager, IOpen<string>
     {
         private readonly StorieWindowView _view;

@@ -6,7 +6,6 @@ using Things.Models;
 
 namespace Containers.Controllers
 {
-    // One storage per uid, shared by every container made over it; kept in the player's save.
     public class ContainersFactory
     {
         private readonly Items _items;

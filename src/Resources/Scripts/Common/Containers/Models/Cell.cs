@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace Containers.Models
 {
-    // Serializable: the quest window keeps its rewards' cells in the saved data.
     [Serializable]
     public class Cell
     {
