@@ -1,9 +1,9 @@
 namespace Quests
 {
-    public class RegionQuestLineManager
-    {
-        public void Load()
-        {
-        }
-    }
+	public class RegionQuestLineManager
+	{
+		public void Load()
+		{
+		}
+	}
 }

@@ -5,65 +5,65 @@ using Zenject;
 
 namespace Quests
 {
-    public class TutorialManager : IInitializable, IDisposable
-    {
-        public const string AWAIT_INDEX = "Tutorial.Await.Index";
-        private const string QUEST = "Quest";
-        private const int END = 13;
+	public class TutorialManager : IInitializable, IDisposable
+	{
+		public const string AWAIT_INDEX = "Tutorial.Await.Index";
+		private const string QUEST = "Quest";
+		private const int END = 13;
 
-        private readonly Settings _settings;
-        private readonly IDataService _dataService;
-        private readonly QuestSignals _questSignals;
+		private readonly Settings _settings;
+		private readonly IDataService _dataService;
+		private readonly QuestSignals _questSignals;
 
-        public TutorialManager(Settings settings, IDataService dataService, QuestSignals questSignals)
-        {
-            _settings = settings;
-            _dataService = dataService;
-            _questSignals = questSignals;
-        }
+		public TutorialManager(Settings settings, IDataService dataService, QuestSignals questSignals)
+		{
+			_settings = settings;
+			_dataService = dataService;
+			_questSignals = questSignals;
+		}
 
-        public void Initialize()
-        {
-            _questSignals.Done.Listen(OnQuestDone);
-            if (CurrentTutorial() == 0)
-            {
-                _dataService.SetInt(AWAIT_INDEX, 1);
-                _questSignals.Awake.Fire(_settings.StartQuest);
-            }
-        }
+		public void Initialize()
+		{
+			_questSignals.Done.Listen(OnQuestDone);
+			if (CurrentTutorial() == 0)
+			{
+				_dataService.SetInt(AWAIT_INDEX, 1);
+				_questSignals.Awake.Fire(_settings.StartQuest);
+			}
+		}
 
-        public void Dispose()
-        {
-            _questSignals.Done.Unlisten(OnQuestDone);
-        }
+		public void Dispose()
+		{
+			_questSignals.Done.Unlisten(OnQuestDone);
+		}
 
-        public int CurrentTutorial()
-        {
-            return _dataService.GetInt(AWAIT_INDEX);
-        }
+		public int CurrentTutorial()
+		{
+			return _dataService.GetInt(AWAIT_INDEX);
+		}
 
-        public bool IsTutorialIIsland()
-        {
-            return CurrentTutorial() < END;
-        }
+		public bool IsTutorialIIsland()
+		{
+			return CurrentTutorial() < END;
+		}
 
-        private void OnQuestDone(string quest)
-        {
-            if (quest.StartsWith(QUEST) && int.TryParse(quest.Substring(QUEST.Length), out var index) &&
-                index >= CurrentTutorial() && index < END)
-            {
-                _dataService.SetInt(AWAIT_INDEX, index + 1);
-            }
-        }
+		private void OnQuestDone(string quest)
+		{
+			if (quest.StartsWith(QUEST) && int.TryParse(quest.Substring(QUEST.Length), out var index) &&
+				index >= CurrentTutorial() && index < END)
+			{
+				_dataService.SetInt(AWAIT_INDEX, index + 1);
+			}
+		}
 
-        public class Settings
-        {
-            public readonly string StartQuest;
+		public class Settings
+		{
+			public readonly string StartQuest;
 
-            public Settings(string startQuest)
-            {
-                StartQuest = startQuest;
-            }
-        }
-    }
+			public Settings(string startQuest)
+			{
+				StartQuest = startQuest;
+			}
+		}
+	}
 }

@@ -2,7 +2,7 @@ using Zenject;
 
 namespace ItemsPurchase.Signals01
 {
-    public class TryRemoveItems01 : Signal<ItemsPurchaseManager.IngredientData, TryRemoveItems01>
-    {
-    }
+	public class TryRemoveItems01 : Signal<ItemsPurchaseManager.IngredientData, TryRemoveItems01>
+	{
+	}
 }

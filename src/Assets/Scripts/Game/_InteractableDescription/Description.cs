@@ -3,7 +3,7 @@ using System;
 [Serializable]
 public class Description
 {
-    public string Uid;
-    public string TitleKey;
-    public string TextKey;
+	public string Uid;
+	public string TitleKey;
+	public string TextKey;
 }

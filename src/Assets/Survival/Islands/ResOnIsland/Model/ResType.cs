@@ -1,17 +1,17 @@
 namespace Survival.Islands.ResOnIsland.Model
 {
-    public enum ResType
-    {
-        Fern,
-        Reed,
-        Tree,
-        Stone,
-        Bauxite,
-        Copper,
-        Iron,
-        Plumbum,
-        Oil,
-        Sulfur,
-        Water
-    }
+	public enum ResType
+	{
+		Fern,
+		Reed,
+		Tree,
+		Stone,
+		Bauxite,
+		Copper,
+		Iron,
+		Plumbum,
+		Oil,
+		Sulfur,
+		Water
+	}
 }

@@ -1,7 +1,7 @@
 namespace Survival.PhotoMode.Camera01.Controllers
 {
-    public enum CameraControllers
-    {
-        SphereMove
-    }
+	public enum CameraControllers
+	{
+		SphereMove
+	}
 }
