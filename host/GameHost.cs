@@ -115,6 +115,8 @@ namespace Host
             ["Survival.Views.Panels.UIRecipesUpgradablePanel.recipePrefab"] = "InteractableInterface.StandartView.InteractableComponent",
             ["Survival.Views.Panels.UIManufacturePanel.recieptIcon"] = "InteractableInterface.StandartView.InteractableComponent Survival.Widgets.UI.Cells_Controllers.UIRecipieCell", // a recipe of the list
             ["Survival.Models.Tools.MeshObject"] = "UnityEngine.MeshFilter UnityEngine.MeshRenderer", // a tool's model in the arms (the hook copies its mesh)
+            ["Installers.PrefabsInstaller.shading"] = "UnityEngine.UI.Image UnityEngine.Animator", // ShowShading clears its Image and triggers its Animator
+            ["Markers.UIHudMarkerView.marker"] = "InteractableInterface.StandartView.InteractableComponentMarker Survival.Widgets.UI.Button.UISimpleButton", // each marker's tap
         };
 
         // How many parts a view's list holds where its code needs more than one: "Type.field" → count.

@@ -570,7 +570,7 @@ namespace UnityEngine.StandIn
             if (type.IsAbstract) return null;
             var go = GameObject.CreateAsset(name, true);
             var comp = go.GetComponent(type) ?? go.AddComponent(type);
-            if (owner != null && Parts.TryGetValue(owner.GetType().FullName + "." + name, out var parts)) AddParts(go, parts, level);
+            if (Parts.TryGetValue((owner != null ? owner.GetType() : holder)?.FullName + "." + name, out var parts)) AddParts(go, parts, level);
             if (engineType)
             {
                 if (owner != null) go.transform.SetParent(owner.transform, false);

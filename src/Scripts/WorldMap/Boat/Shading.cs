@@ -6,7 +6,6 @@ using Zenject;
 
 namespace Survival.Islands.View
 {
-    [RequireComponent(typeof(Image), typeof(Animator))]
     public class Shading : MonoBehaviour
     {
         [SerializeField] private float _timeToCreateBoat;

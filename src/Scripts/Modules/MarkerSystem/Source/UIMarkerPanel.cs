@@ -7,7 +7,6 @@ using UnityEngine.UI;
 
 namespace Markers
 {
-    [RequireComponent(typeof(InteractableInterface.StandartView.InteractableComponentMarker), typeof(Survival.Widgets.UI.Button.UISimpleButton))]
     public class UIMarkerPanel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         [SerializeField] private Image _romb;
