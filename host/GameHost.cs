@@ -99,6 +99,7 @@ namespace Host
         {
             ["Survival.Views.UIBackpackView.top"] = "UnityEngine.UI.Image", // AttachTop shows its Image
             ["Survival.Views.UIView.UIQuestsView.top"] = "UnityEngine.UI.Image",
+            ["Survival.Views.UIView.UIBankView.top"] = "UnityEngine.UI.Image",
             ["Prefabs.Ui.UI_New.Quests.UIRewardsSubPanel.slots"] = "UIUpgradableResultSlot", // a quest's reward
             ["Survival.Scales.UI.UiEffectPanel.effectPrefab"] = "Survival.Views.HintStatus.HintStatusComponent", // a tap shows the effect's hint
             ["Survival.Views.UICraftingView.top"] = "UnityEngine.UI.Image",
@@ -129,6 +130,7 @@ namespace Host
             ["Survival.Views.UIView.UIArmyBoxOpenView.cells"] = 3, // a cell for each of BoxSettings' ArmyBox costs
             ["Survival.Views.UIView.UILotteryBoxWindow.close"] = 2, // Listen and SetCost use both
             ["Survival.Views.UIView.UILotteryBoxWindow.slots"] = 3, // a slot for each of the LotteryBox drop's prizes
+            ["Survival.Views.SuperboxWindow.closeButton"] = 2, // ShowOpenButton shows the first and hides the second
             ["Survival.Islands.Data.EnvironmentModel.myDropContainers"] = 0, // an island prefab holds no containers of its own
         };
 
@@ -136,6 +138,12 @@ namespace Host
         public static readonly Dictionary<string, string[]> PrefabPartValues = new Dictionary<string, string[]>
         {
             ["Survival.Views.Panels.UIHudStatusBar.uiStatus"] = new[] { "{\"_uid\":\"Health\"}", "{\"_uid\":\"Thirst\"}", "{\"_uid\":\"Hunger\"}" }, // SetStatus
+        };
+
+        // The lists of parts that the prefab holds hidden until the code shows them: "Type.field".
+        public static readonly string[] PrefabHiddenParts =
+        {
+            "Survival.Views.UIConsoleView.elements", // ShowElements shows a free (hidden) message
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.
@@ -164,6 +172,7 @@ namespace Host
             Engine.Parts = PrefabParts.ToDictionary(p => p.Key, p => p.Value.Split(' ').Select(Find).ToArray());
             Engine.Counts = new Dictionary<string, int>(PrefabPartCounts);
             Engine.Values = new Dictionary<string, string[]>(PrefabPartValues);
+            Engine.Hidden = new HashSet<string>(PrefabHiddenParts);
             ProjectContext.Setup = context => AddInstallers(context, ProjectInstallers);
             Engine.LoadSceneNow(scene ?? BuildScenes[0]);
         }

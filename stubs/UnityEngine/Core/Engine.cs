@@ -51,6 +51,7 @@ namespace UnityEngine.StandIn
         public static Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
         public static Dictionary<string, int> Counts = new Dictionary<string, int>();
         public static Dictionary<string, string[]> Values = new Dictionary<string, string[]>(); // each part's serialized values (JSON)
+        public static HashSet<string> Hidden = new HashSet<string>(); // lists whose parts the prefab holds inactive
 
         internal static bool IsWaking(GameObject go)
         {
@@ -515,6 +516,7 @@ namespace UnityEngine.StandIn
                             var list = Array.CreateInstance(element, count);
                             for (var i = 0; i < count; i++) list.SetValue(MakeObject(element, name, owner, level), i);
                             for (var i = 0; values != null && i < count; i++) JsonUtility.FromJsonOverwrite(values[i], list.GetValue(i));
+                            for (var i = 0; owner != null && Hidden.Contains(owner.GetType().FullName + "." + name) && i < count; i++) ((Component)list.GetValue(i)).gameObject.SetActive(false);
                             f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
                         }
                         else if (value == null) f.SetValue(target, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));

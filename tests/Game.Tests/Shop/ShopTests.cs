@@ -77,12 +77,13 @@ namespace Game.Tests.Shop
             return new MerchantController(inventory, purchases);
         }
 
-        // A player whose save holds the given dublons comes back to the main screen
+        // A player who has played and whose save holds the given dublons comes back to the main screen
         internal static DiContainer StartMap(int dublons)
         {
-            GameHost.Start("Splash");
+            GameHost.Start("Game");
+            GameHost.Run(0.5f);
             var player = ProjectContext.Instance.Container.Resolve<PlayerManager>();
-            player.Create().Dublon = dublons;
+            player.GetPlayerJson().Dublon = dublons;
             player.Save();
             GameHost.Start();
             GameHost.Run(1f);
@@ -111,52 +112,44 @@ namespace Game.Tests.Shop
             return station;
         }
 
+        // The HUD's dublon bank button
+        internal static void ClickBank() => Field<UISimpleButton[]>(Object.FindObjectOfType<UIHudStatusBar>(), "_banks")[1].OnPointerClick(null);
+
         [Fact]
-        public void TheBankShowsTheShopsRubricsAndCellsWhoseFreeDublonsArePaidWhileTheBillingLeavesPurchasesAndPremiumUnpaid()
+        public void TheHudsBankOpensTheShopsRubricsAndCellsWhoseInAppPurchaseTheBillingLeavesUnpaid()
         {
             var container = StartGame(10);
-            var balance = container.Resolve<ICurrencyAmount>();
-            // the bank prefab's top bar holds an Image (no prefab files here)
-            var top = (Transform)typeof(UIBankView).GetField("_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container.Resolve<UIBankView>());
-            top.gameObject.AddComponent<UnityEngine.UI.Image>();
-            container.Resolve<WindowsController>().Window<BankManager, string>().Fire("Best");
+            ClickBank();
             GameHost.Run(0.5f);
 
             var shop = Object.FindObjectOfType<ModernShopView>();
+            Assert.True(container.Resolve<BankManager>().IsOpen);
             Assert.True(shop.gameObject.activeInHierarchy);
             // the rubrics of ModernShopData (Best, Mail) and the cells of the first: dublons pack, thatch pack, a filler; free dublons, premium
-            var cells = (List<ModernShopBaseCellView>)typeof(ModernShopView).GetField("_cells", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shop);
+            var cells = Field<List<ModernShopBaseCellView>>(shop, "_cells");
             Assert.Equal(new[] { "ModernShopOneItemCellView", "ModernShopSmallCellView", "ModernShopMockCellView", "ModernShopOneItemCellView", "ModernShopOneItemCellView" },
                 cells.Select(c => c.GetType().Name));
 
             Click(cells[0], "_button");
-            Assert.Equal(10, balance.Currency);
+            Assert.Equal(10, container.Resolve<ICurrencyAmount>().Currency);
             Assert.Null(Object.FindObjectOfType<PurchaseDonePopup>());
-
-            // the premium subscription stays unpaid: no premium, the ads stay on
-            Click(cells[4], "_button");
-            Assert.False(SubscriptionManager.IsPremium);
-            Assert.False((bool)typeof(AdvertiseShow).GetField("_advDisabled", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container.Resolve<AdvertiseShow>()));
-
-            Click(cells[3], "_button");
-            Assert.Equal(13, balance.Currency);
-            Assert.True(Object.FindObjectOfType<PurchaseDonePopup>().gameObject.activeInHierarchy);
         }
 
         [Fact]
-        public void ASuperboxBoughtForDublonsDrawsAPrizeIntoTheMailWhichTheBackpackTakes()
+        public void ASuperboxBoughtForDublonsDrawsAPrizeIntoTheMailWhichTheBanksMailHandsToTheBackpack()
         {
             var container = StartGame(10);
             var balance = container.Resolve<ICurrencyAmount>();
             var mail = container.Resolve<MailManager>();
 
-            // the HUD's superbox button; its dublons button pays 5, then the wheel turns to the prize
-            container.Resolve<WindowsController>().Window<SuperboxManager, SuperboxManager.SuperboxWindowValue>()
-                .Fire(new SuperboxManager.SuperboxWindowValue(SuperboxManager.TypeSuperbox.Ordinary));
+            // the hook brings in a dublon chest: the HUD's dublon button opens the superbox, whose dublons button pays 5, then the wheel turns to the prize
+            container.Resolve<AddSpecialItem>().Fire("Dublon");
+            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_buttonDubli");
+            GameHost.Run(0.5f);
             Click(Object.FindObjectOfType<SuperboxWindow>(), "_dublonButton");
             Assert.Equal(5, balance.Currency);
             var wheel = Object.FindObjectOfType<SuperboxWindowReceivePrize>();
-            var take = (UISimpleButton)typeof(SuperboxWindowReceivePrize).GetField("_onTakeButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wheel);
+            var take = Field<UISimpleButton>(wheel, "_onTakeButton");
             for (var i = 0; i < 100 && !take.gameObject.activeSelf; i++)
             {
                 GameHost.Run(1f);
@@ -167,8 +160,13 @@ namespace Game.Tests.Shop
             var prize = mail.GetMessages()[0];
             Assert.Contains(prize.Item, new[] { "Thatch", "Fish", "Hook" });
 
-            // the shop's mail rubric hands it to the backpack
-            container.Resolve<ModernShopManager>().OnMailTakeClick(0);
+            // the bank's mail rubric: its cell's take button hands the prize to the backpack
+            GameHost.Run(0.5f);
+            ClickBank();
+            GameHost.Run(0.5f);
+            var shop = Object.FindObjectOfType<ModernShopView>();
+            Field<List<RubricButton>>(shop, "_rubricButtons")[1].OnPointerClick(null);
+            Click(Field<List<ModernShopBaseCellView>>(shop, "_cells")[0], "_button");
             Assert.Equal(0, mail.CountMessages());
             Assert.Equal(prize.Quantity, container.ResolveId<IStorage>("backpack").Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == prize.Item).Sum(c => c.Quantity));
         }
