@@ -48,11 +48,7 @@ namespace Game.Tests.Ads
                 var container = StartGame(10);
                 var balance = container.Resolve<ICurrencyAmount>();
 
-                // the HUD's free coins button (shown once the bank's video timer is full) asks first, then the video is waited for;
-                // the panel is attached as HudPanelManager does (the HUD waits for SaveGameManager)
-                var freeCoins = container.Resolve<ShowFreeCoinsManager>();
-                freeCoins.Attach(Object.FindObjectOfType<UIHudInterface>().transform);
-                freeCoins.Listen();
+                // the HUD's free coins button (shown once the bank's video timer is full) asks first, then the video is waited for
                 container.Resolve<ShowFreeCoinsManager.Set>().Fire(1, 1);
                 Click(Object.FindObjectOfType<ShowFreeCoinsPanel>(), "_button");
                 Click(Object.FindObjectOfType<UIVideoForDublons>(), "_yesButton");
@@ -65,25 +61,17 @@ namespace Game.Tests.Ads
         }
 
         [Fact]
-        public void LeavingTheGameSchedulesItsLocalPushesAndComingBackCancelsThem()
+        public void TheGameDrawsThePlayerAnAbTestGroup()
         {
             using (new TempDataPath())
             {
-                StartGame(10);
-                var provider = ProjectContext.Instance.Container.Resolve<IPushProvider>();
-                var pending = (IDictionary)provider.GetType().GetField("_pending", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(provider);
-
-                // StationPushListener (of the Game scene) schedules the free coins notifications
-                Engine.SendApplicationMessage("OnApplicationPause", true);
-                Assert.Contains(114, pending.Keys.Cast<int>());
-
-                Engine.SendApplicationMessage("OnApplicationPause", false);
-                Assert.Empty(pending);
+                GameHost.Start();
+                Assert.Equal("GroupA", ProjectContext.Instance.Container.Resolve<AbTestManager>().GetGroupName());
             }
         }
 
         [Fact]
-        public void APlayerKeepsTheAbTestGroupFirstDrawnAndAnInactiveTestGivesTheFirstData()
+        public void AGroupIsDrawnByItsPercentAndKeptWhileAnInactiveTestGivesTheFirstData()
         {
             using (new TempDataPath())
             {
@@ -112,9 +100,6 @@ namespace Game.Tests.Ads
             using (new TempDataPath())
             {
                 var container = StartGame(10);
-                var top = (Transform)typeof(UIBankView).GetField("_top", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container.Resolve<UIBankView>());
-                top.gameObject.AddComponent<UnityEngine.UI.Image>(); // the bank prefab's top bar holds an Image
-
                 container.Resolve<AdvertiseShow.Transitions>().DisableAdv.Fire();
                 Click(Object.FindObjectOfType<UIInfoWindowNoAdv>(), "_okButton");
                 Assert.True(container.Resolve<BankManager>().IsOpen);

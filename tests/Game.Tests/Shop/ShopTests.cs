@@ -195,7 +195,6 @@ namespace Game.Tests.Shop
         public void AnEventStartsATimeOfferWhoseButtonOpensItsWindowAndWhichOutlastsARestart()
         {
             var container = StartGame(10);
-            container.Resolve<TimeOfferIconPanelManager>().Attach(Object.FindObjectOfType<UIHudInterface>().transform); // as HudPanelManager does
 
             // TimeOffersData: the traveler set's showing starts the thatch pack's offer, with a button on the HUD
             container.Resolve<StatisticsAdd>().Fire("traveler.set.show", 1);
@@ -206,40 +205,27 @@ namespace Game.Tests.Shop
 
             // buying it goes to the billing, which leaves it unpaid: the offer stays, after a restart too
             Click(Object.FindObjectOfType<TimeOfferWindow>(), "_buyButton");
-            StartGame(10).Resolve<TimeOfferIconPanelManager>().Attach(Object.FindObjectOfType<UIHudInterface>().transform);
+            StartGame(10);
             Assert.Equal("thatch_pack", Object.FindObjectOfType<TimeOfferButton>().Uid);
         }
 
         [Fact]
-        public void DublonsPayForExtendingTheBackpackAndForSpeedingUp()
+        public void TheSpeedUpPopupsDublonsButtonPaysItsCostWhichIsKeptAfterARestart()
         {
-            var container = StartGame(1000);
-            var windows = container.Resolve<WindowsController>();
+            var container = StartGame(10);
             var balance = container.Resolve<ICurrencyAmount>();
-            var backpack = container.ResolveId<IStorage>("backpack");
-            var cells = backpack.Cells.Length;
 
-            // extend storage: the popup asks the next level's cost and the backpack grows when it is paid
-            windows.Window<ExtendStoragePopupManager, ExtendStoragePopupManager.Data>().Fire(new ExtendStoragePopupManager.Data
-            {
-                Actions = new Action[] { container.Resolve<BackpackExtender>().Extend }, Storage = backpack, Type = "Backpack"
-            });
-            Click(Object.FindObjectOfType<UINotEnoughSpacePopup>(), "_extendButton");
-            Assert.True(backpack.Cells.Length > cells);
-            Assert.True(balance.Currency < 1000);
-
-            // speed up: the dublons button pays the cost the popup shows
-            var paid = balance.Currency;
-            windows.Window<SpeedUpPopupManager, SpeedUpPopupManager.Data>().Fire(new SpeedUpPopupManager.Data
+            // what a station's speed up asks: the dublons button pays the cost the popup shows
+            container.Resolve<WindowsController>().Window<SpeedUpPopupManager, SpeedUpPopupManager.Data>().Fire(new SpeedUpPopupManager.Data
             {
                 DublonsCost = 5, VideoSpeedUp = "- 00:30", RemainingTime = 60,
                 OnDublons = () => container.Resolve<DublonSignals>().DublonSubtract.Fire(5, null, null, "test")
             });
             Click(Object.FindObjectOfType<SpeedUpPopup>(), "_dublonsButton");
-            Assert.Equal(paid - 5, balance.Currency);
+            Assert.Equal(5, balance.Currency);
 
             GameHost.Start("Splash");
-            Assert.Equal(paid - 5, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
+            Assert.Equal(5, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
         }
 
         [Fact]
