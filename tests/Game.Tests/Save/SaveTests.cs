@@ -185,11 +185,10 @@ namespace Game.Tests.Save
                 Click(privacy, "_accept");
                 Assert.False(privacy.gameObject.activeSelf);
 
-                // in the game the console tells of the items gained (its prefab holds its message hidden until then)
+                // in the game the console tells of the items gained
                 container = StartGame();
-                var console = Object.FindObjectOfType<UIConsoleView>();
-                var message = Field<List<UIConsoleElementComponent>>(console, "_elements")[0];
-                message.gameObject.SetActive(false);
+                var message = Field<List<UIConsoleElementComponent>>(Object.FindObjectOfType<UIConsoleView>(), "_elements")[0];
+                Assert.False(message.gameObject.activeSelf);
                 container.Resolve<AddItem>().Fire("Thatch", 3);
                 GameHost.Run(0.5f);
                 Assert.True(message.gameObject.activeSelf);
