@@ -64,12 +64,9 @@ namespace Game.Tests.Inventory
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
+                var container = Shop.ShopTests.StartGame(0);
                 var backpack = container.ResolveId<IStorage>("backpack");
-                container.Resolve<HudControlsManager.Transitions>().Backpack.Fire("InventoryInfoNEW");
+                Click(Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.1f);
                 var panel = Object.FindObjectOfType<UIInventoryPanelExtendable>();
 
@@ -77,13 +74,11 @@ namespace Game.Tests.Inventory
                 GameHost.Run(0.1f);
                 Assert.Equal(15, backpack.Cells.Length);
 
-                var player = container.Resolve<PlayerManager>().GetPlayerJson();
-                var dublons = player.Dublon;
                 container.Resolve<DublonSignals>().DublonAdd.Fire(12, "test");
                 Click(panel, "_buy");
                 GameHost.Run(0.1f);
                 Assert.Equal(20, backpack.Cells.Length);
-                Assert.Equal(dublons + 2, player.Dublon);
+                Assert.Equal(2, container.Resolve<PlayerManager>().GetPlayerJson().Dublon);
                 Assert.Equal(20, Display(panel, "_inventory").Count(c => c.gameObject.activeInHierarchy));
             }
         }

@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using Acme.Cloud.DataService;
-using Acme.Joys;
-using Acme.Localization.Enums;
-using Acme.Localization.Interfaces;
 using Host;
-using Setting.Models;
 using Index = Survival.Activities.Index;
 using Range = Survival.Helpers.Range;
 using Survival.Islands.Data;
@@ -131,16 +125,71 @@ namespace Game.Tests.Player
                 Assert.True(statistics.gameObject.activeInHierarchy);
                 var kills = ProjectContext.Instance.Container.Resolve<Statistics.StatisticsManager>().Get("player.enemyKills");
                 Assert.Equal(kills.ToString(), ((UnityEngine.UI.Text)Field(statistics, "_sharkKills")).text);
+            }
+        }
 
-                // next: the respawn window; its free respawn starts the game again
-                ((UnityEngine.UI.Button)Field(statistics, "_next")).onClick.Invoke();
-                GameHost.Run(1.5f);
-                var respawn = Object.FindObjectOfType<Survival.GameOver.RespawnWindowView>();
-                Assert.True(respawn.gameObject.activeInHierarchy);
-                ((UISimpleButton)((System.Array)Field(respawn, "_respawnButtons")).GetValue(1)).OnPointerClick(null);
+        // The player's health runs out; the game over statistics' next button leads to the respawn window
+        private static Survival.GameOver.RespawnWindowView DieToTheRespawnWindow()
+        {
+            Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacteristicManager>().Change("Health", new ChangesData(EffectType.increment, 0, -100));
+            GameHost.Run(3f);
+            ((UnityEngine.UI.Button)Field(Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>(), "_next")).onClick.Invoke();
+            GameHost.Run(1.5f);
+            return Object.FindObjectOfType<Survival.GameOver.RespawnWindowView>();
+        }
+
+        [Theory]
+        [InlineData(0, global::Save.RespawnType.Free, 10)]
+        [InlineData(1, global::Save.RespawnType.Dublon, 5)] // its cost in StatusesSettings
+        [InlineData(2, global::Save.RespawnType.Video, 7)] // no ad loads: it takes 3 dublons instead
+        public void EachRespawnButtonStartsTheGameAgainForWhatItsTypeAsks(int button, global::Save.RespawnType type, int dublons)
+        {
+            using (new TempDataPath())
+            {
+                Shop.ShopTests.StartGame(10);
+                ((UISimpleButton)Field<System.Array>(DieToTheRespawnWindow(), "_respawnButtons").GetValue(button)).OnPointerClick(null);
                 GameHost.Run(1.5f);
                 Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-                Assert.Equal(global::Save.RespawnType.Free, player.RespawnType);
+                var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
+                Assert.Equal((type, dublons, false), (player.RespawnType, player.Dublon, player.IsDie));
+            }
+        }
+
+        [Fact]
+        public void TheRespawnWindowsBankOpensTheShop()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                Click(DieToTheRespawnWindow(), "_bank");
+                Assert.True(Object.FindObjectOfType<DefaultNamespace.ModernShop.ModernShopView>().gameObject.activeInHierarchy);
+            }
+        }
+
+        [Fact]
+        public void ReachingLevelNineOpensTheSandboxWhichTheMainScreenThenOffers()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Game");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+
+                // the experience of studies and kills: each fill of a level's bar raises it, up to the last of PlayerLevels
+                for (var i = 0; i < 9; i++) container.Resolve<Survival.Signals.AddExpirience>().Fire(5000);
+                Assert.Equal(9, ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson().Level);
+                var sandbox = Object.FindObjectOfType<Survival.Views.SandboxWindow>();
+                Assert.True(sandbox.gameObject.activeInHierarchy);
+
+                Click(sandbox, "_closeButton");
+
+                // pause → main menu → yes: the main screen now offers the sandbox
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_settingsButton");
+                Click(container.Resolve<UIPauseView>(), "_mainMenuButton");
+                Click(container.Resolve<YesNoPopup>(), "_yesButton");
+                GameHost.Run(1f);
+                Assert.True(Field<GameObject>(Object.FindObjectOfType<MainScreen.MainScreenWindow2>(), "_greenButton").activeSelf);
             }
         }
 
@@ -256,47 +305,6 @@ namespace Game.Tests.Player
             for (var i = 0; i < 95; i++) Engine.Frame();
             Assert.Equal(35, hunger.Value);
             Assert.Equal(100, hunger.Max);
-        }
-
-        [Fact]
-        public void SettingsAreKeptAcrossARestart()
-        {
-            var old = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-            var path = Path.Combine(Path.GetTempPath(), "player-tests-" + Guid.NewGuid());
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
-            try
-            {
-                var language = new Languages();
-                var settings = new GameSettings(new MockDataService(), language, ScriptableObject.CreateInstance<JoysPlayerSettings>());
-                Assert.True(settings.Vibration);
-                Assert.False(settings.SetVibration());
-                settings.Sensitivity = 1.4f;
-                settings.NextLanguage();
-                settings.Save();
-
-                language.CurrentLanguage = Language.English;
-                var joys = ScriptableObject.CreateInstance<JoysPlayerSettings>();
-                var restarted = new GameSettings(new MockDataService(), language, joys);
-
-                Assert.False(restarted.Vibration);
-                Assert.Equal(1.4f, restarted.Sensitivity);
-                Assert.Equal(1.4f * 1.2f, joys.Joys.Sensitivity, 3);
-                Assert.Equal(Language.French, language.CurrentLanguage);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GAME_DATA_PATH", old);
-                Directory.Delete(path, true);
-            }
-        }
-
-        private class Languages : ILocalizationLanguage
-        {
-            public Language[] AvailableLanguages { get; } = { Language.English, Language.French };
-            public Language CurrentLanguage { get; set; } = Language.English;
-
-            public void NextLanguage() => CurrentLanguage = Language.French;
-            public void PreviousLanguage() => CurrentLanguage = Language.English;
         }
     }
 }

@@ -4,6 +4,7 @@ using DefaultNamespace.ModernShop;
 using DefaultNamespace.Survival.GameOver;
 using DropContainers01.Resource;
 using ModernShop.Cells;
+using Survival.Drag;
 using Survival.GameOver;
 using Survival.Models;
 using Survival.Scales.Statuses;
@@ -38,6 +39,7 @@ namespace Installers
         [SerializeField] private YesNoPopup _yesNoPopup;
         [SerializeField] private AudioMixer _audioMixer;
         [SerializeField] private PlayerLevels _levels;
+        [SerializeField] private ExtendableBackpackSettings _backpackSettings;
         [SerializeField] private HintStatusView _hintStatusView;
         [SerializeField] private UIInfoWindowNoAdv _noAdvView;
 
@@ -60,6 +62,7 @@ namespace Installers
         {
             Container.BindInstance(_audioMixer);
             Container.BindInstance(_levels);
+            Container.BindInstance(_backpackSettings);
             
             BindWindow(_statistics);
             BindWindow(_respawn);
