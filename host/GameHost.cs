@@ -107,6 +107,7 @@ namespace Host
             ["InteractableDescription.Installer.DescriptionPrefabInstaller.descriptions"] = "InteractableDescription.Views.SimpleDescription " +
                 "InteractableDescription.Views.ItemDescriptionView InteractableDescription.Views.FoodDescription " +
                 "InteractableDescription.Views.LinkDescription InteractableDescription.Views.QuestDescription", // a window for each kind
+            ["Survival.Controllers.Windows.NeedMore.NeedMoreProcessesView.cancel"] = "UnityEngine.UI.Text", // Show writes the button's label
             ["Survival.Views.UIView.UIHudControlsPanel.joystickLook"] = "Survival.Widgets.UI.Controll.UITouchpad",
             ["Survival.Views.UIView.UIHudControlsPanel.joystickMove"] = "Survival.Widgets.UI.Controll.UIStick",
             ["Survival.PhotoMode.UIPhotoModeView.move"] = "Survival.Widgets.UI.Controll.UIStick", // the photo camera's joypads
@@ -135,6 +136,7 @@ namespace Host
         // The serialized values of each part that a view's list holds, where its code looks the parts up by them: "Type.field" → one JSON a part.
         public static readonly Dictionary<string, string[]> PrefabPartValues = new Dictionary<string, string[]>
         {
+            ["Survival.Widgets.UITabSwitchGroup.tabs"] = new[] { "{\"Type\":\"Raft\"}", "{\"Type\":\"Clothes\"}" }, // the crafting window's tabs: a recipe type each
             ["Survival.Views.Panels.UIHudStatusBar.uiStatus"] = new[] { "{\"_uid\":\"Health\"}", "{\"_uid\":\"Thirst\"}", "{\"_uid\":\"Hunger\"}" }, // SetStatus
         };
 

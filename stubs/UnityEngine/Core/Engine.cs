@@ -517,6 +517,19 @@ namespace UnityEngine.StandIn
                             for (var i = 0; values != null && i < count; i++) JsonUtility.FromJsonOverwrite(values[i], list.GetValue(i));
                             f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
                         }
+                        else if (!asset && (value == null || ((ICollection)value).Count == 0) && owner != null && Values.TryGetValue(owner.GetType().FullName + "." + f.Name.TrimStart('_'), out var entries))
+                        {
+                            // a view's list of plain entries (its tabs…): one for each of the host's values, its parts filled as the view's
+                            var list = Array.CreateInstance(element, entries.Length);
+                            for (var i = 0; i < entries.Length; i++)
+                            {
+                                var entry = Activator.CreateInstance(element);
+                                JsonUtility.FromJsonOverwrite(entries[i], entry);
+                                FillFields(entry, owner, level, depth + 1);
+                                list.SetValue(entry, i);
+                            }
+                            f.SetValue(target, ft.IsArray ? list : Activator.CreateInstance(ft, list));
+                        }
                         else if (value == null) f.SetValue(target, ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft));
                         else if (depth < 3)
                             foreach (var item in (IEnumerable)value)
