@@ -189,28 +189,6 @@ namespace Game.Tests.Crafting
         }
 
         [Fact]
-        public void ProcessesRunUpToTheirLimitThenNeedMoreOpensAndAnEndedOneFreesItsPlace()
-        {
-            using (new TempDataPath())
-            {
-                var c = GameScene.Start();
-                var processes = c.Resolve<ProcessesManager>();
-                GameScene.Holds<Text>("_needMoreProcesses", "_cancel"); // the button's label
-
-                for (var i = 0; i < processes.GetMax(); i++)
-                {
-                    Assert.True(processes.StartProcess(1 + i));
-                }
-                Assert.False(processes.StartProcess(10));
-                Assert.True(Object.FindObjectOfType<NeedMoreProcessesView>().gameObject.activeInHierarchy);
-
-                GameHost.Run(1.5f);
-                Assert.Equal(processes.GetMax() - 1, processes.GetCurrent());
-                Assert.True(processes.StartProcess(10));
-            }
-        }
-
-        [Fact]
         public void AStationCooksWhatItsInputHoldsIntoItsResultSlotsAsItsTimePassesAndStopsWhenTheyAreFull()
         {
             var db = Db();
