@@ -181,7 +181,8 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start(0);
+                var c = GameScene.Start();
+                GameHost.Run(1f); // the first quest's look at its box locks the HUD a while
                 var hud = c.Resolve<UIHudControlsPanel>();
                 var panel = c.Resolve<UICraftRecipesStudiedPanel>();
                 var tabs = Field<Array>(Field(panel, "_switchGroup"), "_tabs").Cast<UITabSwitchGroup.Tab>().ToArray();
