@@ -186,24 +186,27 @@ namespace Game.Tests.Crafting
                 var hud = c.Resolve<UIHudControlsPanel>();
                 var panel = c.Resolve<UICraftRecipesStudiedPanel>();
                 var tabs = Field<Array>(Field(panel, "_switchGroup"), "_tabs").Cast<UITabSwitchGroup.Tab>().ToArray();
+                UISimpleButton Tab(string type) => tabs.Single(t => t.Type == type).Button;
+                string Selected() => tabs.Single(t => t.Selected.activeSelf).Type;
+                string[] Of(string type) => c.Resolve<Items>().Recipes.Where(r => r.IsVisible && r.Type == type).OrderBy(r => r.Order).Select(r => r.Uid).ToArray();
                 string[] Shown() => panel.GetComponentsInChildren<UICraftRecipeStudiedSlot>().Select(s => s.GetComponent<InteractableComponent>().ComponentUid).ToArray();
 
                 Click(hud, "_craftingButton");
                 GameHost.Run(0.3f);
-                Assert.Equal(new[] { "ThatchFoundation", "RainCatcher" }, Shown());
-                Assert.Equal(new[] { true, false }, tabs.Select(t => t.Selected.activeSelf));
+                Assert.Equal(Of("Raft"), Shown());
+                Assert.Equal("Raft", Selected());
 
-                tabs[1].Button.OnPointerClick(null);
-                Assert.Equal(new[] { "ThatchShirt", "ThatchPants" }, Shown());
+                Tab("Clothes").OnPointerClick(null);
+                Assert.Equal(Of("Clothes"), Shown());
                 c.Resolve<OnBack>().Fire();
 
                 // it opens again on Clothes, and the Raft tab leads back
                 Click(hud, "_craftingButton");
                 GameHost.Run(0.3f);
-                Assert.Equal(new[] { false, true }, tabs.Select(t => t.Selected.activeSelf));
-                tabs[0].Button.OnPointerClick(null);
-                Assert.Equal(new[] { "ThatchFoundation", "RainCatcher" }, Shown());
-                Assert.Equal(new[] { true, false }, tabs.Select(t => t.Selected.activeSelf));
+                Assert.Equal("Clothes", Selected());
+                Tab("Raft").OnPointerClick(null);
+                Assert.Equal(Of("Raft"), Shown());
+                Assert.Equal("Raft", Selected());
             }
         }
     }
