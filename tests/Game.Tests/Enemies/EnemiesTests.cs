@@ -37,10 +37,7 @@ namespace Game.Tests.Enemies
         private static DiContainer GameScene()
         {
             GameHost.Start("Game");
-            var container = Object.FindObjectOfType<SceneContext>().Container;
-            container.Resolve<MovementController>().StopMoving();
-            container.Resolve<MovementController>().SetPosition(Vector3.up);
-            return container;
+            return Object.FindObjectOfType<SceneContext>().Container;
         }
 
         [Fact]
