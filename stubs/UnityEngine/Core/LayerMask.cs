@@ -16,6 +16,7 @@ namespace UnityEngine
             Names[2] = "Ignore Raycast";
             Names[4] = "Water";
             Names[5] = "UI";
+            Names[19] = "Station"; // the project's layer that Builder gives a station by its number
         }
 
         public int m_Mask;
