@@ -125,6 +125,7 @@ namespace Host
             ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
             ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
             ["Survival.Views.HintStatus.HintStatusView.hints"] = 4, // one for each HintDirection
+            ["Survival.Views.UIView.UIHudControlsPanel.actionButtons"] = Installers.GameInstaller.BELT_SIZE, // one for each belt cell (SelectCell, ActivityController.Init)
             ["Survival.Widgets.UIBonfireProgressContainerDisplay.slots"] = 4, // a station's four production slots
             ["Survival.Windows.Panels.NewStations.BonusesPanel.bonuses"] = 2, // a station's bonus before and after its upgrade
             ["Survival.Views.UIView.UIArmyBoxOpenView.cells"] = 3, // a cell for each of BoxSettings' ArmyBox costs

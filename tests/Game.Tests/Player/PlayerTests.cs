@@ -157,7 +157,7 @@ namespace Game.Tests.Player
 
                 // the action button shows the belt's tool; pressing it (as HudControlsManager does) draws the hook and throws it
                 var activities = container.Resolve<Survival.Activities.ActivityController>();
-                Assert.Equal(new[] { "Hook" }, activities.GetActiveIcons());
+                Assert.Equal(new[] { "Hook", "Hook", "", "", "" }, activities.GetActiveIcons()); // a button for each belt cell: the start hook and this one
                 Assert.True(activities.PressButton(0));
                 GameHost.Run(1f);
                 var arms = Object.FindObjectOfType<Survival.Drawers.ArmsDrawer>();
