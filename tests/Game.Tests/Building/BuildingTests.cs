@@ -200,8 +200,7 @@ namespace Game.Tests.Building
         public void APreviewIsMadeOncePerConstructionAndNeverCollides()
         {
             Engine.Reset();
-            var prefab = new GameObject("Foundation");
-            prefab.AddComponent<BoxCollider>();
+            var prefab = Resources.Load<GameObject>("Constructions/ThatchFoundation");
             var construction = new Construction { Uid = "ThatchFoundation", Scale = 2 };
             typeof(Construction).GetField("_prefabs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(construction, new[] { prefab });
             var factory = new PreviewFactory();
