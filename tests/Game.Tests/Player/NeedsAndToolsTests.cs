@@ -5,6 +5,7 @@ using DefaultNamespace.Survival.Days;
 using Host;
 using Survival.Components;
 using Survival.Signals;
+using Survival.Views;
 using Survival.Views.UIPanels;
 using Survival.Widgets.UI.Controll;
 using UnityEngine;
@@ -22,6 +23,22 @@ namespace Game.Tests.Player
             GameHost.Start("Game");
             GameHost.Run(0.5f);
             return Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        [Fact]
+        public void ThirtySecondsAfterPlayThePlayerStillStandsOnTheRaft()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Map");
+                GameHost.Run(0.5f);
+                UiActions.Click(Object.FindObjectOfType<MainScreen.MainScreenWindow2>(), "_playButton");
+                GameHost.Run(30f);
+                var player = Object.FindObjectOfType<Movement>();
+                Assert.True(player.Grounded);
+                Assert.False(player.IsSwimming());
+                Assert.Equal(new Vector3(0f, 0.9f, 0f), player.Position); // on the start raft's foundation at the origin
+            }
         }
 
         [Fact]
