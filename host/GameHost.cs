@@ -86,9 +86,10 @@ namespace Host
             {
                 Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement @Player #Player",
                 "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
-                "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
+                "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Other.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
                 "Survival.Islands.View.ExitFromScene", // the island's way out, which StartScene enables
+                "UnityEngine.RectTransform Survival.Widgets.UI.Controll.UIGameWorldRaycast", // a tap on the world beside the HUD's controls
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
@@ -128,6 +129,7 @@ namespace Host
             ["Survival.GameOver.RespawnWindowView.respawnButtons"] = 3,
             ["Survival.Views.Panels.UIHudStatusBar.banks"] = 2, // the money bank and the dublon bank
             ["Survival.Views.HintStatus.HintStatusView.hints"] = 4, // one for each HintDirection
+            ["Survival.Views.UIView.UIHudControlsPanel.actionButtons"] = Installers.GameInstaller.BELT_SIZE, // one for each belt cell (SelectCell, ActivityController.Init)
             ["Survival.Widgets.UIBonfireProgressContainerDisplay.slots"] = 4, // a station's four production slots
             ["Survival.Windows.Panels.NewStations.BonusesPanel.bonuses"] = 2, // a station's bonus before and after its upgrade
             ["Survival.Views.UIView.UIArmyBoxOpenView.cells"] = 3, // a cell for each of BoxSettings' ArmyBox costs
