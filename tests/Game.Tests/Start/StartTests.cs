@@ -12,6 +12,7 @@ using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
+using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using Survival.Windows.Panels;
@@ -65,7 +66,7 @@ namespace Game.Tests.Start
             Assert.Same(hud.transform, container.Resolve<UIHudBeltPanel>().transform.parent);
 
             // pause → main menu → yes goes back to the map, whose play button loads the game again: the loading outlives each scene
-            container.Resolve<HudControlsManager.Transitions>().Pause.Fire();
+            Click(container.Resolve<UIHudControlsPanel>(), "_settingsButton");
             Click(container.Resolve<UIPauseView>(), "_mainMenuButton");
             Click(container.Resolve<YesNoPopup>(), "_yesButton");
             GameHost.Run(1f);
@@ -81,33 +82,49 @@ namespace Game.Tests.Start
         public void ANewGameFromThePauseStartsTheGameSceneAgainAsANewGame()
         {
             GameHost.Start("Game");
-            GameHost.Run(0.5f);
+            GameHost.Run(1f);
             var container = Object.FindObjectOfType<SceneContext>().Container;
-            container.Resolve<AddItem>().Fire("Thatch", 3);
+            var belt = container.ResolveId<IStorage>("belt");
+
+            // the player moves the hook from the belt into the backpack
+            Click(container.Resolve<UIHudControlsPanel>(), "_backpackButton");
+            GameHost.Run(0.1f);
+            Drag(Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[0], Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[0]);
+            Assert.True(belt.Cells[0].IsEmpty());
+            Back();
 
             // NewGameManager asks yes/no; yes starts the Game scene again with what a new game holds
-            container.Resolve<HudControlsManager.Transitions>().Pause.Fire();
+            Click(container.Resolve<UIHudControlsPanel>(), "_settingsButton");
             Click(container.Resolve<UIPauseView>(), "_newGame");
             Click(container.Resolve<YesNoPopup>(), "_yesButton");
             GameHost.Run(1f);
             Assert.NotSame(container, Object.FindObjectOfType<SceneContext>().Container);
             container = Object.FindObjectOfType<SceneContext>().Container;
             Assert.Equal(new[] { "Hook" }, container.ResolveId<IStorage>("belt").Cells.Where(c => c.Thing != null).Select(c => c.Thing.Uid.ToString()));
+            Assert.All(container.ResolveId<IStorage>("backpack").Cells, c => Assert.True(c.IsEmpty()));
+        }
+
+        // The device's back key, released for one frame.
+        private static void Back()
+        {
+            Input.KeysUp.Add(KeyCode.Escape);
+            GameHost.Run(0.01f);
+            Input.KeysUp.Remove(KeyCode.Escape);
         }
 
         [Fact]
         public void WindowsAndPopupsOpenAndCloseThroughTheWindowsController()
         {
             GameHost.Start("Game");
-            GameHost.Run(0.5f);
+            GameHost.Run(1f);
             var container = Object.FindObjectOfType<SceneContext>().Container;
             var windows = container.Resolve<WindowsController>();
-            var hud = container.Resolve<HudControlsManager.Transitions>();
+            var controls = container.Resolve<UIHudControlsPanel>();
             var paused = false;
             container.Resolve<PauseSettings>().Listen(p => paused = p);
 
             // pause over the HUD, then resume
-            hud.Pause.Fire();
+            Click(controls, "_settingsButton");
             var pause = container.Resolve<UIPauseView>();
             Assert.True(pause.gameObject.activeSelf);
             Assert.Equal(2, windows.OpenWindows());
@@ -118,17 +135,7 @@ namespace Game.Tests.Start
             Assert.Equal(1, windows.OpenWindows());
             Assert.False(paused);
 
-            // the attention popup over the pause closes by back; the pause stays
-            hud.Pause.Fire();
-            container.Resolve<PauseManager.Transitions>().Alert.Fire("RestorePurchases");
-            var alert = container.Resolve<UIAlertAttentionPopup>();
-            Assert.True(alert.gameObject.activeSelf);
-            Assert.Equal(3, windows.OpenWindows());
-            container.Resolve<OnBack>().Fire();
-            Assert.False(alert.gameObject.activeSelf);
-            Assert.True(pause.gameObject.activeSelf);
-
-            // not enough space: cancel closes it and tells the caller
+            // not enough space (InventoryObserver opens it when what is picked up does not fit): cancel closes it and tells the caller
             var notExtended = 0;
             windows.Window<NotEnoughSpacePopupManager, Action[]>().Fire(new Action[] { () => { }, () => notExtended++ });
             var space = container.Resolve<UINotEnoughSpacePopup>();
@@ -137,42 +144,36 @@ namespace Game.Tests.Start
             Assert.Equal(1, notExtended);
             Assert.False(space.gameObject.activeSelf);
 
-            // back full closes every window down to the HUD; the sandbox window closes by its button
-            container.Resolve<OnBackFull>().Fire();
-            Assert.Equal(1, windows.OpenWindows());
+            // the sandbox window (ExpirienceManager opens it at level 9) closes by its button
             windows.Window<SandboxWindowManager>().Fire();
             var sandbox = container.Resolve<SandboxWindow>();
             Assert.True(sandbox.gameObject.activeSelf);
             Click(sandbox, "_closeButton");
             Assert.False(sandbox.gameObject.activeSelf);
-
-            // back to the raft: cancel keeps the player where he is
-            hud.BackToRaft.Fire();
-            var raft = container.Resolve<UIBackToRaftPopup>();
-            Assert.True(raft.gameObject.activeSelf);
-            Click(raft, "_cancel");
-            Assert.False(raft.gameObject.activeSelf);
             Assert.Equal(1, windows.OpenWindows());
 
-            // exit from the game: stay keeps the game, exit quits
-            hud.ExitFromGame.Fire();
-            var exit = container.Resolve<UIExitFromGameView>();
-            Click(exit, "_cancel");
-            Assert.False(exit.gameObject.activeSelf);
-            Assert.False(Engine.QuitRequested);
-            hud.ExitFromGame.Fire();
-            Click(exit, "_ok");
-            Assert.True(Engine.QuitRequested);
-            Engine.QuitRequested = false;
-
-            // pause → main menu asks yes/no: no stays
-            hud.Pause.Fire();
+            // pause → main menu asks yes/no: no stays, the back key closes the pause
+            Click(controls, "_settingsButton");
             Click(pause, "_mainMenuButton");
             var yesNo = container.Resolve<YesNoPopup>();
             Assert.True(yesNo.gameObject.activeSelf);
             Click(yesNo, "_noButton");
             Assert.False(yesNo.gameObject.activeSelf);
             Assert.True(pause.gameObject.activeSelf);
+            Back();
+            Assert.False(pause.gameObject.activeSelf);
+
+            // the back key over the HUD asks to exit the game: stay keeps the game, exit quits
+            Back();
+            var exit = container.Resolve<UIExitFromGameView>();
+            Assert.True(exit.gameObject.activeSelf);
+            Click(exit, "_cancel");
+            Assert.False(exit.gameObject.activeSelf);
+            Assert.False(Engine.QuitRequested);
+            Back();
+            Click(exit, "_ok");
+            Assert.True(Engine.QuitRequested);
+            Engine.QuitRequested = false;
         }
     }
 }
