@@ -1,17 +1,13 @@
-using System.Reflection;
-using Containers.Models;
 using Host;
 using InteractableDescription.Views;
-using Save.Models;
-using Survival.Controllers;
-using Survival.Signals;
 using Survival.Widgets;
-using Survival.Windows.Panels;
-using Things.Models;
 using UnityEngine.EventSystems;
 using Xunit;
+using Survival.Views.Panels;
+using Survival.Views.UIView;
 using Zenject;
 using Object = UnityEngine.Object;
+using static Game.Tests.UiActions;
 
 namespace Game.Tests.Inventory
 {
@@ -24,23 +20,18 @@ namespace Game.Tests.Inventory
             using (new TempDataPath())
             {
                 GameHost.Start("Game");
-                GameHost.Run(0.5f);
+                GameHost.Run(1f);
                 var container = Object.FindObjectOfType<SceneContext>().Container;
-                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
-                var fish = new Cell();
-                fish.Put(container.Resolve<Items>().Get("Fish"), 3);
-                container.Resolve<AddItemGroup>().Fire(new InventoryObserver.Data {Cells = new[] {fish}});
-                container.Resolve<HudControlsManager.Transitions>().Backpack.Fire("InventoryInfoNEW");
+                Click(container.Resolve<UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.1f);
 
-                var cell = ((UIDragContainerDisplay)typeof(UIInventoryPanelExtendable).GetField("_inventory", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .GetValue(Object.FindObjectOfType<UIInventoryPanelExtendable>())).Cells[0];
+                var cell = Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[0]; // the start's hook on the belt
                 cell.OnPointerDown(new PointerEventData(null));
                 cell.GetComponent<ItemObjectDescription>().OnPointerClick(new PointerEventData(null));
                 GameHost.Run(0.1f);
                 var view = Object.FindObjectOfType<ItemDescriptionView>();
                 Assert.True(view.gameObject.activeInHierarchy);
-                var item = (ItemDescription)typeof(ItemDescriptionView).GetField("_itemDescription", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+                var item = Field<ItemDescription>(view, "_itemDescription");
                 Assert.True(item.gameObject.activeInHierarchy);
             }
         }
