@@ -8,6 +8,7 @@ using InteractableInterface.StandartView;
 using InteractableInterface.View;
 using InteractionObjects;
 using Markers.Models;
+using Markers;
 using Markers.Signals;
 using Containers.Models;
 using InteractionObjects.LongUnlock;
@@ -50,7 +51,8 @@ namespace Game.Tests.Inventory
             go.SetActive(true);
             GameHost.Run(0.1f);
             Assert.Equal(uid, marker.Uid);
-            marker.OnClick();
+            var panel = Field<Dictionary<string, UIMarkerPanel>>(Object.FindObjectOfType<UIHudMarkerView>(true), "_objects")[uid];
+            panel.GetComponent<UISimpleButton>().OnPointerClick(null);
             GameHost.Run(1f);
             return component;
         }
@@ -84,7 +86,6 @@ namespace Game.Tests.Inventory
                 GameHost.Start("Game");
                 GameHost.Run(0.5f);
                 var container = Object.FindObjectOfType<SceneContext>().Container;
-                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
                 var thatch = new Cell();
                 thatch.Put(container.Resolve<Items>().Get("Thatch"), 4);
                 container.Resolve<AddItemGroup>().Fire(new InventoryObserver.Data {Cells = new[] {thatch}});
@@ -128,8 +129,9 @@ namespace Game.Tests.Inventory
                 Assert.Equal(2, belt.Cells[1].Quantity); // after the start ingredients' hook
                 Assert.NotNull(trader);
                 // what is missing is offered for sale; the player closes the offer
-                Assert.True(Object.FindObjectOfType<UIItemPurchseWithVideoPopup>().gameObject.activeInHierarchy);
-                container.Resolve<OnBack>().Fire();
+                var offer = Object.FindObjectOfType<UIItemPurchseWithVideoPopup>();
+                Assert.True(offer.gameObject.activeInHierarchy);
+                Click(offer, "_closeButton");
                 GameHost.Run(0.5f);
 
                 container.Resolve<AddItem>().Fire("Thatch", 2);
@@ -150,7 +152,6 @@ namespace Game.Tests.Inventory
                 GameHost.Start("Game");
                 GameHost.Run(0.5f);
                 var container = Object.FindObjectOfType<SceneContext>().Container;
-                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
                 var items = container.Resolve<Items>();
                 var thatch = new Cell();
                 thatch.Put(items.Get("Thatch"), 3);
@@ -168,8 +169,9 @@ namespace Game.Tests.Inventory
 
                 Drag(inventory[0], npc[0]);
                 GameHost.Run(0.1f);
-                Assert.True(Object.FindObjectOfType<NoHaveItemView>().gameObject.activeInHierarchy);
-                container.Resolve<OnBack>().Fire();
+                var missing = Object.FindObjectOfType<NoHaveItemView>();
+                Assert.True(missing.gameObject.activeInHierarchy);
+                Field<UISimpleButton[]>(missing, "_onCloseButtons")[0].OnPointerClick(null);
                 GameHost.Run(0.5f);
 
                 Drag(inventory[1], npc[0]);
