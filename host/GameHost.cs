@@ -89,6 +89,7 @@ namespace Host
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
                 "Survival.Islands.View.ExitFromScene", // the island's way out, which StartScene enables
+                "UnityEngine.Light Other.NightLight", "UnityEngine.Light Other.MoonLight", "NightAndDayMaskAnimator", // day and night (values: data/Scenes)
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
@@ -242,6 +243,8 @@ namespace Host
                 var component = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
                 if (component is MonoBehaviour behaviour)
                 {
+                    var values = Path.Combine(Engine.DataPath, "Scenes", type.Name + ".json"); // the scene file's values, as an installer's
+                    if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), behaviour);
                     Engine.Fill(behaviour);
                 }
             }
