@@ -124,7 +124,7 @@ namespace Survival.GlobalMap.MapView.MapWindowView
             var count = _mapGenerator.GetMaxIslands();
             for (var i = 0; i < count; i++)
             {
-                var index = new Index(i);
+                var index = new Index(i + 1);
                 var modelIsland = _islandsSystem.GetModelIsland(index);
 
                 var mapIcon = _islandPrefabs.GetMapIcon(modelIsland.Type);
