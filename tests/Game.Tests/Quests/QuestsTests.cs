@@ -99,7 +99,7 @@ namespace Game.Tests.Quests
                 container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 1);
                 GameHost.Run(1f);
 
-                Assert.Empty(quests.Started);
+                Assert.Equal("Quest2", Assert.Single(quests.Started).Uid); // the chain's next quest
                 Assert.Equal(1, container.Resolve<StatisticsManager>().Get("quest.end.Quest1"));
                 Assert.Equal(2, container.Resolve<StackContainer>().Count(new ThingType("Fish")));
             }
@@ -118,7 +118,7 @@ namespace Game.Tests.Quests
 
                 container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 3);
                 GameHost.Run(1f);
-                Assert.Empty(container.Resolve<QuestManager>().Started);
+                Assert.DoesNotContain(container.Resolve<QuestManager>().Started, q => q.Uid == "Quest1");
                 Assert.True(box == null);
             }
         }

@@ -523,6 +523,7 @@ namespace Save
             {
                 _questManager.Clear();
             }
+            _questManager.Load();
 
             _regionQuestLine.Load();
 
