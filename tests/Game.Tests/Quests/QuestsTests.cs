@@ -56,6 +56,9 @@ namespace Game.Tests.Quests
             return Object.FindObjectOfType<SceneContext>().Container;
         }
 
+        // What PickablesManager.Take counts when the player picks up floating thatch (the floating items come with issue 21).
+        internal static void CollectThatch(DiContainer container, int count) => container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", count);
+
         private static UISimpleButton Button(object view, string name) => Field<UISimpleButton>(view, name);
 
         [Fact]

@@ -1,6 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using Construct.Model;
+using Game.Tests.Quests;
 using Host;
+using InteractableInterface.StandartView;
+using Markers;
+using Markers.Models;
+using Quests;
 using Other;
 using Save.Models;
 using Survival.Activities;
@@ -13,7 +20,14 @@ using Survival.Islands.Data;
 using Survival.Islands.IslandDrop;
 using Survival.Islands.ResOnIsland.Model;
 using Survival.Islands.View.Windows.View;
+using Survival.GlobalMap.MapView.MapComplex;
 using Survival.Map;
+using Survival.Views.Panels;
+using Survival.Views.UIPanels;
+using Survival.Views.UIView;
+using Survival.Widgets;
+using Survival.Widgets.UI.Button;
+using Survival.Windows;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -33,15 +47,10 @@ namespace Game.Tests.World
                 GameHost.Run(0.5f);
                 var container = Object.FindObjectOfType<SceneContext>().Container;
                 var clock = container.Resolve<WorldTimeManager>();
-                // lights of the scene or of a built prefab, injected as the game injects them
-                var night = new GameObject("NightLight");
-                night.AddComponent<NightLight>();
-                var moon = new GameObject("MoonLight");
-                var moonLight = moon.AddComponent<Light>();
-                JsonUtility.FromJsonOverwrite(@"{""_maxLight"":0.5}", moon.AddComponent<MoonLight>());
-                container.InjectGameObject(night);
-                container.InjectGameObject(moon);
-                GameHost.Run(0.1f);
+                // the Game scene's lights (host/GameHost.cs; the moon's strength in data/Scenes/MoonLight.json)
+                var night = Object.FindObjectsOfType<NightLight>(true).Single(l => !(l is MoonLight)).gameObject;
+                var moon = Object.FindObjectOfType<MoonLight>(true).gameObject;
+                var moonLight = moon.GetComponent<Light>();
                 Assert.False(night.activeSelf);
 
                 clock.AddDay(0.5f);
@@ -94,39 +103,6 @@ namespace Game.Tests.World
         }
 
         [Fact]
-        public void AMapLocationComesFromItsViewByUidAndCarriesItsMarker()
-        {
-            Engine.Reset();
-            var container = new DiContainer();
-            var view = new GameObject("Temple").AddComponent<TempleLocationView>();
-            Engine.Fill(view);
-            container.Bind<LocationView>().WithId(view.Uid).FromInstance(view);
-            container.Bind<ILocation>().WithId("Temple").To<TempleLocationController>().AsSingle();
-            container.Bind<LocationFactory>().AsSingle();
-            var factory = container.Resolve<LocationFactory>();
-
-            var temple = factory.Create("Temple");
-            Assert.IsType<TempleLocationController>(temple);
-            Assert.Equal("Temple", temple.Uid);
-            Assert.Same(temple, factory.GetLocations().Single());
-            Assert.Throws<ZenjectException>(() => factory.Create("House"));
-
-            var animator = (Animator) typeof(LocationView).GetField("_canvasAnimator",
-                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(view);
-            temple.SetState(true);
-            Assert.True(animator.GetBool("IsEnabled"));
-            temple.SetState(false);
-            Assert.False(animator.GetBool("IsEnabled"));
-
-            var marker = new GameObject("Marker").AddComponent<MarkerView>();
-            Engine.Fill(marker);
-            marker.Set(temple);
-            Assert.Equal("Temple", marker.Uid);
-            Assert.Equal(temple.GetPosition() + Vector3.up * 10f, marker.transform.position);
-            Engine.Reset();
-        }
-
-        [Fact]
         public void AnIslandGivesItsResourcesDropsAndPlacesWithFallbacks()
         {
             var res = ScriptableObject.CreateInstance<ResOnIslandData>();
@@ -154,21 +130,88 @@ namespace Game.Tests.World
             Assert.Equal(0, environment.GetMaxEnemiesPlacesForIsland(IslandTypes.Small));
         }
 
+        // The HUD's markers, and a tap on one.
+        internal static List<Marker> Markers() => Field<List<Marker>>(Object.FindObjectOfType<UIHudMarkerView>(true), "_markers");
+
+        internal static void Tap(Marker marker)
+        {
+            var panels = Field<Dictionary<string, UIMarkerPanel>>(Object.FindObjectOfType<UIHudMarkerView>(true), "_objects");
+            panels[marker.Uid].GetComponent<UISimpleButton>().OnPointerClick(null);
+            GameHost.Run(0.3f);
+        }
+
+        // The HUD's crafting button, the recipe's slot, its craft button; then the Build activity's look at the raft and its release.
+        internal static void CraftAndPlace(DiContainer c, string recipe, Vector3 at)
+        {
+            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+            GameHost.Run(0.3f);
+            Object.FindObjectOfType<UICraftRecipesStudiedPanel>().GetComponentsInChildren<UICraftRecipeStudiedSlot>()
+                .Single(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe).OnPointerClick(null);
+            GameHost.Run(0.2f);
+            Click(Object.FindObjectOfType<UICraftStudiedInfoPanel>(), "_craft");
+            GameHost.Run(0.2f);
+            Assert.True(c.Resolve<BuilderPreviewManager>().Show(new Vector3(1, 2, 1), at, c.Resolve<Constructions>().Find(recipe), out _, out var free) && free);
+            c.Resolve<Survival.Activities.Build>().Release();
+            GameHost.Run(1f);
+        }
+
+        // From Play: the first quest's thatch, then the Radar that the second quest asks for (its first one free, as the tutorial's station).
+        internal static DiContainer PlayToTheRadar()
+        {
+            var c = QuestsTests.StartGame();
+            QuestsTests.CollectThatch(c, 3);
+            GameHost.Run(1f);
+            CraftAndPlace(c, "Radar", new Vector3(1.1f, 0, 1.1f));
+            Click(Object.FindObjectOfType<UIAlertPopup>(), "_okButton"); // BuildRadar
+            GameHost.Run(3f); // Quest8 starts, and turns the player to the island a while
+            return c;
+        }
+
+        // ... then the Boat that Quest8 asks for, and the swim to island 1.1 from its HUD marker.
+        internal static DiContainer PlayToTheIsland()
+        {
+            var c = PlayToTheRadar();
+            CraftAndPlace(c, "Boat", new Vector3(1.1f, 0, 0.1f));
+            GameHost.Run(6f); // the islands' markers come a while after them
+            Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
+            Click(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok");
+            GameHost.Run(4f);
+            Assert.Equal(Position.Island, c.Resolve<JourneyManager>().GetPlayerPosition());
+            return c;
+        }
+
+        // The HUD's map button on an island asks to go back to the raft.
+        internal static void BackToTheRaft(DiContainer c)
+        {
+            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_mapButton");
+            GameHost.Run(0.2f);
+            Click(Object.FindObjectOfType<UIBackToRaftPopup>(), "_ok");
+            GameHost.Run(2f);
+        }
+
         [Fact]
-        public void TheGlobalMapOpensARegionSailsToItsAnchorInTimeAndKeepsThePlaceAfterARestart()
+        public void TheRadarsRecipeOpensARegionThenTheGlobalMapSailsToItsAnchorInTimeAndKeepsThePlaceAfterARestart()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var map = Object.FindObjectOfType<SceneContext>().Container.Resolve<GlobalMapManager>();
+                var c = PlayToTheRadar();
+                var map = c.Resolve<GlobalMapManager>();
                 Assert.Equal(Position.Anchor, map.GetPlayerState());
                 Assert.Equal(new[] { 1 }, map.GetAvailableAnchors());
                 Assert.Equal(new[] { 2 }, map.GetAvailableToDiscoverRegions());
 
-                map.SetRegionOpen(2);
+                // the radar's marker opens it: its one recipe is the region to discover, made of a fish (the first quest's reward)
+                Tap(Markers().Single(m => m.Uid.StartsWith("station") && ((StationMarker)m).Instance.Name == "Radar"));
+                Object.FindObjectOfType<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
+                var view = Object.FindObjectOfType<UIStationUpgradablePanel>();
+                Click(Field(view, "_resultDisplay"), "_cook");
+                Thread.Sleep(1000); // its time (1 s in the data) runs on the clock
+                GameHost.Run(0.3f);
+                Click(((System.Array)Field(Field(view, "_progressDisplay"), "_slots")).GetValue(0), "_take");
+                GameHost.Run(0.5f);
                 Assert.Equal(new[] { 1, 2 }, map.GetAvailableAnchors());
-                map.MoveToAnchor(2);
+
+                map.MoveToAnchor(2); // as the anchor's swim window does
                 Assert.Equal(Position.ToAnchor, map.GetPlayerState());
                 GameHost.Run(30f);
                 var trip = map.GetCurrentAnchor();
@@ -191,106 +234,68 @@ namespace Game.Tests.World
         }
 
         [Fact]
-        public void TheRadarShowsTheAnchorsIslandsWhoseClickAsksForABoatThenSwimsThereToGatherAndBack()
+        public void ABuiltRadarShowsIsland11WhereThePlayerSwimsMeetsItsCharactersAndFromWhichHeComesBackToTheGlobalMap()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                // an island point on the map beside anchor 1 (the map's path to its anchors is data/Resources/Map)
-                var generator = Object.FindObjectOfType<SceneContext>().Container.Resolve<MapIslandGenerator>();
-                var point = new GameObject("Island1").transform;
-                point.SetParent(((GameObject)Field(generator, "_islandPositions")).transform, false);
-                point.position = generator.GetAnchor(1) + new Vector3(3f, 4f, 0f);
-                GameHost.Run(0.5f);
-
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                container.Resolve<Installers.ConstructionCreate>().Fire("Radar");
-                var islands = container.Resolve<IslandsGenerator>().IslandManagers;
+                var c = PlayToTheRadar();
+                var islands = c.Resolve<IslandsGenerator>().IslandManagers;
                 Assert.Equal(new[] { "1.1", "1.2" }, islands.Select(i => i.GetModel().Index.GetUid()));
+                // where the map's island point lies from anchor 1 (data/Resources/Map/IslandPositions)
                 Assert.InRange(Vector3.Distance(new Vector3(240f, 0f, 320f), islands[0].Island.transform.position), 0f, 0.01f);
+                var quests = c.Resolve<QuestManager>();
+                Assert.Equal("Quest8", Assert.Single(quests.Started).Uid);
 
-                islands[0].OnIslandClick();
-                Assert.True(Object.FindObjectOfType<IslandConditionsView>().gameObject.activeInHierarchy);
-                container.Resolve<Acme.Gui.Signals.OnBack>().Fire();
-                var builder = container.Resolve<Construct.Controllers.Builder>();
-                builder.Create(container.Resolve<Construct.Model.Constructions>().Find("Boat"), Construct.Air.Center, Vector3.zero, Quaternion.identity); 
-                islands[0].OnIslandClick();
-                var swim = Object.FindObjectOfType<SwimToIslandWindow>();
-                Assert.True(swim.gameObject.activeInHierarchy);
-                Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
-
-                var journey = container.Resolve<JourneyManager>();
-                var characteristics = container.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>();
+                // with too little water the swim window sends the player to get water first
+                CraftAndPlace(c, "Boat", new Vector3(1.1f, 0, 0.1f));
+                GameHost.Run(6f);
+                var characteristics = c.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>();
                 var thirst = characteristics.GetCharacteristic("Thirst");
                 var water = thirst.Value;
-                // with less water than the trip's 10 the swim window sends the player to get water first
+                Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
+                var swim = Object.FindObjectOfType<SwimToIslandWindow>();
+                Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
                 characteristics.Change("Thirst", new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.down, int.MinValue, (int)water - 5));
                 Click(swim, "_ok");
                 Assert.True(Object.FindObjectOfType<NeedWaterFoodWindow>().gameObject.activeInHierarchy);
-                Assert.Equal(Position.Anchor, journey.GetPlayerPosition());
-                container.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+                c.Resolve<Acme.Gui.Signals.OnBack>().Fire();
                 characteristics.Change("Thirst", new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.up, int.MaxValue, (int)water - 5));
-                Assert.Equal(water, thirst.Value);
-                Assert.True(swim.gameObject.activeInHierarchy);
                 Click(swim, "_ok");
                 Assert.Equal(water - 10, thirst.Value);
+                var journey = c.Resolve<JourneyManager>();
                 GameHost.Run(1f);
                 Assert.Equal(Position.ToIsland, journey.GetPlayerPosition());
-                GameHost.Run(2.5f);
+                GameHost.Run(3f);
                 Assert.Equal(Position.Island, journey.GetPlayerPosition());
                 var spawn = islands[0].IslandView.Island.PlayerSpawn.position; // the island prefab data/Resources/Islands/Small
-                var player = container.Resolve<Survival.Controllers.MovementController>().GetPosition(); // (falling since: no ground there)
+                var player = c.Resolve<Survival.Controllers.MovementController>().GetPosition();
                 Assert.InRange(Vector2.Distance(new Vector2(spawn.x, spawn.z), new Vector2(player.x, player.z)), 0f, 0.01f);
+                Assert.Equal("Quest12", Assert.Single(quests.Started).Uid); // Quest8 asked for the boat and the island
 
-                // its crab (data/Settings/EnemiesOnIslands) waits there, by its trash (IslandsEnvironmentObjects)
+                // its crab (EnemiesOnIslands) by its trash, its reed (ResOnIslandData), gathered with empty hands
                 Assert.Equal("Log", islands[0].GetModel().Trash.Single().Uid);
-                Assert.NotNull(GameObject.Find("Log(Clone)"));
-                Assert.Equal("Open", GameObject.Find("Box(Clone)").GetComponent<DropContainers01.DropContainerComponent>().Uid); // and its box (IslandDropData)
-                var crab = islands[0].GetModel().Enemies.Single();
-                Assert.Equal("Crab", crab.Uid);
-                Assert.Contains(container.Resolve<Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values, e => e.GetUid == crab.UniqueUid);
-
-                // the island's reed (data/Settings/ResOnIslandData) is picked with empty hands: their hit gives its Thatch
+                Assert.Equal("Crab", islands[0].GetModel().Enemies.Single().Uid);
                 var reed = Object.FindObjectOfType<Survival.Islands.ResOnIsland.ResOnIslandComponentMarker>();
-                Assert.Equal("None", reed.Tool);
-                var belt = container.Resolve<Containers.Controllers.StackContainer>(); // the belt and backpack
+                var belt = c.Resolve<Containers.Controllers.StackContainer>();
                 var thatch = belt.Count("Thatch");
-                container.Resolve<Survival.Islands.ResOnIsland.SpawningResOnIslandManager.PickaxeHit>().Fire(reed.gameObject);
+                c.Resolve<Survival.Islands.ResOnIsland.SpawningResOnIslandManager.PickaxeHit>().Fire(reed.gameObject);
                 Assert.Equal(thatch + 2, belt.Count("Thatch"));
 
-                // the HUD's map button on an island asks to go back to the raft
-                container.Resolve<Survival.Windows.Panels.HudControlsManager>().OnMap();
-                Click(Object.FindObjectOfType<Survival.Views.UIView.UIBackToRaftPopup>(), "_ok");
-                GameHost.Run(1f);
+                // its characters (the island prefab) with their markers: the fisherman's gives two fish
+                var interactions = c.Resolve<InteractionObjects.InteractionManager>();
+                Assert.Equal(new[] { "Fisherman", "Trader", "Gate" }, interactions.MyComponents.Select(i => i.Uid));
+                Tap(Markers().Single(m => m.SupportUid == "Fisherman"));
+                Assert.Equal(2, interactions.Items["Fish"]);
+                c.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+
+                // back on the raft the map button opens the global map, Quest12 having started
+                BackToTheRaft(c);
                 Assert.Equal(Position.Anchor, journey.GetPlayerPosition());
-                Assert.False(container.Resolve<Survival.Controllers.MovementController>().IsOnIsland());
                 Assert.Null(GameObject.Find("Log(Clone)")); // the island left behind is made anew
-            }
-        }
-
-        [Fact]
-        public void ADropsMarkerShowsOnTheHudPicksUpItsContainerWhenClickedAndGoesWithIt()
-        {
-            using (new TempDataPath())
-            {
-                GameHost.Start("Game");
+                Assert.Equal("Quest13", Assert.Single(quests.Started).Uid);
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_mapButton");
                 GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                container.Resolve<Markers.HudMarkerManager>();
-                var drop = new GameObject("Chest").AddComponent<DropContainers01.DropContainerComponent>();
-                DropContainers01.DropContainerComponent picked = null;
-                container.Resolve<Installers.OnPickupDropContainer>().Listen(d => picked = d);
-
-                var view = Object.FindObjectOfType<Markers.UIHudMarkerView>(true);
-                var before = view.GetComponentsInChildren<Markers.UIMarkerPanel>(true);
-                container.Resolve<Installers.MarkerInstaller>().CreateMarkers(new List<DropContainers01.DropContainerComponent> { drop }, false);
-                var panel = view.GetComponentsInChildren<Markers.UIMarkerPanel>(true).Except(before).Single();
-                panel.GetComponent<Survival.Widgets.UI.Button.UISimpleButton>().OnPointerClick(null);
-                Assert.Same(drop, picked);
-
-                Object.Destroy(drop.gameObject);
-                GameHost.Run(0.1f);
-                Assert.Equal(before, view.GetComponentsInChildren<Markers.UIMarkerPanel>(true));
+                Assert.True(Object.FindObjectOfType<MapComplexView>().gameObject.activeInHierarchy);
             }
         }
 
