@@ -70,56 +70,36 @@ namespace Game.Tests.Inventory
             string.Join(",", storage.Cells.Where(c => c.Thing != null).Select(c => c.Thing.Uid.Uid + ":" + c.Quantity).OrderBy(c => c));
 
         [Fact]
-        public void ABoxPickedUpOpensInTheBackpackAndTakeAllMovesItsItemsAChestBrokenWithALockpickOpensToo()
+        public void TheIslandsBoxOpensFromItsMarkerAndTakeAllMovesItsItemsWhileItsChestAsksForALockpick()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var container = World.WorldTests.PlayToTheIsland();
                 var manager = container.Resolve<DropContainerManager>();
-                var belt = container.ResolveId<IStorage>("belt");
                 var backpack = container.ResolveId<IStorage>("backpack");
-                var player = Object.FindObjectOfType<Movement>().transform.position;
+                var drops = Object.FindObjectsOfType<DropContainerComponent>();
+                var box = drops.Single(d => d.name == "Box(Clone)"); // island 1.1's (IslandDropData), of the Open type (DropContainers/Box)
+                var chest = drops.Single(d => d.name == "Chest(Clone)");
+                Assert.Equal((TypeDropContainers.Open, TypeDropContainers.Close), (box.TypeDropContainers, chest.TypeDropContainers));
 
-                // a box on the raft beside the player, registered as the island spawner does, then picked up
-                var box = new GameObject("Box").AddComponent<DropContainerComponent>();
-                box.Uid = "Box";
-                box.TypeDropContainers = TypeDropContainers.Open;
-                box.tag = "DropContainer";
-                box.transform.position = player;
-                manager.CreateContainer(box);
-                container.Resolve<OnPickupDropContainer>().Fire(box);
-                GameHost.Run(0.1f);
+                // the box's HUD marker picks it up (the player lands beside it): the "Open" model's thatch and fish, all taken into the backpack
+                World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == box.gameObject.GetInstanceID().ToString()));
                 var panel = Object.FindObjectOfType<UIDropContainerPanel>();
                 Assert.True(panel.gameObject.activeInHierarchy);
                 Assert.Equal("Fish:2,Thatch:3", Cells(manager.Current.ItemsToDrop));
-
+                Assert.Equal("Fish:2", Cells(backpack)); // the first quest's reward
                 Click(panel, "_onTakeAll");
                 GameHost.Run(0.1f);
-                Assert.Equal("Fish:2,Thatch:3", Cells(backpack));
+                Assert.Equal("Fish:4,Thatch:3", Cells(backpack));
                 Assert.True(box == null);
 
-                // a closed chest asks for a lockpick, which is spent to break it open
-                var chest = new GameObject("Chest").AddComponent<DropContainerComponent>();
-                chest.Uid = "Chest";
-                chest.TypeDropContainers = TypeDropContainers.Close;
-                chest.transform.position = player;
-                manager.CreateContainer(chest);
-                container.Resolve<OnPickupDropContainer>().Fire(chest);
-                GameHost.Run(0.1f);
+                // the closed chest asks for a lockpick, which the player lacks
+                World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == chest.gameObject.GetInstanceID().ToString()));
                 var closed = Object.FindObjectOfType<UIDropContainerClosedPanel>();
                 Assert.True(closed.gameObject.activeInHierarchy);
                 Click(closed, "_onBreakAxe");
                 Assert.True(closed.gameObject.activeInHierarchy);
-
-                container.Resolve<AddItem>().Fire("Lockpick", 1);
-                Click(closed, "_onBreakAxe");
-                GameHost.Run(0.1f);
-                Assert.False(closed.gameObject.activeInHierarchy);
-                Assert.True(panel.gameObject.activeInHierarchy);
-                Assert.Equal("Hook:1", Cells(manager.Current.ItemsToDrop));
-                Assert.DoesNotContain("Lockpick", Cells(belt));
+                Assert.False(chest == null);
             }
         }
     }

@@ -175,7 +175,7 @@ namespace Game.Tests.World
             GameHost.Run(6f); // the islands' markers come a while after them
             Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
             Click(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok");
-            GameHost.Run(4f);
+            for (var i = 0; i < 100 && c.Resolve<JourneyManager>().GetPlayerPosition() != Position.Island; i++) GameHost.Run(0.05f);
             Assert.Equal(Position.Island, c.Resolve<JourneyManager>().GetPlayerPosition());
             return c;
         }
