@@ -203,19 +203,36 @@ namespace Game.Tests.Quests
             }
         }
 
+        // From Play along the quest chain (World.WorldTests' trip to island 1.1, whose box gives thatch) to Quest18.
+        internal static DiContainer PlayToQuest18()
+        {
+            var container = World.WorldTests.PlayToTheIsland();
+            var box = Object.FindObjectsOfType<DropContainers01.DropContainerComponent>().Single(d => d.name == "Box(Clone)");
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == box.gameObject.GetInstanceID().ToString()));
+            Click(Object.FindObjectOfType<Survival.Views.UIPanels.UIDropContainerPanel>(), "_onTakeAll");
+            container.Resolve<OnBack>().Fire(); // the backpack window's close
+            GameHost.Run(2f); // Quest8, done on the island, ends once no window is open; Quest12 starts
+            World.WorldTests.BackToTheRaft(container); // Quest12
+            CollectThatch(container, 2); // Quest13
+            GameHost.Run(2f);
+            World.WorldTests.CraftAndPlace(container, "ThatchFoundation", new Vector3(3.1f, 0, 1.1f)); // Quest14
+            GameHost.Run(2f);
+            Assert.Equal("Quest18", Assert.Single(container.Resolve<QuestManager>().Started).Uid);
+            return container;
+        }
+
         [Fact]
-        public void AQuestsInteractableTutorialLeadsFromComponentToComponentAsThePlayerPressesThem()
+        public void Quest18sInteractableTutorialLeadsFromComponentToComponentAsThePlayerPressesThem()
         {
             using (new TempDataPath())
             {
-                var container = StartGame();
-                container.Resolve<QuestSignals>().Awake.Fire("Quest18");
+                var container = PlayToQuest18();
                 var steps = container.Resolve<InteractableTutorialStepManager>();
                 string Now(string field) => (string)typeof(InteractableTutorialStepManager)
                     .GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps);
                 Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
 
-                // what InteractableManager sets when the player presses a component
+                // what InteractableManager sets when the player presses a component (the HUD's windows carry no interactable parts here)
                 var pressed = (Observable<Select>)container.Resolve<ObserverManager>().GetObserver<Select>("ComponentClicked");
                 pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
                 Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
@@ -227,17 +244,19 @@ namespace Game.Tests.Quests
         }
 
         [Fact]
-        public void StopTrainingAsksAtItsQuestsAndANoStopsTheTrainingForGood()
+        public void AtQuest18TheWayBackFromAnIslandAsksToStopTrainingAndANoStopsItForGood()
         {
             using (new TempDataPath())
             {
-                var container = StartGame();
+                var container = PlayToQuest18();
+                GameHost.Run(6f); // the islands made anew, with their markers
+                World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.SupportUid == "Island_1_1"));
+                Click(Object.FindObjectOfType<Survival.Islands.View.Windows.View.SwimToIslandWindow>(), "_ok");
+                GameHost.Run(3f);
                 var training = container.Resolve<StopTrainingManager>();
-                var db = container.Resolve<QuestsDatabase>();
-                training.Start(db.Get("Quest1")); // as HudControlsManager does on the way back to the raft
                 Assert.Null(Object.FindObjectOfType<YesNoPopup>());
 
-                training.Start(db.Get("Quest18"));
+                World.WorldTests.BackToTheRaft(container);
                 var popup = Object.FindObjectOfType<YesNoPopup>();
                 Assert.True(popup.gameObject.activeInHierarchy);
                 Button(popup, "_noButton").OnPointerClick(null);
