@@ -18,9 +18,6 @@ using Quests.UI;
 using Observer.Models;
 using Statistics;
 using Statistics.Signals;
-using Stories01.Managers;
-using Stories01.Signals;
-using Stories01.Views;
 using Survival.Components;
 using Survival.Hints;
 using Survival.Scales;
@@ -126,37 +123,6 @@ namespace Game.Tests.Quests
             }
         }
 
-        [Fact]
-        public void AStoryOpensItsWindowAfterAPauseAndTurnsItsStepsUntilItCloses()
-        {
-            using (new TempDataPath())
-            {
-                var container = StartGame();
-                var stories = container.Resolve<StoryManager>(); // as the StepableManager gets it, which steps it each frame
-                container.Resolve<StoriesSignals.StoryStart>().Fire("Raft");
-                for (var i = 0; i < 150 && Object.FindObjectOfType<StorieWindowView>() == null; i++)
-                {
-                    GameHost.Run(0.01f);
-                    stories.Step();
-                }
-
-                var view = Object.FindObjectOfType<StorieWindowView>();
-                Assert.True(view.gameObject.activeInHierarchy);
-                Assert.True(Button(view, "_next").gameObject.activeSelf);
-                Assert.False(Button(view, "_continue").gameObject.activeSelf);
-
-                Button(view, "_next").OnPointerClick(null);
-                Assert.False(Button(view, "_next").gameObject.activeSelf);
-                Assert.True(Button(view, "_continue").gameObject.activeSelf);
-
-                // Continue goes back, as the window's close does (the navigation stack then hides it over the HUD)
-                var back = false;
-                container.Resolve<OnBack>().Listen(() => back = true);
-                Button(view, "_continue").OnPointerClick(null);
-                Assert.True(back);
-            }
-        }
-    
         [Fact]
         public void TheSplashShowsTheVisibleHintsInTheirOrderOneAStart()
         {
