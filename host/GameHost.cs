@@ -88,6 +88,7 @@ namespace Host
                 "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Other.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
+                "UnityEngine.Light Other.NightLight", "UnityEngine.Light Other.MoonLight", "NightAndDayMaskAnimator", // day and night (values: data/Scenes)
                 "Survival.Islands.View.ExitFromScene", // the island's way out, which StartScene enables
                 "UnityEngine.RectTransform Survival.Widgets.UI.Controll.UIGameWorldRaycast", // a tap on the world beside the HUD's controls
             },
@@ -257,6 +258,8 @@ namespace Host
                 var component = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
                 if (component is MonoBehaviour behaviour)
                 {
+                    var values = Path.Combine(Engine.DataPath, "Scenes", type.Name + ".json"); // the scene file's values, as an installer's
+                    if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), behaviour);
                     Engine.Fill(behaviour);
                 }
             }

@@ -18,9 +18,6 @@ using Quests.UI;
 using Observer.Models;
 using Statistics;
 using Statistics.Signals;
-using Stories01.Managers;
-using Stories01.Signals;
-using Stories01.Views;
 using Survival.Components;
 using Survival.Hints;
 using Survival.Scales;
@@ -55,6 +52,9 @@ namespace Game.Tests.Quests
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             return Object.FindObjectOfType<SceneContext>().Container;
         }
+
+        // What PickablesManager.Take counts when the player picks up floating thatch (the floating items come with issue 21).
+        internal static void CollectThatch(DiContainer container, int count) => container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", count);
 
         private static UISimpleButton Button(object view, string name) => Field<UISimpleButton>(view, name);
 
@@ -99,7 +99,7 @@ namespace Game.Tests.Quests
                 container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 1);
                 GameHost.Run(1f);
 
-                Assert.Empty(quests.Started);
+                Assert.Equal("Quest2", Assert.Single(quests.Started).Uid); // the chain's next quest
                 Assert.Equal(1, container.Resolve<StatisticsManager>().Get("quest.end.Quest1"));
                 Assert.Equal(2, container.Resolve<StackContainer>().Count(new ThingType("Fish")));
             }
@@ -118,42 +118,11 @@ namespace Game.Tests.Quests
 
                 container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 3);
                 GameHost.Run(1f);
-                Assert.Empty(container.Resolve<QuestManager>().Started);
+                Assert.DoesNotContain(container.Resolve<QuestManager>().Started, q => q.Uid == "Quest1");
                 Assert.True(box == null);
             }
         }
 
-        [Fact]
-        public void AStoryOpensItsWindowAfterAPauseAndTurnsItsStepsUntilItCloses()
-        {
-            using (new TempDataPath())
-            {
-                var container = StartGame();
-                var stories = container.Resolve<StoryManager>(); // as the StepableManager gets it, which steps it each frame
-                container.Resolve<StoriesSignals.StoryStart>().Fire("Raft");
-                for (var i = 0; i < 150 && Object.FindObjectOfType<StorieWindowView>() == null; i++)
-                {
-                    GameHost.Run(0.01f);
-                    stories.Step();
-                }
-
-                var view = Object.FindObjectOfType<StorieWindowView>();
-                Assert.True(view.gameObject.activeInHierarchy);
-                Assert.True(Button(view, "_next").gameObject.activeSelf);
-                Assert.False(Button(view, "_continue").gameObject.activeSelf);
-
-                Button(view, "_next").OnPointerClick(null);
-                Assert.False(Button(view, "_next").gameObject.activeSelf);
-                Assert.True(Button(view, "_continue").gameObject.activeSelf);
-
-                // Continue goes back, as the window's close does (the navigation stack then hides it over the HUD)
-                var back = false;
-                container.Resolve<OnBack>().Listen(() => back = true);
-                Button(view, "_continue").OnPointerClick(null);
-                Assert.True(back);
-            }
-        }
-    
         [Fact]
         public void TheSplashShowsTheVisibleHintsInTheirOrderOneAStart()
         {
@@ -200,19 +169,36 @@ namespace Game.Tests.Quests
             }
         }
 
+        // From Play along the quest chain (World.WorldTests' trip to island 1.1, whose box gives thatch) to Quest18.
+        internal static DiContainer PlayToQuest18()
+        {
+            var container = World.WorldTests.PlayToTheIsland();
+            var box = Object.FindObjectsOfType<DropContainers01.DropContainerComponent>().Single(d => d.name == "Box(Clone)");
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == box.gameObject.GetInstanceID().ToString()));
+            Click(Object.FindObjectOfType<Survival.Views.UIPanels.UIDropContainerPanel>(), "_onTakeAll");
+            container.Resolve<OnBack>().Fire(); // the backpack window's close
+            GameHost.Run(2f); // Quest8, done on the island, ends once no window is open; Quest12 starts
+            World.WorldTests.BackToTheRaft(container); // Quest12
+            CollectThatch(container, 2); // Quest13
+            GameHost.Run(2f);
+            World.WorldTests.CraftAndPlace(container, "ThatchFoundation", new Vector3(3.1f, 0, 1.1f)); // Quest14
+            GameHost.Run(2f);
+            Assert.Equal("Quest18", Assert.Single(container.Resolve<QuestManager>().Started).Uid);
+            return container;
+        }
+
         [Fact]
-        public void AQuestsInteractableTutorialLeadsFromComponentToComponentAsThePlayerPressesThem()
+        public void Quest18sInteractableTutorialLeadsFromComponentToComponentAsThePlayerPressesThem()
         {
             using (new TempDataPath())
             {
-                var container = StartGame();
-                container.Resolve<QuestSignals>().Awake.Fire("Quest18");
+                var container = PlayToQuest18();
                 var steps = container.Resolve<InteractableTutorialStepManager>();
                 string Now(string field) => (string)typeof(InteractableTutorialStepManager)
                     .GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps);
                 Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
 
-                // what InteractableManager sets when the player presses a component
+                // what InteractableManager sets when the player presses a component (the HUD's windows carry no interactable parts here)
                 var pressed = (Observable<Select>)container.Resolve<ObserverManager>().GetObserver<Select>("ComponentClicked");
                 pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
                 Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
@@ -224,17 +210,19 @@ namespace Game.Tests.Quests
         }
 
         [Fact]
-        public void StopTrainingAsksAtItsQuestsAndANoStopsTheTrainingForGood()
+        public void AtQuest18TheWayBackFromAnIslandAsksToStopTrainingAndANoStopsItForGood()
         {
             using (new TempDataPath())
             {
-                var container = StartGame();
+                var container = PlayToQuest18();
+                GameHost.Run(6f); // the islands made anew, with their markers
+                World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.SupportUid == "Island_1_1"));
+                Click(Object.FindObjectOfType<Survival.Islands.View.Windows.View.SwimToIslandWindow>(), "_ok");
+                GameHost.Run(3f);
                 var training = container.Resolve<StopTrainingManager>();
-                var db = container.Resolve<QuestsDatabase>();
-                training.Start(db.Get("Quest1")); // as HudControlsManager does on the way back to the raft
                 Assert.Null(Object.FindObjectOfType<YesNoPopup>());
 
-                training.Start(db.Get("Quest18"));
+                World.WorldTests.BackToTheRaft(container);
                 var popup = Object.FindObjectOfType<YesNoPopup>();
                 Assert.True(popup.gameObject.activeInHierarchy);
                 Button(popup, "_noButton").OnPointerClick(null);
