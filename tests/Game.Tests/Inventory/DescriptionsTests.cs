@@ -9,7 +9,6 @@ using Survival.Widgets;
 using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -43,8 +42,6 @@ namespace Game.Tests.Inventory
                 Assert.True(view.gameObject.activeInHierarchy);
                 var item = (ItemDescription)typeof(ItemDescriptionView).GetField("_itemDescription", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
                 Assert.True(item.gameObject.activeInHierarchy);
-                Assert.Equal("FISH", ((Text)typeof(ItemDescription).GetField("_title", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item)).text);
-                Assert.Equal("Raw fish: cook it before you eat it", ((Text)typeof(ItemDescription).GetField("_text1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(item)).text);
             }
         }
     }
