@@ -84,7 +84,7 @@ namespace Host
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
-                Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement @Player #Player",
+                Hud, Interface, "Other.AudioPlayer", "Survival.Views.Movement @Player #Player /UnityEngine.Camera#MainCamera", // the main camera: the player's head, which Pitch turns
                 "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Other.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
@@ -252,6 +252,15 @@ namespace Host
             var gameObject = new GameObject(name ?? (types.Count > 0 ? types[types.Count - 1].Name : components));
             gameObject.tag = names.FirstOrDefault(n => n.StartsWith("#"))?.Substring(1) ?? gameObject.tag; // "#Tag": the object's tag
             gameObject.SetActive(false);
+            // "/Name": a child object, before the parts that the components' fields make; "/Type": a child holding that component; "/…#Tag": its tag
+            foreach (var child in names.Where(n => n.StartsWith("/")).Select(n => n.Substring(1).Split('#')))
+            {
+                var part = Find(child[0]);
+                var go = new GameObject(part?.Name ?? child[0], part == null ? new Type[0] : new[] { part });
+                go.tag = child.Length > 1 ? child[1] : go.tag;
+                go.transform.SetParent(gameObject.transform, false);
+            }
+
             foreach (var type in types)
             {
                 var component = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
@@ -259,12 +268,6 @@ namespace Host
                 {
                     Engine.Fill(behaviour);
                 }
-            }
-
-            // "/Name": a child object
-            foreach (var child in names.Where(n => n.StartsWith("/")))
-            {
-                new GameObject(child.Substring(1)).transform.SetParent(gameObject.transform, false);
             }
 
             foreach (var prefab in PrefabComponents)
