@@ -1,5 +1,6 @@
 // Stand-in for Unity's JsonUtility on Newtonsoft.Json with Unity's field rules; a field that references an engine object
-// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft", and a list of them a list of paths.
+// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft", and a list of them a list of paths; in a prefab file it may
+// name a child of the component's object instead.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -128,7 +129,7 @@ namespace UnityEngine
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
-                if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
+                if (reader.TokenType == JsonToken.String) return PrefabFile.Child((string)reader.Value, objectType) ?? Resources.Load((string)reader.Value, objectType);
                 reader.Skip();
                 return existingValue;
             }
@@ -147,7 +148,7 @@ namespace UnityEngine
                 if (items == null || items.Count == 0 || items.Any(i => i.Type != Newtonsoft.Json.Linq.JTokenType.String)) return existingValue;
                 var element = objectType.IsArray ? objectType.GetElementType() : objectType.GetGenericArguments()[0];
                 var list = Array.CreateInstance(element, items.Count);
-                for (var i = 0; i < items.Count; i++) list.SetValue(Resources.Load((string)items[i], element), i);
+                for (var i = 0; i < items.Count; i++) list.SetValue(PrefabFile.Child((string)items[i], element) ?? Resources.Load((string)items[i], element), i);
                 return objectType.IsArray ? list : Activator.CreateInstance(objectType, list);
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for a prefab asset in Resources: data/Resources/<path>.json describes the GameObject: its "Name", "Tag", "Layer", "Position", its
-// "Components" (each by its full "Type" name, with its serialized fields and "enabled") and its "Children", alike. The serialized
+// "Components" (each by its full "Type" name, with its serialized fields and "enabled"; a field that references an object may name
+// a child of its object, e.g. "PlayerSpawn") and its "Children", alike. The serialized
 // references that the file leaves null are filled as in a blank scene (Engine.Fill).
 using System;
 using System.Linq;
@@ -23,16 +24,32 @@ namespace UnityEngine
             go.tag = (string)data["Tag"] ?? go.tag;
             go.layer = data["Layer"] == null ? 0 : LayerMask.NameToLayer((string)data["Layer"]);
             go.transform.localPosition = data["Position"]?.ToObject<Vector3>() ?? Vector3.zero;
-            foreach (var c in data["Components"] ?? new JArray())
+            var components = (data["Components"] ?? new JArray()).Select(c =>
             {
                 var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)c["Type"])).First(t => t != null);
-                var component = go.GetComponent(type) ?? go.AddComponent(type);
+                return (c, component: go.GetComponent(type) ?? go.AddComponent(type));
+            }).ToList();
+            foreach (var child in data["Children"] ?? new JArray())
+                Build(null, (JObject)child).transform.SetParent(go.transform, false);
+            var owner = Owner;
+            Owner = go;
+            foreach (var (c, component) in components)
+            {
                 JsonUtility.FromJsonOverwrite(c.ToString(), component);
                 if (component is Behaviour behaviour) behaviour.enabled = (bool?)c["enabled"] ?? true;
             }
-            foreach (var child in data["Children"] ?? new JArray())
-                Build(null, (JObject)child).transform.SetParent(go.transform, false);
+            Owner = owner;
             return go;
+        }
+
+        // The object whose components' fields are being read: a field may name one of its children ("PlayerSpawn").
+        private static GameObject Owner;
+
+        internal static Object Child(string name, Type type)
+        {
+            var child = Owner == null ? null : Owner.transform.Find(name);
+            if (child == null) return null;
+            return type == typeof(GameObject) ? child.gameObject : (Object)child.GetComponent(type);
         }
     }
 }
