@@ -23,8 +23,10 @@ using Survival.Ai.Vehicles;
 using Survival.Signals;
 using Survival.Views.Panels;
 using Survival.Widgets;
+using Survival.Widgets.UI.Controll;
 using Survival.Windows.Panels;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
@@ -115,6 +117,62 @@ namespace Game.Tests.Enemies
                 Assert.True(spider.GetObject.GetComponent<DropContainerComponent>().enabled);
                 Assert.Equal(15, player.GetPlayerJson().CurrentExpirience);
             }
+        }
+
+        [Fact]
+        public void FromPlayThePlayerSwimsToTheIslandHitsItsCrabAndTheCrabComesAtHim()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Map");
+                GameHost.Run(0.5f);
+                UiActions.Click(Object.FindObjectOfType<MainScreen.MainScreenWindow2>(), "_playButton");
+                GameHost.Run(0.5f);
+                var container = Object.FindObjectOfType<SceneContext>().Container;
+                // as in the world test: the radar shows the anchor's islands, a boat takes the player to the first
+                container.Resolve<Installers.ConstructionCreate>().Fire("Radar");
+                container.Resolve<Builder>().Create(container.Resolve<Constructions>().Find("Boat"), Construct.Air.Center, Vector3.zero, Quaternion.identity);
+                var island = container.Resolve<Survival.Islands.IslandsGenerator>().IslandManagers[0];
+                island.OnIslandClick();
+                UiActions.Click(Object.FindObjectOfType<Survival.Islands.View.Windows.View.SwimToIslandWindow>(), "_ok");
+                GameHost.Run(4f);
+                var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
+                var crab = container.Resolve<EnemyFabric>().GetManagers().Values.Single(e => e.GetUid == island.GetModel().Enemies.Single().UniqueUid).GetObject.transform;
+                Assert.True(Vector3.Distance(player.position, crab.position) > 5f); // its place lies away from the player's landing
+
+                // a tap on the crab turns the player to it; he walks up with the move stick and hits it with his hands
+                var panel = Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>();
+                for (var t = Time.time; Vector3.Distance(player.position, crab.position) > 1.8f && Time.time < t + 20f; GameHost.Run(0.25f))
+                {
+                    Tap(crab.position);
+                    GameHost.Run(0.25f);
+                    panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
+                    panel.MoveTouchpad.OnDrag(new PointerEventData(null) { position = Vector2.up * 100f });
+                }
+                panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
+                Tap(crab.position);
+                GameHost.Run(0.5f);
+                var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(panel, "_actionButtons")[0];
+                button.OnPointerDown(new PointerEventData(null));
+                button.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(1f);
+
+                // the hit crab goes for the player: he backs off and it follows him
+                panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
+                panel.MoveTouchpad.OnDrag(new PointerEventData(null) { position = Vector2.down * 100f });
+                GameHost.Run(1f);
+                panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
+                Assert.True(Vector3.Distance(player.position, crab.position) > 3f);
+                GameHost.Run(5f);
+                Assert.True(Vector3.Distance(player.position, crab.position) < 1.5f);
+            }
+        }
+
+        // A tap on the screen where the main camera shows the point.
+        private static void Tap(Vector3 point)
+        {
+            var screen = (Vector2)Camera.main.WorldToScreenPoint(point);
+            Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
         }
 
         [Fact]
