@@ -159,7 +159,6 @@ namespace Host
         // The game component that a prefab in a scene object's GameObject field holds, by "Type.field".
         public static readonly Dictionary<string, string> PrefabComponents = new Dictionary<string, string>
         {
-            ["DefaultNamespace.Tutorial.TutorialScene._tutorialBox"] = "Survival.Components.PickableComponent", // the first quest's box
             ["DefaultNamespace.Tutorial.TutorialScene._tutorialThachGroup"] = "Survival.Components.PickableComponent",
         };
 
@@ -266,6 +265,8 @@ namespace Host
                 var component = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
                 if (component is MonoBehaviour behaviour)
                 {
+                    var values = Path.Combine(Engine.DataPath, "Scenes", type.Name + ".json"); // as an installer's: the scene's values, data/Scenes/<Type>.json
+                    if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), behaviour);
                     Engine.Fill(behaviour);
                 }
             }

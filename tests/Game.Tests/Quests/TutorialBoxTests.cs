@@ -1,0 +1,34 @@
+using Host;
+using Survival.Drawers;
+using Survival.Widgets.UI.Controll;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests.Quests
+{
+    public class TutorialBoxTests
+    {
+        [Fact]
+        public void ATapOnTheFirstQuestsBoxTurnsThePlayerToItAndTakesUpTheHook()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Map");
+                GameHost.Run(0.5f);
+                UiActions.Click(Object.FindObjectOfType<MainScreen.MainScreenWindow2>(), "_playButton");
+                GameHost.Run(1f);
+                var box = GameObject.Find("TutorialBox(Clone)").transform; // data/Resources/Tutorial/TutorialBox, in front of the raft
+                var hook = Object.FindObjectOfType<HookDrawer>(true);
+                Assert.False(hook.gameObject.activeInHierarchy);
+
+                var screen = (Vector2)Camera.main.WorldToScreenPoint(box.position);
+                Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
+                GameHost.Run(1.5f);
+                var camera = Camera.main.transform;
+                Assert.InRange(Vector3.Angle(camera.forward, box.position - camera.position), 0f, 2f);
+                Assert.True(hook.gameObject.activeInHierarchy);
+            }
+        }
+    }
+}
