@@ -11,9 +11,11 @@ using Survival.Models;
 using Survival.Signals;
 using Survival.Views;
 using Survival.Views.UIPanels;
+using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
@@ -102,5 +104,33 @@ namespace Game.Tests.Inventory
                 Assert.False(chest == null);
             }
         }
+
+        [Fact]
+        public void AFarBoxsMarkerWalksThePlayerUpToItAndOpensIt()
+        {
+            using (new TempDataPath())
+            {
+                World.WorldTests.PlayToTheIsland();
+                var player = Object.FindObjectOfType<Movement>().transform;
+                var box = Object.FindObjectsOfType<DropContainerComponent>().Single(d => d.name == "Box(Clone)").transform;
+
+                // the HUD's move stick pushed forward for a second takes the player some 4 m away from the box
+                var stick = Object.FindObjectOfType<UIHudControlsPanel>().MoveTouchpad;
+                stick.OnPointerDown(new PointerEventData(null) { position = Vector2.zero });
+                stick.OnDrag(new PointerEventData(null) { position = new Vector2(0f, 100f) });
+                GameHost.Run(1f);
+                stick.OnPointerUp(new PointerEventData(null));
+                Assert.InRange(Flat(box.position - player.position), 3f, 5f);
+
+                // its marker walks him back to within 1.5 m, then opens it
+                World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == box.gameObject.GetInstanceID().ToString()));
+                Assert.Null(Object.FindObjectOfType<UIDropContainerPanel>());
+                GameHost.Run(1.5f);
+                Assert.True(Object.FindObjectOfType<UIDropContainerPanel>().gameObject.activeInHierarchy);
+                Assert.InRange(Flat(box.position - player.position), 1f, 1.5f);
+            }
+        }
+
+        private static float Flat(Vector3 v) => new Vector2(v.x, v.z).magnitude;
     }
 }

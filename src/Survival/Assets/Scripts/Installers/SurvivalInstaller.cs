@@ -225,6 +225,7 @@ namespace Installers
       Container.DeclareSignal<TestAdvSwitch>();
       Container.DeclareSignal<RenewSpawnFloatingItems>();
       Container.DeclareSignal<AutoMove>();
+      Container.BindInterfacesAndSelfTo<AutoMoveController>().AsSingle().NonLazy();
 
       Container.DeclareSignal<PlayerOnIsland>();
       Container.DeclareSignal<BuildingsChange>();
