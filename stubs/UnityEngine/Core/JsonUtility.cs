@@ -1,5 +1,5 @@
 // Stand-in for Unity's JsonUtility on Newtonsoft.Json with Unity's field rules; a field that references an engine object
-// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft", and a list of them a list of paths.
+// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft", and a list of them a list of paths; a layer mask may name its layers, e.g. "_mask": ["Item"].
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,6 +116,10 @@ namespace UnityEngine
                     p.Converter = new ResourcePaths();
                     p.ShouldSerialize = o => false;
                 }
+                else if (p.PropertyType == typeof(LayerMask))
+                {
+                    p.Converter = new LayerNames();
+                }
                 return p;
             }
         }
@@ -131,6 +135,20 @@ namespace UnityEngine
                 if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, objectType);
                 reader.Skip();
                 return existingValue;
+            }
+        }
+
+        // A layer mask: the JSON may name its layers, as the inspector shows them.
+        private class LayerNames : JsonConverter
+        {
+            public override bool CanWrite => false;
+            public override bool CanConvert(Type objectType) => objectType == typeof(LayerMask);
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                var token = Newtonsoft.Json.Linq.JToken.Load(reader);
+                return token is Newtonsoft.Json.Linq.JArray names ? (LayerMask)LayerMask.GetMask(names.Select(n => (string)n).ToArray()) : token.ToObject(objectType);
             }
         }
 

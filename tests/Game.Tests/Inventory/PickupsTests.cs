@@ -15,6 +15,9 @@ using Survival.Ux;
 using Things.Enums;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
@@ -66,30 +69,34 @@ namespace Game.Tests.Inventory
             Assert.Equal(6, backpack.Count(new ThingType("Wood")));
         }
 
+        // As a player at sea: waits for a barrel floating up ahead within the hook's throw, then presses the action button that holds the hook.
+        internal static PickableComponent HookABarrel()
+        {
+            var end = Time.time + 60f;
+            PickableComponent barrel;
+            while ((barrel = Object.FindObjectsOfType<PickableComponent>().FirstOrDefault(p => p.Uid == "Barrel" && p.transform.position.z > 6f && p.transform.position.z < 6.5f)) == null)
+            {
+                Assert.True(Time.time < end, "no barrel floated by within a minute");
+                Engine.Frame();
+            }
+
+            var button = UiActions.Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
+            button.OnPointerDown(new PointerEventData(null));
+            button.OnPointerUp(new PointerEventData(null));
+            GameHost.Run(5f);
+            return barrel;
+        }
+
         [Fact]
-        public void AFloatingBarrelTappedIsPickedUpIntoTheBeltAndHidden()
+        public void ABarrelFloatsByAfterPlayAndTheHookPullsItIntoTheBelt()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
-                // the player's activities, which the HUD's ActivityController holds
-                Assert.Contains(container.Resolve<List<IActivity>>(), a => a is Pickup);
-
-                // a barrel floating by, as the pool spawns it
-                var barrel = new GameObject("Barrel");
-                barrel.SetActive(false);
-                var pickable = barrel.AddComponent<PickableComponent>();
-                pickable.Uid = "Barrel";
-                container.InjectGameObject(barrel);
-                barrel.SetActive(true);
-
-                container.Resolve<DoPickup>().Fire(pickable);
+                var container = Game.Tests.Quests.QuestsTests.StartGame();
+                var barrel = HookABarrel();
                 var belt = container.ResolveId<IStorage>("belt");
                 Assert.Equal("Hook:1,Thatch:2,Fish:1", string.Join(",", belt.Cells.Where(c => c.Thing != null).Select(c => c.Thing.Uid.Uid + ":" + c.Quantity)));
-                Assert.False(barrel.activeSelf);
+                Assert.False(barrel.gameObject.activeSelf);
             }
         }
     }

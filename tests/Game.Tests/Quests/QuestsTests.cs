@@ -91,17 +91,16 @@ namespace Game.Tests.Quests
                 Button(window, "_close").OnPointerClick(null);
                 Assert.False(window.gameObject.activeInHierarchy);
 
-                // the game counts the thatch the player collects; three of them fulfil the quest's step
-                container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 2);
-                GameHost.Run(3f);
+                // the game counts the thatch the player hooks out of the sea (a barrel holds two); three of them fulfil the quest's step
+                Inventory.PickupsTests.HookABarrel();
                 var step = Assert.Single(quests.GetQuestProgress("Quest1").Steps);
                 Assert.Equal((2, 3, false), (step.Now, step.Need, step.IsFinish));
-                container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 1);
+                Inventory.PickupsTests.HookABarrel();
                 GameHost.Run(1f);
 
                 Assert.Empty(quests.Started);
                 Assert.Equal(1, container.Resolve<StatisticsManager>().Get("quest.end.Quest1"));
-                Assert.Equal(2, container.Resolve<StackContainer>().Count(new ThingType("Fish")));
+                Assert.Equal(2 + 2, container.Resolve<StackContainer>().Count(new ThingType("Fish")));
             }
         }
     
@@ -116,7 +115,8 @@ namespace Game.Tests.Quests
                 Assert.True(box.activeInHierarchy);
                 Assert.NotNull(box.GetComponent<PickableComponent>());
 
-                container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", 3);
+                Inventory.PickupsTests.HookABarrel();
+                Inventory.PickupsTests.HookABarrel();
                 GameHost.Run(1f);
                 Assert.Empty(container.Resolve<QuestManager>().Started);
                 Assert.True(box == null);
