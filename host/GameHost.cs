@@ -84,7 +84,7 @@ namespace Host
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
-                Hud, Interface, "Other.AudioPlayer", "UnityEngine.Camera", "Survival.Views.Movement @Player #Player",
+                Hud, Interface, "Other.AudioPlayer", "Survival.Views.Movement @Player #Player /Head#MainCamera:UnityEngine.Camera", // Movement pitches its first child, the head with the main camera
                 "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
@@ -237,6 +237,15 @@ namespace Host
             var gameObject = new GameObject(name ?? (types.Count > 0 ? types[types.Count - 1].Name : components));
             gameObject.tag = names.FirstOrDefault(n => n.StartsWith("#"))?.Substring(1) ?? gameObject.tag; // "#Tag": the object's tag
             gameObject.SetActive(false);
+            // "/Name": a child object, before the parts that filling makes; "/Name#Tag:Type" has that tag and holds that component
+            foreach (var child in names.Where(n => n.StartsWith("/")).Select(n => n.Substring(1).Split(':')))
+            {
+                var childObject = new GameObject(child[0].Split('#')[0]);
+                childObject.tag = child[0].Split('#').Skip(1).FirstOrDefault() ?? childObject.tag;
+                childObject.transform.SetParent(gameObject.transform, false);
+                if (child.Length > 1) childObject.AddComponent(Find(child[1]));
+            }
+
             foreach (var type in types)
             {
                 var component = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
@@ -244,12 +253,6 @@ namespace Host
                 {
                     Engine.Fill(behaviour);
                 }
-            }
-
-            // "/Name": a child object
-            foreach (var child in names.Where(n => n.StartsWith("/")))
-            {
-                new GameObject(child.Substring(1)).transform.SetParent(gameObject.transform, false);
             }
 
             foreach (var prefab in PrefabComponents)

@@ -114,38 +114,29 @@ namespace Game.Tests.Building
         }
 
         [Fact]
-        public void ACraftedConstructionIsPreviewedAtAFreePlaceBuiltThereAndTheRaftComesBackAfterARestart()
+        public void ACraftedFoundationAndBonfireArePlacedWithTheActionButtonAndKeptAfterARestart()
         {
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
                 var raft = c.Resolve<Building>();
-                var foundation = c.Resolve<Constructions>().Find("ThatchFoundation");
-                var preview = c.Resolve<BuilderPreviewManager>();
-                var cell = new Cell();
-                cell.Put(c.Resolve<Items>().Get(new ThingType("ThatchFoundation")), 1);
-                var build = c.Resolve<Build>();
-                var built = 0;
-                c.Resolve<CraftBuilding>().Fire(cell, () => built++, null, null);
+                Inventory.PickupsTests.HookABarrel();
+                Inventory.PickupsTests.HookABarrel();
                 Assert.Equal(9, raft.GetSectionsByAir(Air.Ground).Count());
 
-                // where the Build activity's look hits the raft's plane: a taken place, then the free one beside the raft
-                Assert.True(preview.Show(new Vector3(2, 0, 1), new Vector3(1.1f, 0, 1.1f), foundation, out _, out var free));
-                Assert.False(free);
-                preview.Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), foundation, out _, out free);
-                Assert.True(free && preview.View.gameObject.activeSelf);
-                Assert.Equal(new Vector3(3, 0, 1), preview.View.transform.position);
-                build.Release();
-
-                Assert.Equal(1, built);
+                CraftingTests.Craft("ThatchFoundation");
+                CraftingTests.Place();
                 Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
-                Assert.Contains(Object.FindObjectsOfType<ConstructionInstance>(), i => i.Element == "ThatchFoundation" && i.transform.position == new Vector3(3, 0, 1));
+                CraftingTests.Craft("Bonfire");
+                CraftingTests.Place();
+                Assert.Single(raft.GetSectionsByAir(Air.Center), s => s.Element == "Bonfire");
+                Assert.Equal(0, c.Resolve<StackContainer>().Count(new ThingType("Thatch")));
 
                 Engine.Reset();
                 c = GameScene.Start();
                 raft = c.Resolve<Building>();
                 Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
-                Assert.Contains(raft.GetSectionsByAir(Air.Ground), s => (s.X, s.Y, s.Z) == (21, 17, 0));
+                Assert.Single(raft.GetSectionsByAir(Air.Center), s => s.Element == "Bonfire");
             }
         }
 

@@ -28,6 +28,12 @@ using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using Construct.Replace.View;
+using Survival.Widgets.UI.Controll;
+using InteractableInterface.StandartView;
+using Survival.Views.UIView;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -57,6 +63,34 @@ namespace Game.Tests.Crafting
         private static UISimpleButton Button(object view, string button) => (UISimpleButton)Field(view, button);
 
         private static void Click(object view, string button) => Button(view, button).OnPointerClick(null);
+
+        // As a player: the HUD's crafting button, the recipe's slot, its study, then its craft once the study's time (1 s in the data) has run on the clock.
+        internal static void Craft(string recipe)
+        {
+            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+            GameHost.Run(0.3f);
+            Object.FindObjectsOfType<UICraftRecipeStudiedSlot>().Single(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe).OnPointerClick(null);
+            GameHost.Run(0.3f);
+            var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
+            Click(info, "_study");
+            Thread.Sleep(1000);
+            GameHost.Run(1.1f);
+            Click(info, "_craft");
+            GameHost.Run(0.3f);
+        }
+
+        // As a player with a crafted construction in hand, once the game has turned him to a free place: a touch of the look pad
+        // (looking just past the place's edge), then the replace panel's build button, which presses the first action button.
+        internal static void Place()
+        {
+            GameHost.Run(1.1f);
+            var look = Object.FindObjectOfType<UITouchpad>();
+            look.OnDrag(new PointerEventData(null) { delta = Vector2.up });
+            Engine.Frame();
+            look.OnEndDrag(null);
+            Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
+            GameHost.Run(1f);
+        }
 
         [Fact]
         public void TheCraftingWindowStudiesARecipeThenCraftsItWithTheIngredientsOfBackpackAndBeltIntoTheBelt()
@@ -176,6 +210,8 @@ namespace Game.Tests.Crafting
         }
 
         private static object Slot(UIStationBonfirePanel view) => ((Array)Field(Field(view, "_progressDisplay"), "_slots")).GetValue(0);
+
+        private static T Field<T>(object target, string name) => (T)Field(target, name);
 
         private static object Field(object target, string name)
         {
