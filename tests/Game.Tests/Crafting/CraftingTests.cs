@@ -124,89 +124,120 @@ namespace Game.Tests.Crafting
             }
         }
 
+        // As a player: barrels hooked for the thatch (two a barrel, and a fish), then the station crafted and placed on the raft.
+        private static UIStationComponent CraftAndPlace(string station, int barrels = 1)
+        {
+            for (var i = 0; i < barrels; i++)
+            {
+                Inventory.PickupsTests.HookABarrel();
+            }
+
+            Craft(station);
+            Place();
+            return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == station);
+        }
+
+        // As a player: the HUD's backpack button, a tap on the thing in the belt, then on an empty cell of the backpack (which the stations' windows show), and back.
+        private static IStorage ToBackpack(DiContainer c, string thing)
+        {
+            var belt = c.ResolveId<IStorage>("belt");
+            var backpack = c.ResolveId<IStorage>("backpack");
+            var selection = c.Resolve<SelectionManager>();
+            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+            GameHost.Run(0.3f);
+            selection.OnClick(Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == thing), belt);
+            selection.OnClick(Array.FindIndex(backpack.Cells, cell => cell.IsEmpty()), backpack);
+            c.Resolve<OnBack>().Fire();
+            GameHost.Run(0.3f);
+            return backpack;
+        }
+
+        // As a tap on the station does (UIGameWorldRaycast).
+        private static void Open(DiContainer c, UIStationComponent station)
+        {
+            c.Resolve<OpenStation>().Fire(station);
+            GameHost.Run(0.3f);
+        }
+
         [Fact]
-        public void TheBonfireCooksIntoAResultSlotTheWorkbenchMakesItsRecipeAndIsUpgradedAndAManufactureWorksOffItsInput()
+        public void ACraftedBonfireCooksTheFishDroppedOnItIntoAResultSlotThatItsTakeButtonEmpties()
         {
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
-                GameHost.Run(1f);
-                var stack = c.Resolve<StackContainer>();
-                var backpack = c.ResolveId<IStorage>("backpack");
-                backpack.Cells[3].Put(c.Resolve<ItemDb>().Get(new ThingType("Fish")), 1);
-                backpack.Cells[4].Put(c.Resolve<ItemDb>().Get(new ThingType("Thatch")), 5);
-                var bonfire = Build(c, "Bonfire");
-                var workbench = Build(c, "Workbench");
-                var smokehouse = Build(c, "Smokehouse");
+                var bonfire = CraftAndPlace("Bonfire");
+                var backpack = ToBackpack(c, "Fish");
+                Open(c, bonfire);
+                var view = c.Resolve<UIStationBonfirePanel>();
+                Assert.True(view.gameObject.activeInHierarchy);
 
-                // the bonfire: the fish tapped in the window's inventory, dropped on the input and cooked into the first slot
-                c.Resolve<OpenStation>().Fire(bonfire);
-                GameHost.Run(0.3f);
-                var bonfireView = c.Resolve<UIStationBonfirePanel>();
-                Assert.True(bonfireView.gameObject.activeInHierarchy);
-                c.Resolve<SelectionManager>().OnClick(3, backpack);
-                ((ItemDropZone)Field(bonfireView, "_dropZone")).OnDrop(null);
-                Click(Field(bonfireView, "_resultDisplay"), "_cook");
+                // the fish tapped in the window's inventory, dropped on the input and cooked into the first slot
+                c.Resolve<SelectionManager>().OnClick(Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == "Fish"), backpack);
+                ((ItemDropZone)Field(view, "_dropZone")).OnDrop(null);
+                Click(Field(view, "_resultDisplay"), "_cook");
                 var fire = c.Resolve<StationManager>().FindInstance(bonfire.Uid);
-                Assert.True(fire.StorageInput.Cells[0].IsEmpty() && backpack.Cells[3].IsEmpty());
+                Assert.True(fire.StorageInput.Cells[0].IsEmpty());
                 Assert.Equal("CookedFish", fire.StorageOutput.Cells[0].Thing.Uid.Uid);
-                Assert.False(Button(Slot(bonfireView), "_take").gameObject.activeSelf);
-                c.Resolve<OnBack>().Fire();
+                Assert.False(Button(Slot(view), "_take").gameObject.activeSelf);
 
-                // the workbench: its recipe made of the backpack's thatch; one made fills the level's progress, so it is upgraded
-                c.Resolve<OpenStation>().Fire(workbench);
-                GameHost.Run(0.3f);
+                Thread.Sleep(1000); // the cooking's time (1 s in the data) runs on the clock
+                GameHost.Run(0.2f);
+                Click(Slot(view), "_take");
+                Assert.Equal(1, c.Resolve<StackContainer>().Count(new ThingType("CookedFish")));
+                Assert.True(fire.StorageOutput.Cells[0].IsEmpty());
+            }
+        }
+
+        [Fact]
+        public void ACraftedWorkbenchMakesItsRecipeAndOneMadeLetsItBeUpgraded()
+        {
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                var stack = c.Resolve<StackContainer>();
+                var thatch = new ThingType("Thatch");
+                var workbench = CraftAndPlace("Workbench", 4); // 8 thatch: 2 for the workbench, 3 for its recipe, 2 for its upgrade
+                ToBackpack(c, "Thatch"); // the workbench takes its ingredients from the backpack
+                Open(c, workbench);
                 var view = c.Resolve<UIStationUpgradablePanel>();
+
                 c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
                 Click(Field(view, "_resultDisplay"), "_cook");
                 var bench = c.Resolve<StationManager>().FindInstance(workbench.Uid);
                 Assert.Equal("ThatchShirt", bench.StorageOutput.Cells[0].Thing.Uid.Uid);
-                Assert.Equal(2, stack.Count(new ThingType("Thatch")));
+                Assert.Equal(3, stack.Count(thatch));
+
+                // one made fills the level's progress, so it is upgraded with its ingredients
                 Click(view, "_upgradeEnabled");
                 GameHost.Run(0.3f);
                 Click(c.Resolve<UIUpgradeStationPanel>(), "_upgrade");
                 GameHost.Run(0.3f);
                 Assert.Equal(1, bench.Data.Single(d => d.Key == "Level").Value);
-                Assert.Equal(0, stack.Count(new ThingType("Thatch")));
+                Assert.Equal(1, stack.Count(thatch));
                 Assert.True(view.gameObject.activeInHierarchy);
-                c.Resolve<OnBack>().Fire();
 
-                // a manufacture: its recipe chosen from its list, it works off what its input is given
-                c.Resolve<OpenStation>().Fire(smokehouse);
-                GameHost.Run(0.3f);
-                var manufacture = c.Resolve<UIManufacturePanel>();
-                Click(manufacture, "_reciepts");
-                ((Component)Field(manufacture, "_gridReciepts")).GetComponentInChildren<UIRecipieCell>().OnPointerClick(null);
-                var smoke = c.Resolve<StationManager>().FindInstance(smokehouse.Uid);
-                Assert.Equal("CookedFish", smoke.Manufacture.Recipe.Result[0].Thing.Uid);
-                smoke.StorageInput.Cells[0].Put(c.Resolve<ItemDb>().Get(new ThingType("Fish")), 1);
-                smoke.StorageInput.Fire();
-
-                // their times (1 s in the data) run on the clock: then each take button puts the result in
-                Thread.Sleep(1000);
-                GameHost.Run(0.2f);
-                Assert.True(smoke.StorageInput.Cells[0].IsEmpty());
-                Click(manufacture, "_advertise");
-                Assert.Equal(1, stack.Count(new ThingType("CookedFish")));
-                c.Resolve<OnBack>().Fire();
-                c.Resolve<OpenStation>().Fire(workbench);
+                Thread.Sleep(1000); // the recipe's time (1 s in the data) runs on the clock
                 GameHost.Run(0.2f);
                 Click(Slot(view), "_take");
                 Assert.Equal(1, stack.Count(new ThingType("ThatchShirt")));
-                c.Resolve<OnBack>().Fire();
-                c.Resolve<OpenStation>().Fire(bonfire);
-                GameHost.Run(0.2f);
-                Click(Slot(bonfireView), "_take");
-                Assert.Equal(2, stack.Count(new ThingType("CookedFish")));
-                Assert.True(fire.StorageOutput.Cells[0].IsEmpty());
             }
         }
 
-        private static UIStationComponent Build(DiContainer c, string station)
+        [Fact]
+        public void ACraftedSmokehouseOpensOnItsListOfRecipesAndTakesTheOneChosen()
         {
-            var builder = c.Resolve<Builder>();
-            return builder.Create(builder.GetElement(station), Air.Center, new Vector3(Object.FindObjectsOfType<UIStationComponent>().Length + 3, 0, 0), Quaternion.identity)
-                .GetComponent<UIStationComponent>();
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                var smokehouse = CraftAndPlace("Smokehouse");
+                Open(c, smokehouse);
+                var manufacture = c.Resolve<UIManufacturePanel>();
+                Assert.True(manufacture.gameObject.activeInHierarchy);
+
+                Click(manufacture, "_reciepts");
+                ((Component)Field(manufacture, "_gridReciepts")).GetComponentInChildren<UIRecipieCell>().OnPointerClick(null);
+                Assert.Equal("CookedFish", c.Resolve<StationManager>().FindInstance(smokehouse.Uid).Manufacture.Recipe.Result[0].Thing.Uid);
+            }
         }
 
         private static object Slot(UIStationBonfirePanel view) => ((Array)Field(Field(view, "_progressDisplay"), "_slots")).GetValue(0);

@@ -74,7 +74,7 @@ namespace Game.Tests.Inventory
         {
             var end = Time.time + 60f;
             PickableComponent barrel;
-            while ((barrel = Object.FindObjectsOfType<PickableComponent>().FirstOrDefault(p => p.Uid == "Barrel" && p.transform.position.z > 6f && p.transform.position.z < 6.5f)) == null)
+            while ((barrel = Object.FindObjectsOfType<PickableComponent>().FirstOrDefault(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > 6f && p.transform.position.z < 6.5f)) == null)
             {
                 Assert.True(Time.time < end, "no barrel floated by within a minute");
                 Engine.Frame();
