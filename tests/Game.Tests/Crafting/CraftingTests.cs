@@ -30,6 +30,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
+using Survival.Activities;
+using Survival.Drawers;
 using Construct.Replace.View;
 using Survival.Widgets.UI.Controll;
 using InteractableInterface.StandartView;
@@ -157,6 +159,40 @@ namespace Game.Tests.Crafting
         {
             c.Resolve<OpenStation>().Fire(station);
             GameHost.Run(0.3f);
+        }
+
+        [Fact]
+        public void ACraftedAxeMovedOntoTheFirstBeltCellIsDrawnInTheArmsByTheActionButton()
+        {
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                var belt = c.ResolveId<IStorage>("belt");
+                Inventory.PickupsTests.HookABarrel();
+                Craft("Axe");
+                c.Resolve<OnBack>().Fire(); // the crafting window's back button
+                GameHost.Run(0.3f);
+                var axe = Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "Axe");
+                Assert.True(axe > 0);
+
+                // the backpack window's belt: a tap on the axe, then a drag onto the first cell, which the action button serves
+                var selection = c.Resolve<SelectionManager>();
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+                GameHost.Run(0.3f);
+                selection.OnClick(axe, belt);
+                selection.OnDrag(0, belt);
+                c.Resolve<OnBack>().Fire();
+                GameHost.Run(0.3f);
+                Assert.Equal("Axe", c.Resolve<ActivityController>().GetActiveIcons()[0]);
+
+                var button = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
+                button.OnPointerDown(new PointerEventData(null));
+                button.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(0.5f);
+                var arms = Object.FindObjectOfType<ArmsDrawer>();
+                Assert.True(arms.IsDrawing && arms.Current.activeSelf);
+                Assert.True(belt.Cells[0].Selected);
+            }
         }
 
         [Fact]
