@@ -22,6 +22,8 @@ using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using Survival.Widgets.UI.Controll;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
@@ -140,6 +142,19 @@ namespace Game.Tests.Building
             }
         }
 
+        // As a player drags the look pad for some frames.
+        private static void Look(Vector2 delta, int frames)
+        {
+            var look = Object.FindObjectOfType<UITouchpad>();
+            look.OnDrag(new PointerEventData(null) { delta = delta });
+            for (var i = 0; i < frames; i++)
+            {
+                Engine.Frame();
+            }
+
+            look.OnEndDrag(null);
+        }
+
         [Fact]
         public void AChosenConstructionIsUpgradedWithItsIngredientsAndMovedToAFreePlace()
         {
@@ -151,7 +166,6 @@ namespace Game.Tests.Building
                 var signals = c.Resolve<ReplaceSignals>();
                 var panel = c.Resolve<ReplacePanel>();
                 c.Resolve<ReplacePanelManager>().Listen();
-                var build = c.Resolve<Build>();
                 var corner = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(2, 0, 0));
 
                 // the replace button, a look at the corner foundation, then "take it" and "upgrade" on the replace panel
@@ -167,22 +181,25 @@ namespace Game.Tests.Building
                 Assert.Equal(1, c.Resolve<StackContainer>().Count(thatch));
                 Assert.Equal(9, Object.FindObjectsOfType<ConstructionInstance>().Count(i => i.Element == "ThatchFoundation"));
 
-                // taken again, it goes where the preview is free
+                // taken again, it goes where the player looks: he turns round to the free place behind him with the look pad
+                // and presses the replace panel's build button (the first action button)
                 signals.InitReplace.Fire();
                 signals.HighLight.Fire(true, upgraded.gameObject);
                 Click(panel, "_getForReplace");
-                c.Resolve<BuilderPreviewManager>().Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), c.Resolve<Constructions>().Find("ThatchFoundation"), out _, out var free);
-                Assert.True(free);
-                build.Release();
+                Look(new Vector2(100, 0), 75); // 2.4° a frame: round
+                Look(new Vector2(0, -100), 17); // and down
+                GameHost.Run(1.1f);
+                Click(panel, "_replace");
+                GameHost.Run(1f);
 
-                Assert.Equal(new Vector3(3, 0, 1), upgraded.transform.position);
-                Assert.Equal((21, 17, 2), (upgraded.Section.X, upgraded.Section.Y, upgraded.Level));
+                Assert.Equal(new Vector3(0, 0, -1), upgraded.transform.position);
+                Assert.Equal((15, 13, 2), (upgraded.Section.X, upgraded.Section.Y, upgraded.Level));
                 Assert.Equal(9, c.Resolve<Building>().GetSectionsByAir(Air.Ground).Count());
 
                 c.Resolve<Builder>().Save(); // as SaveGameManager.Save does first when the scene is left
                 Engine.Reset();
                 GameScene.Start();
-                var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(3, 0, 1));
+                var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(0, 0, -1));
                 Assert.Equal(("ThatchFoundation", 2), (loaded.Element, loaded.Level));
             }
         }
