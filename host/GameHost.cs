@@ -84,7 +84,7 @@ namespace Host
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
-                Hud, Interface, "Other.AudioPlayer", "Survival.Views.Movement @Player #Player /Head#MainCamera:UnityEngine.Camera", // Movement pitches its first child, the head with the main camera
+                Hud, Interface, "Other.AudioPlayer", "Survival.Views.Movement @Player #Player /UnityEngine.Camera#MainCamera", // the main camera: the player's head, which Pitch turns
                 "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Construct.Model.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
@@ -237,13 +237,13 @@ namespace Host
             var gameObject = new GameObject(name ?? (types.Count > 0 ? types[types.Count - 1].Name : components));
             gameObject.tag = names.FirstOrDefault(n => n.StartsWith("#"))?.Substring(1) ?? gameObject.tag; // "#Tag": the object's tag
             gameObject.SetActive(false);
-            // "/Name": a child object, before the parts that filling makes; "/Name#Tag:Type" has that tag and holds that component
-            foreach (var child in names.Where(n => n.StartsWith("/")).Select(n => n.Substring(1).Split(':')))
+            // "/Name": a child object, before the parts that the components' fields make; "/Type": a child holding that component; "/…#Tag": its tag
+            foreach (var child in names.Where(n => n.StartsWith("/")).Select(n => n.Substring(1).Split('#')))
             {
-                var childObject = new GameObject(child[0].Split('#')[0]);
-                childObject.tag = child[0].Split('#').Skip(1).FirstOrDefault() ?? childObject.tag;
-                childObject.transform.SetParent(gameObject.transform, false);
-                if (child.Length > 1) childObject.AddComponent(Find(child[1]));
+                var part = Find(child[0]);
+                var go = new GameObject(part?.Name ?? child[0], part == null ? new Type[0] : new[] { part });
+                go.tag = child.Length > 1 ? child[1] : go.tag;
+                go.transform.SetParent(gameObject.transform, false);
             }
 
             foreach (var type in types)

@@ -1,5 +1,5 @@
 // Stand-in for Unity's JsonUtility on Newtonsoft.Json with Unity's field rules; a field that references an engine object
-// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft", and a list of them a list of paths; a layer mask may name its layers, e.g. "_mask": ["Item"].
+// (an asset) reads its Resources path, e.g. "Prefab": "Vehicles/BigRaft", and a list of them a list of paths.
 using System;
 using System.Collections.Generic;
 using System.Linq;
