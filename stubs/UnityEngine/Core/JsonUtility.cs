@@ -117,6 +117,10 @@ namespace UnityEngine
                     p.Converter = new ResourcePaths();
                     p.ShouldSerialize = o => false;
                 }
+                else if (p.PropertyType == typeof(LayerMask))
+                {
+                    p.Converter = new LayerNames();
+                }
                 return p;
             }
         }
@@ -132,6 +136,20 @@ namespace UnityEngine
                 if (reader.TokenType == JsonToken.String) return PrefabFile.Child((string)reader.Value, objectType) ?? Resources.Load((string)reader.Value, objectType);
                 reader.Skip();
                 return existingValue;
+            }
+        }
+
+        // A layer mask: the JSON may name its layers, as the inspector shows them.
+        private class LayerNames : JsonConverter
+        {
+            public override bool CanWrite => false;
+            public override bool CanConvert(Type objectType) => objectType == typeof(LayerMask);
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                var token = Newtonsoft.Json.Linq.JToken.Load(reader);
+                return token is Newtonsoft.Json.Linq.JArray names ? (LayerMask)LayerMask.GetMask(names.Select(n => (string)n).ToArray()) : token.ToObject(objectType);
             }
         }
 

@@ -22,6 +22,8 @@ using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using Survival.Widgets.UI.Controll;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
@@ -114,39 +116,43 @@ namespace Game.Tests.Building
         }
 
         [Fact]
-        public void ACraftedConstructionIsPreviewedAtAFreePlaceBuiltThereAndTheRaftComesBackAfterARestart()
+        public void ACraftedFoundationAndBonfireArePlacedWithTheActionButtonAndKeptAfterARestart()
         {
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
                 var raft = c.Resolve<Building>();
-                var foundation = c.Resolve<Constructions>().Find("ThatchFoundation");
-                var preview = c.Resolve<BuilderPreviewManager>();
-                var cell = new Cell();
-                cell.Put(c.Resolve<Items>().Get(new ThingType("ThatchFoundation")), 1);
-                var build = c.Resolve<Build>();
-                var built = 0;
-                c.Resolve<CraftBuilding>().Fire(cell, () => built++, null, null);
+                Inventory.PickupsTests.HookABarrel();
+                Inventory.PickupsTests.HookABarrel();
                 Assert.Equal(9, raft.GetSectionsByAir(Air.Ground).Count());
 
-                // where the Build activity's look hits the raft's plane: a taken place, then the free one beside the raft
-                Assert.True(preview.Show(new Vector3(2, 0, 1), new Vector3(1.1f, 0, 1.1f), foundation, out _, out var free));
-                Assert.False(free);
-                preview.Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), foundation, out _, out free);
-                Assert.True(free && preview.View.gameObject.activeSelf);
-                Assert.Equal(new Vector3(3, 0, 1), preview.View.transform.position);
-                build.Release();
-
-                Assert.Equal(1, built);
+                CraftingTests.Craft("ThatchFoundation");
+                CraftingTests.Place();
                 Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
-                Assert.Contains(Object.FindObjectsOfType<ConstructionInstance>(), i => i.Element == "ThatchFoundation" && i.transform.position == new Vector3(3, 0, 1));
+                CraftingTests.Craft("Bonfire");
+                CraftingTests.Place();
+                Assert.Single(raft.GetSectionsByAir(Air.Center), s => s.Element == "Bonfire");
+                Assert.Equal(0, c.Resolve<StackContainer>().Count(new ThingType("Thatch")));
 
                 Engine.Reset();
                 c = GameScene.Start();
                 raft = c.Resolve<Building>();
                 Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
-                Assert.Contains(raft.GetSectionsByAir(Air.Ground), s => (s.X, s.Y, s.Z) == (21, 17, 0));
+                Assert.Single(raft.GetSectionsByAir(Air.Center), s => s.Element == "Bonfire");
             }
+        }
+
+        // As a player drags the look pad for some frames.
+        private static void Look(Vector2 delta, int frames)
+        {
+            var look = Object.FindObjectOfType<UITouchpad>();
+            look.OnDrag(new PointerEventData(null) { delta = delta });
+            for (var i = 0; i < frames; i++)
+            {
+                Engine.Frame();
+            }
+
+            look.OnEndDrag(null);
         }
 
         [Fact]
@@ -160,7 +166,6 @@ namespace Game.Tests.Building
                 var signals = c.Resolve<ReplaceSignals>();
                 var panel = c.Resolve<ReplacePanel>();
                 c.Resolve<ReplacePanelManager>().Listen();
-                var build = c.Resolve<Build>();
                 var corner = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(2, 0, 0));
 
                 // the replace button, a look at the corner foundation, then "take it" and "upgrade" on the replace panel
@@ -176,22 +181,25 @@ namespace Game.Tests.Building
                 Assert.Equal(1, c.Resolve<StackContainer>().Count(thatch));
                 Assert.Equal(9, Object.FindObjectsOfType<ConstructionInstance>().Count(i => i.Element == "ThatchFoundation"));
 
-                // taken again, it goes where the preview is free
+                // taken again, it goes where the player looks: he turns round to the free place behind him with the look pad
+                // and presses the replace panel's build button (the first action button)
                 signals.InitReplace.Fire();
                 signals.HighLight.Fire(true, upgraded.gameObject);
                 Click(panel, "_getForReplace");
-                c.Resolve<BuilderPreviewManager>().Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), c.Resolve<Constructions>().Find("ThatchFoundation"), out _, out var free);
-                Assert.True(free);
-                build.Release();
+                Look(new Vector2(100, 0), 75); // 2.4° a frame: round
+                Look(new Vector2(0, -100), 17); // and down
+                GameHost.Run(1.1f);
+                Click(panel, "_replace");
+                GameHost.Run(1f);
 
-                Assert.Equal(new Vector3(3, 0, 1), upgraded.transform.position);
-                Assert.Equal((21, 17, 2), (upgraded.Section.X, upgraded.Section.Y, upgraded.Level));
+                Assert.Equal(new Vector3(0, 0, -1), upgraded.transform.position);
+                Assert.Equal((15, 13, 2), (upgraded.Section.X, upgraded.Section.Y, upgraded.Level));
                 Assert.Equal(9, c.Resolve<Building>().GetSectionsByAir(Air.Ground).Count());
 
                 c.Resolve<Builder>().Save(); // as SaveGameManager.Save does first when the scene is left
                 Engine.Reset();
                 GameScene.Start();
-                var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(3, 0, 1));
+                var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(0, 0, -1));
                 Assert.Equal(("ThatchFoundation", 2), (loaded.Element, loaded.Level));
             }
         }

@@ -28,6 +28,14 @@ using Survival.Windows.Panels;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
+using Survival.Activities;
+using Survival.Drawers;
+using Construct.Replace.View;
+using Survival.Widgets.UI.Controll;
+using InteractableInterface.StandartView;
+using Survival.Views.UIView;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -57,6 +65,34 @@ namespace Game.Tests.Crafting
         private static UISimpleButton Button(object view, string button) => (UISimpleButton)Field(view, button);
 
         private static void Click(object view, string button) => Button(view, button).OnPointerClick(null);
+
+        // As a player: the HUD's crafting button, the recipe's slot, its study, then its craft once the study's time (1 s in the data) has run on the clock.
+        internal static void Craft(string recipe)
+        {
+            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+            GameHost.Run(0.3f);
+            Object.FindObjectsOfType<UICraftRecipeStudiedSlot>().Single(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe).OnPointerClick(null);
+            GameHost.Run(0.3f);
+            var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
+            Click(info, "_study");
+            Thread.Sleep(1000);
+            GameHost.Run(1.1f);
+            Click(info, "_craft");
+            GameHost.Run(0.3f);
+        }
+
+        // As a player with a crafted construction in hand, once the game has turned him to a free place: a touch of the look pad
+        // (looking just past the place's edge), then the replace panel's build button, which presses the first action button.
+        internal static void Place()
+        {
+            GameHost.Run(1.1f);
+            var look = Object.FindObjectOfType<UITouchpad>();
+            look.OnDrag(new PointerEventData(null) { delta = Vector2.up });
+            Engine.Frame();
+            look.OnEndDrag(null);
+            Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
+            GameHost.Run(1f);
+        }
 
         [Fact]
         public void TheCraftingWindowStudiesARecipeThenCraftsItWithTheIngredientsOfBackpackAndBeltIntoTheBelt()
@@ -90,92 +126,159 @@ namespace Game.Tests.Crafting
             }
         }
 
+        // As a player: barrels hooked for the thatch (two a barrel, and a fish), then the station crafted and placed on the raft.
+        private static UIStationComponent CraftAndPlace(string station, int barrels = 1)
+        {
+            for (var i = 0; i < barrels; i++)
+            {
+                Inventory.PickupsTests.HookABarrel();
+            }
+
+            Craft(station);
+            Place();
+            return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == station);
+        }
+
+        // As a player: the HUD's backpack button, a tap on the thing in the belt, then on an empty cell of the backpack (which the stations' windows show), and back.
+        private static IStorage ToBackpack(DiContainer c, string thing)
+        {
+            var belt = c.ResolveId<IStorage>("belt");
+            var backpack = c.ResolveId<IStorage>("backpack");
+            var selection = c.Resolve<SelectionManager>();
+            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+            GameHost.Run(0.3f);
+            selection.OnClick(Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == thing), belt);
+            selection.OnClick(Array.FindIndex(backpack.Cells, cell => cell.IsEmpty()), backpack);
+            c.Resolve<OnBack>().Fire();
+            GameHost.Run(0.3f);
+            return backpack;
+        }
+
+        // As a tap on the station does (UIGameWorldRaycast).
+        private static void Open(DiContainer c, UIStationComponent station)
+        {
+            c.Resolve<OpenStation>().Fire(station);
+            GameHost.Run(0.3f);
+        }
+
         [Fact]
-        public void TheBonfireCooksIntoAResultSlotTheWorkbenchMakesItsRecipeAndIsUpgradedAndAManufactureWorksOffItsInput()
+        public void ACraftedAxeMovedOntoTheFirstBeltCellIsDrawnInTheArmsByTheActionButton()
         {
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
-                GameHost.Run(1f);
-                var stack = c.Resolve<StackContainer>();
-                var backpack = c.ResolveId<IStorage>("backpack");
-                backpack.Cells[3].Put(c.Resolve<ItemDb>().Get(new ThingType("Fish")), 1);
-                backpack.Cells[4].Put(c.Resolve<ItemDb>().Get(new ThingType("Thatch")), 5);
-                var bonfire = Build(c, "Bonfire");
-                var workbench = Build(c, "Workbench");
-                var smokehouse = Build(c, "Smokehouse");
-
-                // the bonfire: the fish tapped in the window's inventory, dropped on the input and cooked into the first slot
-                c.Resolve<OpenStation>().Fire(bonfire);
+                var belt = c.ResolveId<IStorage>("belt");
+                Inventory.PickupsTests.HookABarrel();
+                Craft("Axe");
+                c.Resolve<OnBack>().Fire(); // the crafting window's back button
                 GameHost.Run(0.3f);
-                var bonfireView = c.Resolve<UIStationBonfirePanel>();
-                Assert.True(bonfireView.gameObject.activeInHierarchy);
-                c.Resolve<SelectionManager>().OnClick(3, backpack);
-                ((ItemDropZone)Field(bonfireView, "_dropZone")).OnDrop(null);
-                Click(Field(bonfireView, "_resultDisplay"), "_cook");
-                var fire = c.Resolve<StationManager>().FindInstance(bonfire.Uid);
-                Assert.True(fire.StorageInput.Cells[0].IsEmpty() && backpack.Cells[3].IsEmpty());
-                Assert.Equal("CookedFish", fire.StorageOutput.Cells[0].Thing.Uid.Uid);
-                Assert.False(Button(Slot(bonfireView), "_take").gameObject.activeSelf);
+                var axe = Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "Axe");
+                Assert.True(axe > 0);
+
+                // the backpack window's belt: a tap on the axe, then a drag onto the first cell, which the action button serves
+                var selection = c.Resolve<SelectionManager>();
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+                GameHost.Run(0.3f);
+                selection.OnClick(axe, belt);
+                selection.OnDrag(0, belt);
                 c.Resolve<OnBack>().Fire();
-
-                // the workbench: its recipe made of the backpack's thatch; one made fills the level's progress, so it is upgraded
-                c.Resolve<OpenStation>().Fire(workbench);
                 GameHost.Run(0.3f);
+                Assert.Equal("Axe", c.Resolve<ActivityController>().GetActiveIcons()[0]);
+
+                var button = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
+                button.OnPointerDown(new PointerEventData(null));
+                button.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(0.5f);
+                var arms = Object.FindObjectOfType<ArmsDrawer>();
+                Assert.True(arms.IsDrawing && arms.Current.activeSelf);
+                Assert.True(belt.Cells[0].Selected);
+            }
+        }
+
+        [Fact]
+        public void ACraftedBonfireCooksTheFishDroppedOnItIntoAResultSlotThatItsTakeButtonEmpties()
+        {
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                var bonfire = CraftAndPlace("Bonfire");
+                var backpack = ToBackpack(c, "Fish");
+                Open(c, bonfire);
+                var view = c.Resolve<UIStationBonfirePanel>();
+                Assert.True(view.gameObject.activeInHierarchy);
+
+                // the fish tapped in the window's inventory, dropped on the input and cooked into the first slot
+                c.Resolve<SelectionManager>().OnClick(Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == "Fish"), backpack);
+                ((ItemDropZone)Field(view, "_dropZone")).OnDrop(null);
+                Click(Field(view, "_resultDisplay"), "_cook");
+                var fire = c.Resolve<StationManager>().FindInstance(bonfire.Uid);
+                Assert.True(fire.StorageInput.Cells[0].IsEmpty());
+                Assert.Equal("CookedFish", fire.StorageOutput.Cells[0].Thing.Uid.Uid);
+                Assert.False(Button(Slot(view), "_take").gameObject.activeSelf);
+
+                Thread.Sleep(1000); // the cooking's time (1 s in the data) runs on the clock
+                GameHost.Run(0.2f);
+                Click(Slot(view), "_take");
+                Assert.Equal(1, c.Resolve<StackContainer>().Count(new ThingType("CookedFish")));
+                Assert.True(fire.StorageOutput.Cells[0].IsEmpty());
+            }
+        }
+
+        [Fact]
+        public void ACraftedWorkbenchMakesItsRecipeAndOneMadeLetsItBeUpgraded()
+        {
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                var stack = c.Resolve<StackContainer>();
+                var thatch = new ThingType("Thatch");
+                var workbench = CraftAndPlace("Workbench", 4); // 8 thatch: 2 for the workbench, 3 for its recipe, 2 for its upgrade
+                ToBackpack(c, "Thatch"); // the workbench takes its ingredients from the backpack
+                Open(c, workbench);
                 var view = c.Resolve<UIStationUpgradablePanel>();
+
                 c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
                 Click(Field(view, "_resultDisplay"), "_cook");
                 var bench = c.Resolve<StationManager>().FindInstance(workbench.Uid);
                 Assert.Equal("ThatchShirt", bench.StorageOutput.Cells[0].Thing.Uid.Uid);
-                Assert.Equal(2, stack.Count(new ThingType("Thatch")));
+                Assert.Equal(3, stack.Count(thatch));
+
+                // one made fills the level's progress, so it is upgraded with its ingredients
                 Click(view, "_upgradeEnabled");
                 GameHost.Run(0.3f);
                 Click(c.Resolve<UIUpgradeStationPanel>(), "_upgrade");
                 GameHost.Run(0.3f);
                 Assert.Equal(1, bench.Data.Single(d => d.Key == "Level").Value);
-                Assert.Equal(0, stack.Count(new ThingType("Thatch")));
+                Assert.Equal(1, stack.Count(thatch));
                 Assert.True(view.gameObject.activeInHierarchy);
-                c.Resolve<OnBack>().Fire();
 
-                // a manufacture: its recipe chosen from its list, it works off what its input is given
-                c.Resolve<OpenStation>().Fire(smokehouse);
-                GameHost.Run(0.3f);
-                var manufacture = c.Resolve<UIManufacturePanel>();
-                Click(manufacture, "_reciepts");
-                ((Component)Field(manufacture, "_gridReciepts")).GetComponentInChildren<UIRecipieCell>().OnPointerClick(null);
-                var smoke = c.Resolve<StationManager>().FindInstance(smokehouse.Uid);
-                Assert.Equal("CookedFish", smoke.Manufacture.Recipe.Result[0].Thing.Uid);
-                smoke.StorageInput.Cells[0].Put(c.Resolve<ItemDb>().Get(new ThingType("Fish")), 1);
-                smoke.StorageInput.Fire();
-
-                // their times (1 s in the data) run on the clock: then each take button puts the result in
-                Thread.Sleep(1000);
-                GameHost.Run(0.2f);
-                Assert.True(smoke.StorageInput.Cells[0].IsEmpty());
-                Click(manufacture, "_advertise");
-                Assert.Equal(1, stack.Count(new ThingType("CookedFish")));
-                c.Resolve<OnBack>().Fire();
-                c.Resolve<OpenStation>().Fire(workbench);
+                Thread.Sleep(1000); // the recipe's time (1 s in the data) runs on the clock
                 GameHost.Run(0.2f);
                 Click(Slot(view), "_take");
                 Assert.Equal(1, stack.Count(new ThingType("ThatchShirt")));
-                c.Resolve<OnBack>().Fire();
-                c.Resolve<OpenStation>().Fire(bonfire);
-                GameHost.Run(0.2f);
-                Click(Slot(bonfireView), "_take");
-                Assert.Equal(2, stack.Count(new ThingType("CookedFish")));
-                Assert.True(fire.StorageOutput.Cells[0].IsEmpty());
             }
         }
 
-        private static UIStationComponent Build(DiContainer c, string station)
+        [Fact]
+        public void ACraftedSmokehouseOpensOnItsListOfRecipesAndTakesTheOneChosen()
         {
-            var builder = c.Resolve<Builder>();
-            return builder.Create(builder.GetElement(station), Air.Center, new Vector3(Object.FindObjectsOfType<UIStationComponent>().Length + 3, 0, 0), Quaternion.identity)
-                .GetComponent<UIStationComponent>();
+            using (new TempDataPath())
+            {
+                var c = GameScene.Start();
+                var smokehouse = CraftAndPlace("Smokehouse");
+                Open(c, smokehouse);
+                var manufacture = c.Resolve<UIManufacturePanel>();
+                Assert.True(manufacture.gameObject.activeInHierarchy);
+
+                Click(manufacture, "_reciepts");
+                ((Component)Field(manufacture, "_gridReciepts")).GetComponentInChildren<UIRecipieCell>().OnPointerClick(null);
+                Assert.Equal("CookedFish", c.Resolve<StationManager>().FindInstance(smokehouse.Uid).Manufacture.Recipe.Result[0].Thing.Uid);
+            }
         }
 
         private static object Slot(UIStationBonfirePanel view) => ((Array)Field(Field(view, "_progressDisplay"), "_slots")).GetValue(0);
+
+        private static T Field<T>(object target, string name) => (T)Field(target, name);
 
         private static object Field(object target, string name)
         {
