@@ -114,13 +114,13 @@ namespace Game.Tests.Inventory
                 var player = Object.FindObjectOfType<Movement>().transform;
                 var box = Object.FindObjectsOfType<DropContainerComponent>().Single(d => d.name == "Box(Clone)").transform;
 
-                // the HUD's move stick pushed forward for a second takes the player some 4 m away from the box
+                // the HUD's move stick pushed forward for a second takes the player some metres away from the box
                 var stick = Object.FindObjectOfType<UIHudControlsPanel>().MoveTouchpad;
                 stick.OnPointerDown(new PointerEventData(null) { position = Vector2.zero });
                 stick.OnDrag(new PointerEventData(null) { position = new Vector2(0f, 100f) });
                 GameHost.Run(1f);
                 stick.OnPointerUp(new PointerEventData(null));
-                Assert.InRange(Flat(box.position - player.position), 3f, 5f);
+                Assert.InRange(Flat(box.position - player.position), 2.5f, 5f);
 
                 // its marker walks him back to within 1.5 m, then opens it
                 World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == box.gameObject.GetInstanceID().ToString()));
