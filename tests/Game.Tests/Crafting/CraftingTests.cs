@@ -127,7 +127,7 @@ namespace Game.Tests.Crafting
         }
 
         // As a player: barrels hooked for the thatch (two a barrel, and a fish), then the station crafted and placed on the raft.
-        private static UIStationComponent CraftAndPlace(string station, int barrels = 1)
+        internal static UIStationComponent CraftAndPlace(string station, int barrels = 1)
         {
             for (var i = 0; i < barrels; i++)
             {
@@ -149,15 +149,23 @@ namespace Game.Tests.Crafting
             GameHost.Run(0.3f);
             selection.OnClick(Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == thing), belt);
             selection.OnClick(Array.FindIndex(backpack.Cells, cell => cell.IsEmpty()), backpack);
-            c.Resolve<OnBack>().Fire();
-            GameHost.Run(0.3f);
+            Close();
             return backpack;
         }
 
-        // As a tap on the station does (UIGameWorldRaycast).
-        private static void Open(DiContainer c, UIStationComponent station)
+        // A tap on the screen where the main camera shows the station (UIGameWorldRaycast).
+        internal static void Open(UIStationComponent station)
         {
-            c.Resolve<OpenStation>().Fire(station);
+            var screen = (Vector2)Camera.main.WorldToScreenPoint(station.transform.position + Vector3.up * 0.5f);
+            Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
+            GameHost.Run(0.3f);
+        }
+
+        // The open window's close button.
+        internal static void Close()
+        {
+            var window = (Component)Object.FindObjectOfType<UIBackpackView>() ?? Object.FindObjectOfType<UICraftingView>();
+            Click(window, "_close");
             GameHost.Run(0.3f);
         }
 
@@ -170,8 +178,7 @@ namespace Game.Tests.Crafting
                 var belt = c.ResolveId<IStorage>("belt");
                 Inventory.PickupsTests.HookABarrel();
                 Craft("Axe");
-                c.Resolve<OnBack>().Fire(); // the crafting window's back button
-                GameHost.Run(0.3f);
+                Close();
                 var axe = Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "Axe");
                 Assert.True(axe > 0);
 
@@ -181,8 +188,7 @@ namespace Game.Tests.Crafting
                 GameHost.Run(0.3f);
                 selection.OnClick(axe, belt);
                 selection.OnDrag(0, belt);
-                c.Resolve<OnBack>().Fire();
-                GameHost.Run(0.3f);
+                Close();
                 Assert.Equal("Axe", c.Resolve<ActivityController>().GetActiveIcons()[0]);
 
                 var button = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
@@ -203,7 +209,7 @@ namespace Game.Tests.Crafting
                 var c = GameScene.Start();
                 var bonfire = CraftAndPlace("Bonfire");
                 var backpack = ToBackpack(c, "Fish");
-                Open(c, bonfire);
+                Open(bonfire);
                 var view = c.Resolve<UIStationBonfirePanel>();
                 Assert.True(view.gameObject.activeInHierarchy);
 
@@ -234,7 +240,7 @@ namespace Game.Tests.Crafting
                 var thatch = new ThingType("Thatch");
                 var workbench = CraftAndPlace("Workbench", 4); // 8 thatch: 2 for the workbench, 3 for its recipe, 2 for its upgrade
                 ToBackpack(c, "Thatch"); // the workbench takes its ingredients from the backpack
-                Open(c, workbench);
+                Open(workbench);
                 var view = c.Resolve<UIStationUpgradablePanel>();
 
                 c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
@@ -266,7 +272,7 @@ namespace Game.Tests.Crafting
             {
                 var c = GameScene.Start();
                 var smokehouse = CraftAndPlace("Smokehouse");
-                Open(c, smokehouse);
+                Open(smokehouse);
                 var manufacture = c.Resolve<UIManufacturePanel>();
                 Assert.True(manufacture.gameObject.activeInHierarchy);
 
