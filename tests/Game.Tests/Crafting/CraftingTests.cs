@@ -140,7 +140,7 @@ namespace Game.Tests.Crafting
         }
 
         // As a player: the HUD's backpack button, a tap on the thing in the belt, then on an empty cell of the backpack (which the stations' windows show), and back.
-        private static IStorage ToBackpack(DiContainer c, string thing)
+        internal static IStorage ToBackpack(DiContainer c, string thing)
         {
             var belt = c.ResolveId<IStorage>("belt");
             var backpack = c.ResolveId<IStorage>("backpack");

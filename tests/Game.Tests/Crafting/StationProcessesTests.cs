@@ -34,7 +34,7 @@ namespace Game.Tests.Crafting
 {
     public class StationProcessesTests
     {
-        // A station on the raft, as the build activity places it
+        // A station put on the raft beside the others, as the build activity places it, and opened as a tap on it does: the rule needs more than the raft holds
         private static UIStationComponent Build(DiContainer c, string station)
         {
             var builder = c.Resolve<Builder>();
@@ -50,10 +50,9 @@ namespace Game.Tests.Crafting
 
         private static UIBonfireProgressSlot Slot(UIStationBonfirePanel view, int index) => (UIBonfireProgressSlot)Field<Array>(Field(view, "_progressDisplay"), "_slots").GetValue(index);
 
-        // the backpack cell's fish tapped in the window's inventory, dropped on the input and cooked
-        private static void Cook(DiContainer c, UIStationComponent bonfire, int cell)
+        // the backpack cell's fish tapped in the open window's inventory, dropped on the input and cooked
+        private static void Cook(DiContainer c, int cell)
         {
-            Open(c, bonfire);
             var view = c.Resolve<UIStationBonfirePanel>();
             c.Resolve<SelectionManager>().OnClick(cell, c.ResolveId<IStorage>("backpack"));
             Field<ItemDropZone>(view, "_dropZone").OnDrop(null);
@@ -76,15 +75,17 @@ namespace Game.Tests.Crafting
 
                 for (var i = 0; i < processes.GetMax(); i++)
                 {
-                    Cook(c, fires[i], i);
-                    c.Resolve<OnBack>().Fire();
+                    Open(c, fires[i]);
+                    Cook(c, i);
+                    CraftingTests.Close();
                 }
                 Assert.Equal(processes.GetMax(), processes.GetCurrent());
-                Cook(c, fires[processes.GetMax()], processes.GetMax());
+                Open(c, fires[processes.GetMax()]);
+                Cook(c, processes.GetMax());
                 Assert.True(Object.FindObjectOfType<NeedMoreProcessesView>().gameObject.activeInHierarchy);
                 Assert.True(c.Resolve<StationManager>().FindInstance(fires[processes.GetMax()].Uid).StorageOutput.Cells[0].IsEmpty());
                 Click(Object.FindObjectOfType<NeedMoreProcessesView>(), "_cancel");
-                c.Resolve<OnBack>().Fire();
+                CraftingTests.Close();
 
                 // the first bonfire's fish sped up for its minute's dublon: it is cooked and its process ends
                 Open(c, fires[0]);
@@ -92,8 +93,9 @@ namespace Game.Tests.Crafting
                 Assert.Equal(9, c.Resolve<ICurrencyAmount>().Currency);
                 Assert.Equal("CookedFish", c.Resolve<StationManager>().FindInstance(fires[0].Uid).StorageOutput.Cells[0].Thing.Uid.Uid);
                 Assert.Equal(processes.GetMax() - 1, processes.GetCurrent());
-                c.Resolve<OnBack>().Fire();
-                Cook(c, fires[processes.GetMax()], processes.GetMax());
+                CraftingTests.Close();
+                Open(c, fires[processes.GetMax()]);
+                Cook(c, processes.GetMax());
                 Assert.Equal("CookedFish", c.Resolve<StationManager>().FindInstance(fires[processes.GetMax()].Uid).StorageOutput.Cells[0].Thing.Uid.Uid);
             }
         }
@@ -104,9 +106,10 @@ namespace Game.Tests.Crafting
             using (new TempDataPath())
             {
                 var c = GameScene.Start(0);
-                var fire = Build(c, "Bonfire");
-                c.ResolveId<IStorage>("backpack").Cells[0].Put(c.Resolve<Items>().Get(new ThingType("Fish")), 1);
-                Cook(c, fire, 0);
+                var fire = CraftingTests.CraftAndPlace("Bonfire");
+                var backpack = CraftingTests.ToBackpack(c, "Fish");
+                CraftingTests.Open(fire);
+                Cook(c, Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == "Fish"));
                 GameHost.Run(0.6f);
 
                 Click(Slot(c.Resolve<UIStationBonfirePanel>(), 0), "_speedUp");
@@ -122,15 +125,15 @@ namespace Game.Tests.Crafting
             using (new TempDataPath())
             {
                 var c = GameScene.Start(15);
-                var bench = Build(c, "Workbench");
-                Open(c, bench);
+                var bench = CraftingTests.CraftAndPlace("Workbench");
+                CraftingTests.Open(bench);
                 Click(c.Resolve<UIStationUpgradablePanel>(), "_upgradeDisabled");
                 Click(Object.FindObjectOfType<YesNoPopup>(), "_yesButton");
                 Assert.Equal(5, c.Resolve<ICurrencyAmount>().Currency);
                 Assert.Equal(1, c.Resolve<StationManager>().FindInstance(bench.Uid).Data.Single(d => d.Key == "Level").Value);
 
                 // the next level's 20 are more than the player has
-                Open(c, bench);
+                CraftingTests.Open(bench);
                 Click(c.Resolve<UIStationUpgradablePanel>(), "_upgradeDisabled");
                 Click(Object.FindObjectOfType<YesNoPopup>(), "_yesButton");
                 Assert.Equal(5, c.Resolve<ICurrencyAmount>().Currency);
@@ -139,40 +142,41 @@ namespace Game.Tests.Crafting
         }
 
         [Fact]
-        public void TheRainCatchersWaterTakenWithAFullThirstOpensTheStoragePopupThenDrunkWhenThirstyItRaisesThirst()
+        public void TheRainCatchersWaterTakenWhenThirstyIsDrunkThenWithAFullThirstItStaysAndOpensTheStoragePopup()
         {
             using (new TempDataPath())
             {
                 var c = GameScene.Start(10);
-                var catcher = Build(c, "RainCatcher");
-                c.ResolveId<IStorage>("backpack").Cells[0].Put(c.Resolve<Items>().Get(new ThingType("Thatch")), 1);
-                Open(c, catcher);
+                var catcher = CraftingTests.CraftAndPlace("RainCatcher", 3); // 6 thatch: 4 for the rain catcher, 2 for its water
+                CraftingTests.ToBackpack(c, "Thatch"); // it takes its ingredients from the backpack
+                CraftingTests.Open(catcher);
                 var view = c.Resolve<UIStationUpgradablePanel>();
-                c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
-                Click(Field(view, "_resultDisplay"), "_cook");
-                GameHost.Run(0.6f);
-                Click(Slot(view, 0), "_speedUp");
-                Click(Object.FindObjectOfType<SpeedUpPopup>(), "_dublonsButton");
+                var thirst = c.Resolve<ICharacteristicManager>().GetCharacteristic("Thirst");
+                void Water() // the recipe chosen, made and sped up
+                {
+                    c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
+                    Click(Field(view, "_resultDisplay"), "_cook");
+                    GameHost.Run(0.6f);
+                    Click(Slot(view, 0), "_speedUp");
+                    Click(Object.FindObjectOfType<SpeedUpPopup>(), "_dublonsButton");
+                }
+
+                Water();
                 Assert.Equal(10, c.Resolve<ICurrencyAmount>().Currency); // the rain catcher's first speed-up is free
 
-                // thirst is full: the water stays and the popup offers the water storage
-                Open(c, catcher);
-                var thirst = c.Resolve<ICharacteristicManager>().GetCharacteristic("Thirst");
-                Assert.Equal(thirst.Max, thirst.Value);
-                Click(Slot(view, 0), "_take");
-                Assert.True(Object.FindObjectOfType<UIGoToStatusStoragePopup>().gameObject.activeInHierarchy);
-                Click(Object.FindObjectOfType<UIGoToStatusStoragePopup>(), "_closeButton");
-                c.Resolve<OnBack>().Fire();
-
-                // thirst falls as time passes; the water taken then is drunk
-                GameHost.Run(9f);
+                // thirst has fallen while the barrels came: the water taken is drunk
                 var before = thirst.Value;
-                Assert.True(before < thirst.Max);
-                Open(c, catcher);
                 Click(Slot(view, 0), "_take");
                 GameHost.Run(0.2f);
                 Assert.True(thirst.Value > before);
                 Assert.True(c.Resolve<StationManager>().FindInstance(catcher.Uid).StorageOutput.Cells[0].IsEmpty());
+
+                // thirst is full: the next water stays and the popup offers the water storage
+                Water();
+                Assert.Equal(thirst.Max, thirst.Value);
+                Click(Slot(view, 0), "_take");
+                Assert.True(Object.FindObjectOfType<UIGoToStatusStoragePopup>().gameObject.activeInHierarchy);
+                Assert.False(c.Resolve<StationManager>().FindInstance(catcher.Uid).StorageOutput.Cells[0].IsEmpty());
             }
         }
 
@@ -198,7 +202,7 @@ namespace Game.Tests.Crafting
 
                 Tab("Clothes").OnPointerClick(null);
                 Assert.Equal(Of("Clothes"), Shown());
-                c.Resolve<OnBack>().Fire();
+                CraftingTests.Close();
 
                 // it opens again on Clothes, and the Raft tab leads back
                 Click(hud, "_craftingButton");

@@ -1,15 +1,10 @@
 using System.Collections.Generic;
-using Construct;
-using Construct.Controllers;
 using DefaultNamespace.Survival.Days;
 using Host;
 using Survival.Components;
 using Survival.Signals;
 using Survival.Views;
-using Survival.Views.UIPanels;
-using Survival.Widgets.UI.Controll;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -60,24 +55,6 @@ namespace Game.Tests.Player
         }
 
         [Fact]
-        public void ATapOnAStationOnTheRaftOpensItsWindow()
-        {
-            using (new TempDataPath())
-            {
-                var container = GameScene();
-                var builder = container.Resolve<Builder>();
-                var bonfire = builder.Create(builder.GetElement("Bonfire"), Air.Center, new Vector3(1, 0, 1), Quaternion.identity);
-                var opened = new List<UIStationComponent>();
-                container.Resolve<OpenStation>().Listen(opened.Add);
-
-                Tap(bonfire.transform.position + Vector3.up * 0.5f);
-                GameHost.Run(0.3f);
-                Assert.Equal(new[] { bonfire.GetComponent<UIStationComponent>() }, opened);
-                Assert.True(container.Resolve<UIStationBonfirePanel>().gameObject.activeInHierarchy);
-            }
-        }
-
-        [Fact]
         public void APickedUpThingGivesItsItemsAndExperienceButASpecialOneIsLeft()
         {
             using (new TempDataPath())
@@ -101,13 +78,6 @@ namespace Game.Tests.Player
                 container.Resolve<DoPickup>().Fire(special);
                 Assert.Equal(2, added.Count);
             }
-        }
-
-        // A tap on the screen where the main camera shows the point.
-        private static void Tap(Vector3 point)
-        {
-            var screen = (Vector2)Camera.main.WorldToScreenPoint(point);
-            Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
         }
 
         private static string Days() => UiActions.Field<UnityEngine.UI.Text>(Object.FindObjectOfType<DaysView>(true), "_amountDays").text;
