@@ -139,18 +139,26 @@ namespace Game.Tests.Crafting
             return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == station);
         }
 
-        // As a player: the HUD's backpack button, a tap on the thing in the belt, then on an empty cell of the backpack (which the stations' windows show), and back.
+        // As a player: the HUD's backpack button, the thing dragged from the belt onto an empty cell of the backpack (which the stations' windows show), and back.
         internal static IStorage ToBackpack(DiContainer c, string thing)
         {
             var belt = c.ResolveId<IStorage>("belt");
             var backpack = c.ResolveId<IStorage>("backpack");
-            var selection = c.Resolve<SelectionManager>();
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
             GameHost.Run(0.3f);
-            selection.OnClick(Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == thing), belt);
-            selection.OnClick(Array.FindIndex(backpack.Cells, cell => cell.IsEmpty()), backpack);
+            UiActions.Drag(BeltCells()[Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == thing)],
+                UiActions.Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[Array.FindIndex(backpack.Cells, cell => cell.IsEmpty())]);
             Close();
             return backpack;
+        }
+
+        private static System.Collections.Generic.List<UIDragItemCell> BeltCells() => UiActions.Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft");
+
+        // As a player drops a backpack cell of the open station window's inventory on its input.
+        internal static void DropOnInput(IStorage backpack, string thing)
+        {
+            UiActions.Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == thing)].OnPointerDown(new PointerEventData(null));
+            ((ItemDropZone)Field(Object.FindObjectOfType<UIStationBonfirePanel>(), "_dropZone")).OnDrop(null);
         }
 
         // A tap on the screen where the main camera shows the station (UIGameWorldRaycast).
@@ -182,12 +190,10 @@ namespace Game.Tests.Crafting
                 var axe = Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "Axe");
                 Assert.True(axe > 0);
 
-                // the backpack window's belt: a tap on the axe, then a drag onto the first cell, which the action button serves
-                var selection = c.Resolve<SelectionManager>();
+                // the backpack window's belt: the axe dragged onto the first cell, which the action button serves
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.3f);
-                selection.OnClick(axe, belt);
-                selection.OnDrag(0, belt);
+                UiActions.Drag(BeltCells()[axe], BeltCells()[0]);
                 Close();
                 Assert.Equal("Axe", c.Resolve<ActivityController>().GetActiveIcons()[0]);
 
@@ -214,8 +220,7 @@ namespace Game.Tests.Crafting
                 Assert.True(view.gameObject.activeInHierarchy);
 
                 // the fish tapped in the window's inventory, dropped on the input and cooked into the first slot
-                c.Resolve<SelectionManager>().OnClick(Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == "Fish"), backpack);
-                ((ItemDropZone)Field(view, "_dropZone")).OnDrop(null);
+                DropOnInput(backpack, "Fish");
                 Click(Field(view, "_resultDisplay"), "_cook");
                 var fire = c.Resolve<StationManager>().FindInstance(bonfire.Uid);
                 Assert.True(fire.StorageInput.Cells[0].IsEmpty());

@@ -54,7 +54,7 @@ namespace Game.Tests.Crafting
         private static void Cook(DiContainer c, int cell)
         {
             var view = c.Resolve<UIStationBonfirePanel>();
-            c.Resolve<SelectionManager>().OnClick(cell, c.ResolveId<IStorage>("backpack"));
+            UiActions.Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[cell].OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
             Field<ItemDropZone>(view, "_dropZone").OnDrop(null);
             Click(Field(view, "_resultDisplay"), "_cook");
         }
@@ -156,7 +156,6 @@ namespace Game.Tests.Crafting
                 {
                     c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
                     Click(Field(view, "_resultDisplay"), "_cook");
-                    GameHost.Run(0.6f);
                     Click(Slot(view, 0), "_speedUp");
                     Click(Object.FindObjectOfType<SpeedUpPopup>(), "_dublonsButton");
                 }
@@ -167,7 +166,6 @@ namespace Game.Tests.Crafting
                 // thirst has fallen while the barrels came: the water taken is drunk
                 var before = thirst.Value;
                 Click(Slot(view, 0), "_take");
-                GameHost.Run(0.2f);
                 Assert.True(thirst.Value > before);
                 Assert.True(c.Resolve<StationManager>().FindInstance(catcher.Uid).StorageOutput.Cells[0].IsEmpty());
 
