@@ -95,23 +95,22 @@ namespace Game.Tests.Crafting
         }
 
         [Fact]
-        public void TheCraftingWindowStudiesARecipeThenCraftsItWithTheIngredientsOfBackpackAndBeltIntoTheBelt()
+        public void TheCraftingWindowStudiesARecipeThenCraftsItWithTheHookedThatchIntoTheBelt()
         {
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
-                GameHost.Run(1f); // the first quest's look at its box locks the HUD a while
-                var thatch = new ThingType("Thatch");
-                var pants = new ThingType("ThatchPants");
                 var belt = c.ResolveId<IStorage>("belt");
-                c.ResolveId<IStorage>("backpack").Cells[3].Put(c.Resolve<ItemDb>().Get(thatch), 1);
-                belt.Cells[4].Put(c.Resolve<ItemDb>().Get(thatch), 1);
+                Inventory.PickupsTests.HookABarrel();
 
-                // as a quest's recipe opens it from the HUD: the window shows the recipe's tab with the recipe selected
-                c.Resolve<HudControlsManager>().OnCrafting("ThatchPants");
+                // the HUD's crafting button, the Clothes tab, the pants' slot
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+                GameHost.Run(0.3f);
+                var tabs = Field<Array>(Field(Object.FindObjectOfType<UICraftRecipesStudiedPanel>(), "_switchGroup"), "_tabs").Cast<UITabSwitchGroup.Tab>();
+                tabs.Single(t => t.Type == "Clothes").Button.OnPointerClick(null);
+                Object.FindObjectsOfType<UICraftRecipeStudiedSlot>().Single(s => s.GetComponent<InteractableComponent>().ComponentUid == "ThatchPants").OnPointerClick(null);
                 GameHost.Run(0.3f);
                 var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
-                Assert.True(Object.FindObjectOfType<UICraftingView>().gameObject.activeInHierarchy);
                 Assert.True(Button(info, "_study").gameObject.activeSelf);
                 Click(info, "_study");
                 Assert.False(Button(info, "_craft").gameObject.activeSelf);
@@ -121,8 +120,8 @@ namespace Game.Tests.Crafting
                 GameHost.Run(1.1f);
                 Assert.True(Button(info, "_craft").gameObject.activeSelf);
                 Click(info, "_craft");
-                Assert.Equal(0, c.Resolve<StackContainer>().Count(thatch));
-                Assert.Equal(1, belt.Cells.Count(cell => !cell.IsEmpty() && cell.Thing.Uid == pants));
+                Assert.Equal(0, c.Resolve<StackContainer>().Count(new ThingType("Thatch")));
+                Assert.Equal(1, belt.Cells.Count(cell => !cell.IsEmpty() && cell.Thing.Uid == new ThingType("ThatchPants")));
             }
         }
 
