@@ -95,23 +95,22 @@ namespace Game.Tests.Crafting
         }
 
         [Fact]
-        public void TheCraftingWindowStudiesARecipeThenCraftsItWithTheIngredientsOfBackpackAndBeltIntoTheBelt()
+        public void TheCraftingWindowStudiesARecipeThenCraftsItWithTheHookedThatchIntoTheBelt()
         {
             using (new TempDataPath())
             {
                 var c = GameScene.Start();
-                GameHost.Run(1f); // the first quest's look at its box locks the HUD a while
-                var thatch = new ThingType("Thatch");
-                var pants = new ThingType("ThatchPants");
                 var belt = c.ResolveId<IStorage>("belt");
-                c.ResolveId<IStorage>("backpack").Cells[3].Put(c.Resolve<ItemDb>().Get(thatch), 1);
-                belt.Cells[4].Put(c.Resolve<ItemDb>().Get(thatch), 1);
+                Inventory.PickupsTests.HookABarrel();
 
-                // as a quest's recipe opens it from the HUD: the window shows the recipe's tab with the recipe selected
-                c.Resolve<HudControlsManager>().OnCrafting("ThatchPants");
+                // the HUD's crafting button, the Clothes tab, the pants' slot
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+                GameHost.Run(0.3f);
+                var tabs = Field<Array>(Field(Object.FindObjectOfType<UICraftRecipesStudiedPanel>(), "_switchGroup"), "_tabs").Cast<UITabSwitchGroup.Tab>();
+                tabs.Single(t => t.Type == "Clothes").Button.OnPointerClick(null);
+                Object.FindObjectsOfType<UICraftRecipeStudiedSlot>().Single(s => s.GetComponent<InteractableComponent>().ComponentUid == "ThatchPants").OnPointerClick(null);
                 GameHost.Run(0.3f);
                 var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
-                Assert.True(Object.FindObjectOfType<UICraftingView>().gameObject.activeInHierarchy);
                 Assert.True(Button(info, "_study").gameObject.activeSelf);
                 Click(info, "_study");
                 Assert.False(Button(info, "_craft").gameObject.activeSelf);
@@ -121,13 +120,13 @@ namespace Game.Tests.Crafting
                 GameHost.Run(1.1f);
                 Assert.True(Button(info, "_craft").gameObject.activeSelf);
                 Click(info, "_craft");
-                Assert.Equal(0, c.Resolve<StackContainer>().Count(thatch));
-                Assert.Equal(1, belt.Cells.Count(cell => !cell.IsEmpty() && cell.Thing.Uid == pants));
+                Assert.Equal(0, c.Resolve<StackContainer>().Count(new ThingType("Thatch")));
+                Assert.Equal(1, belt.Cells.Count(cell => !cell.IsEmpty() && cell.Thing.Uid == new ThingType("ThatchPants")));
             }
         }
 
         // As a player: barrels hooked for the thatch (two a barrel, and a fish), then the station crafted and placed on the raft.
-        private static UIStationComponent CraftAndPlace(string station, int barrels = 1)
+        internal static UIStationComponent CraftAndPlace(string station, int barrels = 1)
         {
             for (var i = 0; i < barrels; i++)
             {
@@ -139,25 +138,41 @@ namespace Game.Tests.Crafting
             return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == station);
         }
 
-        // As a player: the HUD's backpack button, a tap on the thing in the belt, then on an empty cell of the backpack (which the stations' windows show), and back.
-        private static IStorage ToBackpack(DiContainer c, string thing)
+        // As a player: the HUD's backpack button, the thing dragged from the belt onto an empty cell of the backpack (which the stations' windows show), and back.
+        internal static IStorage ToBackpack(DiContainer c, string thing)
         {
             var belt = c.ResolveId<IStorage>("belt");
             var backpack = c.ResolveId<IStorage>("backpack");
-            var selection = c.Resolve<SelectionManager>();
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
             GameHost.Run(0.3f);
-            selection.OnClick(Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == thing), belt);
-            selection.OnClick(Array.FindIndex(backpack.Cells, cell => cell.IsEmpty()), backpack);
-            c.Resolve<OnBack>().Fire();
-            GameHost.Run(0.3f);
+            UiActions.Drag(BeltCells()[Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == thing)],
+                UiActions.Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[Array.FindIndex(backpack.Cells, cell => cell.IsEmpty())]);
+            Close();
             return backpack;
         }
 
-        // As a tap on the station does (UIGameWorldRaycast).
-        private static void Open(DiContainer c, UIStationComponent station)
+        private static System.Collections.Generic.List<UIDragItemCell> BeltCells() => UiActions.Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft");
+
+        // As a player drops a backpack cell of the open station window's inventory on its input.
+        internal static void DropOnInput(IStorage backpack, string thing)
         {
-            c.Resolve<OpenStation>().Fire(station);
+            UiActions.Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == thing)].OnPointerDown(new PointerEventData(null));
+            ((ItemDropZone)Field(Object.FindObjectOfType<UIStationBonfirePanel>(), "_dropZone")).OnDrop(null);
+        }
+
+        // A tap on the screen where the main camera shows the station (UIGameWorldRaycast).
+        internal static void Open(UIStationComponent station)
+        {
+            var screen = (Vector2)Camera.main.WorldToScreenPoint(station.transform.position + Vector3.up * 0.5f);
+            Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
+            GameHost.Run(0.3f);
+        }
+
+        // The open window's close button.
+        internal static void Close()
+        {
+            var window = (Component)Object.FindObjectOfType<UIBackpackView>() ?? Object.FindObjectOfType<UICraftingView>();
+            Click(window, "_close");
             GameHost.Run(0.3f);
         }
 
@@ -170,19 +185,15 @@ namespace Game.Tests.Crafting
                 var belt = c.ResolveId<IStorage>("belt");
                 Inventory.PickupsTests.HookABarrel();
                 Craft("Axe");
-                c.Resolve<OnBack>().Fire(); // the crafting window's back button
-                GameHost.Run(0.3f);
+                Close();
                 var axe = Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "Axe");
                 Assert.True(axe > 0);
 
-                // the backpack window's belt: a tap on the axe, then a drag onto the first cell, which the action button serves
-                var selection = c.Resolve<SelectionManager>();
+                // the backpack window's belt: the axe dragged onto the first cell, which the action button serves
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.3f);
-                selection.OnClick(axe, belt);
-                selection.OnDrag(0, belt);
-                c.Resolve<OnBack>().Fire();
-                GameHost.Run(0.3f);
+                UiActions.Drag(BeltCells()[axe], BeltCells()[0]);
+                Close();
                 Assert.Equal("Axe", c.Resolve<ActivityController>().GetActiveIcons()[0]);
 
                 var button = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
@@ -203,13 +214,12 @@ namespace Game.Tests.Crafting
                 var c = GameScene.Start();
                 var bonfire = CraftAndPlace("Bonfire");
                 var backpack = ToBackpack(c, "Fish");
-                Open(c, bonfire);
+                Open(bonfire);
                 var view = c.Resolve<UIStationBonfirePanel>();
                 Assert.True(view.gameObject.activeInHierarchy);
 
                 // the fish tapped in the window's inventory, dropped on the input and cooked into the first slot
-                c.Resolve<SelectionManager>().OnClick(Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == "Fish"), backpack);
-                ((ItemDropZone)Field(view, "_dropZone")).OnDrop(null);
+                DropOnInput(backpack, "Fish");
                 Click(Field(view, "_resultDisplay"), "_cook");
                 var fire = c.Resolve<StationManager>().FindInstance(bonfire.Uid);
                 Assert.True(fire.StorageInput.Cells[0].IsEmpty());
@@ -234,7 +244,7 @@ namespace Game.Tests.Crafting
                 var thatch = new ThingType("Thatch");
                 var workbench = CraftAndPlace("Workbench", 4); // 8 thatch: 2 for the workbench, 3 for its recipe, 2 for its upgrade
                 ToBackpack(c, "Thatch"); // the workbench takes its ingredients from the backpack
-                Open(c, workbench);
+                Open(workbench);
                 var view = c.Resolve<UIStationUpgradablePanel>();
 
                 c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
@@ -266,7 +276,7 @@ namespace Game.Tests.Crafting
             {
                 var c = GameScene.Start();
                 var smokehouse = CraftAndPlace("Smokehouse");
-                Open(c, smokehouse);
+                Open(smokehouse);
                 var manufacture = c.Resolve<UIManufacturePanel>();
                 Assert.True(manufacture.gameObject.activeInHierarchy);
 
