@@ -53,7 +53,9 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
+        [SerializeField] private bool m_IsTrigger;
+
+        public bool isTrigger { get => m_IsTrigger; set => m_IsTrigger = value; }
 
         // The world box around a box of the given local centre and size, turned and scaled with the transform.
         protected Bounds WorldBox(Vector3 center, Vector3 size)
