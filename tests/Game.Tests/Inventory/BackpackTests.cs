@@ -27,35 +27,26 @@ namespace Game.Tests.Inventory
             string.Join(",", storage.Cells.Select(c => c.Thing == null ? "-" : c.Thing.Uid.Uid + ":" + c.Quantity));
 
         [Fact]
-        public void ItemsGoOnTheBeltThenTheBackpackWhoseWindowShowsBothAndTakesACellDraggedFromTheBelt()
+        public void AHookedBarrelGoesOnTheBeltWhichTheBackpackWindowShowsAndWhoseCellIsDraggedIntoTheBackpack()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                // the player's save that the new game writes (the player panel shows its name)
-                container.Resolve<PlayerManager>().SaveData(new PlayerJson {Name = "Raft"});
+                var container = Quests.QuestsTests.StartGame();
                 var belt = container.ResolveId<IStorage>("belt");
                 var backpack = container.ResolveId<IStorage>("backpack");
+                PickupsTests.HookABarrel();
+                Assert.Equal("Hook:1,Thatch:2,Fish:1,-,-", Cells(belt));
 
-                container.Resolve<AddItem>().Fire("Thatch", 25);
-                Assert.Equal("Hook:1,Thatch:20,Thatch:5,-,-", Cells(belt)); // the hook: the start ingredients
-
-                container.Resolve<HudControlsManager.Transitions>().Backpack.Fire("InventoryInfoNEW");
+                Click(Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.1f);
                 Assert.True(Object.FindObjectOfType<UIBackpackView>().gameObject.activeInHierarchy);
                 var inventory = Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory");
                 var beltCells = Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft");
                 Assert.Equal(15, inventory.Count(c => c.gameObject.activeInHierarchy));
 
-                Drag(beltCells[2], inventory[0]);
-                Assert.Equal("Hook:1,Thatch:20,-,-,-", Cells(belt));
-                Assert.Equal("Thatch:5", Cells(backpack).Split(',')[0]);
-
-                container.Resolve<AddItem>().Fire("Thatch", 7);
-                container.Resolve<RemoveItem>().Fire("Thatch", 30);
-                Assert.Equal(3, belt.Cells.Concat(backpack.Cells).Where(c => c.Thing != null).Sum(c => c.Quantity));
+                Drag(beltCells[1], inventory[0]);
+                Assert.Equal("Hook:1,-,Fish:1,-,-", Cells(belt));
+                Assert.Equal("Thatch:2", Cells(backpack).Split(',')[0]);
             }
         }
 
@@ -64,7 +55,7 @@ namespace Game.Tests.Inventory
         {
             using (new TempDataPath())
             {
-                var container = Shop.ShopTests.StartGame(0);
+                var container = Shop.ShopTests.StartGame(12);
                 var backpack = container.ResolveId<IStorage>("backpack");
                 Click(Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.1f);
@@ -72,9 +63,10 @@ namespace Game.Tests.Inventory
 
                 Click(panel, "_buy");
                 GameHost.Run(0.1f);
-                Assert.Equal(15, backpack.Cells.Length);
+                Assert.Equal(20, backpack.Cells.Length);
+                Assert.Equal(2, container.Resolve<PlayerManager>().GetPlayerJson().Dublon);
 
-                container.Resolve<DublonSignals>().DublonAdd.Fire(12, "test");
+                // the next level's 20 dublons are not there
                 Click(panel, "_buy");
                 GameHost.Run(0.1f);
                 Assert.Equal(20, backpack.Cells.Length);

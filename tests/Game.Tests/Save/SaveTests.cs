@@ -54,33 +54,31 @@ namespace Game.Tests.Save
         {
             using (new TempDataPath())
             {
-                // a new game: the starting raft, the hook on the belt, the characteristics at their start
+                // a new game: the starting raft, the hook on the belt; a barrel hooked, a foundation studied, crafted and placed
                 var container = StartGame();
-                var builder = container.Resolve<Builder>();
-                var raft = builder.GetConstructions().Count;
+                var raft = container.Resolve<Builder>().GetConstructions().Count;
                 Assert.True(raft > 0);
                 Assert.Equal("Hook", container.ResolveId<IStorage>("belt").Cells[0].Thing.Uid);
-                var temperature = container.Resolve<ICharacteristicManager>().GetCharacteristic("Temperature");
-                Assert.Equal(20, temperature.Value);
+                Inventory.PickupsTests.HookABarrel();
+                Crafting.CraftingTests.Craft("ThatchFoundation");
+                Crafting.CraftingTests.Place();
+                var hunger = container.Resolve<ICharacteristicManager>().GetCharacteristic("Hunger").Value;
+                Assert.True(hunger < 100);
 
-                container.Resolve<AddItem>().Fire("Thatch", 3);
-                builder.Create(builder.GetElement("ThatchFoundation"), Air.Ground, new Vector3(3, 0, 0), Quaternion.identity);
-                temperature.Change(new ChangesData(EffectType.down, 0, 7));
-                container.Resolve<PlayerManager>().GetPlayerJson().RecipeUids.Add("ThatchWall");
-
-                // to the main screen: the level unloads and SaveGameManager saves; then the game is closed and started again
-                container.Resolve<Loading>().LoadScene("Map");
+                // pause → main menu → yes: the level unloads and SaveGameManager saves; then the game is closed and started again
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_settingsButton");
+                Click(container.Resolve<UIPauseView>(), "_mainMenuButton");
+                Click(container.Resolve<YesNoPopup>(), "_yesButton");
                 GameHost.Run(1f);
                 Assert.Equal("Map", SceneManager.GetActiveScene().name);
                 Engine.Reset();
                 container = StartGame();
 
                 var belt = container.ResolveId<IStorage>("belt").Cells;
-                Assert.Equal(new[] { "Hook", "Thatch" }, belt.Where(c => c.Thing != null).Select(c => c.Thing.Uid.ToString()));
-                Assert.Equal(3, belt[1].Quantity);
+                Assert.Equal(new[] { "Hook", "Fish" }, belt.Where(c => c.Thing != null).Select(c => c.Thing.Uid.ToString()));
                 Assert.Equal(raft + 1, container.Resolve<Builder>().GetConstructions().Count);
-                Assert.Equal(13, container.Resolve<ICharacteristicManager>().GetCharacteristic("Temperature").Value);
-                Assert.Contains("ThatchWall", container.Resolve<PlayerManager>().GetPlayerJson().RecipeUids);
+                Assert.Equal(hunger, container.Resolve<ICharacteristicManager>().GetCharacteristic("Hunger").Value);
+                Assert.Contains("ThatchFoundation", container.Resolve<PlayerManager>().GetPlayerJson().RecipeUids);
             }
         }
 

@@ -316,13 +316,11 @@ namespace Game.Tests.Shop
             var rating = Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UIHudStatusBar>(), "_ratingValue");
             Assert.Equal("9", rating.text);
 
-            // a crafted foundation built beside the raft (where the Build activity's look hits) raises it
-            var foundation = new Containers.Models.Cell();
-            foundation.Put(Scene.Resolve<Items>().Get(new ThingType("ThatchFoundation")), 1);
-            Scene.Resolve<CraftBuilding>().Fire(foundation, () => { }, null, null);
-            Scene.Resolve<BuilderPreviewManager>().Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), Scene.Resolve<Constructions>().Find("ThatchFoundation"), out _, out _);
-            Scene.Resolve<Build>().Release();
-            GameHost.Run(0.5f);
+            // a foundation crafted from two barrels' thatch and placed with the replace panel's build button raises it
+            Inventory.PickupsTests.HookABarrel();
+            Inventory.PickupsTests.HookABarrel();
+            Crafting.CraftingTests.Craft("ThatchFoundation");
+            Crafting.CraftingTests.Place();
             Assert.Equal("10", rating.text);
         }
 
