@@ -91,6 +91,7 @@ namespace Host
                 "UnityEngine.Light Other.NightLight", "UnityEngine.Light Other.MoonLight", "NightAndDayMaskAnimator", // day and night (values: data/Scenes)
                 "Survival.Islands.View.ExitFromScene", // the island's way out, which StartScene enables
                 "UnityEngine.RectTransform Survival.Widgets.UI.Controll.UIGameWorldRaycast", // a tap on the world beside the HUD's controls
+                "UnityEngine.RectTransform Other.UISupport.AimCursor =960,540,0", // the HUD's aim at the screen's centre, where the replace button's look hits
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
@@ -251,6 +252,8 @@ namespace Host
             var name = names.FirstOrDefault(n => n.StartsWith("@"))?.Substring(1); // "@Name": the object's name, which the game looks up
             var gameObject = new GameObject(name ?? (types.Count > 0 ? types[types.Count - 1].Name : components));
             gameObject.tag = names.FirstOrDefault(n => n.StartsWith("#"))?.Substring(1) ?? gameObject.tag; // "#Tag": the object's tag
+            var at = names.FirstOrDefault(n => n.StartsWith("="))?.Substring(1).Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); // "=x,y,z": its position
+            if (at != null) gameObject.transform.position = new Vector3(at[0], at[1], at[2]);
             gameObject.SetActive(false);
             // "/Name": a child object, before the parts that the components' fields make; "/Type": a child holding that component; "/…#Tag": its tag
             foreach (var child in names.Where(n => n.StartsWith("/")).Select(n => n.Substring(1).Split('#')))

@@ -162,32 +162,31 @@ namespace Game.Tests.Building
             {
                 var c = GameScene.Start();
                 var thatch = new ThingType("Thatch");
-                c.ResolveId<IStorage>("backpack").Cells[0].Put(c.Resolve<Items>().Get(thatch), 5);
-                var signals = c.Resolve<ReplaceSignals>();
+                Inventory.PickupsTests.HookABarrel();
+                Inventory.PickupsTests.HookABarrel();
                 var panel = c.Resolve<ReplacePanel>();
-                c.Resolve<ReplacePanelManager>().Listen();
-                var corner = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(2, 0, 0));
+                var hud = Object.FindObjectOfType<UIHudControlsPanel>();
 
-                // the replace button, a look at the corner foundation, then "take it" and "upgrade" on the replace panel
-                signals.InitReplace.Fire();
-                signals.HighLight.Fire(true, corner.gameObject);
+                // two barrels' thatch; the HUD's replace button, a look down at the foundation ahead, then "take it" and "upgrade" on the replace panel
+                Click(hud, "_replaceButton");
+                Look(new Vector2(0, -100), 17);
+                GameHost.Run(0.5f);
                 Click(panel, "_getForReplace");
                 Click(panel, "_upgrade");
                 Click(Object.FindObjectOfType<UIConstructionUpgradePopup>(), "_upgrade");
                 GameHost.Run(0.1f);
 
-                var upgraded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(2, 0, 0));
+                var upgraded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(0, 0, 1));
                 Assert.Equal(2, upgraded.Level);
-                Assert.Equal(1, c.Resolve<StackContainer>().Count(thatch));
+                Assert.Equal(0, c.Resolve<StackContainer>().Count(thatch));
                 Assert.Equal(9, Object.FindObjectsOfType<ConstructionInstance>().Count(i => i.Element == "ThatchFoundation"));
 
                 // taken again, it goes where the player looks: he turns round to the free place behind him with the look pad
                 // and presses the replace panel's build button (the first action button)
-                signals.InitReplace.Fire();
-                signals.HighLight.Fire(true, upgraded.gameObject);
+                Click(hud, "_replaceButton");
+                GameHost.Run(0.5f);
                 Click(panel, "_getForReplace");
                 Look(new Vector2(100, 0), 75); // 2.4° a frame: round
-                Look(new Vector2(0, -100), 17); // and down
                 GameHost.Run(1.1f);
                 Click(panel, "_replace");
                 GameHost.Run(1f);
@@ -196,7 +195,11 @@ namespace Game.Tests.Building
                 Assert.Equal((15, 13, 2), (upgraded.Section.X, upgraded.Section.Y, upgraded.Level));
                 Assert.Equal(9, c.Resolve<Building>().GetSectionsByAir(Air.Ground).Count());
 
-                c.Resolve<Builder>().Save(); // as SaveGameManager.Save does first when the scene is left
+                // pause → main menu → yes saves the raft
+                Click(hud, "_settingsButton");
+                Click(c.Resolve<UIPauseView>(), "_mainMenuButton");
+                Click(c.Resolve<YesNoPopup>(), "_yesButton");
+                GameHost.Run(1f);
                 Engine.Reset();
                 GameScene.Start();
                 var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(0, 0, -1));

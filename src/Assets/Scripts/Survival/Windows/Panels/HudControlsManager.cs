@@ -561,7 +561,7 @@ namespace Survival.Windows.Panels
             }
             if (_isSwim || _isUseActivity)
                 return;
-            if (_replaceCondition.Value == ReplaceCondition.NoActivity)
+            if (_replaceCondition.Value == ReplaceCondition.None)
                 _replaceSignals.InitReplace.Fire();
             
         }
