@@ -14,6 +14,8 @@ using Construct.Model;
 using Containers;
 using DropContainers01;
 using Survival.Models;
+using Markers.Models;
+using Survival.Views.UIPanels;
 using Containers.Controllers;
 using DefaultNamespace.ModernShop.Other;
 using Dublons.Signals;
@@ -284,17 +286,19 @@ namespace Game.Tests.Shop
         {
             var container = StartGame(100);
             var balance = container.Resolve<ICurrencyAmount>();
-            // a workbench on the raft, the station in hand (as the status storage popups choose one; its craft window is the crafting area's)
-            BuildStation(container, "Workbench");
-            container.Resolve<StationManager>().SetStatusStorage("Workbench");
-            var workbench = container.Resolve<StationManager>().Current;
-            var windows = container.Resolve<WindowsController>();
+            // a workbench crafted from a barrel's thatch and placed on the raft; its marker opens it
+            Inventory.PickupsTests.HookABarrel();
+            Crafting.CraftingTests.Craft("Workbench");
+            Crafting.CraftingTests.Place();
+            var workbench = Workbench();
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is StationMarker s && s.Instance == workbench));
+            var panel = Object.FindObjectOfType<UIStationUpgradablePanel>();
 
-            // what the station panel's upgrade button asks when the ingredients are missing; no is free
-            windows.Window<UpgradeForDublonsManager, int>().Fire(10);
+            // its upgrade button, while its processes are not done, asks for dublons; no is free
+            Click(panel, "_upgradeDisabled");
             Click(Object.FindObjectOfType<YesNoPopup>(), "_noButton");
             Assert.Equal(100, balance.Currency);
-            windows.Window<UpgradeForDublonsManager, int>().Fire(10);
+            Click(panel, "_upgradeDisabled");
             var popup = Object.FindObjectOfType<YesNoPopup>();
             Click(popup, "_yesButton");
             Assert.Equal(90, balance.Currency);
@@ -302,9 +306,11 @@ namespace Game.Tests.Shop
             Assert.False(popup.gameObject.activeInHierarchy);
 
             // the station keeps its level when the raft is built again after a restart
-            BuildStation(StartGame(0), "Workbench");
-            Assert.Equal(1, Scene.Resolve<StationManager>().FindInstance("Workbench.1").Data.First(d => d.Key == "Level").Value);
+            StartGame(0);
+            Assert.Equal(1, Workbench().Data.First(d => d.Key == "Level").Value);
         }
+
+        private static StationInstance Workbench() => Object.FindObjectsOfType<UIStationComponent>().Select(s => Scene.Resolve<StationManager>().FindInstance(s.Uid)).Single(i => i.Name == "Workbench");
 
         [Fact]
         public void TheHudShowsTheRaftsRatingWhichANewBuildingRaises()
