@@ -36,6 +36,7 @@ using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
+using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using Things.Models;
@@ -217,17 +218,23 @@ namespace Game.Tests.Shop
             var container = StartGame(10);
             var balance = container.Resolve<ICurrencyAmount>();
 
-            // what a station's speed up asks: the dublons button pays the cost the popup shows
-            container.Resolve<WindowsController>().Window<SpeedUpPopupManager, SpeedUpPopupManager.Data>().Fire(new SpeedUpPopupManager.Data
-            {
-                DublonsCost = 5, VideoSpeedUp = "- 00:30", RemainingTime = 60,
-                OnDublons = () => container.Resolve<DublonSignals>().DublonSubtract.Fire(5, null, null, "test")
-            });
-            Click(Object.FindObjectOfType<SpeedUpPopup>(), "_dublonsButton");
-            Assert.Equal(5, balance.Currency);
+            // a workbench crafted and placed, its shirt started with three barrels' thatch; the progress slot's speed up asks for dublons
+            for (var i = 0; i < 3; i++) Inventory.PickupsTests.HookABarrel();
+            Crafting.CraftingTests.Craft("Workbench");
+            Crafting.CraftingTests.Place();
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is StationMarker s && s.Instance == Workbench()));
+            Object.FindObjectOfType<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
+            var view = Object.FindObjectOfType<UIStationUpgradablePanel>();
+            Click(Field(view, "_resultDisplay"), "_cook");
+            GameHost.Run(0.3f);
+            Click(Field<System.Array>(Field(view, "_progressDisplay"), "_slots").GetValue(0), "_speedUp");
+            var popup = Object.FindObjectOfType<SpeedUpPopup>();
+            Assert.Equal("2", Field<UnityEngine.UI.Text>(popup, "_cost").text);
+            Click(popup, "_dublonsButton");
+            Assert.Equal(8, balance.Currency);
 
             GameHost.Start("Splash");
-            Assert.Equal(5, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
+            Assert.Equal(8, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
         }
 
         [Fact]
