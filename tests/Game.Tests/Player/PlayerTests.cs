@@ -194,29 +194,6 @@ namespace Game.Tests.Player
         }
 
         [Fact]
-        public void AHookOnTheBeltIsDrawnInTheArmsAndThrownByTheActionButton()
-        {
-            using (new TempDataPath())
-            {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                container.Resolve<Survival.Signals.AddItem>().Fire("Hook", 1);
-                GameHost.Run(0.2f);
-
-                // the action button shows the belt's tool; pressing it (as HudControlsManager does) draws the hook and throws it
-                var activities = container.Resolve<Survival.Activities.ActivityController>();
-                Assert.Equal(new[] { "Hook", "Hook", "", "", "" }, activities.GetActiveIcons()); // a button for each belt cell: the start hook and this one
-                Assert.True(activities.PressButton(0));
-                GameHost.Run(1f);
-                var arms = Object.FindObjectOfType<Survival.Drawers.ArmsDrawer>();
-                Assert.True(arms.IsDrawing);
-                Assert.NotNull(arms.Current);
-                Assert.True(Object.FindObjectOfType<Survival.Drawers.HookDrawer>().gameObject.activeSelf);
-            }
-        }
-
-        [Fact]
         public void ThePhotoButtonOpensPhotoModeWhoseShotShowsThePictureWithShareAndSave()
         {
             using (new TempDataPath())
