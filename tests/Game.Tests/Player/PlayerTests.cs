@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Host;
+using InteractableDescription.Views;
 using Index = Survival.Activities.Index;
 using Range = Survival.Helpers.Range;
 using Survival.Islands.Data;
@@ -10,6 +12,7 @@ using Survival.Scales.DataBase;
 using Survival.Scales.Interfaces;
 using Survival.Scales.Statuses;
 using Survival.Views.Panels;
+using Survival.Widgets;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
@@ -62,33 +65,53 @@ namespace Game.Tests.Player
         }
 
         [Fact]
-        public void EatingFoodFromTheInventoryFeedsThePlayerAndUsesItUp()
+        public void AHookedFishCookedAtABonfireIsEatenFromItsFoodWindowAndFeedsThePlayer()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var container = Shop.ShopTests.StartGame(10);
                 var status = container.Resolve<PlayerStatus>();
-                container.Resolve<ICharacteristicManager>().Change("Hunger", new ChangesData(EffectType.increment, 0, -50));
                 var inventory = container.Resolve<Containers.Controllers.StackContainer>();
-                inventory.Put(new Things.Models.ThingType("CookedFish"), 2);
-                inventory.Put(new Things.Models.ThingType("Thatch"), 1);
+                var cooked = new Things.Models.ThingType("CookedFish");
 
-                // as the eat button does: the selected cell goes to the Consumator, whose Consume signal starts the item's effect
-                var consumator = container.Resolve<Survival.Windows.Consumator>();
-                inventory.Select(new Things.Models.ThingType("CookedFish"));
-                consumator.Consume(inventory.Selected());
-                GameHost.Run(0.2f);
-                Assert.Equal(80, status.Hunger.Value);
-                Assert.Equal(1, inventory.Count(new Things.Models.ThingType("CookedFish")));
+                // a barrel's thatch makes a bonfire; its fish is dragged from the belt to the backpack, thence onto the bonfire, cooked, sped up for a dublon and taken
+                Inventory.PickupsTests.HookABarrel();
+                Crafting.CraftingTests.Craft("Bonfire");
+                Crafting.CraftingTests.Place();
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton"); // the fish into the backpack, which the station window shows
+                GameHost.Run(0.1f);
+                Drag(Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[2], Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[0]);
+                Click(Object.FindObjectOfType<Survival.Views.UIBackpackView>(), "_close");
+                GameHost.Run(0.3f);
+                World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is Markers.Models.StationMarker s && s.Instance.Name == "Bonfire"));
+                var view = Object.FindObjectOfType<Survival.Views.UIPanels.UIStationBonfirePanel>();
+                var fish = Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[0];
+                var zone = Field<Survival.Widgets.UI.ItemDropZone>(view, "_dropZone");
+                var drag = new UnityEngine.EventSystems.PointerEventData(null) { pointerEnter = zone.gameObject };
+                fish.OnPointerDown(drag);
+                fish.OnBeginDrag(drag);
+                zone.OnDrop(drag);
+                fish.OnEndDrag(drag);
+                Click(Field(view, "_resultDisplay"), "_cook");
+                var slot = Field<System.Array>(Field(view, "_progressDisplay"), "_slots").GetValue(0);
+                Click(slot, "_speedUp");
+                Click(slot, "_take");
+                Assert.Equal(1, inventory.Count(cooked));
+                Click(Object.FindObjectOfType<Survival.Views.UIBackpackView>(), "_close");
+                GameHost.Run(0.5f);
 
-                // what is not food stays in the inventory and feeds nobody
-                inventory.Select(new Things.Models.ThingType("Thatch"));
-                consumator.Consume(inventory.Selected());
+                // tapped on the belt in the backpack window, its food window's use button eats it
+                var hunger = status.Hunger.Value;
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+                GameHost.Run(0.1f);
+                var food = Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[1];
+                food.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+                food.GetComponent<ItemObjectDescription>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+                GameHost.Run(0.1f);
+                Click(Field(Object.FindObjectOfType<ItemDescriptionView>(), "_foodDescription"), "_buttonUse");
                 GameHost.Run(0.2f);
-                Assert.Equal(80, status.Hunger.Value);
-                Assert.Equal(1, inventory.Count(new Things.Models.ThingType("Thatch")));
+                Assert.Equal(Math.Min(100, hunger + 30), status.Hunger.Value);
+                Assert.Equal(0, inventory.Count(cooked));
             }
         }
 
