@@ -28,6 +28,7 @@ using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using TMPro;
 using Survival.Windows;
+using Survival.Views.Panels;
 using Survival.Windows.Panels;
 using UnityEngine;
 using UnityEngine.UI;
@@ -106,15 +107,16 @@ namespace Game.Tests.Save
         {
             using (new TempDataPath())
             {
-                var container = StartGame();
+                var container = Quests.QuestsTests.StartGame();
                 var yesNo = container.Resolve<PauseManager.Transitions>().YesNo;
                 var popup = container.Resolve<YesNoPopup>();
 
-                // the detected language's own text, else the key's first one
-                yesNo.Fire(new YesNoPopupManager.Data { Uid = "MainMenu" });
+                // pause → main menu asks: the detected language's own text, else the key's first one
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_settingsButton");
+                Click(container.Resolve<UIPauseView>(), "_mainMenuButton");
                 Assert.Equal("主選單", Field<Text>(popup, "_header").text);
                 Assert.Equal("Leave the raft for the main menu?", Field<Text>(popup, "_description").text);
-                container.Resolve<OnBack>().Fire();
+                Click(popup, "_noButton");
 
                 // a key the data lacks: no translation, and the header falls back to the attention text
                 yesNo.Fire(new YesNoPopupManager.Data { Uid = "Unknown" });
@@ -183,24 +185,30 @@ namespace Game.Tests.Save
                 Click(privacy, "_accept");
                 Assert.False(privacy.gameObject.activeSelf);
 
-                // in the game the console tells of the items gained
-                container = StartGame();
+                // Play: in the game the console tells of the items a hooked barrel gives
+                Click(Object.FindObjectOfType<MainScreenWindow2>(), "_playButton");
+                GameHost.Run(1f);
+                container = Object.FindObjectOfType<SceneContext>().Container;
                 var message = Field<List<UIConsoleElementComponent>>(Object.FindObjectOfType<UIConsoleView>(), "_elements")[0];
                 Assert.False(message.gameObject.activeSelf);
-                container.Resolve<AddItem>().Fire("Thatch", 3);
-                GameHost.Run(0.5f);
+                Inventory.PickupsTests.HookABarrel();
                 Assert.True(message.gameObject.activeSelf);
-                Assert.Equal("<color=white>3 x Thatch</color>", Field<Text>(message, "_label").text);
+                Assert.Equal("<color=white>1 x Fish</color>", Field<Text>(message, "_label").text);
 
                 // the player changes his name, and it is saved with him
                 Assert.True(ProjectContext.Instance.Container.Resolve<IDataService>().GetBool("IsPermissionShow", false));
-                container.Resolve<InventoryInfoManagerNEW.Transitions>().ChangeName.Fire();
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+                GameHost.Run(0.1f);
+                Click(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_nameButton");
                 var popup = container.Resolve<ChangeNamePopup>();
                 Assert.Equal("玩家", Field<InputField>(popup, "_name").text);
                 Field<InputField>(popup, "_name").text = "Captain";
                 Click(popup, "_acceptButton");
                 Assert.False(popup.gameObject.activeSelf);
-                container.Resolve<Loading>().LoadScene("Map");
+                Click(Object.FindObjectOfType<Survival.Views.UIBackpackView>(), "_close");
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_settingsButton");
+                Click(container.Resolve<UIPauseView>(), "_mainMenuButton");
+                Click(container.Resolve<YesNoPopup>(), "_yesButton");
                 GameHost.Run(1f);
                 Engine.Reset();
                 StartGame();
