@@ -195,12 +195,10 @@ namespace Game.Tests.Shop
         }
 
         [Fact]
-        public void AnEventStartsATimeOfferWhoseButtonOpensItsWindowAndWhichOutlastsARestart()
+        public void TheFirstIslandsArrivalStartsATimeOfferWhoseButtonOpensItsWindowAndWhichOutlastsARestart()
         {
-            var container = StartGame(10);
-
-            // TimeOffersData: the traveler set's showing starts the thatch pack's offer, with a button on the HUD
-            container.Resolve<StatisticsAdd>().Fire("traveler.set.show", 1);
+            // TimeOffersData: the traveler set, shown on the arrival at the first island, starts the thatch pack's offer, with a button on the HUD
+            World.WorldTests.PlayToTheIsland();
             var button = Object.FindObjectOfType<TimeOfferButton>();
             Assert.Equal("thatch_pack", button.Uid);
             button.OnPointerClick(null);
