@@ -14,6 +14,8 @@ using Construct.Model;
 using Containers;
 using DropContainers01;
 using Survival.Models;
+using Markers.Models;
+using Survival.Views.UIPanels;
 using Containers.Controllers;
 using DefaultNamespace.ModernShop.Other;
 using Dublons.Signals;
@@ -34,6 +36,7 @@ using Survival.Signals;
 using Survival.Views;
 using Survival.Views.Panels;
 using Survival.Views.UIView;
+using Survival.Widgets;
 using Survival.Widgets.UI.Button;
 using Survival.Windows;
 using Things.Models;
@@ -192,12 +195,10 @@ namespace Game.Tests.Shop
         }
 
         [Fact]
-        public void AnEventStartsATimeOfferWhoseButtonOpensItsWindowAndWhichOutlastsARestart()
+        public void TheFirstIslandsArrivalStartsATimeOfferWhoseButtonOpensItsWindowAndWhichOutlastsARestart()
         {
-            var container = StartGame(10);
-
-            // TimeOffersData: the traveler set's showing starts the thatch pack's offer, with a button on the HUD
-            container.Resolve<StatisticsAdd>().Fire("traveler.set.show", 1);
+            // TimeOffersData: the traveler set, shown on the arrival at the first island, starts the thatch pack's offer, with a button on the HUD
+            World.WorldTests.PlayToTheIsland();
             var button = Object.FindObjectOfType<TimeOfferButton>();
             Assert.Equal("thatch_pack", button.Uid);
             button.OnPointerClick(null);
@@ -215,17 +216,23 @@ namespace Game.Tests.Shop
             var container = StartGame(10);
             var balance = container.Resolve<ICurrencyAmount>();
 
-            // what a station's speed up asks: the dublons button pays the cost the popup shows
-            container.Resolve<WindowsController>().Window<SpeedUpPopupManager, SpeedUpPopupManager.Data>().Fire(new SpeedUpPopupManager.Data
-            {
-                DublonsCost = 5, VideoSpeedUp = "- 00:30", RemainingTime = 60,
-                OnDublons = () => container.Resolve<DublonSignals>().DublonSubtract.Fire(5, null, null, "test")
-            });
-            Click(Object.FindObjectOfType<SpeedUpPopup>(), "_dublonsButton");
-            Assert.Equal(5, balance.Currency);
+            // a workbench crafted and placed, its shirt started with three barrels' thatch; the progress slot's speed up asks for dublons
+            for (var i = 0; i < 3; i++) Inventory.PickupsTests.HookABarrel();
+            Crafting.CraftingTests.Craft("Workbench");
+            Crafting.CraftingTests.Place();
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is StationMarker s && s.Instance == Workbench()));
+            Object.FindObjectOfType<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
+            var view = Object.FindObjectOfType<UIStationUpgradablePanel>();
+            Click(Field(view, "_resultDisplay"), "_cook");
+            GameHost.Run(0.3f);
+            Click(Field<System.Array>(Field(view, "_progressDisplay"), "_slots").GetValue(0), "_speedUp");
+            var popup = Object.FindObjectOfType<SpeedUpPopup>();
+            Assert.Equal("2", Field<UnityEngine.UI.Text>(popup, "_cost").text);
+            Click(popup, "_dublonsButton");
+            Assert.Equal(8, balance.Currency);
 
             GameHost.Start("Splash");
-            Assert.Equal(5, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
+            Assert.Equal(8, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
         }
 
         [Fact]
@@ -284,17 +291,19 @@ namespace Game.Tests.Shop
         {
             var container = StartGame(100);
             var balance = container.Resolve<ICurrencyAmount>();
-            // a workbench on the raft, the station in hand (as the status storage popups choose one; its craft window is the crafting area's)
-            BuildStation(container, "Workbench");
-            container.Resolve<StationManager>().SetStatusStorage("Workbench");
-            var workbench = container.Resolve<StationManager>().Current;
-            var windows = container.Resolve<WindowsController>();
+            // a workbench crafted from a barrel's thatch and placed on the raft; its marker opens it
+            Inventory.PickupsTests.HookABarrel();
+            Crafting.CraftingTests.Craft("Workbench");
+            Crafting.CraftingTests.Place();
+            var workbench = Workbench();
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is StationMarker s && s.Instance == workbench));
+            var panel = Object.FindObjectOfType<UIStationUpgradablePanel>();
 
-            // what the station panel's upgrade button asks when the ingredients are missing; no is free
-            windows.Window<UpgradeForDublonsManager, int>().Fire(10);
+            // its upgrade button, while its processes are not done, asks for dublons; no is free
+            Click(panel, "_upgradeDisabled");
             Click(Object.FindObjectOfType<YesNoPopup>(), "_noButton");
             Assert.Equal(100, balance.Currency);
-            windows.Window<UpgradeForDublonsManager, int>().Fire(10);
+            Click(panel, "_upgradeDisabled");
             var popup = Object.FindObjectOfType<YesNoPopup>();
             Click(popup, "_yesButton");
             Assert.Equal(90, balance.Currency);
@@ -302,9 +311,11 @@ namespace Game.Tests.Shop
             Assert.False(popup.gameObject.activeInHierarchy);
 
             // the station keeps its level when the raft is built again after a restart
-            BuildStation(StartGame(0), "Workbench");
-            Assert.Equal(1, Scene.Resolve<StationManager>().FindInstance("Workbench.1").Data.First(d => d.Key == "Level").Value);
+            StartGame(0);
+            Assert.Equal(1, Workbench().Data.First(d => d.Key == "Level").Value);
         }
+
+        private static StationInstance Workbench() => Object.FindObjectsOfType<UIStationComponent>().Select(s => Scene.Resolve<StationManager>().FindInstance(s.Uid)).Single(i => i.Name == "Workbench");
 
         [Fact]
         public void TheHudShowsTheRaftsRatingWhichANewBuildingRaises()
@@ -316,13 +327,11 @@ namespace Game.Tests.Shop
             var rating = Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UIHudStatusBar>(), "_ratingValue");
             Assert.Equal("9", rating.text);
 
-            // a crafted foundation built beside the raft (where the Build activity's look hits) raises it
-            var foundation = new Containers.Models.Cell();
-            foundation.Put(Scene.Resolve<Items>().Get(new ThingType("ThatchFoundation")), 1);
-            Scene.Resolve<CraftBuilding>().Fire(foundation, () => { }, null, null);
-            Scene.Resolve<BuilderPreviewManager>().Show(new Vector3(2, 0, 1), new Vector3(3.1f, 0, 1.1f), Scene.Resolve<Constructions>().Find("ThatchFoundation"), out _, out _);
-            Scene.Resolve<Build>().Release();
-            GameHost.Run(0.5f);
+            // a foundation crafted from two barrels' thatch and placed with the replace panel's build button raises it
+            Inventory.PickupsTests.HookABarrel();
+            Inventory.PickupsTests.HookABarrel();
+            Crafting.CraftingTests.Craft("ThatchFoundation");
+            Crafting.CraftingTests.Place();
             Assert.Equal("10", rating.text);
         }
 
