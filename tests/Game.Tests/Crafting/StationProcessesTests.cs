@@ -120,28 +120,6 @@ namespace Game.Tests.Crafting
         }
 
         [Fact]
-        public void TheWorkbenchUpgradeForDublonsTakesThePriceOfItsLevel()
-        {
-            using (new TempDataPath())
-            {
-                var c = GameScene.Start(15);
-                var bench = CraftingTests.CraftAndPlace("Workbench");
-                CraftingTests.Open(bench);
-                Click(c.Resolve<UIStationUpgradablePanel>(), "_upgradeDisabled");
-                Click(Object.FindObjectOfType<YesNoPopup>(), "_yesButton");
-                Assert.Equal(5, c.Resolve<ICurrencyAmount>().Currency);
-                Assert.Equal(1, c.Resolve<StationManager>().FindInstance(bench.Uid).Data.Single(d => d.Key == "Level").Value);
-
-                // the next level's 20 are more than the player has
-                CraftingTests.Open(bench);
-                Click(c.Resolve<UIStationUpgradablePanel>(), "_upgradeDisabled");
-                Click(Object.FindObjectOfType<YesNoPopup>(), "_yesButton");
-                Assert.Equal(5, c.Resolve<ICurrencyAmount>().Currency);
-                Assert.Equal(1, c.Resolve<StationManager>().FindInstance(bench.Uid).Data.Single(d => d.Key == "Level").Value);
-            }
-        }
-
-        [Fact]
         public void TheRainCatchersWaterTakenWhenThirstyIsDrunkThenWithAFullThirstItStaysAndOpensTheStoragePopup()
         {
             using (new TempDataPath())

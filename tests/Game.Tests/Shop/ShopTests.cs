@@ -289,7 +289,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void AStationIsUpgradedForTheDublonsThatThePopupAsksAndKeepsItsLevel()
         {
-            var container = StartGame(100);
+            var container = StartGame(15);
             var balance = container.Resolve<ICurrencyAmount>();
             // a workbench crafted from a barrel's thatch and placed on the raft; its marker opens it
             Inventory.PickupsTests.HookABarrel();
@@ -302,13 +302,20 @@ namespace Game.Tests.Shop
             // its upgrade button, while its processes are not done, asks for dublons; no is free
             Click(panel, "_upgradeDisabled");
             Click(Object.FindObjectOfType<YesNoPopup>(), "_noButton");
-            Assert.Equal(100, balance.Currency);
+            Assert.Equal(15, balance.Currency);
             Click(panel, "_upgradeDisabled");
             var popup = Object.FindObjectOfType<YesNoPopup>();
             Click(popup, "_yesButton");
-            Assert.Equal(90, balance.Currency);
+            Assert.Equal(5, balance.Currency);
             Assert.Equal(1, workbench.Data.First(d => d.Key == "Level").Value);
             Assert.False(popup.gameObject.activeInHierarchy);
+
+            // the next level's 20 are more than the player has
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is StationMarker s && s.Instance == workbench));
+            Click(Object.FindObjectOfType<UIStationUpgradablePanel>(), "_upgradeDisabled");
+            Click(Object.FindObjectOfType<YesNoPopup>(), "_yesButton");
+            Assert.Equal(5, balance.Currency);
+            Assert.Equal(1, workbench.Data.First(d => d.Key == "Level").Value);
 
             // the station keeps its level when the raft is built again after a restart
             StartGame(0);
