@@ -53,6 +53,9 @@ namespace Game.Tests.Quests
             return Object.FindObjectOfType<SceneContext>().Container;
         }
 
+        // What PickablesManager.Take counts when the player picks up floating thatch (the floating items come with issue 21).
+        internal static void CollectThatch(DiContainer container, int count) => container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", count);
+
         private static UISimpleButton Button(object view, string name) => Field<UISimpleButton>(view, name);
 
         [Fact]
@@ -176,9 +179,9 @@ namespace Game.Tests.Quests
             container.Resolve<OnBack>().Fire(); // the backpack window's close
             GameHost.Run(2f); // Quest8, done on the island, ends once no window is open; Quest12 starts
             World.WorldTests.BackToTheRaft(container); // Quest12
-            Inventory.PickupsTests.HookABarrel(); // Quest13
+            CollectThatch(container, 2); // Quest13
             GameHost.Run(2f);
-            World.WorldTests.CraftAndPlace("ThatchFoundation"); // Quest14
+            World.WorldTests.CraftAndPlace(container, "ThatchFoundation", new Vector3(3.1f, 0, 1.1f)); // Quest14
             GameHost.Run(2f);
             Assert.Equal("Quest18", Assert.Single(container.Resolve<QuestManager>().Started).Uid);
             return container;

@@ -140,8 +140,8 @@ namespace Game.Tests.World
             GameHost.Run(0.3f);
         }
 
-        // The HUD's crafting button, the recipe's slot, its craft button; then the replace panel's build button (Crafting.CraftingTests.Place).
-        internal static void CraftAndPlace(string recipe)
+        // The HUD's crafting button, the recipe's slot, its craft button; then the Build activity's look at the raft and its release.
+        internal static void CraftAndPlace(DiContainer c, string recipe, Vector3 at)
         {
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
             GameHost.Run(0.3f);
@@ -150,17 +150,19 @@ namespace Game.Tests.World
             GameHost.Run(0.2f);
             Click(Object.FindObjectOfType<UICraftStudiedInfoPanel>(), "_craft");
             GameHost.Run(0.2f);
-            Crafting.CraftingTests.Place();
+            Assert.True(c.Resolve<BuilderPreviewManager>().Show(new Vector3(1, 2, 1), at, c.Resolve<Constructions>().Find(recipe), out _, out var free) && free);
+            c.Resolve<Survival.Activities.Build>().Release();
+            GameHost.Run(1f);
         }
 
-        // From Play: the first quest's thatch, then the Radar that the second quest asks for (its first one free, as the tutorial's station).
+        // From Play: the first quest's thatch (two barrels hooked), then the Radar that the second quest asks for (its first one free, as the tutorial's station).
         internal static DiContainer PlayToTheRadar()
         {
             var c = QuestsTests.StartGame();
             Inventory.PickupsTests.HookABarrel();
             Inventory.PickupsTests.HookABarrel();
             GameHost.Run(1f);
-            CraftAndPlace("Radar");
+            CraftAndPlace(c, "Radar", new Vector3(1.1f, 0, 1.1f));
             Click(Object.FindObjectOfType<UIAlertPopup>(), "_okButton"); // BuildRadar
             GameHost.Run(3f); // Quest8 starts, and turns the player to the island a while
             return c;
@@ -170,7 +172,7 @@ namespace Game.Tests.World
         internal static DiContainer PlayToTheIsland()
         {
             var c = PlayToTheRadar();
-            CraftAndPlace("Boat");
+            CraftAndPlace(c, "Boat", new Vector3(1.1f, 0, 0.1f));
             GameHost.Run(6f); // the islands' markers come a while after them
             Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
             Click(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok");
@@ -246,7 +248,7 @@ namespace Game.Tests.World
                 Assert.Equal("Quest8", Assert.Single(quests.Started).Uid);
 
                 // with too little water the swim window sends the player to get water first
-                CraftAndPlace("Boat");
+                CraftAndPlace(c, "Boat", new Vector3(1.1f, 0, 0.1f));
                 GameHost.Run(6f);
                 var characteristics = c.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>();
                 var thirst = characteristics.GetCharacteristic("Thirst");
