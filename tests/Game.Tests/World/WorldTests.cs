@@ -155,11 +155,12 @@ namespace Game.Tests.World
             GameHost.Run(1f);
         }
 
-        // From Play: the first quest's thatch, then the Radar that the second quest asks for (its first one free, as the tutorial's station).
+        // From Play: the first quest's thatch (two barrels hooked), then the Radar that the second quest asks for (its first one free, as the tutorial's station).
         internal static DiContainer PlayToTheRadar()
         {
             var c = QuestsTests.StartGame();
-            QuestsTests.CollectThatch(c, 3);
+            Inventory.PickupsTests.HookABarrel();
+            Inventory.PickupsTests.HookABarrel();
             GameHost.Run(1f);
             CraftAndPlace(c, "Radar", new Vector3(1.1f, 0, 1.1f));
             Click(Object.FindObjectOfType<UIAlertPopup>(), "_okButton"); // BuildRadar
