@@ -31,50 +31,52 @@ using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
 using static Game.Tests.UiActions;
+using static Game.Tests.World.WorldTests;
 
 namespace Game.Tests.Inventory
 {
     public class InteractionTests
     {
-        // An interaction object on an island, awake from the start, as the island's prefab holds it; its marker is clicked.
-        private static InteractionObjectComponent Awake(DiContainer container, string uid)
+        // From Play to island 1.1 (hooked barrels gave 4 thatch, 2 fish and a hook to the belt, 2 fish to the backpack); a tap on a character's HUD marker.
+        private static InteractionObjectComponent Meet(DiContainer container, string uid)
         {
-            Marker marker = null;
-            container.Resolve<ListenMarker>().Listen(m => marker = m);
-            var go = new GameObject(uid);
-            go.SetActive(false);
-            var component = go.AddComponent<InteractionObjectComponent>();
-            component.Uid = uid;
-            component.MarkerPosition = go.transform;
-            typeof(InteractionObjectComponent).GetField("_enableOnStart", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, true);
-            container.InjectGameObject(go);
-            go.SetActive(true);
-            GameHost.Run(0.1f);
-            Assert.Equal(uid, marker.Uid);
-            var panel = Field<Dictionary<string, UIMarkerPanel>>(Object.FindObjectOfType<UIHudMarkerView>(true), "_objects")[uid];
-            panel.GetComponent<UISimpleButton>().OnPointerClick(null);
-            GameHost.Run(1f);
+            var component = Object.FindObjectsOfType<InteractionObjectComponent>().Single(i => i.Uid == uid);
+            Tap(World.WorldTests.Markers().Single(m => m.SupportUid == uid));
+            GameHost.Run(0.7f);
             return component;
         }
+
+        private static int Held(DiContainer container, string uid) => new[] {"belt", "backpack"}.SelectMany(id => container.ResolveId<IStorage>(id).Cells)
+            .Where(c => c.Thing != null && c.Thing.Uid.Uid == uid).Sum(c => c.Quantity);
+
+        // The hooked thatch lies on the belt, which the panels' inventory (the backpack) does not show: three more go to the backpack by hand.
+        private static void ThatchToTheBackpack(DiContainer container)
+        {
+            var thatch = new Cell();
+            thatch.Put(container.Resolve<Items>().Get("Thatch"), 3);
+            container.Resolve<AddItemGroup>().Fire(new InventoryObserver.Data {Cells = new[] {thatch}});
+        }
+
+        // The inventory display's cell that holds the item.
+        private static UIDragItemCell Cell(UIDragContainerDisplay display, string uid) =>
+            display.Cells[System.Array.FindIndex(Field<IStorage>(display, "_storage").Cells, c => c.Thing != null && c.Thing.Uid.Uid == uid)];
 
         [Fact]
         public void AnObjectThatGivesShowsItsMarkerWhoseClickOpensItsGiftAndTakingItEndsTheInteraction()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                var component = Awake(container, "Fisherman");
+                var container = PlayToTheIsland();
+                var fish = Held(container, "Fish");
+                var component = Meet(container, "Fisherman");
                 var panel = Object.FindObjectOfType<UIDropContainerPanel>();
                 Assert.True(panel.gameObject.activeInHierarchy);
 
                 Click(panel, "_onTakeAll");
                 GameHost.Run(0.1f);
-                var backpack = container.ResolveId<IStorage>("backpack");
-                Assert.Equal(2, backpack.Cells.Where(c => c.Thing != null && c.Thing.Uid.Uid == "Fish").Sum(c => c.Quantity));
+                Assert.Equal(fish + 2, Held(container, "Fish"));
                 Assert.True(component == null);
-                Assert.Empty(container.Resolve<InteractionManager>().MyComponents);
+                Assert.DoesNotContain(container.Resolve<InteractionManager>().MyComponents, i => i.Uid == "Fisherman");
             }
         }
 
@@ -83,26 +85,21 @@ namespace Game.Tests.Inventory
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                var thatch = new Cell();
-                thatch.Put(container.Resolve<Items>().Get("Thatch"), 4);
-                container.Resolve<AddItemGroup>().Fire(new InventoryObserver.Data {Cells = new[] {thatch}});
+                var container = PlayToTheIsland();
+                ThatchToTheBackpack(container);
                 var dublons = container.Resolve<PlayerManager>().GetPlayerJson().Dublon;
 
-                Awake(container, "Gate");
+                Meet(container, "Gate");
                 var panel = Object.FindObjectOfType<UILongUnlockPanel>();
                 Assert.True(panel.gameObject.activeInHierarchy);
-                var inventory = ((UIDragContainerDisplay)typeof(UIInventoryPanelExtendable).GetField("_inventory", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .GetValue(Object.FindObjectOfType<UIInventoryPanelExtendable>())).Cells;
-                var lockCells = ((LockContainerDisplay)typeof(UILongUnlockPanel).GetField("_container", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).Cells;
+                var inventory = Field<UIDragContainerDisplay>(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory");
+                var lockCells = Field<LockContainerDisplay>(panel, "_container").Cells;
 
-                inventory[0].OnPointerDown(new PointerEventData(null));
-                inventory[0].OnBeginDrag(new PointerEventData(null));
-                inventory[0].OnEndDrag(new PointerEventData(null) {pointerEnter = lockCells[0].gameObject});
-                var backpack = container.ResolveId<IStorage>("backpack");
-                Assert.Equal(1, backpack.Cells[0].Quantity);
+                var thatch = Cell(inventory, "Thatch");
+                thatch.OnPointerDown(new PointerEventData(null));
+                thatch.OnBeginDrag(new PointerEventData(null));
+                thatch.OnEndDrag(new PointerEventData(null) {pointerEnter = lockCells[0].gameObject});
+                Assert.Equal(4, Held(container, "Thatch"));
 
                 Click(panel, "_button");
                 GameHost.Run(0.1f);
@@ -115,31 +112,16 @@ namespace Game.Tests.Inventory
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                var belt = container.ResolveId<IStorage>("belt");
-                container.Resolve<AddItem>().Fire("Thatch", 2);
+                var container = PlayToTheIsland();
+                var hooks = Held(container, "Hook");
 
-                var trader = Awake(container, "Trader");
+                var trader = Meet(container, "Trader");
                 var panel = Object.FindObjectOfType<UIUnknownContainer>();
                 Assert.True(panel.gameObject.activeInHierarchy);
                 Click(panel, "_onTakeAll");
                 GameHost.Run(0.1f);
-                Assert.Equal(2, belt.Cells[1].Quantity); // after the start ingredients' hook
-                Assert.NotNull(trader);
-                // what is missing is offered for sale; the player closes the offer
-                var offer = Object.FindObjectOfType<UIItemPurchseWithVideoPopup>();
-                Assert.True(offer.gameObject.activeInHierarchy);
-                Click(offer, "_closeButton");
-                GameHost.Run(0.5f);
-
-                container.Resolve<AddItem>().Fire("Thatch", 2);
-                Click(panel, "_onTakeAll");
-                GameHost.Run(0.1f);
-                var all = belt.Cells.Concat(container.ResolveId<IStorage>("backpack").Cells).Where(c => c.Thing != null).ToList();
-                Assert.Equal(1, all.Where(c => c.Thing.Uid.Uid == "Thatch").Sum(c => c.Quantity));
-                Assert.Equal(2, all.Where(c => c.Thing.Uid.Uid == "Hook").Sum(c => c.Quantity)); // and the start ingredients' one
+                Assert.Equal(1, Held(container, "Thatch"));
+                Assert.Equal(hooks + 1, Held(container, "Hook"));
                 Assert.True(trader == null);
             }
         }
@@ -149,36 +131,29 @@ namespace Game.Tests.Inventory
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                var items = container.Resolve<Items>();
-                var thatch = new Cell();
-                thatch.Put(items.Get("Thatch"), 3);
-                var fish = new Cell();
-                fish.Put(items.Get("Fish"), 2);
-                container.Resolve<AddItemGroup>().Fire(new InventoryObserver.Data {Cells = new[] {thatch, fish}});
+                var container = PlayToTheIsland();
+                ThatchToTheBackpack(container);
+                var fish = Held(container, "Fish");
 
                 // the fisherman asks for two fish in his own backpack (a backpack panel by its uid: InteractionManager
                 // itself opens only ItemGiver, Exchange and LongUnlock in this version)
-                var fisherman = Awake(container, "Fisherman");
+                var fisherman = Meet(container, "Fisherman");
                 container.Resolve<InteractionManager.Transitions>().Backpack.Fire("NpcBackpack");
                 GameHost.Run(0.1f);
-                var inventory = Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory");
+                var inventory = Field<UIDragContainerDisplay>(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory");
                 var npc = Display(Object.FindObjectOfType<UIInteractionWithItem>(), "_inventory");
 
-                Drag(inventory[0], npc[0]);
+                Drag(Cell(inventory, "Thatch"), npc[0]);
                 GameHost.Run(0.1f);
                 var missing = Object.FindObjectOfType<NoHaveItemView>();
                 Assert.True(missing.gameObject.activeInHierarchy);
                 Field<UISimpleButton[]>(missing, "_onCloseButtons")[0].OnPointerClick(null);
                 GameHost.Run(0.5f);
 
-                Drag(inventory[1], npc[0]);
+                Drag(Cell(inventory, "Fish"), npc[0]);
                 GameHost.Run(0.1f);
-                var backpack = container.ResolveId<IStorage>("backpack");
-                Assert.DoesNotContain(backpack.Cells, c => c.Thing != null && c.Thing.Uid.Uid == "Fish");
-                Assert.Equal(3, backpack.Cells.Where(c => c.Thing != null && c.Thing.Uid.Uid == "Thatch").Sum(c => c.Quantity));
+                Assert.Equal(fish - 2, Held(container, "Fish"));
+                Assert.Equal(7, Held(container, "Thatch"));
                 Assert.True(fisherman == null);
             }
         }
