@@ -234,10 +234,7 @@ namespace Host
                 gameObject.SetActive(false);
                 gameObject.transform.SetParent(context.transform, false);
                 var installer = (MonoInstaller)gameObject.AddComponent(type);
-                // the values that the scene file gives the installer, where the game needs them: data/Scenes/<Installer>.json
-                var values = Path.Combine(Engine.DataPath, "Scenes", type.Name + ".json");
-                if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), installer);
-                Engine.Fill(installer);
+                FillFromScene(installer);
                 context.MonoInstallers.Add(installer);
                 objects.Add(gameObject);
             }
@@ -269,9 +266,7 @@ namespace Host
                 var component = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
                 if (component is MonoBehaviour behaviour)
                 {
-                    var values = Path.Combine(Engine.DataPath, "Scenes", type.Name + ".json"); // the scene file's values, as an installer's
-                    if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), behaviour);
-                    Engine.Fill(behaviour);
+                    FillFromScene(behaviour);
                 }
             }
 
@@ -285,6 +280,15 @@ namespace Host
             }
 
             return gameObject;
+        }
+
+        // The values that the scene file gives an installer or a scene object, where the game needs them (data/Scenes/<Type>.json),
+        // then its blank references filled.
+        private static void FillFromScene(MonoBehaviour behaviour)
+        {
+            var values = Path.Combine(Engine.DataPath, "Scenes", behaviour.GetType().Name + ".json");
+            if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), behaviour);
+            Engine.Fill(behaviour);
         }
 
         private static Type Find(string name) =>
