@@ -67,7 +67,6 @@ namespace Installers
             Container.Bind<SidePanelManager>().AsSingle();
             Container.Bind<MyVideoPlayer>().FromComponentInHierarchy().AsSingle();
             Container.BindInterfacesAndSelfTo<PrivacyUpdateManager>().AsSingle();
-            Container.BindInterfacesAndSelfTo<UpdatesAnnounceManager>().AsSingle(); // else only in InstallGui, never called
         }
         
         private void InstallSignals()

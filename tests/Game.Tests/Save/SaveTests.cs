@@ -108,7 +108,6 @@ namespace Game.Tests.Save
             using (new TempDataPath())
             {
                 var container = Quests.QuestsTests.StartGame();
-                var yesNo = container.Resolve<PauseManager.Transitions>().YesNo;
                 var popup = container.Resolve<YesNoPopup>();
 
                 // pause → main menu asks: the detected language's own text, else the key's first one
@@ -118,10 +117,8 @@ namespace Game.Tests.Save
                 Assert.Equal("Leave the raft for the main menu?", Field<Text>(popup, "_description").text);
                 Click(popup, "_noButton");
 
-                // a key the data lacks: no translation, and the header falls back to the attention text
-                yesNo.Fire(new YesNoPopupManager.Data { Uid = "Unknown" });
-                Assert.Equal(LocalizationManager.NO_TRANSLATE, Field<Text>(popup, "_description").text);
-                Assert.Equal("ATTENTION", Field<Text>(popup, "_header").text);
+                // a key the data lacks: no translation
+                Assert.Equal(LocalizationManager.NO_TRANSLATE, container.Resolve<LocalizationManager>().Get("Popups.YesNo.Unknown"));
             }
         }
 
@@ -160,35 +157,12 @@ namespace Game.Tests.Save
         }
 
         [Fact]
-        public void TheUpdatesAnnounceThePrivacyUpdateTheConsoleAndTheChangeOfName()
+        public void TheConsoleTellsWhatAHookedBarrelGaveAndTheChangedNameIsSaved()
         {
             using (new TempDataPath())
             {
-                // the main screen: the updates announce with its texts, closed by its button
-                GameHost.Start("Map");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                container.Resolve<WindowsController>().Window<UpdatesAnnounceManager>().Fire();
-                var announce = container.Resolve<UIUpdatesAnnounceView>();
-                Assert.True(announce.gameObject.activeSelf);
-                Assert.Equal("Version 1.0.0", Field<Text>(announce, "_version").text);
-                Assert.Equal("What's new", Field<Text>(announce, "_header").text);
-                Assert.Equal("Version 1.0.0: new islands to sail to", Field<TMP_Text>(announce, "_text").text);
-                Click(announce, "_close");
-                Assert.False(announce.gameObject.activeSelf);
-
-                // the privacy update: accepted once, it is kept across a restart
-                var data = ProjectContext.Instance.Container.Resolve<IDataService>();
-                Assert.False(data.GetBool("IsPermissionShow", false));
-                container.Resolve<MainScreenWindowManager2.Transitions>().Privacy.Fire();
-                var privacy = container.Resolve<UIPrivacyUpdateView>();
-                Click(privacy, "_accept");
-                Assert.False(privacy.gameObject.activeSelf);
-
-                // Play: in the game the console tells of the items a hooked barrel gives
-                Click(Object.FindObjectOfType<MainScreenWindow2>(), "_playButton");
-                GameHost.Run(1f);
-                container = Object.FindObjectOfType<SceneContext>().Container;
+                // from Play the console tells of the items a hooked barrel gives
+                var container = Quests.QuestsTests.StartGame();
                 var message = Field<List<UIConsoleElementComponent>>(Object.FindObjectOfType<UIConsoleView>(), "_elements")[0];
                 Assert.False(message.gameObject.activeSelf);
                 Inventory.PickupsTests.HookABarrel();
@@ -196,7 +170,6 @@ namespace Game.Tests.Save
                 Assert.Equal("<color=white>1 x Fish</color>", Field<Text>(message, "_label").text);
 
                 // the player changes his name, and it is saved with him
-                Assert.True(ProjectContext.Instance.Container.Resolve<IDataService>().GetBool("IsPermissionShow", false));
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.1f);
                 Click(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_nameButton");

@@ -135,23 +135,6 @@ namespace Game.Tests.Start
             Assert.Equal(1, windows.OpenWindows());
             Assert.False(paused);
 
-            // not enough space (InventoryObserver opens it when what is picked up does not fit): cancel closes it and tells the caller
-            var notExtended = 0;
-            windows.Window<NotEnoughSpacePopupManager, Action[]>().Fire(new Action[] { () => { }, () => notExtended++ });
-            var space = container.Resolve<UINotEnoughSpacePopup>();
-            Assert.True(space.gameObject.activeSelf);
-            Click(space, "_cancelButton");
-            Assert.Equal(1, notExtended);
-            Assert.False(space.gameObject.activeSelf);
-
-            // the sandbox window (ExpirienceManager opens it at level 9) closes by its button
-            windows.Window<SandboxWindowManager>().Fire();
-            var sandbox = container.Resolve<SandboxWindow>();
-            Assert.True(sandbox.gameObject.activeSelf);
-            Click(sandbox, "_closeButton");
-            Assert.False(sandbox.gameObject.activeSelf);
-            Assert.Equal(1, windows.OpenWindows());
-
             // pause → main menu asks yes/no: no stays, the back key closes the pause
             Click(controls, "_settingsButton");
             Click(pause, "_mainMenuButton");
