@@ -19,9 +19,7 @@ namespace Game.Tests.Inventory
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(1f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var container = Quests.QuestsTests.StartGame();
                 Click(container.Resolve<UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.1f);
 
