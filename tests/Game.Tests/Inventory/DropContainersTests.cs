@@ -35,29 +35,16 @@ namespace Game.Tests.Inventory
             items.List.Add(new Item {Uid = "Plank", StackSize = 20});
             items.List.Add(new Item {Uid = "Map", StackSize = 1});
             items.List.Add(new Item {Uid = "Rifle", StackSize = 1});
-            var open = new DropContainerModel
-            {
-                Uid = "Open", Name = "",
-                Content = new DropContainerModel.Container
-                {
-                    Icon = "icon_box", MinCommon = 1, MaxCommon = 1, MinSpecial = 1, MaxSpecial = 1,
-                    Items = new List<ItemEntry>
-                    {
-                        new ItemEntry {Name = "Plank", Min = 3, Max = 3},
-                        new ItemEntry {Name = "Map", Min = 1, Max = 1, IsSpecial = true},
-                    }
-                }
-            };
             var db = ScriptableObject.CreateInstance<DropContainers>();
-            typeof(DropContainers).GetField("_containers", BindingFlags.Instance | BindingFlags.NonPublic)
-                .SetValue(db, new List<DropContainerModel> {open});
+            JsonUtility.FromJsonOverwrite(@"{""_containers"":[{""Uid"":""Open"",""Name"":"""",""Content"":{""Icon"":""icon_box"",""MinCommon"":1,""MaxCommon"":1,""MinSpecial"":1,""MaxSpecial"":1,
+                ""Items"":[{""Name"":""Plank"",""Min"":3,""Max"":3},{""Name"":""Map"",""Min"":1,""Max"":1,""IsSpecial"":true}]}}]}", db);
 
             // a box of a type with no model of its own, and an uid with none either, gets the first model
             var box = new GameObject("Box").AddComponent<DropContainerComponent>();
             box.Uid = "Barrel";
             box.TypeDropContainers = TypeDropContainers.Main;
             var model = db.Get(box);
-            Assert.Same(open, model);
+            Assert.Equal("Open", model.Uid);
 
             var container = new Container(model.Content.GetEntries(), items, box.Uid, model.Content.Icon, model.Name, box.TypeDropContainers, false);
             Assert.Equal("Barrel", container.Name);

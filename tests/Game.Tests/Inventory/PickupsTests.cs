@@ -28,9 +28,6 @@ namespace Game.Tests.Inventory
 {
     public class PickupsTests
     {
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-
         [Fact]
         public void AResourceGivesItsItemToItsToolOnceWornOutAndGrowsBackAfterItsTime()
         {
@@ -38,18 +35,18 @@ namespace Game.Tests.Inventory
             var items = ScriptableObject.CreateInstance<ItemDb>();
             items.List.Add(new Item {Uid = "Wood", StackSize = 20});
             var db = ScriptableObject.CreateInstance<ResourcesDataBase>();
-            Set(db, "_resources", new[] {new Resource {Uid = "Palm", Item = "Wood", Types = ThingUse.Axe, Min = 3, Max = 3, Refresh = 1, Health = 2}});
+            JsonUtility.FromJsonOverwrite("{\"_resources\":[{\"Uid\":\"Palm\",\"Item\":\"Wood\",\"Types\":\"Axe\",\"Min\":3,\"Max\":3,\"Refresh\":1,\"Health\":2}]}", db);
             var backpack = new ContainersFactory(items).Stack(new Storage.Settings {Uid = "Backpack", Size = 2});
             var manager = new ResourcesManager(db, backpack);
 
-            // a palm in the scene registers itself when injected
+            // a palm registers itself when injected (nothing in the game ships one, nor calls Take: a rule of ResourcesManager)
             var palm = new GameObject("Palm").AddComponent<ResourcesId>();
             Engine.Fill(palm);
-            Set(palm, "_resource", "Palm");
+            JsonUtility.FromJsonOverwrite("{\"_resource\":\"Palm\"}", palm);
             var container = new DiContainer();
             container.BindInstance(manager);
             container.Inject(palm);
-            var full = (GameObject) palm.GetType().GetField("_full", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(palm);
+            var full = UiActions.Field<GameObject>(palm, "_full");
 
             manager.Take(palm, ThingUse.Hook);
             manager.Take(palm, ThingUse.Axe);
