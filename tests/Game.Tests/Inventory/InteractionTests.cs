@@ -3,9 +3,8 @@ using System.Linq;
 using System.Reflection;
 using Containers;
 using Host;
-using InteractableInterface.Signals;
+using InteractableInterface.Models;
 using InteractableInterface.StandartView;
-using InteractableInterface.View;
 using InteractionObjects;
 using Markers.Models;
 using Markers;
@@ -27,6 +26,7 @@ using Things.Models;
 using UnityEngine.EventSystems;
 using Survival.Widgets.UI.Button;
 using UnityEngine;
+using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -48,14 +48,6 @@ namespace Game.Tests.Inventory
 
         private static int Held(DiContainer container, string uid) => new[] {"belt", "backpack"}.SelectMany(id => container.ResolveId<IStorage>(id).Cells)
             .Where(c => c.Thing != null && c.Thing.Uid.Uid == uid).Sum(c => c.Quantity);
-
-        // The hooked thatch lies on the belt, which the panels' inventory (the backpack) does not show: three more go to the backpack by hand.
-        private static void ThatchToTheBackpack(DiContainer container)
-        {
-            var thatch = new Cell();
-            thatch.Put(container.Resolve<Items>().Get("Thatch"), 3);
-            container.Resolve<AddItemGroup>().Fire(new InventoryObserver.Data {Cells = new[] {thatch}});
-        }
 
         // The inventory display's cell that holds the item.
         private static UIDragItemCell Cell(UIDragContainerDisplay display, string uid) =>
@@ -81,12 +73,12 @@ namespace Game.Tests.Inventory
         }
 
         [Fact]
-        public void ALockOpensWithItsItemsDraggedIntoItAndPaysDublons()
+        public void ALockOpensWithItsItemsDraggedIntoItAndPaysDublonsAndTheTraderThenOffersTheThatchHeLacks()
         {
             using (new TempDataPath())
             {
                 var container = PlayToTheIsland();
-                ThatchToTheBackpack(container);
+                Crafting.CraftingTests.ToBackpack(container, "Thatch"); // the panels' inventory shows the backpack
                 var dublons = container.Resolve<PlayerManager>().GetPlayerJson().Dublon;
 
                 Meet(container, "Gate");
@@ -99,11 +91,23 @@ namespace Game.Tests.Inventory
                 thatch.OnPointerDown(new PointerEventData(null));
                 thatch.OnBeginDrag(new PointerEventData(null));
                 thatch.OnEndDrag(new PointerEventData(null) {pointerEnter = lockCells[0].gameObject});
-                Assert.Equal(4, Held(container, "Thatch"));
+                Assert.Equal(1, Held(container, "Thatch"));
 
                 Click(panel, "_button");
                 GameHost.Run(0.1f);
                 Assert.Equal(dublons + 5, container.Resolve<PlayerManager>().GetPlayerJson().Dublon);
+
+                // the trader then lacks two of his three thatch: their purchase is offered (its coins button hidden, its video never loaded), and closed
+                var trader = Meet(container, "Trader");
+                Click(Object.FindObjectOfType<UIUnknownContainer>(), "_onTakeAll");
+                GameHost.Run(0.1f);
+                var purchase = Object.FindObjectOfType<UIItemPurchseWithVideoPopup>();
+                Assert.True(purchase.gameObject.activeInHierarchy);
+                Assert.Equal("2", Field<UnityEngine.UI.Text>(purchase, "_cost").text);
+                Click(purchase, "_closeButton");
+                GameHost.Run(0.5f);
+                Assert.Equal(1, Held(container, "Thatch"));
+                Assert.False(trader == null);
             }
         }
 
@@ -132,11 +136,10 @@ namespace Game.Tests.Inventory
             using (new TempDataPath())
             {
                 var container = PlayToTheIsland();
-                ThatchToTheBackpack(container);
+                Crafting.CraftingTests.ToBackpack(container, "Thatch");
                 var fish = Held(container, "Fish");
 
-                // the fisherman asks for two fish in his own backpack (a backpack panel by its uid: InteractionManager
-                // itself opens only ItemGiver, Exchange and LongUnlock in this version)
+                // by hand: no view or rule opens the NpcBackpack panel (InteractionManager opens only ItemGiver, Exchange and LongUnlock)
                 var fisherman = Meet(container, "Fisherman");
                 container.Resolve<InteractionManager.Transitions>().Backpack.Fire("NpcBackpack");
                 GameHost.Run(0.1f);
@@ -153,46 +156,37 @@ namespace Game.Tests.Inventory
                 Drag(Cell(inventory, "Fish"), npc[0]);
                 GameHost.Run(0.1f);
                 Assert.Equal(fish - 2, Held(container, "Fish"));
-                Assert.Equal(7, Held(container, "Thatch"));
+                Assert.Equal(4, Held(container, "Thatch"));
                 Assert.True(fisherman == null);
             }
         }
 
+        // A rule of the interface tree (nothing in the game fires RegisterInteractable): a window's component, once asked for, is selected while active.
         [Fact]
-        public void AQuestsSelectorSelectsItsComponentInTheInterfaceTreeUntilItIsUnregistered()
+        public void AWindowOfTheInterfaceTreeSelectsTheActiveComponentAskedForUntilItIsRemoved()
         {
-            using (new TempDataPath())
-            {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                var view = Object.FindObjectOfType<InteractableView>();
+            Engine.Reset();
+            var main = new GameObject("Main", typeof(RectTransform));
+            JsonUtility.FromJsonOverwrite("{\"_uid\":\"Main\"}", main.AddComponent<InteractableWindow>());
+            var belt = new GameObject("Belt", typeof(RectTransform));
+            JsonUtility.FromJsonOverwrite("{\"_uid\":\"Belt\"}", belt.AddComponent<InteractableWindow>());
+            belt.transform.SetParent(main.transform, false);
+            var slot = new GameObject("Slot", typeof(RectTransform));
+            slot.AddComponent<InteractableComponentBelt>().SetComponentUid("Slot");
+            slot.transform.SetParent(belt.transform, false);
 
-                // the HUD's belt window in the interface with a slot, found when the tree is refreshed
-                var window = new GameObject("Belt", typeof(RectTransform));
-                window.SetActive(false);
-                typeof(InteractableWindow).GetField("_uid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(window.AddComponent<InteractableWindow>(), "Belt");
-                var slot = new GameObject("Slot", typeof(RectTransform));
-                var component = slot.AddComponent<InteractableComponentBelt>();
-                component.SetComponentUid("Slot");
-                slot.transform.SetParent(window.transform, false);
-                container.InjectGameObject(window);
-                window.transform.SetParent(view.transform, false);
-                window.SetActive(true);
-                container.Resolve<UpdateInterfaceTree>().Fire();
-                GameHost.Run(0.1f);
-
-                // a quest's selector
-                container.Resolve<RegisterInteractable>().Fire("Main.Belt", "Slot");
-                GameHost.Run(0.5f);
-                Assert.True(component.IsSelected);
-                var selecter = Object.FindObjectOfType<InteractableSelecter>();
-                Assert.True(selecter.gameObject.activeInHierarchy);
-
-                container.Resolve<UnregisterInteractable>().Fire("Main.Belt", "Slot");
-                GameHost.Run(0.5f);
-                Assert.False(component.IsSelected);
-            }
+            var tree = new WindowData(main.transform, string.Empty, (path, uid) => { });
+            var window = tree.GetWindow("Belt");
+            Assert.Equal("Main.Belt", window.WindowPath);
+            Assert.Null(window.SelectComponent());
+            window.AddSelectedComponent("Slot");
+            Assert.Same(slot.transform, window.SelectComponent().Transform);
+            Assert.Same(window, tree.GetSelectedWindow());
+            slot.SetActive(false);
+            Assert.Null(window.SelectComponent());
+            slot.SetActive(true);
+            window.RemoveSelectedComponent("Slot");
+            Assert.Null(window.SelectComponent());
         }
     }
 }
