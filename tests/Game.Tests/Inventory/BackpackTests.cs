@@ -34,8 +34,9 @@ namespace Game.Tests.Inventory
                 var container = Quests.QuestsTests.StartGame();
                 var belt = container.ResolveId<IStorage>("belt");
                 var backpack = container.ResolveId<IStorage>("backpack");
-                PickupsTests.HookABarrel();
+                var barrel = PickupsTests.HookABarrel();
                 Assert.Equal("Hook:1,Thatch:2,Fish:1,-,-", Cells(belt));
+                Assert.False(barrel.gameObject.activeSelf);
 
                 Click(Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.1f);
@@ -55,6 +56,7 @@ namespace Game.Tests.Inventory
         {
             using (new TempDataPath())
             {
+                // by hand: the save's 12 dublons (a player gets 8 at most, the gate's 5 and the bank's free 3; more is billing or ads)
                 var container = Shop.ShopTests.StartGame(12);
                 var backpack = container.ResolveId<IStorage>("backpack");
                 Click(Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>(), "_backpackButton");

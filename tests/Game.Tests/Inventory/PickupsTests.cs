@@ -83,18 +83,5 @@ namespace Game.Tests.Inventory
             GameHost.Run(5f);
             return barrel;
         }
-
-        [Fact]
-        public void ABarrelFloatsByAfterPlayAndTheHookPullsItIntoTheBelt()
-        {
-            using (new TempDataPath())
-            {
-                var container = Game.Tests.Quests.QuestsTests.StartGame();
-                var barrel = HookABarrel();
-                var belt = container.ResolveId<IStorage>("belt");
-                Assert.Equal("Hook:1,Thatch:2,Fish:1", string.Join(",", belt.Cells.Where(c => c.Thing != null).Select(c => c.Thing.Uid.Uid + ":" + c.Quantity)));
-                Assert.False(barrel.gameObject.activeSelf);
-            }
-        }
     }
 }
