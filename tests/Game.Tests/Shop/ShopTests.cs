@@ -104,17 +104,6 @@ namespace Game.Tests.Shop
 
         internal static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
 
-        // A station built on the raft, as Builder does: its prefab's UIStationComponent
-        private static UIStationComponent BuildStation(DiContainer container, string kind)
-        {
-            var station = new GameObject(kind).AddComponent<UIStationComponent>();
-            JsonUtility.FromJsonOverwrite("{\"_station\":\"" + kind + "\"}", station);
-            typeof(UIStationComponent).GetField("_sprite", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(station, Sprite.Create(null, default, default)); // the prefab's icon
-            station.Uid = kind + ".1";
-            container.Resolve<StationManager>().InitializeStation(station);
-            return station;
-        }
-
         // The HUD's dublon bank button
         internal static void ClickBank() => Field<UISimpleButton[]>(Object.FindObjectOfType<UIHudStatusBar>(), "_banks")[1].OnPointerClick(null);
 
@@ -128,9 +117,10 @@ namespace Game.Tests.Shop
             var shop = Object.FindObjectOfType<ModernShopView>();
             Assert.True(container.Resolve<BankManager>().IsOpen);
             Assert.True(shop.gameObject.activeInHierarchy);
-            // the rubrics of ModernShopData (Best, Mail) and the cells of the first: dublons pack, thatch pack, a filler; free dublons, premium
+            // the rubrics of ModernShopData (Best, Mail) and the cells of the first: dublons pack, thatch pack, a filler; free dublons, premium; the superbox, fillers
             var cells = Field<List<ModernShopBaseCellView>>(shop, "_cells");
-            Assert.Equal(new[] { "ModernShopOneItemCellView", "ModernShopSmallCellView", "ModernShopMockCellView", "ModernShopOneItemCellView", "ModernShopOneItemCellView" },
+            Assert.Equal(new[] { "ModernShopOneItemCellView", "ModernShopSmallCellView", "ModernShopMockCellView", "ModernShopOneItemCellView", "ModernShopOneItemCellView",
+                    "ModerShopSuperBoxCellView", "ModernShopMockCellView", "ModernShopMockCellView" },
                 cells.Select(c => c.GetType().Name));
 
             Click(cells[0], "_button");
@@ -145,9 +135,10 @@ namespace Game.Tests.Shop
             var balance = container.Resolve<ICurrencyAmount>();
             var mail = container.Resolve<MailManager>();
 
-            // the hook brings in a dublon chest: the HUD's dublon button opens the superbox, whose dublons button pays 5, then the wheel turns to the prize
-            container.Resolve<AddSpecialItem>().Fire("Dublon");
-            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_buttonDubli");
+            // the bank's superbox cell opens the superbox, whose dublons button pays 5, then the wheel turns to the prize
+            ClickBank();
+            GameHost.Run(0.5f);
+            Click(Field<List<ModernShopBaseCellView>>(Object.FindObjectOfType<ModernShopView>(), "_cells").OfType<ModernShop.Cells.ModerShopSuperBoxCellView>().Single(), "_button");
             GameHost.Run(0.5f);
             Click(Object.FindObjectOfType<SuperboxWindow>(), "_dublonButton");
             Assert.Equal(5, balance.Currency);
@@ -163,9 +154,8 @@ namespace Game.Tests.Shop
             var prize = mail.GetMessages()[0];
             Assert.Contains(prize.Item, new[] { "Thatch", "Fish", "Hook" });
 
-            // the bank's mail rubric: its cell's take button hands the prize to the backpack
-            GameHost.Run(0.5f);
-            ClickBank();
+            // the popup that shows the prize closed, back in the bank: its mail rubric's cell's take button hands the prize to the backpack
+            Click(Object.FindObjectOfType<UIPurchasePopup>(), "_closeButton");
             GameHost.Run(0.5f);
             var shop = Object.FindObjectOfType<ModernShopView>();
             Field<List<RubricButton>>(shop, "_rubricButtons")[1].OnPointerClick(null);
@@ -179,19 +169,14 @@ namespace Game.Tests.Shop
         {
             var container = StartGame(10);
             var balance = container.Resolve<ICurrencyAmount>();
-            var thatch = container.Resolve<Items>().Get("Thatch");
-            var done = false;
 
-            // what a station or storage asks (TryRemoveItems01): 3 thatch that the inventory lacks are offered at their price
-            container.Resolve<TryRemoveItems01>().Fire(new ItemsPurchaseManager.IngredientData
-            {
-                Ingredients = new[] { new Ingredient { Thing = thatch.Uid, Amount = 3, Item = thatch } }, OnEnough = () => done = true, Placement = "test"
-            });
+            // the workbench studied and crafted with no thatch at all: the 2 thatch that its recipe asks are offered at their price, then it is placed
+            Crafting.CraftingTests.Craft("Workbench");
             Click(Object.FindObjectOfType<UIItemPurchseWithVideoPopup>(), "_coinsButton");
-
-            Assert.True(done);
-            Assert.Equal(7, balance.Currency);
-            Assert.Equal(3, container.Resolve<StackContainer>().Count(thatch.Uid));
+            Assert.Equal(8, balance.Currency);
+            Crafting.CraftingTests.Place();
+            Assert.Equal("Workbench", Workbench().Name);
+            Assert.Equal(0, container.Resolve<StackContainer>().Count(container.Resolve<Items>().Get("Thatch").Uid));
         }
 
         [Fact]
@@ -238,52 +223,45 @@ namespace Game.Tests.Shop
         [Fact]
         public void TheBoxesOpenForDublonsIntoTheBackpackWhileTheirVideosStayUnavailable()
         {
-            var container = StartGame(100);
+            StartMap(100);
+            var container = World.WorldTests.PlayToTheIsland();
             var balance = container.Resolve<ICurrencyAmount>();
-            var windows = container.Resolve<WindowsController>();
-            var items = container.Resolve<Items>();
             var backpack = container.ResolveId<IStorage>("backpack");
-            int Count(string uid) => backpack.Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == uid).Sum(c => c.Quantity);
+            int Fish() => backpack.Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == "Fish").Sum(c => c.Quantity);
+            void TapDrop(string name) => World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == Object.FindObjectsOfType<DropContainerComponent>().Single(d => d.name == name).gameObject.GetInstanceID().ToString()));
 
-            // the main box (a Main drop container): each prize costs 5 dublons, the first opens the prize window
-            var box = new DropContainers01.Models.Container(new List<ItemEntry> { new ItemEntry { Name = "Fish", Min = 2, Max = 2 }, new ItemEntry { Name = "Fish", Min = 2, Max = 2 } },
-                items, "MainBox", "", "", TypeDropContainers.Main, false);
-            windows.Window<MainBoxOpenManager, DropContainers01.Models.Container>().Fire(box);
-            Click(Object.FindObjectOfType<UIMainBoxOpenView>(), "_open");
-            Assert.Equal(95, balance.Currency);
-            Assert.Equal(2, Count("Fish"));
-            Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
+            // island 1.1's main box (IslandDropData, DropContainers/MainBox) from its marker: each prize costs 5 dublons, the first opens the prize window
+            var fish = Fish();
+            TapDrop("MainBox(Clone)");
             var mainBox = Object.FindObjectOfType<UIMainBoxOpenView>();
+            Click(mainBox, "_open");
+            Assert.Equal(95, balance.Currency);
+            Assert.Equal(fish + 2, Fish());
+            Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
             Field<UISimpleButton[]>(Object.FindObjectOfType<UIMainBoxPrizeOpen>(), "_closeButtons")[0].OnPointerClick(null);
             Click(mainBox, "_open");
             Assert.Equal(90, balance.Currency);
-            Assert.Equal(4, Count("Fish"));
+            Assert.Equal(fish + 4, Fish());
             Assert.False(Field<UISimpleButton>(mainBox, "_open").gameObject.activeSelf);
             Field<UISimpleButton[]>(mainBox, "_close")[0].OnPointerClick(null);
             Assert.False(mainBox.gameObject.activeInHierarchy);
 
-            // the lottery box, a station on the raft: 3 dublons a prize
-            container.Resolve<OpenStation>().Fire(BuildStation(container, "LotteryBox")); // the Station activity
-            var had = Count("Thatch") + Count("Fish") + Count("Hook");
+            // its army box, a closed drop container: its first prize is a video's, which no ad has loaded
+            TapDrop("ArmyBox(Clone)");
+            var armyBox = Object.FindObjectOfType<UIArmyBoxOpenView>();
+            Click(armyBox, "_open");
+            Assert.Equal(90, balance.Currency);
+            Field<UISimpleButton[]>(armyBox, "_close")[0].OnPointerClick(null);
+
+            // back on the raft, the lottery box that the starting raft holds opens from its marker: 3 dublons a prize
+            World.WorldTests.BackToTheRaft(container);
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is StationMarker s && s.Instance.Name == "LotteryBox"));
+            var had = backpack.Cells.Sum(c => c.Quantity);
             Click(Object.FindObjectOfType<UILotteryBoxWindow>(), "_open");
             Assert.Equal(87, balance.Currency);
-            Assert.True(Count("Thatch") + Count("Fish") + Count("Hook") > had);
+            Assert.True(backpack.Cells.Sum(c => c.Quantity) > had);
             Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
-
-            // the army box, a closed drop container the player picks up: its first prize is a video's, which no ad has loaded
-            var drops = container.Resolve<DropContainerManager>();
-            var drop = new GameObject("ArmyBox").AddComponent<DropContainerComponent>();
-            drop.TypeDropContainers = TypeDropContainers.Close2;
-            drop.transform.position = Field<Component>(drops, "_movement").transform.position;
-            drops.CreateContainer(drop);
-            container.Resolve<Installers.OnPickupDropContainer>().Fire(drop);
-            Click(Object.FindObjectOfType<UIArmyBoxOpenView>(), "_open");
-            Assert.Equal(87, balance.Currency);
-
-            // the dublon chest, opened when its special item is picked up, gives its dublons for a video only
-            container.Resolve<AddSpecialItem>().Fire("DublonStatic");
-            Click(Object.FindObjectOfType<UIDublonChestOpenView>(), "_video");
-            Assert.Equal(87, balance.Currency);
+            // (the dublon chest, AddSpecialItem("DublonStatic"), comes only from a special floating item, which the floating data leaves out: hooked beside a barrel, its window would halt every hook)
         }
 
         [Fact]
