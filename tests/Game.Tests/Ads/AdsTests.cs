@@ -45,11 +45,22 @@ namespace Game.Tests.Ads
         {
             using (new TempDataPath())
             {
-                var container = StartGame(10);
+                StartMap(10);
+                var container = World.WorldTests.PlayToTheIsland();
                 var balance = container.Resolve<ICurrencyAmount>();
 
-                // the HUD's free coins button (shown once the bank's video timer is full) asks first, then the video is waited for
-                container.Resolve<ShowFreeCoinsManager.Set>().Fire(1, 1);
+                // the HUD's free coins button shows once the tutorial is done (Quest12: it starts on the island once the box window has closed, and counts at the next statistic, the backpack opened and closed) and the bank's video timer is full (two minutes of play)
+                var box = Object.FindObjectsOfType<DropContainers01.DropContainerComponent>().Single(d => d.name == "Box(Clone)");
+                World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == box.gameObject.GetInstanceID().ToString()));
+                Click(Object.FindObjectOfType<Survival.Views.UIPanels.UIDropContainerPanel>(), "_onTakeAll");
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>(), "_backpackButton");
+                GameHost.Run(0.3f);
+                Crafting.CraftingTests.Close();
+                var panel = Object.FindObjectOfType<ShowFreeCoinsPanel>(true);
+                for (var i = 0; i < 120 && !panel.gameObject.activeInHierarchy; i++) GameHost.Run(1f);
+
+                // it asks first, then the video is waited for
                 Click(Object.FindObjectOfType<ShowFreeCoinsPanel>(), "_button");
                 Click(Object.FindObjectOfType<UIVideoForDublons>(), "_yesButton");
 
@@ -95,18 +106,16 @@ namespace Game.Tests.Ads
         }
 
         [Fact]
-        public void TheNoAdsPopupLeadsToTheBankWhoseDublonsTurnTheAdsOffForGood()
+        public void DublonsThatTheBanksFreeCellGivesTurnTheAdsOffForGood()
         {
             using (new TempDataPath())
             {
+                // (the no-ads popup, AdvertiseShow's DisableAdv window, is opened by nothing in the game)
                 var container = StartGame(10);
-                container.Resolve<AdvertiseShow.Transitions>().DisableAdv.Fire();
-                Click(Object.FindObjectOfType<UIInfoWindowNoAdv>(), "_okButton");
-                Assert.True(container.Resolve<BankManager>().IsOpen);
-
-                // dublons that the shop gives (its free dublons cell) turn the ads off, kept after a restart
+                ClickBank();
+                GameHost.Run(0.5f);
                 var cells = (List<ModernShopBaseCellView>)typeof(ModernShopView).GetField("_cells", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<ModernShopView>());
-                Click(cells[3], "_button");
+                Click(cells[3], "_button"); // free_dublons (ModernShopData)
                 Assert.Equal(13, container.Resolve<ICurrencyAmount>().Currency);
                 GameHost.Start("Game");
                 GameHost.Run(0.5f);
