@@ -26,6 +26,7 @@ namespace Construct.Model
       if (Raycast(normal, -Vector3.Dot(normal, origin), res, out enter))
       {
         hit = res.GetPoint(enter);
+        hit.y = origin.y;
         return true;
       }
       hit = new Vector3();

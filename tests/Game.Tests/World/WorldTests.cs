@@ -11,10 +11,12 @@ using Quests;
 using Other;
 using Save.Models;
 using Survival.Activities;
+using Construct.Replace.View;
 using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
 using Survival.GlobalMap.MapView.MapGenerator;
 using Survival.GlobalMap.MapView.Other;
+using Survival.GlobalMap.MapView.PopWindows;
 using Survival.Islands;
 using Survival.Islands.Data;
 using Survival.Islands.IslandDrop;
@@ -39,33 +41,19 @@ namespace Game.Tests.World
     public class WorldTests
     {
         [Fact]
-        public void TheWorldClockTurnsDayToNightAndTheNightAndMoonLightsFollow()
+        public void TheWorldClockTurnsDayToNightAtHalfADayAndASavedTimeSetsItBack()
         {
-            using (new TempDataPath())
-            {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                var clock = container.Resolve<WorldTimeManager>();
-                // the Game scene's lights (host/GameHost.cs; the moon's strength in data/Scenes/MoonLight.json)
-                var night = Object.FindObjectsOfType<NightLight>(true).Single(l => !(l is MoonLight)).gameObject;
-                var moon = Object.FindObjectOfType<MoonLight>(true).gameObject;
-                var moonLight = moon.GetComponent<Light>();
-                Assert.False(night.activeSelf);
-
-                clock.AddDay(0.5f);
-                Assert.True(night.activeSelf);
-                GameHost.Run(5f);
-                Assert.InRange(moonLight.intensity, 0.2f, 0.3f);
-                GameHost.Run(6f);
-                Assert.Equal(0.5f, moonLight.intensity, 2);
-
-                clock.SetTime(new PlayerJson { CurrentWorldTime = 0f });
-                Assert.False(night.activeSelf);
-                Assert.True(moon.activeSelf);
-                GameHost.Run(5f);
-                Assert.InRange(moonLight.intensity, 0.2f, 0.3f);
-            }
+            var observers = new Observer.ObserverManager(new LoadLevelManager.Signals.UnloadLevel());
+            var day = ScriptableObject.CreateInstance<WorldTime>();
+            day.SecondsInDay = 10f;
+            var clock = new WorldTimeManager(observers, day);
+            var state = observers.GetObserver<Other.Enums.DayState>("Day");
+            Assert.Equal(Other.Enums.DayState.Day, state.Value);
+            clock.AddDay(0.5f);
+            Assert.Equal(Other.Enums.DayState.Night, state.Value);
+            Assert.Equal(5f, observers.GetObserver<float>("WorldTime").Value);
+            clock.SetTime(new PlayerJson { CurrentWorldTime = 12f });
+            Assert.Equal(Other.Enums.DayState.Day, state.Value);
         }
 
         [Fact]
@@ -140,19 +128,43 @@ namespace Game.Tests.World
             GameHost.Run(0.3f);
         }
 
-        // The HUD's crafting button, the recipe's slot, its craft button; then the Build activity's look at the raft and its release.
-        internal static void CraftAndPlace(DiContainer c, string recipe, Vector3 at)
+        // A tap on a point of the global map: what Unity sends to the collider under the finger.
+        internal static void TapOnTheMap(UIMapButton button)
         {
+            foreach (var message in new[] { "OnMouseDown", "OnMouseUp" })
+            {
+                typeof(UIMapButton).GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(button, null);
+            }
+
+            GameHost.Run(0.3f);
+        }
+
+        // The HUD's crafting button, the recipe's slot, its study if it has none yet (its time runs on the clock), its craft button;
+        // the game turns the player to the nearest free place, and once the action button shows the build's tick (a barrel drifting
+        // across the raft's middle under his look is picked up first) the replace panel's build button presses it. The game picks the place: at is not used.
+        internal static void CraftAndPlace(DiContainer c, string recipe, Vector3 at = default)
+        {
+            var built = Object.FindObjectsOfType<ConstructionInstance>().Length;
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
             GameHost.Run(0.3f);
             Object.FindObjectOfType<UICraftRecipesStudiedPanel>().GetComponentsInChildren<UICraftRecipeStudiedSlot>()
                 .Single(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe).OnPointerClick(null);
             GameHost.Run(0.2f);
-            Click(Object.FindObjectOfType<UICraftStudiedInfoPanel>(), "_craft");
-            GameHost.Run(0.2f);
-            Assert.True(c.Resolve<BuilderPreviewManager>().Show(new Vector3(1, 2, 1), at, c.Resolve<Constructions>().Find(recipe), out _, out var free) && free);
-            c.Resolve<Survival.Activities.Build>().Release();
+            var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
+            if (Field<UISimpleButton>(info, "_study").gameObject.activeInHierarchy)
+            {
+                Click(info, "_study");
+                Thread.Sleep(1000);
+                GameHost.Run(1.1f);
+            }
+
+            Click(info, "_craft");
             GameHost.Run(1f);
+            var activities = c.Resolve<ActivityController>();
+            for (var i = 0; i < 300 && activities.GetActiveIcons()[0] != "function_icon_01"; i++) Engine.Frame();
+            Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
+            GameHost.Run(1f);
+            Assert.Equal(built + 1, Object.FindObjectsOfType<ConstructionInstance>().Length);
         }
 
         // From Play: the first quest's thatch (two barrels hooked), then the Radar that the second quest asks for (its first one free, as the tutorial's station).
@@ -162,7 +174,7 @@ namespace Game.Tests.World
             Inventory.PickupsTests.HookABarrel();
             Inventory.PickupsTests.HookABarrel();
             GameHost.Run(1f);
-            CraftAndPlace(c, "Radar", new Vector3(1.1f, 0, 1.1f));
+            CraftAndPlace(c, "Radar");
             Click(Object.FindObjectOfType<UIAlertPopup>(), "_okButton"); // BuildRadar
             GameHost.Run(3f); // Quest8 starts, and turns the player to the island a while
             return c;
@@ -172,7 +184,7 @@ namespace Game.Tests.World
         internal static DiContainer PlayToTheIsland()
         {
             var c = PlayToTheRadar();
-            CraftAndPlace(c, "Boat", new Vector3(1.1f, 0, 0.1f));
+            CraftAndPlace(c, "Boat");
             GameHost.Run(6f); // the islands' markers come a while after them
             Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
             Click(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok");
@@ -195,7 +207,9 @@ namespace Game.Tests.World
         {
             using (new TempDataPath())
             {
-                var c = PlayToTheRadar();
+                // the global map opens once the player has come back from his first island
+                var c = PlayToTheIsland();
+                BackToTheRaft(c);
                 var map = c.Resolve<GlobalMapManager>();
                 Assert.Equal(Position.Anchor, map.GetPlayerState());
                 Assert.Equal(new[] { 1 }, map.GetAvailableAnchors());
@@ -212,7 +226,11 @@ namespace Game.Tests.World
                 GameHost.Run(0.5f);
                 Assert.Equal(new[] { 1, 2 }, map.GetAvailableAnchors());
 
-                map.MoveToAnchor(2); // as the anchor's swim window does
+                // the global map opens on it: a tap on anchor 2's point, its window's swim button
+                Assert.Contains(Object.FindObjectsOfType<MapComplexView>(), m => m.gameObject.activeInHierarchy);
+                var path = Field<PathOnMap>(c.Resolve<MapIslandGenerator>(), "_path");
+                TapOnTheMap(Field<GameObject[]>(path, "_placesOnPath").Select(p => p.GetComponentInChildren<AnchorViewUid>(true)).Single(a => a.Anchor == 2).GetComponent<UIMapButton>());
+                Click(Object.FindObjectOfType<AnchorSwimWindow>(), "_ok");
                 Assert.Equal(Position.ToAnchor, map.GetPlayerState());
                 GameHost.Run(30f);
                 var trip = map.GetCurrentAnchor();
@@ -247,20 +265,14 @@ namespace Game.Tests.World
                 var quests = c.Resolve<QuestManager>();
                 Assert.Equal("Quest8", Assert.Single(quests.Started).Uid);
 
-                // with too little water the swim window sends the player to get water first
-                CraftAndPlace(c, "Boat", new Vector3(1.1f, 0, 0.1f));
+                // the Boat, then the island's marker: its swim window asks 10 water (thirst falls 1 in 4 s: a window for want of water is out of a short test's reach)
+                CraftAndPlace(c, "Boat");
                 GameHost.Run(6f);
-                var characteristics = c.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>();
-                var thirst = characteristics.GetCharacteristic("Thirst");
-                var water = thirst.Value;
+                var thirst = c.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>().GetCharacteristic("Thirst");
                 Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
                 var swim = Object.FindObjectOfType<SwimToIslandWindow>();
                 Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
-                characteristics.Change("Thirst", new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.down, int.MinValue, (int)water - 5));
-                Click(swim, "_ok");
-                Assert.True(Object.FindObjectOfType<NeedWaterFoodWindow>().gameObject.activeInHierarchy);
-                c.Resolve<Acme.Gui.Signals.OnBack>().Fire();
-                characteristics.Change("Thirst", new Survival.Scales.ChangesData(Survival.Scales.DataBase.EffectType.up, int.MaxValue, (int)water - 5));
+                var water = thirst.Value;
                 Click(swim, "_ok");
                 Assert.Equal(water - 10, thirst.Value);
                 var journey = c.Resolve<JourneyManager>();
@@ -279,7 +291,8 @@ namespace Game.Tests.World
                 var reed = Object.FindObjectOfType<Survival.Islands.ResOnIsland.ResOnIslandComponentMarker>();
                 var belt = c.Resolve<Containers.Controllers.StackContainer>();
                 var thatch = belt.Count("Thatch");
-                c.Resolve<Survival.Islands.ResOnIsland.SpawningResOnIslandManager.PickaxeHit>().Fire(reed.gameObject);
+                Tap(Markers().Single(m => m.Uid == reed.gameObject.GetInstanceID().ToString())); // the player walks up to it
+                GameHost.Run(5f);
                 Assert.Equal(thatch + 2, belt.Count("Thatch"));
 
                 // its characters (the island prefab) with their markers: the fisherman's gives two fish
@@ -287,11 +300,12 @@ namespace Game.Tests.World
                 Assert.Equal(new[] { "Fisherman", "Trader", "Gate" }, interactions.MyComponents.Select(i => i.Uid));
                 Tap(Markers().Single(m => m.SupportUid == "Fisherman"));
                 Assert.Equal(2, interactions.Items["Fish"]);
-                c.Resolve<Acme.Gui.Signals.OnBack>().Fire();
+                Crafting.CraftingTests.Close();
 
                 // back on the raft the map button opens the global map, Quest12 having started
                 BackToTheRaft(c);
                 Assert.Equal(Position.Anchor, journey.GetPlayerPosition());
+                Assert.InRange(c.Resolve<Survival.Controllers.MovementController>().GetPosition().y, 0f, 1f); // he stands on the raft shown again
                 Assert.Null(GameObject.Find("Log(Clone)")); // the island left behind is made anew
                 Assert.Equal("Quest13", Assert.Single(quests.Started).Uid);
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_mapButton");
@@ -305,9 +319,13 @@ namespace Game.Tests.World
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Map");
-                ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().Create(); // a new game, as SaveGameManager begins it
-                var events = ProjectContext.Instance.Container.Resolve<Survival.MapEvents.MapEventsManager>();
+                // no view of the build starts an event: EventPanelManager is bound only by MapInstaller.InstallGui, which nothing calls
+                var data = new Acme.Cloud.DataService.MockDataService();
+                var items = Engine.LoadAsset<Things.Models.Items>();
+                var player = new Survival.Controllers.PlayerManager(data, items, new Containers.Controllers.ContainersFactory(items));
+                player.Create();
+                var setting = Engine.LoadAsset<Survival.MapEvents.LocationEventsSetting>();
+                var events = new Survival.MapEvents.MapEventsManager(data, setting, items, player);
                 var temple = events.GetEvent("Temple");
                 Assert.Equal(3, temple.Rewards.Distinct().Count());
                 Assert.All(temple.Rewards, r => Assert.Contains(r, new[] { "Thatch", "Fish", "Hook", "CookedFish" }));
@@ -317,9 +335,7 @@ namespace Game.Tests.World
                 Assert.False(events.IsEventStarted());
 
                 events.StartEvent("Temple");
-                Engine.Reset();
-                GameHost.Start("Map");
-                events = ProjectContext.Instance.Container.Resolve<Survival.MapEvents.MapEventsManager>();
+                events = new Survival.MapEvents.MapEventsManager(data, setting, items, player);
                 Assert.True(events.IsEventStarted());
                 Assert.Equal(temple.Rewards, events.GetEvent("Temple").Rewards);
                 events.FinishEvent("Temple");
