@@ -176,11 +176,11 @@ namespace Game.Tests.World
             GameHost.Run(1f);
             CraftAndPlace(c, "Radar");
             Click(Object.FindObjectOfType<UIAlertPopup>(), "_okButton"); // BuildRadar
-            GameHost.Run(3f); // Quest8 starts, and turns the player to the island a while
+            GameHost.Run(3f); // Quest8 starts, and turns the player to the island (the action button's hook now flies past the barrels: a tap on one turns him to it)
             return c;
         }
 
-        // ... then the Boat that Quest8 asks for, and the swim to island 1.1 from its HUD marker.
+        // ... then the Boat that Quest8 asks for (free, as its tutorial station), and the swim to island 1.1 from its HUD marker.
         internal static DiContainer PlayToTheIsland()
         {
             var c = PlayToTheRadar();
