@@ -161,7 +161,6 @@ namespace Host
         // The game component that a prefab in a scene object's GameObject field holds, by "Type.field".
         public static readonly Dictionary<string, string> PrefabComponents = new Dictionary<string, string>
         {
-            ["DefaultNamespace.Tutorial.TutorialScene._tutorialThachGroup"] = "Survival.Components.PickableComponent",
         };
 
         private static readonly Type[] GameTypes = System.Reflection.Assembly.Load("Game").GetTypes();

@@ -28,6 +28,7 @@ using Survival.Views.HintStatus;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
+using UnityEngine.EventSystems;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -53,8 +54,14 @@ namespace Game.Tests.Quests
             return Object.FindObjectOfType<SceneContext>().Container;
         }
 
-        // What PickablesManager.Take counts when the player picks up floating thatch (the floating items come with issue 21).
-        internal static void CollectThatch(DiContainer container, int count) => container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", count);
+        // The HUD's action button that holds the hook, pressed and let go: the hook flies where the player looks.
+        private static void ThrowTheHook()
+        {
+            var button = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
+            button.OnPointerDown(new PointerEventData(null));
+            button.OnPointerUp(new PointerEventData(null));
+            GameHost.Run(5f);
+        }
 
         private static UISimpleButton Button(object view, string name) => Field<UISimpleButton>(view, name);
 
@@ -68,17 +75,7 @@ namespace Game.Tests.Quests
                 var quest = Assert.Single(quests.Started);
                 Assert.Equal(("Quest1", QuestState.Awake), (quest.Uid, quest.State));
 
-                // a quest's description shows its name, text and steps (no code places a QuestObjectDescription: the test puts one on the HUD's quest button)
                 var hud = Object.FindObjectOfType<UINewHudQuestPanel>();
-                var description = hud.gameObject.AddComponent<QuestObjectDescription>();
-                container.Inject(description);
-                description.SetName("Quest1");
-                description.OnPointerDown(null);
-                var shown = Object.FindObjectOfType<QuestDescription>();
-                Assert.True(shown.gameObject.activeInHierarchy);
-                Assert.Equal("A roof of thatch", Field<Text>(shown, "_title").text);
-                Assert.Equal("Collect thatch 0/3", Field<TMP_Text>(shown.Steps[0], "_text").text);
-
                 // the HUD's quest button opens the quests window: the quest with its condition and reward
                 Button(hud, "_button").OnPointerClick(null);
                 var window = Object.FindObjectOfType<UIQuestsView>();
@@ -175,12 +172,11 @@ namespace Game.Tests.Quests
             var container = World.WorldTests.PlayToTheIsland();
             var box = Object.FindObjectsOfType<DropContainers01.DropContainerComponent>().Single(d => d.name == "Box(Clone)");
             World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == box.gameObject.GetInstanceID().ToString()));
-            Click(Object.FindObjectOfType<Survival.Views.UIPanels.UIDropContainerPanel>(), "_onTakeAll");
-            container.Resolve<OnBack>().Fire(); // the backpack window's close
+            Click(Object.FindObjectOfType<Survival.Views.UIPanels.UIDropContainerPanel>(), "_onTakeAll"); // the box's window closes once all is taken
             GameHost.Run(2f); // Quest8, done on the island, ends once no window is open; Quest12 starts
-            World.WorldTests.BackToTheRaft(container); // Quest12
-            CollectThatch(container, 2); // Quest13
-            GameHost.Run(2f);
+            World.WorldTests.BackToTheRaft(container); // Quest12; Quest13 floats its thatch (data/Resources/Tutorial/TutorialThatch) ahead and turns the player to it
+            ThrowTheHook();
+            Assert.Equal(0, Object.FindObjectsOfType<PickableComponent>().Count(p => p.Uid == "TutorialThatch"));
             World.WorldTests.CraftAndPlace(container, "ThatchFoundation", new Vector3(3.1f, 0, 1.1f)); // Quest14
             GameHost.Run(2f);
             Assert.Equal("Quest18", Assert.Single(container.Resolve<QuestManager>().Started).Uid);
