@@ -192,15 +192,18 @@ namespace Game.Tests.Quests
                 var steps = container.Resolve<InteractableTutorialStepManager>();
                 string Now(string field) => (string)typeof(InteractableTutorialStepManager)
                     .GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps);
-                Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
+                Assert.Equal(("Main.Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
 
-                // what InteractableManager sets when the player presses a component (the HUD's windows carry no interactable parts here)
+                // a tap on the HUD's backpack button, whose interactable part sits in the HUD's window (data/Resources/Interface/HudControls)
+                var button = Field<UIAnimatorButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+                foreach (var handler in button.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(null);
+                GameHost.Run(0.3f);
+                Assert.True(Object.FindObjectOfType<Survival.Views.UIBackpackView>().gameObject.activeInHierarchy);
+                Assert.Equal(("Main.Backpack", "Fish"), (Now("_nowPath"), Now("_nowComponentUid")));
+
+                // by hand: no cell of the backpack window carries an interactable part (only the unused UIInventoryPanel gives its cells one)
                 var pressed = (Observable<Select>)container.Resolve<ObserverManager>().GetObserver<Select>("ComponentClicked");
-                pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
-                Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
-                pressed.SetValue(new Select { Path = "Hud", ComponentUid = "Backpack" });
-                Assert.Equal(("Backpack", "Fish"), (Now("_nowPath"), Now("_nowComponentUid")));
-                pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
+                pressed.SetValue(new Select { Path = "Main.Backpack", ComponentUid = "Fish" });
                 Assert.Null(typeof(InteractableTutorialStepManager).GetField("_selectSteps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps));
             }
         }
