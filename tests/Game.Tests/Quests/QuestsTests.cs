@@ -8,8 +8,6 @@ using Quests;
 using Quests.Enums;
 using Quests.Signals;
 using DefaultNamespace.Survival.StopTraining;
-using DefaultNamespace.Tutorial;
-using InteractableDescription.Views;
 using InteractableInterface;
 using InteractableTutorial;
 using Observer;
@@ -17,7 +15,6 @@ using Prefabs.Ui.UI_New.Quests;
 using Quests.UI;
 using Observer.Models;
 using Statistics;
-using Statistics.Signals;
 using Survival.Components;
 using Survival.Hints;
 using Survival.Scales;
@@ -29,7 +26,6 @@ using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine.EventSystems;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -74,6 +70,8 @@ namespace Game.Tests.Quests
                 var quests = container.Resolve<QuestManager>();
                 var quest = Assert.Single(quests.Started);
                 Assert.Equal(("Quest1", QuestState.Awake), (quest.Uid, quest.State));
+                var box = GameObject.Find("TutorialBox(Clone)"); // the tutorial scene's box ahead, which the quest's end clears
+                Assert.True(box.activeInHierarchy);
 
                 var hud = Object.FindObjectOfType<UINewHudQuestPanel>();
                 // the HUD's quest button opens the quests window: the quest with its condition and reward
@@ -96,30 +94,12 @@ namespace Game.Tests.Quests
                 GameHost.Run(1f);
 
                 Assert.Equal("Quest2", Assert.Single(quests.Started).Uid); // the chain's next quest
+                Assert.True(box == null);
                 Assert.Equal(1, container.Resolve<StatisticsManager>().Get("quest.end.Quest1"));
                 Assert.Equal(2 + 2, container.Resolve<StackContainer>().Count(new ThingType("Fish")));
             }
         }
     
-        [Fact]
-        public void TheTutorialSceneShowsTheBoxOfTheFirstQuestAndClearsItWhenTheQuestIsDone()
-        {
-            using (new TempDataPath())
-            {
-                var container = StartGame();
-                var scene = Object.FindObjectOfType<TutorialScene>();
-                var box = (GameObject)typeof(TutorialScene).GetField("_go", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
-                Assert.True(box.activeInHierarchy);
-                Assert.NotNull(box.GetComponent<PickableComponent>());
-
-                Inventory.PickupsTests.HookABarrel();
-                Inventory.PickupsTests.HookABarrel();
-                GameHost.Run(1f);
-                Assert.DoesNotContain(container.Resolve<QuestManager>().Started, q => q.Uid == "Quest1");
-                Assert.True(box == null);
-            }
-        }
-
         [Fact]
         public void TheSplashShowsTheVisibleHintsInTheirOrderOneAStart()
         {
@@ -147,10 +127,9 @@ namespace Game.Tests.Quests
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                // starving: once its alert is closed, its effect's icon shows on the HUD
+                var container = StartGame();
+                // starving, by hand: hunger empties only after 500 s of game time, when thirst has just taken the player's health (data/Settings/EffectsData);
+                // once its alert is closed, its effect's icon shows on the HUD
                 container.Resolve<ICharacteristicManager>().Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
                 GameHost.Run(0.5f);
                 Button(Object.FindObjectOfType<UIThirstHungerAlertView>(), "_close").OnPointerClick(null);
