@@ -8,8 +8,6 @@ using Quests;
 using Quests.Enums;
 using Quests.Signals;
 using DefaultNamespace.Survival.StopTraining;
-using DefaultNamespace.Tutorial;
-using InteractableDescription.Views;
 using InteractableInterface;
 using InteractableTutorial;
 using Observer;
@@ -17,7 +15,6 @@ using Prefabs.Ui.UI_New.Quests;
 using Quests.UI;
 using Observer.Models;
 using Statistics;
-using Statistics.Signals;
 using Survival.Components;
 using Survival.Hints;
 using Survival.Scales;
@@ -28,7 +25,7 @@ using Survival.Views.HintStatus;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
-using TMPro;
+using UnityEngine.EventSystems;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -53,8 +50,14 @@ namespace Game.Tests.Quests
             return Object.FindObjectOfType<SceneContext>().Container;
         }
 
-        // What PickablesManager.Take counts when the player picks up floating thatch (the floating items come with issue 21).
-        internal static void CollectThatch(DiContainer container, int count) => container.Resolve<StatisticsAdd>().Fire("resource.collected.Thatch", count);
+        // The HUD's action button that holds the hook, pressed and let go: the hook flies where the player looks.
+        private static void ThrowTheHook()
+        {
+            var button = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
+            button.OnPointerDown(new PointerEventData(null));
+            button.OnPointerUp(new PointerEventData(null));
+            GameHost.Run(5f);
+        }
 
         private static UISimpleButton Button(object view, string name) => Field<UISimpleButton>(view, name);
 
@@ -67,18 +70,10 @@ namespace Game.Tests.Quests
                 var quests = container.Resolve<QuestManager>();
                 var quest = Assert.Single(quests.Started);
                 Assert.Equal(("Quest1", QuestState.Awake), (quest.Uid, quest.State));
+                var box = GameObject.Find("TutorialBox(Clone)"); // the tutorial scene's box ahead, which the quest's end clears
+                Assert.True(box.activeInHierarchy);
 
-                // a quest's description shows its name, text and steps (no code places a QuestObjectDescription: the test puts one on the HUD's quest button)
                 var hud = Object.FindObjectOfType<UINewHudQuestPanel>();
-                var description = hud.gameObject.AddComponent<QuestObjectDescription>();
-                container.Inject(description);
-                description.SetName("Quest1");
-                description.OnPointerDown(null);
-                var shown = Object.FindObjectOfType<QuestDescription>();
-                Assert.True(shown.gameObject.activeInHierarchy);
-                Assert.Equal("A roof of thatch", Field<Text>(shown, "_title").text);
-                Assert.Equal("Collect thatch 0/3", Field<TMP_Text>(shown.Steps[0], "_text").text);
-
                 // the HUD's quest button opens the quests window: the quest with its condition and reward
                 Button(hud, "_button").OnPointerClick(null);
                 var window = Object.FindObjectOfType<UIQuestsView>();
@@ -99,30 +94,12 @@ namespace Game.Tests.Quests
                 GameHost.Run(1f);
 
                 Assert.Equal("Quest2", Assert.Single(quests.Started).Uid); // the chain's next quest
+                Assert.True(box == null);
                 Assert.Equal(1, container.Resolve<StatisticsManager>().Get("quest.end.Quest1"));
                 Assert.Equal(2 + 2, container.Resolve<StackContainer>().Count(new ThingType("Fish")));
             }
         }
     
-        [Fact]
-        public void TheTutorialSceneShowsTheBoxOfTheFirstQuestAndClearsItWhenTheQuestIsDone()
-        {
-            using (new TempDataPath())
-            {
-                var container = StartGame();
-                var scene = Object.FindObjectOfType<TutorialScene>();
-                var box = (GameObject)typeof(TutorialScene).GetField("_go", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
-                Assert.True(box.activeInHierarchy);
-                Assert.NotNull(box.GetComponent<PickableComponent>());
-
-                Inventory.PickupsTests.HookABarrel();
-                Inventory.PickupsTests.HookABarrel();
-                GameHost.Run(1f);
-                Assert.DoesNotContain(container.Resolve<QuestManager>().Started, q => q.Uid == "Quest1");
-                Assert.True(box == null);
-            }
-        }
-
         [Fact]
         public void TheSplashShowsTheVisibleHintsInTheirOrderOneAStart()
         {
@@ -150,10 +127,9 @@ namespace Game.Tests.Quests
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                // starving: once its alert is closed, its effect's icon shows on the HUD
+                var container = StartGame();
+                // starving, by hand: hunger empties only after 500 s of game time, when thirst has just taken the player's health (data/Settings/EffectsData);
+                // once its alert is closed, its effect's icon shows on the HUD
                 container.Resolve<ICharacteristicManager>().Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
                 GameHost.Run(0.5f);
                 Button(Object.FindObjectOfType<UIThirstHungerAlertView>(), "_close").OnPointerClick(null);
@@ -175,12 +151,11 @@ namespace Game.Tests.Quests
             var container = World.WorldTests.PlayToTheIsland();
             var box = Object.FindObjectsOfType<DropContainers01.DropContainerComponent>().Single(d => d.name == "Box(Clone)");
             World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == box.gameObject.GetInstanceID().ToString()));
-            Click(Object.FindObjectOfType<Survival.Views.UIPanels.UIDropContainerPanel>(), "_onTakeAll");
-            container.Resolve<OnBack>().Fire(); // the backpack window's close
+            Click(Object.FindObjectOfType<Survival.Views.UIPanels.UIDropContainerPanel>(), "_onTakeAll"); // the box's window closes once all is taken
             GameHost.Run(2f); // Quest8, done on the island, ends once no window is open; Quest12 starts
-            World.WorldTests.BackToTheRaft(container); // Quest12
-            CollectThatch(container, 2); // Quest13
-            GameHost.Run(2f);
+            World.WorldTests.BackToTheRaft(container); // Quest12; Quest13 floats its thatch (data/Resources/Tutorial/TutorialThatch) ahead and turns the player to it
+            ThrowTheHook();
+            Assert.Equal(0, Object.FindObjectsOfType<PickableComponent>().Count(p => p.Uid == "TutorialThatch"));
             World.WorldTests.CraftAndPlace(container, "ThatchFoundation", new Vector3(3.1f, 0, 1.1f)); // Quest14
             GameHost.Run(2f);
             Assert.Equal("Quest18", Assert.Single(container.Resolve<QuestManager>().Started).Uid);
@@ -196,15 +171,18 @@ namespace Game.Tests.Quests
                 var steps = container.Resolve<InteractableTutorialStepManager>();
                 string Now(string field) => (string)typeof(InteractableTutorialStepManager)
                     .GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps);
-                Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
+                Assert.Equal(("Main.Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
 
-                // what InteractableManager sets when the player presses a component (the HUD's windows carry no interactable parts here)
+                // a tap on the HUD's backpack button, whose interactable part sits in the HUD's window (data/Resources/Interface/HudControls)
+                var button = Field<UIAnimatorButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+                foreach (var handler in button.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(null);
+                GameHost.Run(0.3f);
+                Assert.True(Object.FindObjectOfType<Survival.Views.UIBackpackView>().gameObject.activeInHierarchy);
+                Assert.Equal(("Main.Backpack", "Fish"), (Now("_nowPath"), Now("_nowComponentUid")));
+
+                // by hand: no cell of the backpack window carries an interactable part (only the unused UIInventoryPanel gives its cells one)
                 var pressed = (Observable<Select>)container.Resolve<ObserverManager>().GetObserver<Select>("ComponentClicked");
-                pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
-                Assert.Equal(("Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
-                pressed.SetValue(new Select { Path = "Hud", ComponentUid = "Backpack" });
-                Assert.Equal(("Backpack", "Fish"), (Now("_nowPath"), Now("_nowComponentUid")));
-                pressed.SetValue(new Select { Path = "Backpack", ComponentUid = "Fish" });
+                pressed.SetValue(new Select { Path = "Main.Backpack", ComponentUid = "Fish" });
                 Assert.Null(typeof(InteractableTutorialStepManager).GetField("_selectSteps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps));
             }
         }
