@@ -1,25 +1,14 @@
-using System.Collections.Generic;
 using DefaultNamespace.Survival.Days;
 using Host;
-using Survival.Components;
-using Survival.Signals;
 using Survival.Views;
 using UnityEngine;
 using Xunit;
-using Zenject;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests.Player
 {
     public class NeedsAndToolsTests
     {
-        private static DiContainer GameScene()
-        {
-            GameHost.Start("Game");
-            GameHost.Run(0.5f);
-            return Object.FindObjectOfType<SceneContext>().Container;
-        }
-
         [Fact]
         public void ThirtySecondsAfterPlayThePlayerStillStandsOnTheRaft()
         {
@@ -41,7 +30,7 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                GameScene();
+                Quests.QuestsTests.StartGame();
                 Assert.Equal("1", Days());
 
                 // the sun's day (600 s) passes, thirty times as fast
@@ -49,34 +38,8 @@ namespace Game.Tests.Player
                 GameHost.Run(601f);
                 Assert.Equal("2", Days());
 
-                GameScene();
+                Quests.QuestsTests.StartGame();
                 Assert.Equal("2", Days());
-            }
-        }
-
-        [Fact]
-        public void APickedUpThingGivesItsItemsAndExperienceButASpecialOneIsLeft()
-        {
-            using (new TempDataPath())
-            {
-                var container = GameScene();
-                var added = new List<string>();
-                var experience = new List<int>();
-                container.Resolve<AddItem>().Listen((uid, count) => added.Add(uid + "x" + count));
-                container.Resolve<AddExpirience>().Listen(experience.Add);
-                var barrel = new GameObject("Barrel").AddComponent<PickableComponent>();
-                barrel.Uid = "Barrel"; // data/Settings/Pickables
-
-                // as a tap on an island's item picks it up
-                container.Resolve<DoPickup>().Fire(barrel);
-                Assert.Equal(new[] { "Thatchx2", "Fishx1" }, added);
-                Assert.Equal(new[] { 5 }, experience);
-
-                var special = new GameObject("Barrel").AddComponent<PickableComponent>();
-                special.Uid = "Barrel";
-                special.Special = true;
-                container.Resolve<DoPickup>().Fire(special);
-                Assert.Equal(2, added.Count);
             }
         }
 

@@ -27,15 +27,12 @@ namespace Game.Tests.Player
     public class PlayerTests
     {
         [Fact]
-        public void InTheGameHungerAndThirstFallOverTimeAndStarvingHurts()
+        public void InTheGameHungerAndThirstFallOverTimeAndTheirAlertHoldsThemUntilClosed()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var container = Quests.QuestsTests.StartGame();
                 var status = container.Resolve<PlayerStatus>();
-                var characteristics = container.Resolve<ICharacteristicManager>();
                 Assert.Equal(100, status.Hunger.Value);
 
                 // the Fed and Watered states' effects take 1 hunger each 5 s and 1 thirst each 4 s
@@ -49,18 +46,16 @@ namespace Game.Tests.Player
                 float Fill(string uid) => ((UnityEngine.UI.Image)Field(System.Array.Find(bars, b => b.Uid == uid), "_fill")).fillAmount;
                 Assert.Equal((1f, 0.98f, 0.98f), (Fill("Health"), Fill("Thirst"), Fill("Hunger")));
 
-                // starving: its alert shows the hunger and holds the needs until closed; then health falls, hunger no longer does
-                characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
-                GameHost.Run(0.5f);
-                var alert = Object.FindObjectOfType<UIThirstHungerAlertView>();
-                Assert.True(alert.gameObject.activeInHierarchy);
-                Assert.Equal("0", ((UnityEngine.UI.Text)Field(alert, "_hungerText")).text);
-                GameHost.Run(4f);
-                Assert.Equal(100, status.Health.Value);
+                // at half thirst its alert shows the needs and holds them until closed (time passes thirty times as fast)
+                Time.timeScale = 30f;
+                UIThirstHungerAlertView alert;
+                while ((alert = Object.FindObjectOfType<UIThirstHungerAlertView>()) == null) GameHost.Run(1f);
+                Assert.Equal(("50", "60"), (((UnityEngine.UI.Text)Field(alert, "_thirstText")).text, ((UnityEngine.UI.Text)Field(alert, "_hungerText")).text));
+                GameHost.Run(20f);
+                Assert.Equal((50, 60), (status.Thirst.Value, status.Hunger.Value));
                 Click(alert, "_close");
-                GameHost.Run(4.1f);
-                Assert.Equal(0, status.Hunger.Value);
-                Assert.Equal(96, status.Health.Value);
+                GameHost.Run(4f);
+                Assert.Equal(49, status.Thirst.Value);
             }
         }
 
@@ -116,34 +111,29 @@ namespace Game.Tests.Player
         }
 
         [Fact]
-        public void ExperienceRaisesTheLevelStarvingToDeathLeadsToGameOverAndARespawnBack()
+        public void HookedBarrelsRaiseTheLevelAndDyingOfThirstAndHungerLeadsToGameOver()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
+                Quests.QuestsTests.StartGame();
                 var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
 
-                // experience: 100 reaches the second level, the rest counts on
-                container.Resolve<Survival.Signals.AddExpirience>().Fire(100);
-                container.Resolve<Survival.Signals.AddExpirience>().Fire(30);
-                Assert.Equal(1, player.Level);
-                Assert.Equal(30, player.CurrentExpirience);
+                // each hooked barrel gives 5 experience (PickablesManager) and the first quest's three thatch 10: the first level's 100 raises it, then it counts anew
+                Time.timeScale = 8f;
+                HookABarrel();
+                Assert.Equal(5f, player.CurrentExpirience);
+                while (player.Level == 0)
+                {
+                    HookABarrel();
+                }
+                Assert.Equal((1, 0f), (player.Level, player.CurrentExpirience));
+                Assert.Equal("2", ((UnityEngine.UI.Text)Field(Object.FindObjectOfType<UIHudStatusBar>(), "_level")).text);
 
-                var characteristics = container.Resolve<ICharacteristicManager>();
-                characteristics.Change("Health", new ChangesData(EffectType.increment, 0, -97));
-                GameHost.Run(0.5f);
-                Click(Object.FindObjectOfType<UIHpAlertView>(), "_close");
-                characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
-                GameHost.Run(0.5f);
-                Click(Object.FindObjectOfType<UIThirstHungerAlertView>(), "_close");
-                GameHost.Run(5f);
-
-                // the death is kept, and the game over scene opens its statistics window
+                // thirst runs out first (400 s, hunger 500 s), then health, the two needs racing at its end: the death is kept, and the game over scene opens its statistics window
+                DieOfThirstAndHunger();
                 Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
                 Assert.True(player.IsDie);
-                Assert.Equal("Hunger", player.Death);
+                Assert.Contains(player.Death, new[] { "Thirst", "Hunger" });
                 var statistics = Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>();
                 Assert.True(statistics.gameObject.activeInHierarchy);
                 var kills = ProjectContext.Instance.Container.Resolve<Statistics.StatisticsManager>().Get("player.enemyKills");
@@ -151,11 +141,45 @@ namespace Game.Tests.Player
             }
         }
 
-        // The player's health runs out; the game over statistics' next button leads to the respawn window
+        // The player waits for a barrel floating up ahead, closing the alerts that show meanwhile, and hooks it
+        private static void HookABarrel()
+        {
+            var end = Time.time + 60f;
+            while (!Object.FindObjectsOfType<Survival.Components.PickableComponent>().Any(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > 6f && p.transform.position.z < 8f))
+            {
+                Assert.True(Time.time < end, "no barrel floated by within a minute");
+                GameHost.Run(0.1f);
+                CloseAlerts();
+            }
+            Inventory.PickupsTests.HookABarrel();
+        }
+
+        // The player closes the health's and the needs' alerts that show
+        private static void CloseAlerts()
+        {
+            var hp = Object.FindObjectOfType<UIHpAlertView>();
+            if (hp != null) Click(hp, "_close");
+            var needs = Object.FindObjectOfType<UIThirstHungerAlertView>();
+            if (needs != null) Click(needs, "_close");
+        }
+
+        // Game time passes thirty times as fast, the alerts closed as they show, until the player dies and the game over scene opens
+        private static void DieOfThirstAndHunger()
+        {
+            Time.timeScale = 30f;
+            for (var i = 0; i < 900 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game"; i++)
+            {
+                GameHost.Run(1f);
+                CloseAlerts();
+            }
+            Time.timeScale = 1f;
+            GameHost.Run(3f);
+        }
+
+        // The player dies of thirst and hunger; the game over statistics' next button leads to the respawn window
         private static Survival.GameOver.RespawnWindowView DieToTheRespawnWindow()
         {
-            Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacteristicManager>().Change("Health", new ChangesData(EffectType.increment, 0, -100));
-            GameHost.Run(3f);
+            DieOfThirstAndHunger();
             ((UnityEngine.UI.Button)Field(Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>(), "_next")).onClick.Invoke();
             GameHost.Run(1.5f);
             return Object.FindObjectOfType<Survival.GameOver.RespawnWindowView>();
@@ -183,8 +207,7 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
+                Quests.QuestsTests.StartGame();
                 Click(DieToTheRespawnWindow(), "_bank");
                 Assert.True(Object.FindObjectOfType<DefaultNamespace.ModernShop.ModernShopView>().gameObject.activeInHierarchy);
             }
@@ -195,11 +218,9 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var container = Quests.QuestsTests.StartGame();
 
-                // the experience of studies and kills: each fill of a level's bar raises it, up to the last of PlayerLevels
+                // by hand: level 9 takes 13100 experience (PlayerLevels), some 2600 hooked barrels at 5 or 1300 quests at 10, so the signal they fire is fired
                 for (var i = 0; i < 9; i++) container.Resolve<Survival.Signals.AddExpirience>().Fire(5000);
                 Assert.Equal(9, ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson().Level);
                 var sandbox = Object.FindObjectOfType<Survival.Views.SandboxWindow>();
@@ -221,8 +242,7 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
+                Quests.QuestsTests.StartGame();
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_photoButton");
                 GameHost.Run(0.5f);
                 var photoMode = Object.FindObjectOfType<Survival.PhotoMode.UIPhotoModeView>();
