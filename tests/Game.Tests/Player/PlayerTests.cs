@@ -64,7 +64,8 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                var container = Shop.ShopTests.StartGame(10);
+                var container = Quests.QuestsTests.StartGame();
+                TakeFreeDublons(1); // the speed-up's dublon
                 var status = container.Resolve<PlayerStatus>();
                 var inventory = container.Resolve<Containers.Controllers.StackContainer>();
                 var cooked = new Things.Models.ThingType("CookedFish");
@@ -185,15 +186,35 @@ namespace Game.Tests.Player
             return Object.FindObjectOfType<Survival.GameOver.RespawnWindowView>();
         }
 
+        // The HUD's bank, whose free dublons cell gives 3 a press (GoodsDataBase) with its two popups' ok, then its close button
+        private static void TakeFreeDublons(int presses)
+        {
+            Shop.ShopTests.ClickBank();
+            GameHost.Run(0.5f);
+            var cells = Field<List<DefaultNamespace.ModernShop.ModernShopBaseCellView>>(Object.FindObjectOfType<DefaultNamespace.ModernShop.ModernShopView>(), "_cells");
+            for (var i = 0; i < presses; i++)
+            {
+                Click(cells[3], "_button");
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<PurchaseDonePopup>(), "_okButton");
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<UIPurchasePopup>(), "_okButton");
+                GameHost.Run(0.5f);
+            }
+            Click(Object.FindObjectOfType<UIBankView>(), "_close");
+            GameHost.Run(0.5f);
+        }
+
         [Theory]
-        [InlineData(0, global::Save.RespawnType.Free, 10)]
-        [InlineData(1, global::Save.RespawnType.Dublon, 5)] // its cost in StatusesSettings
-        [InlineData(2, global::Save.RespawnType.Video, 7)] // no ad loads: it takes 3 dublons instead
-        public void EachRespawnButtonStartsTheGameAgainForWhatItsTypeAsks(int button, global::Save.RespawnType type, int dublons)
+        [InlineData(0, global::Save.RespawnType.Free, 1, 3)]
+        [InlineData(1, global::Save.RespawnType.Dublon, 2, 1)] // its cost, 5, in StatusesSettings
+        [InlineData(2, global::Save.RespawnType.Video, 1, 0)] // no ad loads: it takes 3 dublons instead
+        public void EachRespawnButtonStartsTheGameAgainForWhatItsTypeAsks(int button, global::Save.RespawnType type, int presses, int dublons)
         {
             using (new TempDataPath())
             {
-                Shop.ShopTests.StartGame(10);
+                Quests.QuestsTests.StartGame();
+                TakeFreeDublons(presses);
                 ((UISimpleButton)Field<System.Array>(DieToTheRespawnWindow(), "_respawnButtons").GetValue(button)).OnPointerClick(null);
                 GameHost.Run(1.5f);
                 Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
