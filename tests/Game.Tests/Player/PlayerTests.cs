@@ -142,11 +142,11 @@ namespace Game.Tests.Player
             }
         }
 
-        // The player waits for a barrel floating up ahead, closing the alerts that show meanwhile, and hooks it
+        // The player waits for a barrel floating up ahead within the hook's throw, closing the alerts that show meanwhile, and hooks it
         private static void HookABarrel()
         {
             var end = Time.time + 60f;
-            while (!Object.FindObjectsOfType<Survival.Components.PickableComponent>().Any(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > 6f && p.transform.position.z < 8f))
+            while (!Object.FindObjectsOfType<Survival.Components.PickableComponent>().Any(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > 6f && p.transform.position.z < 6.5f))
             {
                 Assert.True(Time.time < end, "no barrel floated by within a minute");
                 GameHost.Run(0.1f);
@@ -241,7 +241,7 @@ namespace Game.Tests.Player
             {
                 var container = Quests.QuestsTests.StartGame();
 
-                // by hand: level 9 takes 13100 experience (PlayerLevels), some 2600 hooked barrels at 5 or 1300 quests at 10, so the signal they fire is fired
+                // by hand: level 9 takes 13100 experience (PlayerLevels), some 2600 hooked barrels at 5 (11 quests ship, 10 each), so the signal they fire is fired
                 for (var i = 0; i < 9; i++) container.Resolve<Survival.Signals.AddExpirience>().Fire(5000);
                 Assert.Equal(9, ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson().Level);
                 var sandbox = Object.FindObjectOfType<Survival.Views.SandboxWindow>();
