@@ -27,15 +27,12 @@ namespace Game.Tests.Player
     public class PlayerTests
     {
         [Fact]
-        public void InTheGameHungerAndThirstFallOverTimeAndStarvingHurts()
+        public void InTheGameHungerAndThirstFallOverTimeAndTheirAlertHoldsThemUntilClosed()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var container = Quests.QuestsTests.StartGame();
                 var status = container.Resolve<PlayerStatus>();
-                var characteristics = container.Resolve<ICharacteristicManager>();
                 Assert.Equal(100, status.Hunger.Value);
 
                 // the Fed and Watered states' effects take 1 hunger each 5 s and 1 thirst each 4 s
@@ -49,18 +46,16 @@ namespace Game.Tests.Player
                 float Fill(string uid) => ((UnityEngine.UI.Image)Field(System.Array.Find(bars, b => b.Uid == uid), "_fill")).fillAmount;
                 Assert.Equal((1f, 0.98f, 0.98f), (Fill("Health"), Fill("Thirst"), Fill("Hunger")));
 
-                // starving: its alert shows the hunger and holds the needs until closed; then health falls, hunger no longer does
-                characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
-                GameHost.Run(0.5f);
-                var alert = Object.FindObjectOfType<UIThirstHungerAlertView>();
-                Assert.True(alert.gameObject.activeInHierarchy);
-                Assert.Equal("0", ((UnityEngine.UI.Text)Field(alert, "_hungerText")).text);
-                GameHost.Run(4f);
-                Assert.Equal(100, status.Health.Value);
+                // at half thirst its alert shows the needs and holds them until closed (time passes thirty times as fast)
+                Time.timeScale = 30f;
+                UIThirstHungerAlertView alert;
+                while ((alert = Object.FindObjectOfType<UIThirstHungerAlertView>()) == null) GameHost.Run(1f);
+                Assert.Equal(("50", "60"), (((UnityEngine.UI.Text)Field(alert, "_thirstText")).text, ((UnityEngine.UI.Text)Field(alert, "_hungerText")).text));
+                GameHost.Run(20f);
+                Assert.Equal((50, 60), (status.Thirst.Value, status.Hunger.Value));
                 Click(alert, "_close");
-                GameHost.Run(4.1f);
-                Assert.Equal(0, status.Hunger.Value);
-                Assert.Equal(96, status.Health.Value);
+                GameHost.Run(4f);
+                Assert.Equal(49, status.Thirst.Value);
             }
         }
 
@@ -69,7 +64,8 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                var container = Shop.ShopTests.StartGame(10);
+                var container = Quests.QuestsTests.StartGame();
+                TakeFreeDublons(1); // the speed-up's dublon
                 var status = container.Resolve<PlayerStatus>();
                 var inventory = container.Resolve<Containers.Controllers.StackContainer>();
                 var cooked = new Things.Models.ThingType("CookedFish");
@@ -116,34 +112,29 @@ namespace Game.Tests.Player
         }
 
         [Fact]
-        public void ExperienceRaisesTheLevelStarvingToDeathLeadsToGameOverAndARespawnBack()
+        public void HookedBarrelsRaiseTheLevelAndDyingOfThirstAndHungerLeadsToGameOver()
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
+                Quests.QuestsTests.StartGame();
                 var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
 
-                // experience: 100 reaches the second level, the rest counts on
-                container.Resolve<Survival.Signals.AddExpirience>().Fire(100);
-                container.Resolve<Survival.Signals.AddExpirience>().Fire(30);
-                Assert.Equal(1, player.Level);
-                Assert.Equal(30, player.CurrentExpirience);
+                // each hooked barrel gives 5 experience (PickablesManager) and the first quest's three thatch 10: the first level's 100 raises it, then it counts anew
+                Time.timeScale = 8f;
+                HookABarrel();
+                Assert.Equal(5f, player.CurrentExpirience);
+                while (player.Level == 0)
+                {
+                    HookABarrel();
+                }
+                Assert.Equal((1, 0f), (player.Level, player.CurrentExpirience));
+                Assert.Equal("2", ((UnityEngine.UI.Text)Field(Object.FindObjectOfType<UIHudStatusBar>(), "_level")).text);
 
-                var characteristics = container.Resolve<ICharacteristicManager>();
-                characteristics.Change("Health", new ChangesData(EffectType.increment, 0, -97));
-                GameHost.Run(0.5f);
-                Click(Object.FindObjectOfType<UIHpAlertView>(), "_close");
-                characteristics.Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
-                GameHost.Run(0.5f);
-                Click(Object.FindObjectOfType<UIThirstHungerAlertView>(), "_close");
-                GameHost.Run(5f);
-
-                // the death is kept, and the game over scene opens its statistics window
+                // thirst runs out first (400 s, hunger 500 s), then health, the two needs racing at its end: the death is kept, and the game over scene opens its statistics window
+                DieOfThirstAndHunger();
                 Assert.Equal("GameOver", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
                 Assert.True(player.IsDie);
-                Assert.Equal("Hunger", player.Death);
+                Assert.Contains(player.Death, new[] { "Thirst", "Hunger" });
                 var statistics = Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>();
                 Assert.True(statistics.gameObject.activeInHierarchy);
                 var kills = ProjectContext.Instance.Container.Resolve<Statistics.StatisticsManager>().Get("player.enemyKills");
@@ -151,25 +142,79 @@ namespace Game.Tests.Player
             }
         }
 
-        // The player's health runs out; the game over statistics' next button leads to the respawn window
+        // The player waits for a barrel floating up ahead within the hook's throw, closing the alerts that show meanwhile, and hooks it
+        private static void HookABarrel()
+        {
+            var end = Time.time + 60f;
+            while (!Object.FindObjectsOfType<Survival.Components.PickableComponent>().Any(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > 6f && p.transform.position.z < 6.5f))
+            {
+                Assert.True(Time.time < end, "no barrel floated by within a minute");
+                GameHost.Run(0.1f);
+                CloseAlerts();
+            }
+            Inventory.PickupsTests.HookABarrel();
+        }
+
+        // The player closes the health's and the needs' alerts that show
+        private static void CloseAlerts()
+        {
+            var hp = Object.FindObjectOfType<UIHpAlertView>();
+            if (hp != null) Click(hp, "_close");
+            var needs = Object.FindObjectOfType<UIThirstHungerAlertView>();
+            if (needs != null) Click(needs, "_close");
+        }
+
+        // Game time passes thirty times as fast, the alerts closed as they show, until the player dies and the game over scene opens
+        private static void DieOfThirstAndHunger()
+        {
+            Time.timeScale = 30f;
+            for (var i = 0; i < 900 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Game"; i++)
+            {
+                GameHost.Run(1f);
+                CloseAlerts();
+            }
+            Time.timeScale = 1f;
+            GameHost.Run(3f);
+        }
+
+        // The player dies of thirst and hunger; the game over statistics' next button leads to the respawn window
         private static Survival.GameOver.RespawnWindowView DieToTheRespawnWindow()
         {
-            Object.FindObjectOfType<SceneContext>().Container.Resolve<ICharacteristicManager>().Change("Health", new ChangesData(EffectType.increment, 0, -100));
-            GameHost.Run(3f);
+            DieOfThirstAndHunger();
             ((UnityEngine.UI.Button)Field(Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>(), "_next")).onClick.Invoke();
             GameHost.Run(1.5f);
             return Object.FindObjectOfType<Survival.GameOver.RespawnWindowView>();
         }
 
+        // The HUD's bank, whose free dublons cell gives 3 a press (GoodsDataBase) with its two popups' ok, then its close button
+        private static void TakeFreeDublons(int presses)
+        {
+            Shop.ShopTests.ClickBank();
+            GameHost.Run(0.5f);
+            var cells = Field<List<DefaultNamespace.ModernShop.ModernShopBaseCellView>>(Object.FindObjectOfType<DefaultNamespace.ModernShop.ModernShopView>(), "_cells");
+            for (var i = 0; i < presses; i++)
+            {
+                Click(cells[3], "_button");
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<PurchaseDonePopup>(), "_okButton");
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<UIPurchasePopup>(), "_okButton");
+                GameHost.Run(0.5f);
+            }
+            Click(Object.FindObjectOfType<UIBankView>(), "_close");
+            GameHost.Run(0.5f);
+        }
+
         [Theory]
-        [InlineData(0, global::Save.RespawnType.Free, 10)]
-        [InlineData(1, global::Save.RespawnType.Dublon, 5)] // its cost in StatusesSettings
-        [InlineData(2, global::Save.RespawnType.Video, 7)] // no ad loads: it takes 3 dublons instead
-        public void EachRespawnButtonStartsTheGameAgainForWhatItsTypeAsks(int button, global::Save.RespawnType type, int dublons)
+        [InlineData(0, global::Save.RespawnType.Free, 1, 3)]
+        [InlineData(1, global::Save.RespawnType.Dublon, 2, 1)] // its cost, 5, in StatusesSettings
+        [InlineData(2, global::Save.RespawnType.Video, 1, 0)] // no ad loads: it takes 3 dublons instead
+        public void EachRespawnButtonStartsTheGameAgainForWhatItsTypeAsks(int button, global::Save.RespawnType type, int presses, int dublons)
         {
             using (new TempDataPath())
             {
-                Shop.ShopTests.StartGame(10);
+                Quests.QuestsTests.StartGame();
+                TakeFreeDublons(presses);
                 ((UISimpleButton)Field<System.Array>(DieToTheRespawnWindow(), "_respawnButtons").GetValue(button)).OnPointerClick(null);
                 GameHost.Run(1.5f);
                 Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -183,8 +228,7 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
+                Quests.QuestsTests.StartGame();
                 Click(DieToTheRespawnWindow(), "_bank");
                 Assert.True(Object.FindObjectOfType<DefaultNamespace.ModernShop.ModernShopView>().gameObject.activeInHierarchy);
             }
@@ -195,11 +239,9 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
+                var container = Quests.QuestsTests.StartGame();
 
-                // the experience of studies and kills: each fill of a level's bar raises it, up to the last of PlayerLevels
+                // by hand: level 9 takes 13100 experience (PlayerLevels), some 2600 hooked barrels at 5 (11 quests ship, 10 each), so the signal they fire is fired
                 for (var i = 0; i < 9; i++) container.Resolve<Survival.Signals.AddExpirience>().Fire(5000);
                 Assert.Equal(9, ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson().Level);
                 var sandbox = Object.FindObjectOfType<Survival.Views.SandboxWindow>();
@@ -221,8 +263,7 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
+                Quests.QuestsTests.StartGame();
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_photoButton");
                 GameHost.Run(0.5f);
                 var photoMode = Object.FindObjectOfType<Survival.PhotoMode.UIPhotoModeView>();
