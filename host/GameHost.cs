@@ -92,7 +92,6 @@ namespace Host
                 "Survival.Islands.View.ExitFromScene", // the island's way out, which StartScene enables
                 "UnityEngine.RectTransform Survival.Widgets.UI.Controll.UIGameWorldRaycast", // a tap on the world beside the HUD's controls
                 "UnityEngine.RectTransform Other.UISupport.AimCursor =960,540,0", // the HUD's aim at the screen's centre, where the replace button's look hits
-                "@SpawnZone(Clone)", // the raft's spawn zone, which IslandsViewManager hides and shows again with the raft's Construction
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
@@ -158,11 +157,6 @@ namespace Host
         // The HUD canvas with the layer that its windows are created under, and the interface root.
         private const string Hud = "UnityEngine.UI.CanvasScaler Acme.Gui.UIHudController /Windows";
         private const string Interface = "UnityEngine.RectTransform Acme.Gui.UIHudInterface";
-
-        // The game component that a prefab in a scene object's GameObject field holds, by "Type.field".
-        public static readonly Dictionary<string, string> PrefabComponents = new Dictionary<string, string>
-        {
-        };
 
         private static readonly Type[] GameTypes = System.Reflection.Assembly.Load("Game").GetTypes();
 
@@ -268,15 +262,6 @@ namespace Host
                 {
                     FillFromScene(behaviour);
                 }
-            }
-
-            foreach (var prefab in PrefabComponents)
-            {
-                var dot = prefab.Key.LastIndexOf('.');
-                var owner = gameObject.GetComponent(Find(prefab.Key.Substring(0, dot)));
-                if (owner == null) continue;
-                var field = owner.GetType().GetField(prefab.Key.Substring(dot + 1), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                ((GameObject)field.GetValue(owner)).AddComponent(Find(prefab.Value));
             }
 
             return gameObject;
