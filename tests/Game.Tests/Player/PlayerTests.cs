@@ -137,8 +137,12 @@ namespace Game.Tests.Player
                 Assert.Contains(player.Death, new[] { "Thirst", "Hunger" });
                 var statistics = Object.FindObjectOfType<Survival.GameOver.StatisticsWindowView>();
                 Assert.True(statistics.gameObject.activeInHierarchy);
-                var kills = ProjectContext.Instance.Container.Resolve<Statistics.StatisticsManager>().Get("player.enemyKills");
-                Assert.Equal(kills.ToString(), ((UnityEngine.UI.Text)Field(statistics, "_sharkKills")).text);
+                var counts = ProjectContext.Instance.Container.Resolve<Statistics.StatisticsManager>();
+                Assert.Equal(counts.Get("player.enemyKills").ToString(), ((UnityEngine.UI.Text)Field(statistics, "_sharkKills")).text);
+                Assert.True(counts.Get("resource.collected.all") > 0); // the hooked barrels' things
+                Assert.Equal(counts.Get("resource.collected.all").ToString(), ((UnityEngine.UI.Text)Field(statistics, "_resource")).text);
+                Assert.Equal(player.Death == "Thirst" ? "DIED OF THIRST" : "STARVED TO DEATH", ((UnityEngine.UI.Text)Field(statistics, "_heading")).text);
+                Assert.Equal("Eat and drink to stay alive", ((UnityEngine.UI.Text)Field(statistics, "_subHeader")).text);
             }
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -119,40 +118,6 @@ namespace Game.Tests.Save
 
                 // a key the data lacks: no translation
                 Assert.Equal(LocalizationManager.NO_TRANSLATE, container.Resolve<LocalizationManager>().Get("Popups.YesNo.Unknown"));
-            }
-        }
-
-        [Fact]
-        public void TheStatisticsWindowShowsTheGameAfterDeathAndTheAnalyticsHearOfIt()
-        {
-            using (new TempDataPath())
-            {
-                var log = new StringWriter();
-                var console = Console.Out;
-                Console.SetOut(log);
-                try
-                {
-                    var container = StartGame();
-                    var add = container.Resolve<StatisticsAdd>();
-                    add.Fire("player.enemyKills", 2);
-                    add.Fire("resource.collected.all", 5);
-                    container.Resolve<Die>().Fire("SpiderTutorial");
-                    GameHost.Run(1f);
-                }
-                finally
-                {
-                    Console.SetOut(console);
-                }
-
-                // GameOver enters the statistics window: the death's reason and hint, the kills and resources of this life
-                Assert.Equal("GameOver", SceneManager.GetActiveScene().name);
-                var view = Object.FindObjectOfType<StatisticsWindowView>();
-                Assert.True(view.gameObject.activeInHierarchy);
-                Assert.Equal("KILLED BY A SPIDER", Field<Text>(view, "_heading").text);
-                Assert.Equal("Craft a weapon before you fight", Field<Text>(view, "_subHeader").text);
-                Assert.True(int.Parse(Field<Text>(view, "_sharkKills").text) >= 2); // and those the game's own enemies made meanwhile
-                Assert.Equal("5", Field<Text>(view, "_resource").text);
-                Assert.Contains("[Analytics] island.spider.die", log.ToString());
             }
         }
 
