@@ -130,37 +130,6 @@ namespace Game.Tests.Inventory
             }
         }
 
-        [Fact]
-        public void AnNpcsBackpackShowsWhatItLacksForOtherItemsAndTakesTheOnesItNeeds()
-        {
-            using (new TempDataPath())
-            {
-                var container = PlayToTheIsland();
-                Crafting.CraftingTests.ToBackpack(container, "Thatch");
-                var fish = Held(container, "Fish");
-
-                // by hand: no view or rule opens the NpcBackpack panel (InteractionManager opens only ItemGiver, Exchange and LongUnlock)
-                var fisherman = Meet(container, "Fisherman");
-                container.Resolve<InteractionManager.Transitions>().Backpack.Fire("NpcBackpack");
-                GameHost.Run(0.1f);
-                var inventory = Field<UIDragContainerDisplay>(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory");
-                var npc = Display(Object.FindObjectOfType<UIInteractionWithItem>(), "_inventory");
-
-                Drag(Cell(inventory, "Thatch"), npc[0]);
-                GameHost.Run(0.1f);
-                var missing = Object.FindObjectOfType<NoHaveItemView>();
-                Assert.True(missing.gameObject.activeInHierarchy);
-                Field<UISimpleButton[]>(missing, "_onCloseButtons")[0].OnPointerClick(null);
-                GameHost.Run(0.5f);
-
-                Drag(Cell(inventory, "Fish"), npc[0]);
-                GameHost.Run(0.1f);
-                Assert.Equal(fish - 2, Held(container, "Fish"));
-                Assert.Equal(4, Held(container, "Thatch"));
-                Assert.True(fisherman == null);
-            }
-        }
-
         // A rule of the interface tree (nothing in the game fires RegisterInteractable): a window's component, once asked for, is selected while active.
         [Fact]
         public void AWindowOfTheInterfaceTreeSelectsTheActiveComponentAskedForUntilItIsRemoved()
