@@ -17,9 +17,6 @@ using Observer.Models;
 using Statistics;
 using Survival.Components;
 using Survival.Hints;
-using Survival.Scales;
-using Survival.Scales.DataBase;
-using Survival.Scales.Interfaces;
 using Survival.Scales.UI;
 using Survival.Views.HintStatus;
 using Survival.Views.UIView;
@@ -128,20 +125,24 @@ namespace Game.Tests.Quests
             using (new TempDataPath())
             {
                 var container = StartGame();
-                // starving, by hand: hunger empties only after 500 s of game time, when thirst has just taken the player's health (data/Settings/EffectsData);
-                // once its alert is closed, its effect's icon shows on the HUD
-                container.Resolve<ICharacteristicManager>().Change("Hunger", new ChangesData(EffectType.increment, 0, -100));
-                GameHost.Run(0.5f);
-                Button(Object.FindObjectOfType<UIThirstHungerAlertView>(), "_close").OnPointerClick(null);
-                GameHost.Run(0.5f);
-                var effect = Object.FindObjectsOfType<UiEffect>().Single(e => e.Uid == "Hunger.Starving");
-                Assert.True(effect.gameObject.activeInHierarchy);
+                // thirst runs out after 400 s of game time (data/Settings/EffectsData), here thirty times as fast, the needs' alerts closed as they show:
+                // its effect's icon shows on the HUD
+                Time.timeScale = 30f;
+                UiEffect effect = null;
+                for (var i = 0; i < 500 && effect == null; i++)
+                {
+                    GameHost.Run(1f);
+                    var alert = Object.FindObjectOfType<UIThirstHungerAlertView>();
+                    if (alert != null) Button(alert, "_close").OnPointerClick(null);
+                    effect = Object.FindObjectsOfType<UiEffect>().SingleOrDefault(e => e.Uid == "Thirst.Dehydrated" && e.gameObject.activeInHierarchy);
+                }
+                Time.timeScale = 1f;
 
                 effect.GetComponent<UISimpleButton>().OnPointerClick(null);
                 var view = Object.FindObjectOfType<HintStatusView>();
                 Assert.True(view.gameObject.activeInHierarchy);
                 var hint = Field<HintStatusObject[]>(view, "_hints")[(int)HintStatusManager.HintDirection.Under];
-                Assert.Equal(("Starving", "You lose health until you eat"), (Field<Text>(hint, "_header").text, Field<Text>(hint, "_text").text));
+                Assert.Equal(("Dehydrated", "You lose health until you drink"), (Field<Text>(hint, "_header").text, Field<Text>(hint, "_text").text));
             }
         }
 
