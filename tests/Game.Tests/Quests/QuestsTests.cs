@@ -8,9 +8,8 @@ using Quests;
 using Quests.Enums;
 using Quests.Signals;
 using DefaultNamespace.Survival.StopTraining;
-using InteractableInterface;
+using InteractableInterface.StandartView;
 using InteractableTutorial;
-using Observer;
 using Prefabs.Ui.UI_New.Quests;
 using Quests.UI;
 using Observer.Models;
@@ -172,18 +171,18 @@ namespace Game.Tests.Quests
                 var steps = container.Resolve<InteractableTutorialStepManager>();
                 string Now(string field) => (string)typeof(InteractableTutorialStepManager)
                     .GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps);
-                Assert.Equal(("Main.Hud", "Backpack"), (Now("_nowPath"), Now("_nowComponentUid")));
+                Assert.Equal(("Main.Hud", "Craft"), (Now("_nowPath"), Now("_nowComponentUid")));
 
-                // a tap on the HUD's backpack button, whose interactable part sits in the HUD's window (data/Resources/Interface/HudControls)
-                var button = Field<UIAnimatorButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+                // a tap on the HUD's crafting button, whose interactable part sits in the HUD's window (data/Resources/Interface/HudControls)
+                var button = Field<UIAnimatorButton>(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
                 foreach (var handler in button.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(null);
                 GameHost.Run(0.3f);
-                Assert.True(Object.FindObjectOfType<Survival.Views.UIBackpackView>().gameObject.activeInHierarchy);
-                Assert.Equal(("Main.Backpack", "Fish"), (Now("_nowPath"), Now("_nowComponentUid")));
+                Assert.True(Object.FindObjectOfType<Survival.Views.UICraftingView>().gameObject.activeInHierarchy);
+                Assert.Equal(("Main.Crafting", "FishingRod"), (Now("_nowPath"), Now("_nowComponentUid")));
 
-                // by hand: no cell of the backpack window carries an interactable part (only the unused UIInventoryPanel gives its cells one)
-                var pressed = (Observable<Select>)container.Resolve<ObserverManager>().GetObserver<Select>("ComponentClicked");
-                pressed.SetValue(new Select { Path = "Main.Backpack", ComponentUid = "Fish" });
+                // a tap on the fishing rod's recipe slot in the crafting window (data/Resources/Interface/Crafting)
+                var slot = Object.FindObjectsOfType<InteractableComponent>().Single(i => i.ComponentUid == "FishingRod");
+                foreach (var handler in slot.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(null);
                 Assert.Null(typeof(InteractableTutorialStepManager).GetField("_selectSteps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps));
             }
         }
