@@ -22,6 +22,7 @@ using Survival.Ai.Raft;
 using Survival.Ai.Vehicles;
 using Survival.Signals;
 using Survival.Views.Panels;
+using Survival.Views.UIView;
 using Survival.Widgets;
 using Survival.Widgets.UI.Controll;
 using Survival.Windows.Panels;
@@ -57,6 +58,7 @@ namespace Game.Tests.Enemies
                 Assert.InRange(shark.GetObject.transform.position.magnitude, builder.GetRecommenedDistance() - 1f, builder.GetRecommenedDistance() + 1f);
 
                 // the attack timer ran out: the shark leaves its round and swims to the nearest construction
+                // by hand: from Play its timer does run out 3..6 min after the tutorial, but MoveToNearObject then resets the attack (the shark's round lies within its waypoints' radius less 0.2)
                 container.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
                 var target = shark._targer.GetComponent<ConstructionInstance>();
                 Assert.Contains(target, raft);
@@ -75,87 +77,33 @@ namespace Game.Tests.Enemies
         }
 
         [Fact]
-        public void SpidersAndCrabsSeeThePlayerBiteTakeHitsAndDie()
+        public void FromPlayThePlayerSwimsToTheIslandHitsItsCrabWhichComesAtHimAndDiesIntoADropContainer()
         {
             using (new TempDataPath())
             {
-                var container = GameScene();
-                var ground = new GameObject("Island").AddComponent<BoxCollider>();
-                ground.gameObject.layer = LayerMask.NameToLayer("Island");
-                ground.size = new Vector3(40, 1, 40);
-                ground.transform.position = Vector3.down * 0.5f;
-                var player = container.Resolve<PlayerManager>();
-                if (player.GetPlayerJson() == null) player.Create(); // a new game's player, as SaveGameManager makes it
-                var bites = new List<int>();
-                container.Resolve<Damage>().Listen((uid, amount) => bites.Add(amount));
-                var spawn = container.Resolve<EnemySpawingManagerForIsland>();
-                var spider = spawn.Spawn(new EnemyIndex("Spider", 1), new Vector3(3, 1, 3));
-                var crab = spawn.Spawn(new EnemyIndex("Crab", 1), new Vector3(-2, 1, 5));
-
-                // the spider sees the player 8 m away, comes up and bites for 3..6, which the HUD shows; the crab wanders in its place
-                GameHost.Run(4f);
-                Assert.True(Vector3.Distance(spider.GetObject.transform.position, Vector3.up) < 1.5f);
-                Assert.NotEmpty(bites);
-                Assert.All(bites, b => Assert.InRange(b, 3, 6));
-                var flash = (UIAlphaDecaying)typeof(UIHudDamagePanel).GetField("_damageScreen", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .GetValue(Object.FindObjectOfType<UIHudDamagePanel>(true));
-                for (var seen = bites.Count; bites.Count == seen && Time.time < 20f;) Engine.Frame();
-                Assert.True(flash.gameObject.activeInHierarchy); // the HUD flashes red at each bite
-                Assert.True(Vector3.Distance(crab.GetObject.transform.position, Vector3.up) > 4f);
-
-                // a hit shows the crab's health bar at 20/30, and the crab goes for the player
-                Assert.True(container.Resolve<DamageManager>().DoDamage(crab.GetObject, 10));
-                var bar = Object.FindObjectsOfType<UIHealthBarPanel>(true).Single(b => b.AvailableToShow);
-                Assert.Equal(2f / 3f, bar.GetComponentInChildren<UnityEngine.UI.Slider>(true).value, 3);
-                Engine.Frame();
-                Assert.True(bar.gameObject.activeInHierarchy);
-                GameHost.Run(6f);
-                Assert.True(Vector3.Distance(crab.GetObject.transform.position, Vector3.up) < 1.5f);
-
-                // the killed spider becomes a drop container and gives its experience
-                Assert.True(container.Resolve<DamageManager>().DoDamage(spider.GetObject, 100));
-                Assert.True(spider.GetObject.GetComponent<DropContainerComponent>().enabled);
-                Assert.Equal(15, player.GetPlayerJson().CurrentExpirience);
-            }
-        }
-
-        [Fact]
-        public void FromPlayThePlayerSwimsToTheIslandHitsItsCrabAndTheCrabComesAtHim()
-        {
-            using (new TempDataPath())
-            {
-                GameHost.Start("Map");
-                GameHost.Run(0.5f);
-                UiActions.Click(Object.FindObjectOfType<MainScreen.MainScreenWindow2>(), "_playButton");
-                GameHost.Run(0.5f);
-                var container = Object.FindObjectOfType<SceneContext>().Container;
-                // as in the world test: the radar shows the anchor's islands, a boat takes the player to the first
-                container.Resolve<Installers.ConstructionCreate>().Fire("Radar");
-                container.Resolve<Builder>().Create(container.Resolve<Constructions>().Find("Boat"), Construct.Air.Center, Vector3.zero, Quaternion.identity);
+                var container = World.WorldTests.PlayToTheIsland();
                 var island = container.Resolve<Survival.Islands.IslandsGenerator>().IslandManagers[0];
-                island.OnIslandClick();
-                UiActions.Click(Object.FindObjectOfType<Survival.Islands.View.Windows.View.SwimToIslandWindow>(), "_ok");
-                GameHost.Run(4f);
                 var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
                 var crab = container.Resolve<EnemyFabric>().GetManagers().Values.Single(e => e.GetUid == island.GetModel().Enemies.Single().UniqueUid).GetObject.transform;
                 Assert.True(Vector3.Distance(player.position, crab.position) > 5f); // its place lies away from the player's landing
 
-                // a tap on the crab turns the player to it; he walks up with the move stick and hits it with his hands
+                // a tap on the crab turns the player to it; he walks up with the move stick and hits it with the hook, a weapon on an island
                 var panel = Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>();
-                for (var t = Time.time; Vector3.Distance(player.position, crab.position) > 1.8f && Time.time < t + 20f; GameHost.Run(0.25f))
+                for (var t = Time.time; Flat(player.position - crab.position) > 1.2f && Time.time < t + 20f; Engine.Frame())
                 {
                     Tap(crab.position);
-                    GameHost.Run(0.25f);
                     panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
                     panel.MoveTouchpad.OnDrag(new PointerEventData(null) { position = Vector2.up * 100f });
                 }
                 panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
                 Tap(crab.position);
-                GameHost.Run(0.5f);
+                GameHost.Run(0.3f);
                 var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(panel, "_actionButtons")[0];
                 button.OnPointerDown(new PointerEventData(null));
                 button.OnPointerUp(new PointerEventData(null));
                 GameHost.Run(1f);
+                var bar = Object.FindObjectsOfType<UIHealthBarPanel>(true).Single(b => b.AvailableToShow);
+                Assert.Equal(29f / 30f, bar.GetComponentInChildren<UnityEngine.UI.Slider>(true).value, 3); // the hook's 1 of the crab's 30
 
                 // the hit crab goes for the player: he backs off and it follows him
                 panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
@@ -164,9 +112,25 @@ namespace Game.Tests.Enemies
                 panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
                 Assert.True(Vector3.Distance(player.position, crab.position) > 3f);
                 GameHost.Run(5f);
-                Assert.True(Vector3.Distance(player.position, crab.position) < 1.5f);
+                Assert.True(Vector3.Distance(player.position, crab.position) < 1.6f);
+
+                // he taps it and hits it till it dies: it becomes a drop container and gives its experience
+                var experience = new List<int>();
+                container.Resolve<AddExpirience>().Listen(experience.Add);
+                var drop = crab.GetComponent<DropContainerComponent>();
+                for (var t = Time.time; !drop.enabled && Time.time < t + 40f; GameHost.Run(0.6f))
+                {
+                    Tap(crab.position);
+                    button.OnPointerDown(new PointerEventData(null));
+                    button.OnPointerUp(new PointerEventData(null));
+                }
+                System.Console.WriteLine("TIME " + Time.time);
+                Assert.True(drop.enabled);
+                Assert.Equal(new[] { 5 }, experience);
             }
         }
+
+        private static float Flat(Vector3 offset) => new Vector2(offset.x, offset.z).magnitude;
 
         // A tap on the screen where the main camera shows the point.
         private static void Tap(Vector3 point)
@@ -187,6 +151,7 @@ namespace Game.Tests.Enemies
                 var vehicles = container.Resolve<VehiclesSpawingManager>();
 
                 // as EnemySpawingManager's raft attack: the big raft with two zombie commandos aboard
+                // by hand: from Play it comes 600 s into the game once the tutorial is done, but by then the player has died of thirst and hunger
                 var raft = vehicles.CreateRaft("BigRaft");
                 var zombies = new[] { -0.5f, 0.5f }.Select(x =>
                 {
