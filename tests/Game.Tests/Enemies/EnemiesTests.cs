@@ -37,42 +37,55 @@ namespace Game.Tests.Enemies
 {
     public class EnemiesTests
     {
-        private static DiContainer GameScene()
-        {
-            GameHost.Start("Game");
-            return Object.FindObjectOfType<SceneContext>().Container;
-        }
-
         [Fact]
-        public void TheSharkSwimsToTheRaftAndBitesOffAConstruction()
+        public void OnceTheTutorialIsDoneTheSharkSwimsToTheRaftAndBitesOffItsWeakestPart()
         {
             using (new TempDataPath())
             {
-                var container = GameScene();
+                // from Play to island 1.1 (Quest12 ends the tutorial) and back on the raft, where he waits
+                var container = World.WorldTests.PlayToTheIsland();
+                GameHost.Run(3f);
+                World.WorldTests.BackToTheRaft(container);
+                Assert.True(global::Quests.EventQuestStarter.TutorialDone);
                 var builder = container.Resolve<Builder>();
-                var raft = builder.GetConstructions(); // the starting raft of thatch foundations
+                var raft = builder.GetConstructions();
                 var attacked = new List<bool>();
                 container.Resolve<SharkAttacked>().Listen(attacked.Add);
                 var shark = container.Resolve<EnemyFabric>().GetManagers().Values.OfType<ManagerEnemyShark>().Single();
-                GameHost.Run(12f);
-                Assert.InRange(shark.GetObject.transform.position.magnitude, builder.GetRecommenedDistance() - 1f, builder.GetRecommenedDistance() + 1f);
 
-                // the attack timer ran out: the shark leaves its round and swims to the nearest construction
-                // by hand: from Play its timer does run out 3..6 min after the tutorial, but MoveToNearObject then resets the attack (the shark's round lies within its waypoints' radius less 0.2)
-                container.Resolve<EnemyActionDone>().Fire(shark.GetUid, TypeEndAction.Done);
+                // the shark circles the raft 3..6 minutes, then swims to a thatch foundation
+                var back = Time.time;
+                Wait(() => attacked.Count > 0, back + 380f);
+                Assert.InRange(Time.time - back, 180f, 380f);
+                Assert.Equal(new[] { true }, attacked);
                 var target = shark._targer.GetComponent<ConstructionInstance>();
                 Assert.Contains(target, raft);
-                Assert.Equal(new[] { true }, attacked);
-                GameHost.Run(2f);
-                Assert.True(Vector3.Distance(shark.GetObject.transform.position, target.transform.position) < 1f);
-                Assert.Equal(raft.Count, builder.GetConstructions().Count);
+                Assert.Equal("ThatchFoundation", target.Element);
+                var spot = target.transform.position;
+                GameHost.Run(3f);
+                Assert.True(Vector3.Distance(shark.GetObject.transform.position, spot) < 1f);
+                Assert.Contains(target, builder.GetConstructions());
 
-                GameHost.Run(10f);
+                // it bites for 10 s, the part goes, and it swims off
+                Wait(() => attacked.Count > 1, Time.time + 12f);
                 Assert.Equal(new[] { true, false }, attacked);
                 Assert.DoesNotContain(target, builder.GetConstructions());
                 Assert.Equal(raft.Count - 1, builder.GetConstructions().Count);
-                GameHost.Run(2f);
-                Assert.True(shark.GetObject.transform.position.magnitude > 3f);
+                Wait(() => Vector3.Distance(shark.GetObject.transform.position, spot) > 3f, Time.time + 6f);
+                Assert.True(Vector3.Distance(shark.GetObject.transform.position, spot) > 3f);
+            }
+        }
+
+        // Lets time pass as a player waits on the raft, closing the thirst and health alerts as they come.
+        private static void Wait(System.Func<bool> until, float end)
+        {
+            while (!until() && Time.time < end)
+            {
+                GameHost.Run(0.5f);
+                foreach (var alert in new MonoBehaviour[] { Object.FindObjectOfType<UIThirstHungerAlertView>(), Object.FindObjectOfType<UIHpAlertView>() })
+                {
+                    if (alert != null && alert.gameObject.activeInHierarchy) UiActions.Click(alert, "_close");
+                }
             }
         }
 
@@ -124,7 +137,6 @@ namespace Game.Tests.Enemies
                     button.OnPointerDown(new PointerEventData(null));
                     button.OnPointerUp(new PointerEventData(null));
                 }
-                System.Console.WriteLine("TIME " + Time.time);
                 Assert.True(drop.enabled);
                 Assert.Equal(new[] { 5 }, experience);
             }
@@ -137,6 +149,12 @@ namespace Game.Tests.Enemies
         {
             var screen = (Vector2)Camera.main.WorldToScreenPoint(point);
             Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
+        }
+
+        private static DiContainer GameScene()
+        {
+            GameHost.Start("Game");
+            return Object.FindObjectOfType<SceneContext>().Container;
         }
 
         [Fact]

@@ -339,6 +339,7 @@ namespace Survival.Ai.EnemyShark
                 _knowAboutTutorialDone = true;
                 _enemyActionDone.Fire(_uid,
                     TypeEndAction.Fail);
+                return;
             }
 
             Vector3? node = ReturnNode();
