@@ -92,7 +92,6 @@ namespace Host
                 "Survival.Islands.View.ExitFromScene", // the island's way out, which StartScene enables
                 "UnityEngine.RectTransform Survival.Widgets.UI.Controll.UIGameWorldRaycast", // a tap on the world beside the HUD's controls
                 "UnityEngine.RectTransform Other.UISupport.AimCursor =960,540,0", // the HUD's aim at the screen's centre, where the replace button's look hits
-                "@SpawnZone(Clone)", // the raft's zone, which IslandsViewManager finds with the raft and hides with it while the player is on an island
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
