@@ -45,7 +45,6 @@ namespace Game.Tests.Ads
         {
             using (new TempDataPath())
             {
-                StartMap(10);
                 var container = World.WorldTests.PlayToTheIsland();
                 var balance = container.Resolve<ICurrencyAmount>();
 
@@ -67,7 +66,7 @@ namespace Game.Tests.Ads
                 // StepableManager steps the ad waiting each frame once all its stepables build (it waits for the belt's binding)
                 var advertise = container.Resolve<AdvertiseShow>();
                 Assert.True(RunUntil(() => Object.FindObjectOfType<UIVideoUnavailablePopup>() != null, advertise.Step, 10));
-                Assert.Equal(10, balance.Currency);
+                Assert.Equal(0, balance.Currency);
             }
         }
 
@@ -111,14 +110,10 @@ namespace Game.Tests.Ads
             using (new TempDataPath())
             {
                 // (the no-ads popup, AdvertiseShow's DisableAdv window, is opened by nothing in the game)
-                var container = StartGame(10);
-                ClickBank();
-                GameHost.Run(0.5f);
-                var cells = (List<ModernShopBaseCellView>)typeof(ModernShopView).GetField("_cells", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Object.FindObjectOfType<ModernShopView>());
-                Click(cells[3], "_button"); // free_dublons (ModernShopData)
-                Assert.Equal(13, container.Resolve<ICurrencyAmount>().Currency);
-                GameHost.Start("Game");
-                GameHost.Run(0.5f);
+                var container = StartGame();
+                TakeFreeDublons(1);
+                Assert.Equal(3, container.Resolve<ICurrencyAmount>().Currency);
+                StartGame();
                 Assert.True((bool)typeof(AdvertiseShow).GetField("_advDisabled", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene.Resolve<AdvertiseShow>()));
             }
         }

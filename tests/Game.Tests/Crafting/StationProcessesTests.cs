@@ -64,7 +64,8 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start(10);
+                var c = GameScene.Start();
+                Shop.ShopTests.TakeFreeDublons(1);
                 var processes = c.Resolve<ProcessesManager>();
                 var backpack = c.ResolveId<IStorage>("backpack");
                 var fires = Enumerable.Range(0, processes.GetMax() + 1).Select(i => Build(c, "Bonfire")).ToArray();
@@ -90,7 +91,7 @@ namespace Game.Tests.Crafting
                 // the first bonfire's fish sped up for its minute's dublon: it is cooked and its process ends
                 Open(c, fires[0]);
                 Click(Slot(c.Resolve<UIStationBonfirePanel>(), 0), "_speedUp");
-                Assert.Equal(9, c.Resolve<ICurrencyAmount>().Currency);
+                Assert.Equal(2, c.Resolve<ICurrencyAmount>().Currency);
                 Assert.Equal("CookedFish", c.Resolve<StationManager>().FindInstance(fires[0].Uid).StorageOutput.Cells[0].Thing.Uid.Uid);
                 Assert.Equal(processes.GetMax() - 1, processes.GetCurrent());
                 CraftingTests.Close();
@@ -105,7 +106,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start(0);
+                var c = GameScene.Start();
                 var fire = CraftingTests.CraftAndPlace("Bonfire");
                 var backpack = CraftingTests.ToBackpack(c, "Fish");
                 CraftingTests.Open(fire);
@@ -124,7 +125,8 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start(10);
+                var c = GameScene.Start();
+                Shop.ShopTests.TakeFreeDublons(1);
                 var catcher = CraftingTests.CraftAndPlace("RainCatcher", 3); // 6 thatch: 4 for the rain catcher, 2 for its water
                 CraftingTests.ToBackpack(c, "Thatch"); // it takes its ingredients from the backpack
                 CraftingTests.Open(catcher);
@@ -139,7 +141,7 @@ namespace Game.Tests.Crafting
                 }
 
                 Water();
-                Assert.Equal(10, c.Resolve<ICurrencyAmount>().Currency); // the rain catcher's first speed-up is free
+                Assert.Equal(3, c.Resolve<ICurrencyAmount>().Currency); // the rain catcher's first speed-up is free
 
                 // thirst has fallen while the barrels came: the water taken is drunk
                 var before = thirst.Value;

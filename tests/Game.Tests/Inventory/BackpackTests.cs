@@ -56,8 +56,8 @@ namespace Game.Tests.Inventory
         {
             using (new TempDataPath())
             {
-                // by hand: the save's 12 dublons (a player gets 8 at most, the gate's 5 and the bank's free 3; more is billing or ads)
-                var container = Shop.ShopTests.StartGame(12);
+                var container = Quests.QuestsTests.StartGame();
+                Shop.ShopTests.TakeFreeDublons(4); // 12 dublons: the first level's 10
                 var backpack = container.ResolveId<IStorage>("backpack");
                 Click(Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>(), "_backpackButton");
                 GameHost.Run(0.1f);

@@ -65,7 +65,7 @@ namespace Game.Tests.Player
             using (new TempDataPath())
             {
                 var container = Quests.QuestsTests.StartGame();
-                TakeFreeDublons(1); // the speed-up's dublon
+                Shop.ShopTests.TakeFreeDublons(1); // the speed-up's dublon
                 var status = container.Resolve<PlayerStatus>();
                 var inventory = container.Resolve<Containers.Controllers.StackContainer>();
                 var cooked = new Things.Models.ThingType("CookedFish");
@@ -186,25 +186,6 @@ namespace Game.Tests.Player
             return Object.FindObjectOfType<Survival.GameOver.RespawnWindowView>();
         }
 
-        // The HUD's bank, whose free dublons cell gives 3 a press (GoodsDataBase) with its two popups' ok, then its close button
-        private static void TakeFreeDublons(int presses)
-        {
-            Shop.ShopTests.ClickBank();
-            GameHost.Run(0.5f);
-            var cells = Field<List<DefaultNamespace.ModernShop.ModernShopBaseCellView>>(Object.FindObjectOfType<DefaultNamespace.ModernShop.ModernShopView>(), "_cells");
-            for (var i = 0; i < presses; i++)
-            {
-                Click(cells[3], "_button");
-                GameHost.Run(0.5f);
-                Click(Object.FindObjectOfType<PurchaseDonePopup>(), "_okButton");
-                GameHost.Run(0.5f);
-                Click(Object.FindObjectOfType<UIPurchasePopup>(), "_okButton");
-                GameHost.Run(0.5f);
-            }
-            Click(Object.FindObjectOfType<UIBankView>(), "_close");
-            GameHost.Run(0.5f);
-        }
-
         [Theory]
         [InlineData(0, global::Save.RespawnType.Free, 1, 3)]
         [InlineData(1, global::Save.RespawnType.Dublon, 2, 1)] // its cost, 5, in StatusesSettings
@@ -214,7 +195,7 @@ namespace Game.Tests.Player
             using (new TempDataPath())
             {
                 Quests.QuestsTests.StartGame();
-                TakeFreeDublons(presses);
+                Shop.ShopTests.TakeFreeDublons(presses);
                 ((UISimpleButton)Field<System.Array>(DieToTheRespawnWindow(), "_respawnButtons").GetValue(button)).OnPointerClick(null);
                 GameHost.Run(1.5f);
                 Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);

@@ -80,26 +80,26 @@ namespace Game.Tests.Shop
             return new MerchantController(inventory, purchases);
         }
 
-        // A player who has played and whose save holds the given dublons comes back to the main screen
-        internal static DiContainer StartMap(int dublons)
-        {
-            GameHost.Start("Game");
-            GameHost.Run(0.5f);
-            var player = ProjectContext.Instance.Container.Resolve<PlayerManager>();
-            player.GetPlayerJson().Dublon = dublons;
-            player.Save();
-            GameHost.Start();
-            GameHost.Run(1f);
-            return Scene;
-        }
+        // From Play (QuestsTests.StartGame)
+        internal static DiContainer StartGame() => Quests.QuestsTests.StartGame();
 
-        // ... and plays on
-        internal static DiContainer StartGame(int dublons)
+        // The HUD's bank, whose free dublons cell gives 3 a press (GoodsDataBase) with its two popups' ok, then its close button
+        internal static void TakeFreeDublons(int presses)
         {
-            StartMap(dublons);
-            Click(Object.FindObjectOfType<MainScreenWindow2>(), "_playButton");
-            GameHost.Run(1f);
-            return Scene;
+            ClickBank();
+            GameHost.Run(0.5f);
+            var cells = Field<List<ModernShopBaseCellView>>(Object.FindObjectOfType<ModernShopView>(), "_cells");
+            for (var i = 0; i < presses; i++)
+            {
+                Click(cells[3], "_button");
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<PurchaseDonePopup>(), "_okButton");
+                GameHost.Run(0.5f);
+                Click(Object.FindObjectOfType<UIPurchasePopup>(), "_okButton");
+                GameHost.Run(0.5f);
+            }
+            Click(Object.FindObjectOfType<UIBankView>(), "_close");
+            GameHost.Run(0.5f);
         }
 
         internal static DiContainer Scene => Object.FindObjectOfType<SceneContext>().Container;
@@ -110,7 +110,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void TheHudsBankOpensTheShopsRubricsAndCellsWhoseInAppPurchaseTheBillingLeavesUnpaid()
         {
-            var container = StartGame(10);
+            var container = StartGame();
             ClickBank();
             GameHost.Run(0.5f);
 
@@ -124,14 +124,15 @@ namespace Game.Tests.Shop
                 cells.Select(c => c.GetType().Name));
 
             Click(cells[0], "_button");
-            Assert.Equal(10, container.Resolve<ICurrencyAmount>().Currency);
+            Assert.Equal(0, container.Resolve<ICurrencyAmount>().Currency);
             Assert.Null(Object.FindObjectOfType<PurchaseDonePopup>());
         }
 
         [Fact]
         public void ASuperboxBoughtForDublonsDrawsAPrizeIntoTheMailWhichTheBanksMailHandsToTheBackpack()
         {
-            var container = StartGame(10);
+            var container = StartGame();
+            TakeFreeDublons(2);
             var balance = container.Resolve<ICurrencyAmount>();
             var mail = container.Resolve<MailManager>();
 
@@ -141,7 +142,7 @@ namespace Game.Tests.Shop
             Click(Field<List<ModernShopBaseCellView>>(Object.FindObjectOfType<ModernShopView>(), "_cells").OfType<ModernShop.Cells.ModerShopSuperBoxCellView>().Single(), "_button");
             GameHost.Run(0.5f);
             Click(Object.FindObjectOfType<SuperboxWindow>(), "_dublonButton");
-            Assert.Equal(5, balance.Currency);
+            Assert.Equal(1, balance.Currency);
             var wheel = Object.FindObjectOfType<SuperboxWindowReceivePrize>();
             var take = Field<UISimpleButton>(wheel, "_onTakeButton");
             for (var i = 0; i < 100 && !take.gameObject.activeSelf; i++)
@@ -167,13 +168,14 @@ namespace Game.Tests.Shop
         [Fact]
         public void IngredientsThatTheInventoryLacksAreBoughtForDublonsAndTheActionGoesOn()
         {
-            var container = StartGame(10);
+            var container = StartGame();
+            TakeFreeDublons(1);
             var balance = container.Resolve<ICurrencyAmount>();
 
             // the workbench studied and crafted with no thatch at all: the 2 thatch that its recipe asks are offered at their price, then it is placed
             Crafting.CraftingTests.Craft("Workbench");
             Click(Object.FindObjectOfType<UIItemPurchseWithVideoPopup>(), "_coinsButton");
-            Assert.Equal(8, balance.Currency);
+            Assert.Equal(1, balance.Currency);
             Crafting.CraftingTests.Place();
             Assert.Equal("Workbench", Workbench().Name);
             Assert.Equal(0, container.Resolve<StackContainer>().Count(container.Resolve<Items>().Get("Thatch").Uid));
@@ -191,14 +193,15 @@ namespace Game.Tests.Shop
 
             // buying it goes to the billing, which leaves it unpaid: the offer stays, after a restart too
             Click(Object.FindObjectOfType<TimeOfferWindow>(), "_buyButton");
-            StartGame(10);
+            StartGame();
             Assert.Equal("thatch_pack", Object.FindObjectOfType<TimeOfferButton>().Uid);
         }
 
         [Fact]
         public void TheSpeedUpPopupsDublonsButtonPaysItsCostWhichIsKeptAfterARestart()
         {
-            var container = StartGame(10);
+            var container = StartGame();
+            TakeFreeDublons(1);
             var balance = container.Resolve<ICurrencyAmount>();
 
             // a workbench crafted and placed, its shirt started with three barrels' thatch; the progress slot's speed up asks for dublons
@@ -214,17 +217,17 @@ namespace Game.Tests.Shop
             var popup = Object.FindObjectOfType<SpeedUpPopup>();
             Assert.Equal("2", Field<UnityEngine.UI.Text>(popup, "_cost").text);
             Click(popup, "_dublonsButton");
-            Assert.Equal(8, balance.Currency);
+            Assert.Equal(1, balance.Currency);
 
             GameHost.Start("Splash");
-            Assert.Equal(8, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
+            Assert.Equal(1, ProjectContext.Instance.Container.Resolve<ICurrencyAmount>().Currency);
         }
 
         [Fact]
         public void TheBoxesOpenForDublonsIntoTheBackpackWhileTheirVideosStayUnavailable()
         {
-            StartMap(100);
             var container = World.WorldTests.PlayToTheIsland();
+            TakeFreeDublons(5); // the 13 that the boxes take
             var balance = container.Resolve<ICurrencyAmount>();
             var backpack = container.ResolveId<IStorage>("backpack");
             int Fish() => backpack.Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == "Fish").Sum(c => c.Quantity);
@@ -235,12 +238,12 @@ namespace Game.Tests.Shop
             TapDrop("MainBox(Clone)");
             var mainBox = Object.FindObjectOfType<UIMainBoxOpenView>();
             Click(mainBox, "_open");
-            Assert.Equal(95, balance.Currency);
+            Assert.Equal(10, balance.Currency);
             Assert.Equal(fish + 2, Fish());
             Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
             Field<UISimpleButton[]>(Object.FindObjectOfType<UIMainBoxPrizeOpen>(), "_closeButtons")[0].OnPointerClick(null);
             Click(mainBox, "_open");
-            Assert.Equal(90, balance.Currency);
+            Assert.Equal(5, balance.Currency);
             Assert.Equal(fish + 4, Fish());
             Assert.False(Field<UISimpleButton>(mainBox, "_open").gameObject.activeSelf);
             Field<UISimpleButton[]>(mainBox, "_close")[0].OnPointerClick(null);
@@ -250,7 +253,7 @@ namespace Game.Tests.Shop
             TapDrop("ArmyBox(Clone)");
             var armyBox = Object.FindObjectOfType<UIArmyBoxOpenView>();
             Click(armyBox, "_open");
-            Assert.Equal(90, balance.Currency);
+            Assert.Equal(5, balance.Currency);
             Field<UISimpleButton[]>(armyBox, "_close")[0].OnPointerClick(null);
 
             // back on the raft, the lottery box that the starting raft holds opens from its marker: 3 dublons a prize
@@ -258,7 +261,7 @@ namespace Game.Tests.Shop
             World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is StationMarker s && s.Instance.Name == "LotteryBox"));
             var had = backpack.Cells.Sum(c => c.Quantity);
             Click(Object.FindObjectOfType<UILotteryBoxWindow>(), "_open");
-            Assert.Equal(87, balance.Currency);
+            Assert.Equal(2, balance.Currency);
             Assert.True(backpack.Cells.Sum(c => c.Quantity) > had);
             Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
             // (the dublon chest, AddSpecialItem("DublonStatic"), comes only from a special floating item, which the floating data leaves out: hooked beside a barrel, its window would halt every hook)
@@ -267,7 +270,8 @@ namespace Game.Tests.Shop
         [Fact]
         public void AStationIsUpgradedForTheDublonsThatThePopupAsksAndKeepsItsLevel()
         {
-            var container = StartGame(15);
+            var container = StartGame();
+            TakeFreeDublons(4);
             var balance = container.Resolve<ICurrencyAmount>();
             // a workbench crafted from a barrel's thatch and placed on the raft; its marker opens it
             Inventory.PickupsTests.HookABarrel();
@@ -280,11 +284,11 @@ namespace Game.Tests.Shop
             // its upgrade button, while its processes are not done, asks for dublons; no is free
             Click(panel, "_upgradeDisabled");
             Click(Object.FindObjectOfType<YesNoPopup>(), "_noButton");
-            Assert.Equal(15, balance.Currency);
+            Assert.Equal(12, balance.Currency);
             Click(panel, "_upgradeDisabled");
             var popup = Object.FindObjectOfType<YesNoPopup>();
             Click(popup, "_yesButton");
-            Assert.Equal(5, balance.Currency);
+            Assert.Equal(2, balance.Currency);
             Assert.Equal(1, workbench.Data.First(d => d.Key == "Level").Value);
             Assert.False(popup.gameObject.activeInHierarchy);
 
@@ -292,11 +296,11 @@ namespace Game.Tests.Shop
             World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is StationMarker s && s.Instance == workbench));
             Click(Object.FindObjectOfType<UIStationUpgradablePanel>(), "_upgradeDisabled");
             Click(Object.FindObjectOfType<YesNoPopup>(), "_yesButton");
-            Assert.Equal(5, balance.Currency);
+            Assert.Equal(2, balance.Currency);
             Assert.Equal(1, workbench.Data.First(d => d.Key == "Level").Value);
 
             // the station keeps its level when the raft is built again after a restart
-            StartGame(0);
+            StartGame();
             Assert.Equal(1, Workbench().Data.First(d => d.Key == "Level").Value);
         }
 
@@ -305,8 +309,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void TheHudShowsTheRaftsRatingWhichANewBuildingRaises()
         {
-            GameHost.Start("Game");
-            GameHost.Run(0.5f);
+            StartGame();
 
             // the start raft: nine thatch foundations of rating 1 (their recipe's)
             var rating = Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UIHudStatusBar>(), "_ratingValue");
