@@ -82,10 +82,7 @@ namespace Game.Tests.Enemies
             while (!until() && Time.time < end)
             {
                 GameHost.Run(0.5f);
-                foreach (var alert in new MonoBehaviour[] { Object.FindObjectOfType<UIThirstHungerAlertView>(), Object.FindObjectOfType<UIHpAlertView>() })
-                {
-                    if (alert != null && alert.gameObject.activeInHierarchy) UiActions.Click(alert, "_close");
-                }
+                Player.PlayerTests.CloseAlerts();
             }
         }
 
