@@ -66,7 +66,7 @@ namespace Game.Tests.Crafting
 
         private static void Click(object view, string button) => Button(view, button).OnPointerClick(null);
 
-        // As a player: the HUD's crafting button, the recipe's slot, its study, then its craft once the study's time (1 s in the data) has run on the clock.
+        // As a player: the HUD's crafting button, the recipe's slot, its study if it has none yet, then its craft once the study's time (1 s in the data) has run on the clock.
         internal static void Craft(string recipe)
         {
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
@@ -74,9 +74,13 @@ namespace Game.Tests.Crafting
             Object.FindObjectsOfType<UICraftRecipeStudiedSlot>().Single(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe).OnPointerClick(null);
             GameHost.Run(0.3f);
             var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
-            Click(info, "_study");
-            Thread.Sleep(1000);
-            GameHost.Run(1.1f);
+            if (Button(info, "_study").gameObject.activeInHierarchy)
+            {
+                Click(info, "_study");
+                Thread.Sleep(1000);
+                GameHost.Run(1.1f);
+            }
+
             Click(info, "_craft");
             GameHost.Run(0.3f);
         }
