@@ -66,7 +66,7 @@ namespace Game.Tests.Crafting
 
         private static void Click(object view, string button) => Button(view, button).OnPointerClick(null);
 
-        // As a player: the HUD's crafting button, the recipe's slot, its study if it has none yet, then its craft once the study's time (1 s in the data) has run on the clock.
+        // As a player: the HUD's crafting button, the recipe's slot, its study, then its craft once the study's time (1 s in the data) has run on the clock.
         internal static void Craft(string recipe)
         {
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
@@ -74,13 +74,9 @@ namespace Game.Tests.Crafting
             Object.FindObjectsOfType<UICraftRecipeStudiedSlot>().Single(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe).OnPointerClick(null);
             GameHost.Run(0.3f);
             var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
-            if (Button(info, "_study").gameObject.activeInHierarchy)
-            {
-                Click(info, "_study");
-                Thread.Sleep(1000);
-                GameHost.Run(1.1f);
-            }
-
+            Click(info, "_study");
+            Thread.Sleep(1000);
+            GameHost.Run(1.1f);
             Click(info, "_craft");
             GameHost.Run(0.3f);
         }
@@ -103,7 +99,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = Quests.QuestsTests.StartGame();
+                var c = GameScene.Start();
                 var belt = c.ResolveId<IStorage>("belt");
                 Inventory.PickupsTests.HookABarrel();
 
@@ -185,7 +181,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = Quests.QuestsTests.StartGame();
+                var c = GameScene.Start();
                 var belt = c.ResolveId<IStorage>("belt");
                 Inventory.PickupsTests.HookABarrel();
                 Craft("Axe");
@@ -215,7 +211,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = Quests.QuestsTests.StartGame();
+                var c = GameScene.Start();
                 var bonfire = CraftAndPlace("Bonfire");
                 var backpack = ToBackpack(c, "Fish");
                 Open(bonfire);
@@ -243,7 +239,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = Quests.QuestsTests.StartGame();
+                var c = GameScene.Start();
                 var stack = c.Resolve<StackContainer>();
                 var thatch = new ThingType("Thatch");
                 var workbench = CraftAndPlace("Workbench", 4); // 8 thatch: 2 for the workbench, 3 for its recipe, 2 for its upgrade
@@ -278,7 +274,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = Quests.QuestsTests.StartGame();
+                var c = GameScene.Start();
                 var smokehouse = CraftAndPlace("Smokehouse");
                 Open(smokehouse);
                 var manufacture = c.Resolve<UIManufacturePanel>();

@@ -82,7 +82,10 @@ namespace Game.Tests.Enemies
             while (!until() && Time.time < end)
             {
                 GameHost.Run(0.5f);
-                Player.PlayerTests.CloseAlerts();
+                foreach (var alert in new MonoBehaviour[] { Object.FindObjectOfType<UIThirstHungerAlertView>(), Object.FindObjectOfType<UIHpAlertView>() })
+                {
+                    if (alert != null && alert.gameObject.activeInHierarchy) UiActions.Click(alert, "_close");
+                }
             }
         }
 

@@ -139,14 +139,27 @@ namespace Game.Tests.World
             GameHost.Run(0.3f);
         }
 
-        // The recipe crafted from the crafting window (CraftingTests.Craft); the game turns the player to the nearest free place, and once
-        // the action button shows the build's tick (a barrel drifting across the raft's middle under his look is picked up first) the
-        // replace panel's build button presses it.
-        internal static void CraftAndPlace(DiContainer c, string recipe)
+        // The HUD's crafting button, the recipe's slot, its study if it has none yet (its time runs on the clock), its craft button;
+        // the game turns the player to the nearest free place, and once the action button shows the build's tick (a barrel drifting
+        // across the raft's middle under his look is picked up first) the replace panel's build button presses it. The game picks the place: at is not used.
+        internal static void CraftAndPlace(DiContainer c, string recipe, Vector3 at = default)
         {
             var built = Object.FindObjectsOfType<ConstructionInstance>().Length;
-            Crafting.CraftingTests.Craft(recipe);
-            GameHost.Run(0.7f);
+            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+            GameHost.Run(0.3f);
+            Object.FindObjectOfType<UICraftRecipesStudiedPanel>().GetComponentsInChildren<UICraftRecipeStudiedSlot>()
+                .Single(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe).OnPointerClick(null);
+            GameHost.Run(0.2f);
+            var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
+            if (Field<UISimpleButton>(info, "_study").gameObject.activeInHierarchy)
+            {
+                Click(info, "_study");
+                Thread.Sleep(1000);
+                GameHost.Run(1.1f);
+            }
+
+            Click(info, "_craft");
+            GameHost.Run(1f);
             var activities = c.Resolve<ActivityController>();
             for (var i = 0; i < 300 && activities.GetActiveIcons()[0] != "function_icon_01"; i++) Engine.Frame();
             Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
