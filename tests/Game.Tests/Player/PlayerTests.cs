@@ -128,7 +128,7 @@ namespace Game.Tests.Player
                     HookABarrel();
                 }
                 Assert.Equal((1, 0f), (player.Level, player.CurrentExpirience));
-                Assert.Equal("2", ((UnityEngine.UI.Text)Field(Object.FindObjectOfType<UIHudStatusBar>(), "_level")).text);
+                Assert.Equal("2", ((UnityEngine.UI.Text)Field(Object.FindObjectOfType<UIHudStatusBar>(true), "_level")).text);
 
                 // thirst runs out first (400 s, hunger 500 s), then health, the two needs racing at its end: the death is kept, and the game over scene opens its statistics window
                 DieOfThirstAndHunger();
