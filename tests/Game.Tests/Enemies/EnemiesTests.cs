@@ -100,21 +100,23 @@ namespace Game.Tests.Enemies
                 var crab = container.Resolve<EnemyFabric>().GetManagers().Values.Single(e => e.GetUid == island.GetModel().Enemies.Single().UniqueUid).GetObject.transform;
                 Assert.True(Vector3.Distance(player.position, crab.position) > 5f); // its place lies away from the player's landing
 
-                // a tap on the crab turns the player to it; he walks up with the move stick and hits it with the hook, a weapon on an island
+                // a tap on the crab turns the player to it; he walks up with the move stick and hits it with the hook, a weapon on an island (again if it walked off)
                 var panel = Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>();
-                for (var t = Time.time; Flat(player.position - crab.position) > 1.2f && Time.time < t + 20f; Engine.Frame())
-                {
-                    Tap(crab.position);
-                    panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
-                    panel.MoveTouchpad.OnDrag(new PointerEventData(null) { position = Vector2.up * 100f });
-                }
-                panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
-                Tap(crab.position);
-                GameHost.Run(0.3f);
                 var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(panel, "_actionButtons")[0];
-                button.OnPointerDown(new PointerEventData(null));
-                button.OnPointerUp(new PointerEventData(null));
-                GameHost.Run(1f);
+                for (var t = Time.time; !Object.FindObjectsOfType<UIHealthBarPanel>(true).Any(b => b.AvailableToShow) && Time.time < t + 40f; GameHost.Run(1f))
+                {
+                    for (var walk = Time.time; Flat(player.position - crab.position) > 1.2f && Time.time < walk + 20f; Engine.Frame())
+                    {
+                        Tap(crab.position);
+                        panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
+                        panel.MoveTouchpad.OnDrag(new PointerEventData(null) { position = Vector2.up * 100f });
+                    }
+                    panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
+                    Tap(crab.position);
+                    GameHost.Run(0.3f);
+                    button.OnPointerDown(new PointerEventData(null));
+                    button.OnPointerUp(new PointerEventData(null));
+                }
                 var bar = Object.FindObjectsOfType<UIHealthBarPanel>(true).Single(b => b.AvailableToShow);
                 Assert.Equal(29f / 30f, bar.GetComponentInChildren<UnityEngine.UI.Slider>(true).value, 3); // the hook's 1 of the crab's 30
 
