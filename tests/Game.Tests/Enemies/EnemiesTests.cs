@@ -31,6 +31,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
 using Xunit;
 using Zenject;
+using static Game.Tests.Player.PlayerTests;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests.Enemies
@@ -82,10 +83,7 @@ namespace Game.Tests.Enemies
             while (!until() && Time.time < end)
             {
                 GameHost.Run(0.5f);
-                foreach (var alert in new MonoBehaviour[] { Object.FindObjectOfType<UIThirstHungerAlertView>(), Object.FindObjectOfType<UIHpAlertView>() })
-                {
-                    if (alert != null && alert.gameObject.activeInHierarchy) UiActions.Click(alert, "_close");
-                }
+                CloseAlerts();
             }
         }
 
@@ -153,41 +151,49 @@ namespace Game.Tests.Enemies
             Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
         }
 
-        private static DiContainer GameScene()
-        {
-            GameHost.Start("Game");
-            return Object.FindObjectOfType<SceneContext>().Container;
-        }
-
         [Fact]
         public void ABigRaftBringsZombiesAlongTheRaftDropsThemAndSailsAway()
         {
             using (new TempDataPath())
             {
-                var container = GameScene();
+                // from Play to island 1.1 (Quest12 ends the tutorial) and back; dublons from the bank for the stations' speed-ups
+                var container = World.WorldTests.PlayToTheIsland();
+                GameHost.Run(3f);
+                World.WorldTests.BackToTheRaft(container);
+                Shop.ShopTests.TakeFreeDublons(5);
                 var builder = container.Resolve<Builder>();
+                var status = container.Resolve<Survival.Models.PlayerStatus>();
+
+                // hooked barrels' thatch makes a rain catcher and a bonfire, the rest and their fish kept for them
+                var stack = container.Resolve<Containers.Controllers.StackContainer>();
+                for (var i = 0; i < 30 && stack.Count(new Things.Models.ThingType("Thatch")) < 12; i++) HookABarrel();
+                CloseAlerts();
+                Crafting.CraftingTests.CraftAndPlace("RainCatcher", 0);
+                CloseAlerts();
+                Crafting.CraftingTests.CraftAndPlace("Bonfire", 0);
+
+                // he waits on the raft, drinking the rain catcher's water when thirsty and eating a cooked fish when hungry, till the big raft comes
                 var arrived = new List<int>();
                 container.Resolve<VehicleArrivedToPoint>().Listen((uid, point) => arrived.Add(point));
                 var vehicles = container.Resolve<VehiclesSpawingManager>();
-
-                // as EnemySpawingManager's raft attack: the big raft with two zombie commandos aboard
-                // by hand: from Play it comes 600 s into the game once the tutorial is done, but by then the player has died of thirst and hunger
-                var raft = vehicles.CreateRaft("BigRaft");
-                var zombies = new[] { -0.5f, 0.5f }.Select(x =>
+                while (!vehicles.IsVehicleAlreadyInGame("BigRaft") && Time.unscaledTime < 900f)
                 {
-                    var zombie = container.Resolve<EnemyFabric>().Create(new EnemyIndex("ZombieCommandoOnRaft", 1), Vector3.zero, Vector3.zero).GetObject;
-                    raft.SetPassenger(zombie, new Vector3(x, 0.5f, 0f));
-                    return zombie;
-                }).ToList();
-                raft.StartMove();
+                    Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || status.Thirst.Value <= 25 || status.Hunger.Value <= 25, float.MaxValue);
+                    if (status.Thirst.Value <= 25) Drink(container);
+                    if (status.Hunger.Value <= 25) Eat(container);
+                }
+
+                // the big raft with two zombie commandos aboard
+                Assert.True(vehicles.IsVehicleAlreadyInGame("BigRaft"));
+                var zombies = container.Resolve<EnemyFabric>().GetManagers().Values.Where(e => e.GetObject.name == "ZombieCommandoOnRaft").OrderBy(e => e.GetUid).Select(e => e.GetObject).ToList();
+                Assert.Equal(2, zombies.Count);
                 var model = GameObject.Find("Vehicles").transform.GetChild(0);
-                Assert.Equal(new Vector3(-24 - builder.GetRecommenedDistance(), 0, -20), model.position); // its path, moved out by the raft's size
                 GameHost.Run(3f);
                 Assert.Equal(model.position + new Vector3(-0.5f, 0.5f, 0f), zombies[0].transform.position);
 
-                // slow along the raft, each zombie jumps off at its point while the big raft waits 6 s, then off and sunk
-                float still = 0f, longest = 0f;
-                for (var last = model.position; model && !arrived.Contains(7) && Time.time < 60f; GameHost.Run(0.5f))
+                // slow along the raft, each zombie left at its point while the big raft waits 6 s (a player closes the alerts that pause it), then off and sunk
+                float still = 0f, longest = 0f, end = Time.time + 150f;
+                for (var last = model.position; model && !arrived.Contains(7) && Time.time < end; GameHost.Run(0.5f), CloseAlerts())
                 {
                     still = model.position == last ? still + 0.5f : 0f;
                     longest = Mathf.Max(longest, still);
@@ -201,6 +207,77 @@ namespace Game.Tests.Enemies
                 Assert.False(vehicles.IsVehicleAlreadyInGame("BigRaft"));
                 Assert.All(zombies, z => Assert.True(z.transform.position.x > -5f - builder.GetRecommenedDistance())); // left in the water beside the raft
             }
+        }
+
+        // The player waits for a barrel floating up ahead within the hook's throw, closing the alerts meanwhile, taps it to turn to it and hooks it.
+        private static void HookABarrel()
+        {
+            Survival.Components.PickableComponent barrel;
+            var end = Time.time + 60f;
+            while ((barrel = Object.FindObjectsOfType<Survival.Components.PickableComponent>().FirstOrDefault(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > 6f && p.transform.position.z < 6.5f)) == null && Time.time < end)
+            {
+                GameHost.Run(0.1f);
+                CloseAlerts();
+            }
+            Assert.NotNull(barrel);
+            Tap(barrel.transform.position);
+            GameHost.Run(0.3f);
+            var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
+            button.OnPointerDown(new PointerEventData(null));
+            button.OnPointerUp(new PointerEventData(null));
+            GameHost.Run(5f);
+        }
+
+        // The stations take their ingredients from the backpack: the belt's are dragged there unless it holds some.
+        private static Containers.IStorage ToBackpack(DiContainer c, string thing)
+        {
+            var backpack = c.ResolveId<Containers.IStorage>("backpack");
+            return backpack.Cells.Any(cell => cell.Thing?.Uid.Uid == thing) ? backpack : Crafting.CraftingTests.ToBackpack(c, thing);
+        }
+
+        // The rain catcher's window: a thatch from the backpack made into water, sped up for dublons and taken, which he drinks.
+        private static void Drink(DiContainer c)
+        {
+            CloseAlerts();
+            ToBackpack(c, "Thatch");
+            CloseAlerts();
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is Markers.Models.StationMarker s && s.Instance.Name == "RainCatcher"));
+            var view = c.Resolve<Survival.Views.UIPanels.UIStationUpgradablePanel>();
+            c.Resolve<UIRecipesUpgradablePanel>().GetComponentsInChildren<UIRecipeUpgradableSlot>(true).Single().OnPointerClick(null);
+            UiActions.Click(UiActions.Field(view, "_resultDisplay"), "_cook");
+            var slot = UiActions.Field<System.Array>(UiActions.Field(view, "_progressDisplay"), "_slots").GetValue(0);
+            UiActions.Click(slot, "_speedUp");
+            UiActions.Click(Object.FindObjectOfType<SpeedUpPopup>(), "_dublonsButton");
+            UiActions.Click(slot, "_take");
+            UiActions.Click(Object.FindObjectOfType<Survival.Views.UICraftUpgradableView>(), "_close");
+            GameHost.Run(0.3f);
+        }
+
+        // The bonfire's window: a fish from the backpack cooked, sped up for dublons and taken; tapped on the belt, its food window's use button eats it.
+        private static void Eat(DiContainer c)
+        {
+            CloseAlerts();
+            var backpack = ToBackpack(c, "Fish");
+            CloseAlerts();
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is Markers.Models.StationMarker s && s.Instance.Name == "Bonfire"));
+            Crafting.CraftingTests.DropOnInput(backpack, "Fish");
+            var view = Object.FindObjectOfType<Survival.Views.UIPanels.UIStationBonfirePanel>();
+            UiActions.Click(UiActions.Field(view, "_resultDisplay"), "_cook");
+            var slot = UiActions.Field<System.Array>(UiActions.Field(view, "_progressDisplay"), "_slots").GetValue(0);
+            UiActions.Click(slot, "_speedUp");
+            UiActions.Click(slot, "_take");
+            Crafting.CraftingTests.Close();
+            CloseAlerts();
+            UiActions.Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+            GameHost.Run(0.1f);
+            var belt = c.ResolveId<Containers.IStorage>("belt");
+            var food = UiActions.Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[System.Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "CookedFish")];
+            food.OnPointerDown(new PointerEventData(null));
+            food.GetComponent<InteractableDescription.Views.ItemObjectDescription>().OnPointerClick(new PointerEventData(null));
+            GameHost.Run(0.1f);
+            UiActions.Click(UiActions.Field(Object.FindObjectOfType<InteractableDescription.Views.ItemDescriptionView>(), "_foodDescription"), "_buttonUse");
+            GameHost.Run(0.2f);
+            Crafting.CraftingTests.Close();
         }
 
         [Fact]

@@ -160,7 +160,7 @@ namespace Game.Tests.Player
         }
 
         // The player closes the health's and the needs' alerts that show
-        private static void CloseAlerts()
+        internal static void CloseAlerts()
         {
             var hp = Object.FindObjectOfType<UIHpAlertView>();
             if (hp != null) Click(hp, "_close");
