@@ -110,10 +110,10 @@ namespace Game.Tests.Ads
             using (new TempDataPath())
             {
                 // (the no-ads popup, AdvertiseShow's DisableAdv window, is opened by nothing in the game)
-                var container = StartGame();
+                var container = Quests.QuestsTests.StartGame();
                 TakeFreeDublons(1);
                 Assert.Equal(3, container.Resolve<ICurrencyAmount>().Currency);
-                StartGame();
+                Quests.QuestsTests.StartGame();
                 Assert.True((bool)typeof(AdvertiseShow).GetField("_advDisabled", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Scene.Resolve<AdvertiseShow>()));
             }
         }

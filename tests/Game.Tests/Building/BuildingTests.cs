@@ -120,7 +120,7 @@ namespace Game.Tests.Building
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 var raft = c.Resolve<Building>();
                 Inventory.PickupsTests.HookABarrel();
                 Inventory.PickupsTests.HookABarrel();
@@ -135,7 +135,7 @@ namespace Game.Tests.Building
                 Assert.Equal(0, c.Resolve<StackContainer>().Count(new ThingType("Thatch")));
 
                 Engine.Reset();
-                c = GameScene.Start();
+                c = Quests.QuestsTests.StartGame();
                 raft = c.Resolve<Building>();
                 Assert.Equal(10, raft.GetSectionsByAir(Air.Ground).Count());
                 Assert.Single(raft.GetSectionsByAir(Air.Center), s => s.Element == "Bonfire");
@@ -160,7 +160,7 @@ namespace Game.Tests.Building
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 var thatch = new ThingType("Thatch");
                 Inventory.PickupsTests.HookABarrel();
                 Inventory.PickupsTests.HookABarrel();
@@ -201,7 +201,7 @@ namespace Game.Tests.Building
                 Click(c.Resolve<YesNoPopup>(), "_yesButton");
                 GameHost.Run(1f);
                 Engine.Reset();
-                GameScene.Start();
+                Quests.QuestsTests.StartGame();
                 var loaded = Object.FindObjectsOfType<ConstructionInstance>().Single(i => i.transform.position == new Vector3(0, 0, -1));
                 Assert.Equal(("ThatchFoundation", 2), (loaded.Element, loaded.Level));
             }

@@ -99,7 +99,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 var belt = c.ResolveId<IStorage>("belt");
                 Inventory.PickupsTests.HookABarrel();
 
@@ -181,7 +181,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 var belt = c.ResolveId<IStorage>("belt");
                 Inventory.PickupsTests.HookABarrel();
                 Craft("Axe");
@@ -211,7 +211,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 var bonfire = CraftAndPlace("Bonfire");
                 var backpack = ToBackpack(c, "Fish");
                 Open(bonfire);
@@ -239,7 +239,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 var stack = c.Resolve<StackContainer>();
                 var thatch = new ThingType("Thatch");
                 var workbench = CraftAndPlace("Workbench", 4); // 8 thatch: 2 for the workbench, 3 for its recipe, 2 for its upgrade
@@ -274,7 +274,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 var smokehouse = CraftAndPlace("Smokehouse");
                 Open(smokehouse);
                 var manufacture = c.Resolve<UIManufacturePanel>();

@@ -64,7 +64,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 Shop.ShopTests.TakeFreeDublons(1);
                 var processes = c.Resolve<ProcessesManager>();
                 var backpack = c.ResolveId<IStorage>("backpack");
@@ -106,7 +106,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 var fire = CraftingTests.CraftAndPlace("Bonfire");
                 var backpack = CraftingTests.ToBackpack(c, "Fish");
                 CraftingTests.Open(fire);
@@ -125,7 +125,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 Shop.ShopTests.TakeFreeDublons(1);
                 var catcher = CraftingTests.CraftAndPlace("RainCatcher", 3); // 6 thatch: 4 for the rain catcher, 2 for its water
                 CraftingTests.ToBackpack(c, "Thatch"); // it takes its ingredients from the backpack
@@ -163,7 +163,7 @@ namespace Game.Tests.Crafting
         {
             using (new TempDataPath())
             {
-                var c = GameScene.Start();
+                var c = Quests.QuestsTests.StartGame();
                 GameHost.Run(1f); // the first quest's look at its box locks the HUD a while
                 var hud = c.Resolve<UIHudControlsPanel>();
                 var panel = c.Resolve<UICraftRecipesStudiedPanel>();

@@ -131,8 +131,7 @@ namespace Game.Tests.Quests
                 for (var i = 0; i < 500 && effect == null; i++)
                 {
                     GameHost.Run(1f);
-                    var alert = Object.FindObjectOfType<UIThirstHungerAlertView>();
-                    if (alert != null) Button(alert, "_close").OnPointerClick(null);
+                    Player.PlayerTests.CloseAlerts();
                     effect = Object.FindObjectsOfType<UiEffect>().SingleOrDefault(e => e.Uid == "Thirst.Dehydrated" && e.gameObject.activeInHierarchy);
                 }
                 Time.timeScale = 1f;
@@ -156,7 +155,7 @@ namespace Game.Tests.Quests
             World.WorldTests.BackToTheRaft(container); // Quest12; Quest13 floats its thatch (data/Resources/Tutorial/TutorialThatch) ahead and turns the player to it
             ThrowTheHook();
             Assert.Equal(0, Object.FindObjectsOfType<PickableComponent>().Count(p => p.Uid == "TutorialThatch"));
-            World.WorldTests.CraftAndPlace(container, "ThatchFoundation", new Vector3(3.1f, 0, 1.1f)); // Quest14
+            World.WorldTests.CraftAndPlace(container, "ThatchFoundation"); // Quest14
             GameHost.Run(2f);
             Assert.Equal("Quest18", Assert.Single(container.Resolve<QuestManager>().Started).Uid);
             return container;

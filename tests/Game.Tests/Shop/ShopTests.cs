@@ -80,9 +80,6 @@ namespace Game.Tests.Shop
             return new MerchantController(inventory, purchases);
         }
 
-        // From Play (QuestsTests.StartGame)
-        internal static DiContainer StartGame() => Quests.QuestsTests.StartGame();
-
         // The HUD's bank, whose free dublons cell gives 3 a press (GoodsDataBase) with its two popups' ok, then its close button
         internal static void TakeFreeDublons(int presses)
         {
@@ -110,7 +107,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void TheHudsBankOpensTheShopsRubricsAndCellsWhoseInAppPurchaseTheBillingLeavesUnpaid()
         {
-            var container = StartGame();
+            var container = Quests.QuestsTests.StartGame();
             ClickBank();
             GameHost.Run(0.5f);
 
@@ -131,7 +128,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void ASuperboxBoughtForDublonsDrawsAPrizeIntoTheMailWhichTheBanksMailHandsToTheBackpack()
         {
-            var container = StartGame();
+            var container = Quests.QuestsTests.StartGame();
             TakeFreeDublons(2);
             var balance = container.Resolve<ICurrencyAmount>();
             var mail = container.Resolve<MailManager>();
@@ -168,7 +165,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void IngredientsThatTheInventoryLacksAreBoughtForDublonsAndTheActionGoesOn()
         {
-            var container = StartGame();
+            var container = Quests.QuestsTests.StartGame();
             TakeFreeDublons(1);
             var balance = container.Resolve<ICurrencyAmount>();
 
@@ -193,14 +190,14 @@ namespace Game.Tests.Shop
 
             // buying it goes to the billing, which leaves it unpaid: the offer stays, after a restart too
             Click(Object.FindObjectOfType<TimeOfferWindow>(), "_buyButton");
-            StartGame();
+            Quests.QuestsTests.StartGame();
             Assert.Equal("thatch_pack", Object.FindObjectOfType<TimeOfferButton>().Uid);
         }
 
         [Fact]
         public void TheSpeedUpPopupsDublonsButtonPaysItsCostWhichIsKeptAfterARestart()
         {
-            var container = StartGame();
+            var container = Quests.QuestsTests.StartGame();
             TakeFreeDublons(1);
             var balance = container.Resolve<ICurrencyAmount>();
 
@@ -270,7 +267,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void AStationIsUpgradedForTheDublonsThatThePopupAsksAndKeepsItsLevel()
         {
-            var container = StartGame();
+            var container = Quests.QuestsTests.StartGame();
             TakeFreeDublons(4);
             var balance = container.Resolve<ICurrencyAmount>();
             // a workbench crafted from a barrel's thatch and placed on the raft; its marker opens it
@@ -300,7 +297,7 @@ namespace Game.Tests.Shop
             Assert.Equal(1, workbench.Data.First(d => d.Key == "Level").Value);
 
             // the station keeps its level when the raft is built again after a restart
-            StartGame();
+            Quests.QuestsTests.StartGame();
             Assert.Equal(1, Workbench().Data.First(d => d.Key == "Level").Value);
         }
 
@@ -309,7 +306,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void TheHudShowsTheRaftsRatingWhichANewBuildingRaises()
         {
-            StartGame();
+            Quests.QuestsTests.StartGame();
 
             // the start raft: nine thatch foundations of rating 1 (their recipe's)
             var rating = Field<UnityEngine.UI.Text>(Object.FindObjectOfType<UIHudStatusBar>(), "_ratingValue");

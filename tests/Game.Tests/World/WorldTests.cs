@@ -142,7 +142,7 @@ namespace Game.Tests.World
         // The HUD's crafting button, the recipe's slot, its study if it has none yet (its time runs on the clock), its craft button;
         // the game turns the player to the nearest free place, and once the action button shows the build's tick (a barrel drifting
         // across the raft's middle under his look is picked up first) the replace panel's build button presses it. The game picks the place: at is not used.
-        internal static void CraftAndPlace(DiContainer c, string recipe, Vector3 at = default)
+        internal static void CraftAndPlace(DiContainer c, string recipe)
         {
             var built = Object.FindObjectsOfType<ConstructionInstance>().Length;
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
