@@ -172,13 +172,15 @@ namespace Game.Tests.Enemies
                 CloseAlerts();
                 Crafting.CraftingTests.CraftAndPlace("Bonfire", 0);
 
-                // he waits on the raft, drinking the rain catcher's water when thirsty and eating a cooked fish when hungry, till the big raft comes
+                // he waits on the raft, drinking the rain catcher's water when thirsty and eating a cooked fish when hungry (not while a shark bites the raft), till the big raft comes
                 var arrived = new List<int>();
                 container.Resolve<VehicleArrivedToPoint>().Listen((uid, point) => arrived.Add(point));
                 var vehicles = container.Resolve<VehiclesSpawingManager>();
+                var shark = false;
+                container.Resolve<SharkAttacked>().Listen(on => shark = on);
                 while (!vehicles.IsVehicleAlreadyInGame("BigRaft") && Time.unscaledTime < 900f)
                 {
-                    Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || status.Thirst.Value <= 25 || status.Hunger.Value <= 25, float.MaxValue);
+                    Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || !shark && (status.Thirst.Value <= 25 || status.Hunger.Value <= 25), float.MaxValue);
                     if (status.Thirst.Value <= 25) Drink(container);
                     if (status.Hunger.Value <= 25) Eat(container);
                 }
