@@ -178,9 +178,9 @@ namespace Game.Tests.Enemies
                 var vehicles = container.Resolve<VehiclesSpawingManager>();
                 var shark = false;
                 container.Resolve<SharkAttacked>().Listen(on => shark = on);
-                while (!vehicles.IsVehicleAlreadyInGame("BigRaft") && Time.unscaledTime < 900f)
+                while (!vehicles.IsVehicleAlreadyInGame("BigRaft") && Time.time < 900f)
                 {
-                    Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || !shark && (status.Thirst.Value <= 25 || status.Hunger.Value <= 25), float.MaxValue);
+                    Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || !shark && (status.Thirst.Value <= 25 || status.Hunger.Value <= 25), 900f);
                     if (status.Thirst.Value <= 25) Drink(container);
                     if (status.Hunger.Value <= 25) Eat(container);
                 }
