@@ -66,6 +66,7 @@ namespace UnityEngine.StandIn
             Time.Advance();
             RunStarts();
             RunFixedUpdates();
+            Input.SendMouseEvents();
             foreach (var mb in Active.ToArray())
             {
                 if (!mb.EnabledState || !mb) continue;

@@ -1,5 +1,7 @@
 // Stand-in for Unity's Input and Screen: nothing is pressed or touched unless a test sets the static state here.
 using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -28,6 +30,37 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => Touches[index];
         public static bool GetKeyUp(KeyCode key) => KeysUp.Contains(key);
         public static bool GetMouseButton(int button) => MouseButtonsHeld.Contains(button);
+
+        private static bool _held;
+        private static GameObject _pressed;
+
+        // Each frame, as Unity does: a press of the left button sends OnMouseDown to the 2D box under the pointer, its release OnMouseUp to the same object.
+        internal static void SendMouseEvents()
+        {
+            var held = GetMouseButton(0);
+            if (held && !_held) _pressed = Under(mousePosition);
+            var message = held && !_held ? "OnMouseDown" : !held && _held ? "OnMouseUp" : null;
+            _held = held;
+            if (message == null || !_pressed) return;
+            foreach (var mb in _pressed.GetComponents<MonoBehaviour>()) Engine.SendMessage(mb, message);
+        }
+
+        // The nearest box (a unit square scaled with its transform, in its XY plane) that an enabled camera's ray through the point meets.
+        private static GameObject Under(Vector3 point)
+        {
+            var hits = from camera in Object.FindObjectsOfType<Camera>()
+                where camera.enabled
+                let ray = camera.ScreenPointToRay(point)
+                from box in Object.FindObjectsOfType<BoxCollider2D>()
+                where box.enabled && Mathf.Abs(ray.direction.z) > 1e-6f
+                let t = (box.transform.position.z - ray.origin.z) / ray.direction.z
+                let at = ray.GetPoint(t) - box.transform.position
+                let size = box.transform.lossyScale
+                where t >= 0f && Mathf.Abs(at.x) <= size.x / 2f && Mathf.Abs(at.y) <= size.y / 2f
+                orderby t
+                select box.gameObject;
+            return hits.FirstOrDefault();
+        }
     }
 
     public static class Screen

@@ -21,7 +21,9 @@ namespace UnityEngine
         }
 
         public float fieldOfView { get; set; } = 60f;
-        public bool orthographic { get; set; }
+        [SerializeField] private bool m_Orthographic;
+
+        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
         public float orthographicSize { get; set; } = 5f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;

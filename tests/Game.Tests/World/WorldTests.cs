@@ -23,6 +23,7 @@ using Survival.Islands.IslandDrop;
 using Survival.Islands.ResOnIsland.Model;
 using Survival.Islands.View.Windows.View;
 using Survival.GlobalMap.MapView.MapComplex;
+using Survival.GlobalMap.MapView.MapWindowView;
 using Survival.Map;
 using Survival.Views.Panels;
 using Survival.Views.UIPanels;
@@ -128,14 +129,13 @@ namespace Game.Tests.World
             GameHost.Run(0.3f);
         }
 
-        // A tap on a point of the global map: what Unity sends to the collider under the finger.
+        // A tap on a point of the global map, where its camera shows it.
         internal static void TapOnTheMap(UIMapButton button)
         {
-            foreach (var message in new[] { "OnMouseDown", "OnMouseUp" })
-            {
-                typeof(UIMapButton).GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(button, null);
-            }
-
+            Input.mousePosition = Object.FindObjectOfType<MapWindowView01>().GetCamera().WorldToScreenPoint(button.transform.position);
+            Input.MouseButtonsHeld.Add(0);
+            GameHost.Run(0.1f);
+            Input.MouseButtonsHeld.Remove(0);
             GameHost.Run(0.3f);
         }
 
@@ -260,7 +260,7 @@ namespace Game.Tests.World
                 var c = PlayToTheRadar();
                 var islands = c.Resolve<IslandsGenerator>().IslandManagers;
                 Assert.Equal(new[] { "1.1", "1.2" }, islands.Select(i => i.GetModel().Index.GetUid()));
-                // where the map's island point lies from anchor 1 (data/Resources/Map/IslandPositions)
+                // where the map's island point lies from anchor 1 (data/Resources/Map/MapIslandGenerator, its IslandPositions)
                 Assert.InRange(Vector3.Distance(new Vector3(240f, 0f, 320f), islands[0].Island.transform.position), 0f, 0.01f);
                 var quests = c.Resolve<QuestManager>();
                 Assert.Equal("Quest8", Assert.Single(quests.Started).Uid);
