@@ -145,7 +145,7 @@ namespace Game.Tests.Enemies
         private static float Flat(Vector3 offset) => new Vector2(offset.x, offset.z).magnitude;
 
         // A tap on the screen where the main camera shows the point.
-        private static void Tap(Vector3 point)
+        internal static void Tap(Vector3 point)
         {
             var screen = (Vector2)Camera.main.WorldToScreenPoint(point);
             Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
@@ -166,7 +166,7 @@ namespace Game.Tests.Enemies
 
                 // hooked barrels' thatch makes a rain catcher and a bonfire, the rest and their fish kept for them
                 var stack = container.Resolve<Containers.Controllers.StackContainer>();
-                for (var i = 0; i < 30 && stack.Count(new Things.Models.ThingType("Thatch")) < 12; i++) HookABarrel();
+                for (var i = 0; i < 30 && stack.Count(new Things.Models.ThingType("Thatch")) < 12; i++) Inventory.PickupsTests.HookABarrel(true);
                 CloseAlerts();
                 Crafting.CraftingTests.CraftAndPlace("RainCatcher", 0);
                 CloseAlerts();
@@ -211,25 +211,6 @@ namespace Game.Tests.Enemies
             }
         }
 
-        // The player waits for a barrel floating up ahead within the hook's throw, closing the alerts meanwhile, taps it to turn to it and hooks it.
-        private static void HookABarrel()
-        {
-            Survival.Components.PickableComponent barrel;
-            var end = Time.time + 60f;
-            while ((barrel = Object.FindObjectsOfType<Survival.Components.PickableComponent>().FirstOrDefault(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > 6f && p.transform.position.z < 6.5f)) == null && Time.time < end)
-            {
-                GameHost.Run(0.1f);
-                CloseAlerts();
-            }
-            Assert.NotNull(barrel);
-            Tap(barrel.transform.position);
-            GameHost.Run(0.3f);
-            var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
-            button.OnPointerDown(new PointerEventData(null));
-            button.OnPointerUp(new PointerEventData(null));
-            GameHost.Run(5f);
-        }
-
         // The stations take their ingredients from the backpack: the belt's are dragged there unless it holds some.
         private static Containers.IStorage ToBackpack(DiContainer c, string thing)
         {
@@ -261,25 +242,9 @@ namespace Game.Tests.Enemies
             CloseAlerts();
             var backpack = ToBackpack(c, "Fish");
             CloseAlerts();
-            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is Markers.Models.StationMarker s && s.Instance.Name == "Bonfire"));
-            Crafting.CraftingTests.DropOnInput(backpack, "Fish");
-            var view = Object.FindObjectOfType<Survival.Views.UIPanels.UIStationBonfirePanel>();
-            UiActions.Click(UiActions.Field(view, "_resultDisplay"), "_cook");
-            var slot = UiActions.Field<System.Array>(UiActions.Field(view, "_progressDisplay"), "_slots").GetValue(0);
-            UiActions.Click(slot, "_speedUp");
-            UiActions.Click(slot, "_take");
-            Crafting.CraftingTests.Close();
+            Player.PlayerTests.CookAFish(backpack);
             CloseAlerts();
-            UiActions.Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
-            GameHost.Run(0.1f);
-            var belt = c.ResolveId<Containers.IStorage>("belt");
-            var food = UiActions.Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[System.Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "CookedFish")];
-            food.OnPointerDown(new PointerEventData(null));
-            food.GetComponent<InteractableDescription.Views.ItemObjectDescription>().OnPointerClick(new PointerEventData(null));
-            GameHost.Run(0.1f);
-            UiActions.Click(UiActions.Field(Object.FindObjectOfType<InteractableDescription.Views.ItemDescriptionView>(), "_foodDescription"), "_buttonUse");
-            GameHost.Run(0.2f);
-            Crafting.CraftingTests.Close();
+            Player.PlayerTests.EatACookedFish(c);
         }
 
         [Fact]

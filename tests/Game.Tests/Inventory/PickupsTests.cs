@@ -66,8 +66,9 @@ namespace Game.Tests.Inventory
             Assert.Equal(6, backpack.Count(new ThingType("Wood")));
         }
 
-        // As a player at sea: waits for a barrel floating up ahead within the hook's throw, then presses the action button that holds the hook.
-        internal static PickableComponent HookABarrel()
+        // As a player at sea: waits for a barrel floating up ahead within the hook's throw, closing the alerts that show meanwhile
+        // (an open one pauses the game), taps it to turn to it if asked, then presses the action button that holds the hook.
+        internal static PickableComponent HookABarrel(bool tap = false)
         {
             var end = Time.time + 60f;
             PickableComponent barrel;
@@ -75,6 +76,13 @@ namespace Game.Tests.Inventory
             {
                 Assert.True(Time.time < end, "no barrel floated by within a minute");
                 Engine.Frame();
+                Player.PlayerTests.CloseAlerts();
+            }
+
+            if (tap)
+            {
+                Enemies.EnemiesTests.Tap(barrel.transform.position);
+                GameHost.Run(0.3f);
             }
 
             var button = UiActions.Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];

@@ -74,38 +74,11 @@ namespace Game.Tests.Player
                 Inventory.PickupsTests.HookABarrel();
                 Crafting.CraftingTests.Craft("Bonfire");
                 Crafting.CraftingTests.Place();
-                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton"); // the fish into the backpack, which the station window shows
-                GameHost.Run(0.1f);
-                Drag(Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[2], Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[0]);
-                Click(Object.FindObjectOfType<Survival.Views.UIBackpackView>(), "_close");
-                GameHost.Run(0.3f);
-                World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is Markers.Models.StationMarker s && s.Instance.Name == "Bonfire"));
-                var view = Object.FindObjectOfType<Survival.Views.UIPanels.UIStationBonfirePanel>();
-                var fish = Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[0];
-                var zone = Field<Survival.Widgets.UI.ItemDropZone>(view, "_dropZone");
-                var drag = new UnityEngine.EventSystems.PointerEventData(null) { pointerEnter = zone.gameObject };
-                fish.OnPointerDown(drag);
-                fish.OnBeginDrag(drag);
-                zone.OnDrop(drag);
-                fish.OnEndDrag(drag);
-                Click(Field(view, "_resultDisplay"), "_cook");
-                var slot = Field<System.Array>(Field(view, "_progressDisplay"), "_slots").GetValue(0);
-                Click(slot, "_speedUp");
-                Click(slot, "_take");
+                CookAFish(Crafting.CraftingTests.ToBackpack(container, "Fish"));
                 Assert.Equal(1, inventory.Count(cooked));
-                Click(Object.FindObjectOfType<Survival.Views.UIBackpackView>(), "_close");
-                GameHost.Run(0.5f);
 
-                // tapped on the belt in the backpack window, its food window's use button eats it
                 var hunger = status.Hunger.Value;
-                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
-                GameHost.Run(0.1f);
-                var food = Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[1];
-                food.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-                food.GetComponent<ItemObjectDescription>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
-                GameHost.Run(0.1f);
-                Click(Field(Object.FindObjectOfType<ItemDescriptionView>(), "_foodDescription"), "_buttonUse");
-                GameHost.Run(0.2f);
+                EatACookedFish(container);
                 Assert.Equal(Math.Min(100, hunger + 30), status.Hunger.Value);
                 Assert.Equal(0, inventory.Count(cooked));
             }
@@ -121,11 +94,11 @@ namespace Game.Tests.Player
 
                 // each hooked barrel gives 5 experience (PickablesManager) and the first quest's three thatch 10: the first level's 100 raises it, then it counts anew
                 Time.timeScale = 8f;
-                HookABarrel();
+                Inventory.PickupsTests.HookABarrel();
                 Assert.Equal(5f, player.CurrentExpirience);
                 while (player.Level == 0)
                 {
-                    HookABarrel();
+                    Inventory.PickupsTests.HookABarrel();
                 }
                 Assert.Equal((1, 0f), (player.Level, player.CurrentExpirience));
                 Assert.Equal("2", ((UnityEngine.UI.Text)Field(Object.FindObjectOfType<UIHudStatusBar>(true), "_level")).text);
@@ -146,17 +119,32 @@ namespace Game.Tests.Player
             }
         }
 
-        // The player waits for a barrel floating up ahead within the hook's throw, closing the alerts that show meanwhile, and hooks it
-        private static void HookABarrel()
+        // The bonfire's marker opens its window: the backpack's fish dropped on its input, cooked, sped up for a dublon and taken
+        internal static void CookAFish(Containers.IStorage backpack)
         {
-            var end = Time.time + 60f;
-            while (!Object.FindObjectsOfType<Survival.Components.PickableComponent>().Any(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > 6f && p.transform.position.z < 6.5f))
-            {
-                Assert.True(Time.time < end, "no barrel floated by within a minute");
-                GameHost.Run(0.1f);
-                CloseAlerts();
-            }
-            Inventory.PickupsTests.HookABarrel();
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is Markers.Models.StationMarker s && s.Instance.Name == "Bonfire"));
+            Crafting.CraftingTests.DropOnInput(backpack, "Fish");
+            var view = Object.FindObjectOfType<Survival.Views.UIPanels.UIStationBonfirePanel>();
+            Click(Field(view, "_resultDisplay"), "_cook");
+            var slot = Field<System.Array>(Field(view, "_progressDisplay"), "_slots").GetValue(0);
+            Click(slot, "_speedUp");
+            Click(slot, "_take");
+            Crafting.CraftingTests.Close();
+        }
+
+        // Tapped on the belt in the backpack window, a cooked fish's food window's use button eats it
+        internal static void EatACookedFish(DiContainer c)
+        {
+            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
+            GameHost.Run(0.1f);
+            var belt = c.ResolveId<Containers.IStorage>("belt");
+            var food = Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "CookedFish")];
+            food.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            food.GetComponent<ItemObjectDescription>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            GameHost.Run(0.1f);
+            Click(Field(Object.FindObjectOfType<ItemDescriptionView>(), "_foodDescription"), "_buttonUse");
+            GameHost.Run(0.2f);
+            Crafting.CraftingTests.Close();
         }
 
         // The player closes the health's and the needs' alerts that show
@@ -226,9 +214,11 @@ namespace Game.Tests.Player
             {
                 var container = Quests.QuestsTests.StartGame();
 
-                // by hand: level 9 takes 13100 experience (PlayerLevels), some 2600 hooked barrels at 5 (11 quests ship, 10 each), so the signal they fire is fired
-                for (var i = 0; i < 9; i++) container.Resolve<Survival.Signals.AddExpirience>().Fire(5000);
-                Assert.Equal(9, ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson().Level);
+                // level 9 takes 13100 experience (PlayerLevels), hours of play: the player is one hooked barrel short of it, as a saved game would hold him
+                var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
+                (player.Level, player.CurrentExpirience) = (8, container.Resolve<Things.Models.PlayerLevels>().Levels[8].Expirience - 5);
+                Inventory.PickupsTests.HookABarrel();
+                Assert.Equal(9, player.Level);
                 var sandbox = Object.FindObjectOfType<Survival.Views.SandboxWindow>();
                 Assert.True(sandbox.gameObject.activeInHierarchy);
 
