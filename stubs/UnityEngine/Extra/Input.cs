@@ -38,21 +38,22 @@ namespace UnityEngine
         internal static void SendMouseEvents()
         {
             var held = GetMouseButton(0);
-            if (held && !_held) _pressed = Under(mousePosition);
-            var message = held && !_held ? "OnMouseDown" : !held && _held ? "OnMouseUp" : null;
+            if (held == _held) return;
             _held = held;
-            if (message == null || !_pressed) return;
-            foreach (var mb in _pressed.GetComponents<MonoBehaviour>()) Engine.SendMessage(mb, message);
+            if (held) _pressed = Under(mousePosition);
+            if (!_pressed) return;
+            foreach (var mb in _pressed.GetComponents<MonoBehaviour>()) Engine.SendMessage(mb, held ? "OnMouseDown" : "OnMouseUp");
         }
 
         // The nearest box (a unit square scaled with its transform, in its XY plane) that an enabled camera's ray through the point meets.
         private static GameObject Under(Vector3 point)
         {
+            var boxes = Object.FindObjectsOfType<BoxCollider2D>().Where(b => b.enabled).ToArray();
             var hits = from camera in Object.FindObjectsOfType<Camera>()
                 where camera.enabled
                 let ray = camera.ScreenPointToRay(point)
-                from box in Object.FindObjectsOfType<BoxCollider2D>()
-                where box.enabled && Mathf.Abs(ray.direction.z) > 1e-6f
+                where Mathf.Abs(ray.direction.z) > 1e-6f
+                from box in boxes
                 let t = (box.transform.position.z - ray.origin.z) / ray.direction.z
                 let at = ray.GetPoint(t) - box.transform.position
                 let size = box.transform.lossyScale

@@ -163,8 +163,7 @@ namespace Game.Tests.Crafting
         // A tap on the screen where the main camera shows the station (UIGameWorldRaycast).
         internal static void Open(UIStationComponent station)
         {
-            var screen = (Vector2)Camera.main.WorldToScreenPoint(station.transform.position + Vector3.up * 0.5f);
-            Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
+            Enemies.EnemiesTests.Tap(station.transform.position + Vector3.up * 0.5f);
             GameHost.Run(0.3f);
         }
 

@@ -242,9 +242,9 @@ namespace Game.Tests.Enemies
             CloseAlerts();
             var backpack = ToBackpack(c, "Fish");
             CloseAlerts();
-            Player.PlayerTests.CookAFish(backpack);
+            CookAFish(backpack);
             CloseAlerts();
-            Player.PlayerTests.EatACookedFish(c);
+            EatACookedFish(c);
         }
 
         [Fact]

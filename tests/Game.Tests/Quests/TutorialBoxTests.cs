@@ -1,8 +1,6 @@
 using Host;
 using Survival.Drawers;
-using Survival.Widgets.UI.Controll;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests.Quests
@@ -22,8 +20,7 @@ namespace Game.Tests.Quests
                 var hook = Object.FindObjectOfType<HookDrawer>(true);
                 Assert.False(hook.gameObject.activeInHierarchy);
 
-                var screen = (Vector2)Camera.main.WorldToScreenPoint(box.position);
-                Object.FindObjectOfType<UIGameWorldRaycast>().OnPointerClick(new PointerEventData(null) { position = screen, pressPosition = screen });
+                Enemies.EnemiesTests.Tap(box.position);
                 GameHost.Run(1.5f);
                 var camera = Camera.main.transform;
                 Assert.InRange(Vector3.Angle(camera.forward, box.position - camera.position), 0f, 2f);
