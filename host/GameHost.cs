@@ -84,14 +84,15 @@ namespace Host
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
-                Hud, Interface, "Other.AudioPlayer", "Survival.Views.Movement @Player #Player /UnityEngine.Camera#MainCamera", // the main camera: the player's head, which Pitch turns
-                "Survival.Components.Tags.HandTag Survival.Components.Tags.FishingRodTag Survival.Drawers.ArmsDrawer", // the tags: the hand and rod tip in the arms
+                Hud, Interface, "Other.AudioPlayer", "Survival.Views.Movement @Player #Player /UnityEngine.Camera#MainCamera /Survival.Components.Tags.FishingRodTag", // the main camera: the player's head, which Pitch turns; the rod's tip in his hands
+                "Survival.Components.Tags.HandTag Survival.Drawers.ArmsDrawer", // the hand's tag in the arms
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Other.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
                 "UnityEngine.Light Other.NightLight", "UnityEngine.Light Other.MoonLight", "NightAndDayMaskAnimator", // day and night (values: data/Scenes)
                 "Survival.Islands.View.ExitFromScene", // the island's way out, which StartScene enables
                 "UnityEngine.RectTransform Survival.Widgets.UI.Controll.UIGameWorldRaycast", // a tap on the world beside the HUD's controls
                 "UnityEngine.RectTransform Other.UISupport.AimCursor =960,540,0", // the HUD's aim at the screen's centre, where the replace button's look hits
+                "UnityEngine.BoxCollider @Water #Water %Water", // the sea, a trigger below y 0 (values: data/Scenes): the player swims through it, the rod's line lands on it
             },
             ["GameOver"] = new[] { Hud, Interface },
         };
@@ -243,6 +244,7 @@ namespace Host
             var name = names.FirstOrDefault(n => n.StartsWith("@"))?.Substring(1); // "@Name": the object's name, which the game looks up
             var gameObject = new GameObject(name ?? (types.Count > 0 ? types[types.Count - 1].Name : components));
             gameObject.tag = names.FirstOrDefault(n => n.StartsWith("#"))?.Substring(1) ?? gameObject.tag; // "#Tag": the object's tag
+            gameObject.layer = LayerMask.NameToLayer(names.FirstOrDefault(n => n.StartsWith("%"))?.Substring(1) ?? "Default"); // "%Layer": its layer
             var at = names.FirstOrDefault(n => n.StartsWith("="))?.Substring(1).Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray(); // "=x,y,z": its position
             if (at != null) gameObject.transform.position = new Vector3(at[0], at[1], at[2]);
             gameObject.SetActive(false);
@@ -257,23 +259,19 @@ namespace Host
 
             foreach (var type in types)
             {
-                var component = gameObject.GetComponent(type) ?? gameObject.AddComponent(type);
-                if (component is MonoBehaviour behaviour)
-                {
-                    FillFromScene(behaviour);
-                }
+                FillFromScene(gameObject.GetComponent(type) ?? gameObject.AddComponent(type));
             }
 
             return gameObject;
         }
 
-        // The values that the scene file gives an installer or a scene object, where the game needs them (data/Scenes/<Type>.json),
-        // then its blank references filled.
-        private static void FillFromScene(MonoBehaviour behaviour)
+        // The values that the scene file gives an installer or a scene object's component, where the game needs them (data/Scenes/<Type>.json),
+        // then a behaviour's blank references filled.
+        private static void FillFromScene(Component component)
         {
-            var values = Path.Combine(Engine.DataPath, "Scenes", behaviour.GetType().Name + ".json");
-            if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), behaviour);
-            Engine.Fill(behaviour);
+            var values = Path.Combine(Engine.DataPath, "Scenes", component.GetType().Name + ".json");
+            if (File.Exists(values)) JsonUtility.FromJsonOverwrite(File.ReadAllText(values), component);
+            if (component is MonoBehaviour behaviour) Engine.Fill(behaviour);
         }
 
         private static Type Find(string name) =>

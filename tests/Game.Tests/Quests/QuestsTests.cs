@@ -162,7 +162,7 @@ namespace Game.Tests.Quests
         }
 
         [Fact]
-        public void Quest18sInteractableTutorialLeadsFromComponentToComponentAsThePlayerPressesThem()
+        public void Quest18sInteractableTutorialLeadsToTheFishingRodWhoseCatchFromTheSeaEndsIt()
         {
             using (new TempDataPath())
             {
@@ -183,6 +183,23 @@ namespace Game.Tests.Quests
                 var slot = Object.FindObjectsOfType<InteractableComponent>().Single(i => i.ComponentUid == "FishingRod");
                 foreach (var handler in slot.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(null);
                 Assert.Null(typeof(InteractableTutorialStepManager).GetField("_selectSteps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps));
+
+                // the rod crafted and cast from its belt cell's action button: its line lands on the sea (the Game scene's Water), a fish bites
+                // while the bobber shrinks (3 s), and a second press pulls it out
+                Crafting.CraftingTests.Close();
+                Crafting.CraftingTests.Craft("FishingRod");
+                Crafting.CraftingTests.Close();
+                var belt = container.ResolveId<Containers.IStorage>("belt");
+                var rod = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[System.Array.FindIndex(belt.Cells, c => c.Thing?.Uid.Uid == "FishingRod")];
+                var fish = container.Resolve<StackContainer>().Count(new ThingType("Fish"));
+                rod.OnPointerDown(new PointerEventData(null));
+                rod.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(4f);
+                rod.OnPointerDown(new PointerEventData(null));
+                rod.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(1f);
+                Assert.Equal(fish + 1, container.Resolve<StackContainer>().Count(new ThingType("Fish")));
+                Assert.Equal("Quest22", Assert.Single(container.Resolve<QuestManager>().Started).Uid); // Quest18 ended
             }
         }
 
