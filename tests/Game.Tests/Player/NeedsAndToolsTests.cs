@@ -1,7 +1,13 @@
+using System;
+using System.Linq;
+using Containers;
 using DefaultNamespace.Survival.Days;
 using Host;
 using Survival.Views;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -40,6 +46,36 @@ namespace Game.Tests.Player
 
                 Quests.QuestsTests.StartGame();
                 Assert.Equal("2", Days());
+            }
+        }
+
+        [Fact]
+        public void ACraftedBowShootsAnArrowFromTheBackpack()
+        {
+            using (new TempDataPath())
+            {
+                var c = Quests.QuestsTests.StartGame();
+                var belt = c.ResolveId<IStorage>("belt");
+                Inventory.PickupsTests.HookABarrel();
+                Inventory.PickupsTests.HookABarrel();
+                Crafting.CraftingTests.Craft("Bow"); // 2 thatch
+                Crafting.CraftingTests.Close();
+                Crafting.CraftingTests.Craft("Arrow"); // an arrow for each thatch left
+                Crafting.CraftingTests.Close();
+                var backpack = Crafting.CraftingTests.ToBackpack(c, "Arrow");
+                int Arrows() => backpack.Cells.Where(cell => cell.Thing?.Uid.Uid == "Arrow").Sum(cell => cell.Quantity);
+                var arrows = Arrows();
+                Assert.True(arrows > 0);
+
+                // the bow's cell in the backpack window shows its damage (data/Settings/WeaponModels), and its action button shoots the arrow that its model names
+                var bow = Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "Bow");
+                Assert.Equal("25", UiActions.Field<UnityEngine.UI.Text>(UiActions.Display(Object.FindObjectOfType<Survival.Views.Panels.UIInventoryInfoPanelNEW>(true), "_itemsLeft")[bow], "_label").text);
+                var button = UiActions.Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[bow];
+                button.OnPointerDown(new PointerEventData(null));
+                button.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(1f);
+                Assert.Equal(arrows - 1, Arrows());
+                Assert.Equal(1, GameObject.Find("Ammo").transform.childCount); // LongrangeShooter's flying arrows
             }
         }
 
