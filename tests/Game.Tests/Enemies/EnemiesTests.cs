@@ -127,12 +127,19 @@ namespace Game.Tests.Enemies
                 GameHost.Run(5f);
                 Assert.True(Vector3.Distance(player.position, crab.position) < 1.6f);
 
-                // he taps it and hits it till it dies: it becomes a drop container and gives its experience
+                // where it stops by him it reaches him (its AttackRange): it bites him as he stands still
+                var health = container.Resolve<Survival.Models.PlayerStatus>().Health;
+                var before = health.Value;
+                GameHost.Run(2f);
+                Assert.True(health.Value < before);
+
+                // he taps it and hits it till it dies, bitten all the while: it becomes a drop container and gives its experience
                 var experience = new List<int>();
                 container.Resolve<AddExpirience>().Listen(experience.Add);
                 var drop = crab.GetComponent<DropContainerComponent>();
                 for (var t = Time.time; !drop.enabled && Time.time < t + 40f; GameHost.Run(0.6f))
                 {
+                    CloseAlerts(); // its bites bring up the health alert
                     Tap(crab.position);
                     button.OnPointerDown(new PointerEventData(null));
                     button.OnPointerUp(new PointerEventData(null));
