@@ -12,6 +12,7 @@ using Other;
 using Save.Models;
 using Survival.Activities;
 using Construct.Replace.View;
+using Survival.Components;
 using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
 using Survival.GlobalMap.MapView.MapGenerator;
@@ -185,12 +186,18 @@ namespace Game.Tests.World
         {
             var c = PlayToTheRadar();
             CraftAndPlace(c, "Boat");
-            GameHost.Run(6f); // the islands' markers come a while after them
-            Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
-            Click(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok");
-            for (var i = 0; i < 100 && c.Resolve<JourneyManager>().GetPlayerPosition() != Position.Island; i++) GameHost.Run(0.05f);
-            Assert.Equal(Position.Island, c.Resolve<JourneyManager>().GetPlayerPosition());
+            SwimToTheIsland(c, "Island_1_1");
             return c;
+        }
+
+        // The island's HUD marker (the islands' markers come a while after them) and its swim window.
+        internal static void SwimToTheIsland(DiContainer c, string island)
+        {
+            GameHost.Run(6f);
+            Tap(Markers().Single(m => m.SupportUid == island));
+            Click(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok");
+            for (var i = 0; i < 400 && c.Resolve<JourneyManager>().GetPlayerPosition() != Position.Island; i++) GameHost.Run(0.05f); // the swim takes its island's time (IslandRequired)
+            Assert.Equal(Position.Island, c.Resolve<JourneyManager>().GetPlayerPosition());
         }
 
         // The HUD's map button on an island asks to go back to the raft.
@@ -311,6 +318,36 @@ namespace Game.Tests.World
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_mapButton");
                 GameHost.Run(0.5f);
                 Assert.True(Object.FindObjectOfType<MapComplexView>().gameObject.activeInHierarchy);
+            }
+        }
+
+        [Fact]
+        public void Island11sBoxesStandEachAtItsOwnPlaceAndAnItemLyingOnItIsTappedIntoTheBelt()
+        {
+            using (new TempDataPath())
+            {
+                // its four boxes (IslandDropData) around the player's landing, each at a place of its own (the island prefab data/Resources/Islands/Small)
+                var c = PlayToTheIsland();
+                var boxes = Object.FindObjectsOfType<DropContainers01.DropContainerComponent>().Where(d => d.name.EndsWith("(Clone)")).Select(d => d.transform.position).ToList();
+                Assert.Equal(4, boxes.Count);
+                Assert.All(boxes, a => Assert.Single(boxes, b => Vector3.Distance(a, b) < 1f));
+
+                // up to seven of its eight places get a lying item (DropPrefabs' resources), none at one arrival in eight: then he goes back and comes again
+                PickableComponent[] Lying() => Object.FindObjectsOfType<PickableComponent>().Where(p => p.name.EndsWith("OnIsland")).ToArray();
+                for (var i = 0; i < 3 && Lying().Length == 0; i++)
+                {
+                    BackToTheRaft(c);
+                    SwimToTheIsland(c, "Island_1_1");
+                }
+
+                // its HUD marker picks it up: the thatch it holds goes into the belt, and it leaves the island with its marker
+                var lying = Lying();
+                var belt = c.Resolve<Containers.Controllers.StackContainer>();
+                var thatch = belt.Count("Thatch");
+                Tap(Markers().Single(m => m.Uid == lying[0].GetInstanceID().ToString()));
+                Assert.Equal(thatch + 2, belt.Count("Thatch"));
+                Assert.Equal(lying.Length - 1, Lying().Length);
+                Assert.DoesNotContain(Markers(), m => m.Uid == lying[0].GetInstanceID().ToString());
             }
         }
 

@@ -8,10 +8,12 @@ namespace Survival.Activities
     public class Pickup : LookActivity<PickableComponent>
     {
         private readonly PickablesManager _pickables;
+        private readonly GetPickable _getPickable;
 
-        public Pickup(Settings settings, Caster caster, PickablesManager pickables, DoPickup doPickup) : base(settings, caster, "Item")
+        public Pickup(Settings settings, Caster caster, PickablesManager pickables, DoPickup doPickup, GetPickable getPickable) : base(settings, caster, "Item")
         {
             _pickables = pickables;
+            _getPickable = getPickable;
             doPickup.Listen(Act);
         }
 
@@ -22,6 +24,7 @@ namespace Survival.Activities
             if (pickable.Special) return;
             _pickables.Take(pickable.Uid, true);
             pickable.Destroy();
+            _getPickable.Fire(pickable.gameObject.GetInstanceID());
         }
     }
 }
