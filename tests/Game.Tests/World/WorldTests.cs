@@ -210,7 +210,7 @@ namespace Game.Tests.World
         }
 
         [Fact]
-        public void TheRadarsRecipeOpensARegionThenTheGlobalMapSailsToItsAnchorInTimeAndKeepsThePlaceAfterARestart()
+        public void TheRadarsRecipeOpensARegionThenTheGlobalMapSailsToItsAnchorInTimeKeepsThePlaceAfterARestartAndItsIsland23sSpidersBiteThePlayerWhoLandsThere()
         {
             using (new TempDataPath())
             {
@@ -253,9 +253,35 @@ namespace Game.Tests.World
                 Engine.Reset();
                 GameHost.Start("Game");
                 GameHost.Run(0.5f);
-                map = Object.FindObjectOfType<SceneContext>().Container.Resolve<GlobalMapManager>();
+                c = Object.FindObjectOfType<SceneContext>().Container;
+                map = c.Resolve<GlobalMapManager>();
                 Assert.Equal(Position.Anchor, map.GetPlayerState());
                 Assert.Equal(2, map.GetCurrentAnchor().End);
+
+                // island 2.3 by anchor 2 (IslandsSystem; the prefab data/Resources/Islands/Big): he swims there and lands on its ground
+                SwimToTheIsland(c, "Island_2_3");
+                GameHost.Run(1f);
+                var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
+                var island = c.Resolve<IslandsGenerator>().IslandManagers.Single(i => i.GetModel().Index.GetUid() == "2.3").IslandView.Island;
+                Assert.True(Physics.Raycast(player.position, Vector3.down, out var ground, 2f, LayerMask.GetMask("Island")));
+                Assert.Equal(island.transform.Find("Ground"), ground.transform);
+
+                // its two spiders (EnemiesOnIslands) wait ahead; a tap on the nearer turns him to it, he walks up with the move stick, and it bites
+                var spiders = c.Resolve<Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values.Where(e => e.GetObject.name == "Spider").Select(e => e.GetObject.transform).ToList();
+                Assert.Equal(2, spiders.Count);
+                var spider = spiders.OrderBy(s => Vector3.Distance(s.position, player.position)).First();
+                var bites = new List<string>();
+                c.Resolve<Survival.Signals.Damage>().Listen((uid, damage) => bites.Add(uid));
+                Player.PlayerTests.CloseAlerts();
+                Enemies.EnemiesTests.Tap(spider.position);
+                GameHost.Run(0.5f);
+                var stick = Object.FindObjectOfType<UIHudControlsPanel>().MoveTouchpad;
+                stick.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+                stick.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = Vector2.up * 100f });
+                for (var t = Time.time; new Vector2(player.position.x - spider.position.x, player.position.z - spider.position.z).magnitude > 1.2f && Time.time < t + 5f; Engine.Frame()) { }
+                stick.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+                GameHost.Run(2f);
+                Assert.Contains("Spider", bites);
             }
         }
 
