@@ -1,8 +1,18 @@
+using System.Linq;
+using Containers.Controllers;
 using DefaultNamespace.Survival.Days;
 using Host;
+using Survival.Activities;
+using Survival.Islands.ResOnIsland;
+using Survival.Islands.ResOnIsland.Model;
 using Survival.Views;
+using Survival.Views.UIView;
+using Survival.Widgets.UI.Button;
+using Things.Models;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
+using Zenject;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests.Player
@@ -41,6 +51,41 @@ namespace Game.Tests.Player
                 Quests.QuestsTests.StartGame();
                 Assert.Equal("2", Days());
             }
+        }
+
+        [Fact]
+        public void TheAxeAndThePickaxeCraftedInTheCraftingWindowGatherIsland11sTreeAndStoneFromTheHudsActionButton()
+        {
+            using (new TempDataPath())
+            {
+                // on island 1.1 the hooked barrels' thatch makes an axe and a pickaxe in the crafting window
+                var c = World.WorldTests.PlayToTheIsland();
+                Crafting.CraftingTests.Craft("Axe");
+                Crafting.CraftingTests.Close();
+                Crafting.CraftingTests.Craft("Pickaxe");
+                Crafting.CraftingTests.Close();
+
+                // the tree's marker walks him up to it and presses the action button, the axe's once he faces the tree; a second press
+                // gives its wood (two hits, ResOnIslandData). The stone's marker walks him up and hits once (no ThingUse names the
+                // pickaxe, so it asks for none); the action button, the pickaxe's, gives the second hit and the stone
+                Gather(c, ResType.Tree, "Axe", "Wood");
+                Gather(c, ResType.Stone, "Pickaxe", "Stone");
+            }
+        }
+
+        private static void Gather(DiContainer c, ResType type, string tool, string drop)
+        {
+            var res = Object.FindObjectsOfType<ResOnIslandComponentMarker>().Single(r => r.Type == type);
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == res.gameObject.GetInstanceID().ToString()));
+            GameHost.Run(5f);
+            var stack = c.Resolve<StackContainer>();
+            Assert.Equal(0, stack.Count(new ThingType(drop)));
+            Assert.Equal(tool, c.Resolve<ActivityController>().GetActiveIcons()[0]);
+            var button = UiActions.Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
+            button.OnPointerDown(new PointerEventData(null));
+            button.OnPointerUp(new PointerEventData(null));
+            GameHost.Run(0.5f);
+            Assert.Equal(2, stack.Count(new ThingType(drop)));
         }
 
         private static string Days() => UiActions.Field<UnityEngine.UI.Text>(Object.FindObjectOfType<DaysView>(true), "_amountDays").text;

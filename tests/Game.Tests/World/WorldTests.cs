@@ -321,7 +321,7 @@ namespace Game.Tests.World
                 // its crab (EnemiesOnIslands) by its trash, its reed (ResOnIslandData), gathered with empty hands
                 Assert.Equal("Log", islands[0].GetModel().Trash.Single().Uid);
                 Assert.Equal("Crab", islands[0].GetModel().Enemies.Single().Uid);
-                var reed = Object.FindObjectOfType<Survival.Islands.ResOnIsland.ResOnIslandComponentMarker>();
+                var reed = Object.FindObjectsOfType<Survival.Islands.ResOnIsland.ResOnIslandComponentMarker>().Single(r => r.Type == ResType.Reed);
                 var belt = c.Resolve<Containers.Controllers.StackContainer>();
                 var thatch = belt.Count("Thatch");
                 Tap(Markers().Single(m => m.Uid == reed.gameObject.GetInstanceID().ToString())); // the player walks up to it
