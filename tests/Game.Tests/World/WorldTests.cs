@@ -12,6 +12,7 @@ using Other;
 using Save.Models;
 using Survival.Activities;
 using Construct.Replace.View;
+using Survival.Components;
 using Survival.GlobalMap;
 using Survival.GlobalMap.Data;
 using Survival.GlobalMap.MapView.MapGenerator;
@@ -185,12 +186,18 @@ namespace Game.Tests.World
         {
             var c = PlayToTheRadar();
             CraftAndPlace(c, "Boat");
-            GameHost.Run(6f); // the islands' markers come a while after them
-            Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
-            Click(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok");
-            for (var i = 0; i < 100 && c.Resolve<JourneyManager>().GetPlayerPosition() != Position.Island; i++) GameHost.Run(0.05f);
-            Assert.Equal(Position.Island, c.Resolve<JourneyManager>().GetPlayerPosition());
+            SwimToTheIsland(c, "Island_1_1");
             return c;
+        }
+
+        // The island's HUD marker (the islands' markers come a while after them) and its swim window.
+        internal static void SwimToTheIsland(DiContainer c, string island)
+        {
+            GameHost.Run(6f);
+            Tap(Markers().Single(m => m.SupportUid == island));
+            Click(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok");
+            for (var i = 0; i < 400 && c.Resolve<JourneyManager>().GetPlayerPosition() != Position.Island; i++) GameHost.Run(0.05f); // the swim takes its island's time (IslandRequired)
+            Assert.Equal(Position.Island, c.Resolve<JourneyManager>().GetPlayerPosition());
         }
 
         // The HUD's map button on an island asks to go back to the raft.
@@ -203,7 +210,7 @@ namespace Game.Tests.World
         }
 
         [Fact]
-        public void TheRadarsRecipeOpensARegionThenTheGlobalMapSailsToItsAnchorInTimeAndKeepsThePlaceAfterARestart()
+        public void TheRadarsRecipeOpensARegionThenTheGlobalMapSailsToItsAnchorInTimeKeepsThePlaceAfterARestartAndItsIsland23sSpidersBiteThePlayerWhoLandsThere()
         {
             using (new TempDataPath())
             {
@@ -246,9 +253,35 @@ namespace Game.Tests.World
                 Engine.Reset();
                 GameHost.Start("Game");
                 GameHost.Run(0.5f);
-                map = Object.FindObjectOfType<SceneContext>().Container.Resolve<GlobalMapManager>();
+                c = Object.FindObjectOfType<SceneContext>().Container;
+                map = c.Resolve<GlobalMapManager>();
                 Assert.Equal(Position.Anchor, map.GetPlayerState());
                 Assert.Equal(2, map.GetCurrentAnchor().End);
+
+                // island 2.3 by anchor 2 (IslandsSystem; the prefab data/Resources/Islands/Big): he swims there and lands on its ground
+                SwimToTheIsland(c, "Island_2_3");
+                GameHost.Run(1f);
+                var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
+                var island = c.Resolve<IslandsGenerator>().IslandManagers.Single(i => i.GetModel().Index.GetUid() == "2.3").IslandView.Island;
+                Assert.True(Physics.Raycast(player.position, Vector3.down, out var ground, 2f, LayerMask.GetMask("Island")));
+                Assert.Equal(island.transform.Find("Ground"), ground.transform);
+
+                // its two spiders (EnemiesOnIslands) wait ahead; a tap on the nearer turns him to it, he walks up with the move stick, and it bites
+                var spiders = c.Resolve<Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values.Where(e => e.GetObject.name == "Spider").Select(e => e.GetObject.transform).ToList();
+                Assert.Equal(2, spiders.Count);
+                var spider = spiders.OrderBy(s => Vector3.Distance(s.position, player.position)).First();
+                var bites = new List<string>();
+                c.Resolve<Survival.Signals.Damage>().Listen((uid, damage) => bites.Add(uid));
+                Player.PlayerTests.CloseAlerts();
+                Enemies.EnemiesTests.Tap(spider.position);
+                GameHost.Run(0.5f);
+                var stick = Object.FindObjectOfType<UIHudControlsPanel>().MoveTouchpad;
+                stick.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+                stick.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = Vector2.up * 100f });
+                for (var t = Time.time; new Vector2(player.position.x - spider.position.x, player.position.z - spider.position.z).magnitude > 1.2f && Time.time < t + 5f; Engine.Frame()) { }
+                stick.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+                GameHost.Run(2f);
+                Assert.Contains("Spider", bites);
             }
         }
 
@@ -288,7 +321,7 @@ namespace Game.Tests.World
                 // its crab (EnemiesOnIslands) by its trash, its reed (ResOnIslandData), gathered with empty hands
                 Assert.Equal("Log", islands[0].GetModel().Trash.Single().Uid);
                 Assert.Equal("Crab", islands[0].GetModel().Enemies.Single().Uid);
-                var reed = Object.FindObjectOfType<Survival.Islands.ResOnIsland.ResOnIslandComponentMarker>();
+                var reed = Object.FindObjectsOfType<Survival.Islands.ResOnIsland.ResOnIslandComponentMarker>().Single(r => r.Type == ResType.Reed);
                 var belt = c.Resolve<Containers.Controllers.StackContainer>();
                 var thatch = belt.Count("Thatch");
                 Tap(Markers().Single(m => m.Uid == reed.gameObject.GetInstanceID().ToString())); // the player walks up to it
@@ -311,6 +344,36 @@ namespace Game.Tests.World
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_mapButton");
                 GameHost.Run(0.5f);
                 Assert.True(Object.FindObjectOfType<MapComplexView>().gameObject.activeInHierarchy);
+            }
+        }
+
+        [Fact]
+        public void Island11sBoxesStandEachAtItsOwnPlaceAndAnItemLyingOnItIsTappedIntoTheBelt()
+        {
+            using (new TempDataPath())
+            {
+                // its four boxes (IslandDropData) around the player's landing, each at a place of its own (the island prefab data/Resources/Islands/Small)
+                var c = PlayToTheIsland();
+                var boxes = Object.FindObjectsOfType<DropContainers01.DropContainerComponent>().Where(d => d.name.EndsWith("(Clone)")).Select(d => d.transform.position).ToList();
+                Assert.Equal(4, boxes.Count);
+                Assert.All(boxes, a => Assert.Single(boxes, b => Vector3.Distance(a, b) < 1f));
+
+                // up to seven of its eight places get a lying item (DropPrefabs' resources), none at one arrival in eight: then he goes back and comes again
+                PickableComponent[] Lying() => Object.FindObjectsOfType<PickableComponent>().Where(p => p.name.EndsWith("OnIsland")).ToArray();
+                for (var i = 0; i < 3 && Lying().Length == 0; i++)
+                {
+                    BackToTheRaft(c);
+                    SwimToTheIsland(c, "Island_1_1");
+                }
+
+                // its HUD marker picks it up: the thatch it holds goes into the belt, and it leaves the island with its marker
+                var lying = Lying();
+                var belt = c.Resolve<Containers.Controllers.StackContainer>();
+                var thatch = belt.Count("Thatch");
+                Tap(Markers().Single(m => m.Uid == lying[0].GetInstanceID().ToString()));
+                Assert.Equal(thatch + 2, belt.Count("Thatch"));
+                Assert.Equal(lying.Length - 1, Lying().Length);
+                Assert.DoesNotContain(Markers(), m => m.Uid == lying[0].GetInstanceID().ToString());
             }
         }
 
