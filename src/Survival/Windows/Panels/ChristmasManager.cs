@@ -17,9 +17,9 @@ namespace Survival.Windows.Panels
             }
         }
 
-        public ChristmasManager(UIChristmasPanel view, StationManager stationManager, StackContainer container,
+        public ChristmasManager(UIChristmasPanel view, StationManager stationManager, SelectionManager selection, StackContainer container,
             UIDragItem dragItem, LocalizationManager localization, Transitions transitions)
-            : base(view, stationManager, container, dragItem, localization, transitions)
+            : base(view, stationManager, selection, container, dragItem, localization, transitions)
         {
         }
 

@@ -25,6 +25,7 @@ namespace Survival.Windows.Panels.ManufactureStation
 
         private readonly UIManufacturePanel _view;
         private readonly StationManager _stationManager;
+        private readonly SelectionManager _selection;
         private readonly StackContainer _container;
         private readonly UIDragItem _dragItem;
         private readonly LocalizationManager _localization;
@@ -32,11 +33,12 @@ namespace Survival.Windows.Panels.ManufactureStation
 
         private StationInstance _instance;
 
-        public ManufactureManager(UIManufacturePanel view, StationManager stationManager, StackContainer container,
+        public ManufactureManager(UIManufacturePanel view, StationManager stationManager, SelectionManager selection, StackContainer container,
             UIDragItem dragItem, LocalizationManager localization, Transitions transitions)
         {
             _view = view;
             _stationManager = stationManager;
+            _selection = selection;
             _container = container;
             _dragItem = dragItem;
             _localization = localization;
@@ -60,16 +62,24 @@ namespace Survival.Windows.Panels.ManufactureStation
 
         public void Listen()
         {
+            _selection.Listen(Refresh);
+            _selection.Register(new [] { _instance.StorageInput });
+            _selection.Register(new [] { _instance.StorageOutput });
+
             var title = _localization.Get("Station.Manufacture", _instance.Name);
             _view.Listen(title, _container.Storage, _instance.Recipes, _view.OpenRecipiesPanel, () => { }, OnCollect, OnRecipeSelect, _dragItem);
-            _view.ContainerListen(null, null, _instance.StorageInput);
+            _view.ContainerListen(_selection.OnClick, (index, storage) => _selection.OnDrag(index, storage), _instance.StorageInput);
             _view.ContainerListen(null, null, _instance.StorageOutput);
             _view.OpenCraftWindow(_instance.Manufacture.Recipe);
-            Refresh();
+            _selection.Refresh();
         }
 
         public void Unlisten()
         {
+            _selection.Unlisten(Refresh);
+            _selection.Unregister(new [] { _instance.StorageInput });
+            _selection.Unregister(new [] { _instance.StorageOutput });
+
             _view.ContainerUnlisten(_instance.StorageInput);
             _view.ContainerUnlisten(_instance.StorageOutput);
             _view.Unlisten();
