@@ -269,12 +269,13 @@ namespace Game.Tests.Crafting
         }
 
         [Fact]
-        public void ACraftedSmokehouseOpensOnItsListOfRecipesAndTakesTheOneChosen()
+        public void ACraftedSmokehouseTakesTheRecipeChosenFromItsListAndSmokesTheFishTappedOntoItsInput()
         {
             using (new TempDataPath())
             {
                 var c = Quests.QuestsTests.StartGame();
                 var smokehouse = CraftAndPlace("Smokehouse");
+                var backpack = ToBackpack(c, "Fish");
                 Open(smokehouse);
                 var manufacture = c.Resolve<UIManufacturePanel>();
                 Assert.True(manufacture.gameObject.activeInHierarchy);
@@ -282,6 +283,15 @@ namespace Game.Tests.Crafting
                 Click(manufacture, "_reciepts");
                 ((Component)Field(manufacture, "_gridReciepts")).GetComponentInChildren<UIRecipieCell>().OnPointerClick(null);
                 Assert.Equal("CookedFish", c.Resolve<StationManager>().FindInstance(smokehouse.Uid).Manufacture.Recipe.Result[0].Thing.Uid);
+
+                // the fish tapped in the window's inventory, then the input: smoked once its time (1 s in the data) has run on the clock, and collected
+                UiActions.Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == "Fish")].OnPointerDown(new PointerEventData(null));
+                ((Component)Field(manufacture, "_gridInput")).GetComponentInChildren<UIDragItemCell>().OnPointerDown(new PointerEventData(null));
+                Assert.Equal(0, c.Resolve<StackContainer>().Count(new ThingType("Fish")));
+                Thread.Sleep(1000);
+                GameHost.Run(1.1f);
+                Click(manufacture, "_advertise");
+                Assert.Equal(1, c.Resolve<StackContainer>().Count(new ThingType("CookedFish")));
             }
         }
 
