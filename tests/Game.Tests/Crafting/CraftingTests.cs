@@ -82,7 +82,8 @@ namespace Game.Tests.Crafting
         }
 
         // As a player with a crafted construction in hand, once the game has turned him to a free place: a touch of the look pad
-        // (looking just past the place's edge), then the replace panel's build button, which presses the first action button.
+        // (looking just past the place's edge), then, once the first action button shows the build tick (a barrel that floats under
+        // the raft where he looks takes the button while it passes), the replace panel's build button, which presses that action button.
         internal static void Place()
         {
             GameHost.Run(1.1f);
@@ -90,6 +91,11 @@ namespace Game.Tests.Crafting
             look.OnDrag(new PointerEventData(null) { delta = Vector2.up });
             Engine.Frame();
             look.OnEndDrag(null);
+            var activities = Shop.ShopTests.Scene.Resolve<ActivityController>();
+            for (var end = Time.time + 10f; activities.GetActiveIcons()[0] != "function_icon_01" && Time.time < end;)
+            {
+                Engine.Frame();
+            }
             Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
             GameHost.Run(1f);
         }
@@ -133,9 +139,10 @@ namespace Game.Tests.Crafting
                 Inventory.PickupsTests.HookABarrel();
             }
 
+            var built = Object.FindObjectsOfType<UIStationComponent>();
             Craft(station);
             Place();
-            return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == station);
+            return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == station && !built.Contains(s));
         }
 
         // As a player: the HUD's backpack button, the thing dragged from the belt onto an empty cell of the backpack (which the stations' windows show), and back.
@@ -163,7 +170,7 @@ namespace Game.Tests.Crafting
         // A tap on the screen where the main camera shows the station (UIGameWorldRaycast).
         internal static void Open(UIStationComponent station)
         {
-            Enemies.EnemiesTests.Tap(station.transform.position + Vector3.up * 0.5f);
+            Enemies.EnemiesTests.Tap(station.GetComponent<Collider>().bounds.center);
             GameHost.Run(0.3f);
         }
 
