@@ -171,6 +171,12 @@ namespace Survival.Controllers
 
             if (cell.Thing != null && cell.Thing.Uid == selected.Thing.Uid && cell.Quantity < cell.StackSize)
                 selected.Remove(selected.Quantity - cell.Put(selected.Thing, selected.Quantity));
+            else if (cell.Thing == null)
+            {
+                // an empty cell takes at most its stack size; the rest stays
+                cell.Set(selected.Thing, 0, selected.Durability);
+                selected.Remove(selected.Quantity - cell.Put(selected.Thing, selected.Quantity));
+            }
             else
             {
                 var thing = cell.Thing;
