@@ -138,6 +138,9 @@ namespace Host
             ["Survival.Views.UIView.UILotteryBoxWindow.close"] = 2, // Listen and SetCost use both
             ["Survival.Views.UIView.UILotteryBoxWindow.slots"] = 3, // a slot for each of the LotteryBox drop's prizes
             ["Survival.Views.SuperboxWindow.closeButton"] = 2, // ShowOpenButton shows the first and hides the second
+            ["Survival.Controllers.Processes.Windows.BuyMore.BuyMoreView.printTime1"] = 3, // a time and a button for each of ProcessesSettings' timers
+            ["Survival.Controllers.Processes.Windows.BuyMore.BuyMoreView.printTime2"] = 3,
+            ["Survival.Controllers.Processes.Windows.BuyMore.BuyMoreView.buttons"] = 3,
             ["Survival.Islands.Data.EnvironmentModel.myDropContainers"] = 0, // an island prefab holds no containers of its own
         };
 

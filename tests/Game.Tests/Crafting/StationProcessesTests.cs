@@ -11,6 +11,7 @@ using Host;
 using InteractableInterface.StandartView;
 using Survival.Components;
 using Survival.Controllers;
+using Survival.Controllers.Processes.Windows.BuyMore;
 using Survival.Controllers.Windows.NeedMore;
 using Survival.Models;
 using Survival.Views.Panels;
@@ -34,70 +35,75 @@ namespace Game.Tests.Crafting
 {
     public class StationProcessesTests
     {
-        // A station put on the raft beside the others, as the build activity places it, and opened as a tap on it does: the rule needs more than the raft holds
-        private static UIStationComponent Build(DiContainer c, string station)
-        {
-            var builder = c.Resolve<Builder>();
-            return builder.Create(builder.GetElement(station), Air.Center, new Vector3(Object.FindObjectsOfType<UIStationComponent>().Length + 3, 0, 0), Quaternion.identity)
-                .GetComponent<UIStationComponent>();
-        }
-
+        // Its HUD marker opens it
         private static void Open(DiContainer c, UIStationComponent station)
         {
-            c.Resolve<OpenStation>().Fire(station); // the Station activity, as a tap on it
-            GameHost.Run(0.3f);
+            var instance = c.Resolve<StationManager>().FindInstance(station.Uid);
+            World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is Markers.Models.StationMarker s && s.Instance == instance));
         }
 
         private static UIBonfireProgressSlot Slot(UIStationBonfirePanel view, int index) => (UIBonfireProgressSlot)Field<Array>(Field(view, "_progressDisplay"), "_slots").GetValue(index);
 
-        // the backpack cell's fish tapped in the open window's inventory, dropped on the input and cooked
-        private static void Cook(DiContainer c, int cell)
+        // the backpack's fish dropped on the open bonfire's input and cooked
+        private static void Cook(DiContainer c, IStorage backpack)
         {
-            var view = c.Resolve<UIStationBonfirePanel>();
-            UiActions.Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[cell].OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-            Field<ItemDropZone>(view, "_dropZone").OnDrop(null);
-            Click(Field(view, "_resultDisplay"), "_cook");
+            CraftingTests.DropOnInput(backpack, "Fish");
+            Click(Field(c.Resolve<UIStationBonfirePanel>(), "_resultDisplay"), "_cook");
         }
 
         [Fact]
-        public void BonfiresCookUpToTheProcessLimitThenNeedMoreOpensAndASpeedUpForDublonsFreesAPlace()
+        public void SixBonfiresFromHookedThatchCookUpToTheProcessLimitThenNeedMoresOkOpensBuyMoreAndASpeedUpForDublonsFreesAPlace()
         {
             using (new TempDataPath())
             {
                 var c = Quests.QuestsTests.StartGame();
                 Shop.ShopTests.TakeFreeDublons(1);
                 var processes = c.Resolve<ProcessesManager>();
-                var backpack = c.ResolveId<IStorage>("backpack");
-                var fires = Enumerable.Range(0, processes.GetMax() + 1).Select(i => Build(c, "Bonfire")).ToArray();
-                for (var i = 0; i < fires.Length; i++)
-                {
-                    backpack.Cells[i].Put(c.Resolve<Items>().Get(new ThingType("Fish")), 1);
-                }
+                var stations = c.Resolve<StationManager>();
 
+                // six barrels' thatch makes six bonfires, each placed where the game turns the player; their fish (a barrel's each, or two where the hook caught two), one stack, go to the backpack
+                Time.timeScale = 4f;
+                for (var i = 0; i <= processes.GetMax(); i++)
+                {
+                    Inventory.PickupsTests.HookABarrel();
+                }
+                Time.timeScale = 1f;
+                var fires = Enumerable.Range(0, processes.GetMax() + 1).Select(i => CraftingTests.CraftAndPlace("Bonfire", 0)).ToArray();
+                var backpack = CraftingTests.ToBackpack(c, "Fish");
+                var fish = c.Resolve<StackContainer>().Count(new ThingType("Fish"));
+
+                // each takes one fish off the stack and cooks it, a process each up to the limit; the sixth opens need more, and its ok buy more with ProcessesSettings' timers
                 for (var i = 0; i < processes.GetMax(); i++)
                 {
                     Open(c, fires[i]);
-                    Cook(c, i);
+                    Cook(c, backpack);
                     CraftingTests.Close();
                 }
-                Assert.Equal(processes.GetMax(), processes.GetCurrent());
+                Assert.Equal((processes.GetMax(), fish - processes.GetMax()), (processes.GetCurrent(), c.Resolve<StackContainer>().Count(new ThingType("Fish"))));
                 Open(c, fires[processes.GetMax()]);
-                Cook(c, processes.GetMax());
-                Assert.True(Object.FindObjectOfType<NeedMoreProcessesView>().gameObject.activeInHierarchy);
-                Assert.True(c.Resolve<StationManager>().FindInstance(fires[processes.GetMax()].Uid).StorageOutput.Cells[0].IsEmpty());
-                Click(Object.FindObjectOfType<NeedMoreProcessesView>(), "_cancel");
+                Cook(c, backpack);
+                var needMore = Object.FindObjectOfType<NeedMoreProcessesView>();
+                Assert.True(needMore.gameObject.activeInHierarchy);
+                Assert.True(stations.FindInstance(fires[processes.GetMax()].Uid).StorageOutput.Cells[0].IsEmpty());
+                Click(needMore, "_ok");
+                GameHost.Run(0.5f);
+                var buyMore = Object.FindObjectOfType<BuyMoreView>();
+                Assert.True(buyMore.gameObject.activeInHierarchy);
+                Assert.Equal(new[] { "12 hours", "1 day", "3 days" }, Field<BuyMorePrintTime[]>(buyMore, "_printTime1").Select(t => t.GetComponent<UnityEngine.UI.Text>().text));
+                Assert.Equal(new[] { "5", "8", "20" }, Field<BuyMoreButton[]>(buyMore, "_buttons").Select(b => Field<UnityEngine.UI.Text>(b, "_cost").text));
+                Click(buyMore, "_close");
                 CraftingTests.Close();
 
-                // the first bonfire's fish sped up for its minute's dublon: it is cooked and its process ends
+                // the first bonfire's fish sped up for its minute's dublon: it is cooked and its process ends, so the sixth cooks the fish that waited on its input
                 Open(c, fires[0]);
                 Click(Slot(c.Resolve<UIStationBonfirePanel>(), 0), "_speedUp");
                 Assert.Equal(2, c.Resolve<ICurrencyAmount>().Currency);
-                Assert.Equal("CookedFish", c.Resolve<StationManager>().FindInstance(fires[0].Uid).StorageOutput.Cells[0].Thing.Uid.Uid);
+                Assert.Equal("CookedFish", stations.FindInstance(fires[0].Uid).StorageOutput.Cells[0].Thing.Uid.Uid);
                 Assert.Equal(processes.GetMax() - 1, processes.GetCurrent());
                 CraftingTests.Close();
                 Open(c, fires[processes.GetMax()]);
-                Cook(c, processes.GetMax());
-                Assert.Equal("CookedFish", c.Resolve<StationManager>().FindInstance(fires[processes.GetMax()].Uid).StorageOutput.Cells[0].Thing.Uid.Uid);
+                Click(Field(c.Resolve<UIStationBonfirePanel>(), "_resultDisplay"), "_cook");
+                Assert.Equal("CookedFish", stations.FindInstance(fires[processes.GetMax()].Uid).StorageOutput.Cells[0].Thing.Uid.Uid);
             }
         }
 
@@ -110,7 +116,7 @@ namespace Game.Tests.Crafting
                 var fire = CraftingTests.CraftAndPlace("Bonfire");
                 var backpack = CraftingTests.ToBackpack(c, "Fish");
                 CraftingTests.Open(fire);
-                Cook(c, Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == "Fish"));
+                Cook(c, backpack);
                 GameHost.Run(0.6f);
 
                 Click(Slot(c.Resolve<UIStationBonfirePanel>(), 0), "_speedUp");
