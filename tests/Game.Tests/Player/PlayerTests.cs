@@ -197,13 +197,17 @@ namespace Game.Tests.Player
         }
 
         [Fact]
-        public void TheRespawnWindowsBankOpensTheShop()
+        public void TheRespawnWindowsBankOpensTheShopAtItsMoneyRubric()
         {
             using (new TempDataPath())
             {
                 Quests.QuestsTests.StartGame();
                 Click(DieToTheRespawnWindow(), "_bank");
-                Assert.True(Object.FindObjectOfType<DefaultNamespace.ModernShop.ModernShopView>().gameObject.activeInHierarchy);
+                GameHost.Run(1.5f); // the respawn window's hide takes 0.9 s before the bank shows
+                var shop = Object.FindObjectOfType<DefaultNamespace.ModernShop.ModernShopView>();
+                Assert.True(Shop.ShopTests.Scene.Resolve<Survival.Windows.BankManager>().IsOpen);
+                var rubric = Field<List<DefaultNamespace.ModernShop.RubricButton>>(shop, "_rubricButtons").Single(b => Field<GameObject>(b, "_selectImage").activeSelf);
+                Assert.Equal("MONEY", Field<UnityEngine.UI.Text>(rubric, "_name").text);
             }
         }
 

@@ -114,7 +114,7 @@ namespace Game.Tests.Shop
             var shop = Object.FindObjectOfType<ModernShopView>();
             Assert.True(container.Resolve<BankManager>().IsOpen);
             Assert.True(shop.gameObject.activeInHierarchy);
-            // the rubrics of ModernShopData (Best, Mail) and the cells of the first: dublons pack, thatch pack, a filler; free dublons, premium; the superbox, fillers
+            // the rubrics of ModernShopData (Best, Mail, Money) and the cells of the first: dublons pack, thatch pack, a filler; free dublons, premium; the superbox, fillers
             var cells = Field<List<ModernShopBaseCellView>>(shop, "_cells");
             Assert.Equal(new[] { "ModernShopOneItemCellView", "ModernShopSmallCellView", "ModernShopMockCellView", "ModernShopOneItemCellView", "ModernShopOneItemCellView",
                     "ModerShopSuperBoxCellView", "ModernShopMockCellView", "ModernShopMockCellView" },
