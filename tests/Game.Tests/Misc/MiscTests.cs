@@ -62,5 +62,21 @@ namespace Game.Tests.Misc
                 Assert.Equal(new[] { "Quest1" }, awoken);
             }
         }
+
+        [Fact]
+        public void PausingTheAppSchedulesTheComeBackPushes()
+        {
+            using (new TempDataPath())
+            {
+                var c = Quests.QuestsTests.StartGame();
+
+                // the app goes to the background: Unity sends OnApplicationPause(true); the station push listener schedules its pushes,
+                // the come-back ones from 200 on, two days each of five of LocalPush's texts (the notification stand-in keeps them by id)
+                Engine.SendApplicationMessage("OnApplicationPause", true);
+                var provider = Game.Tests.UiActions.Field(c.Resolve<DefaultNamespace.PushManager>().Controller, "_provider");
+                var pending = Game.Tests.UiActions.Field<Dictionary<int, string>>(provider, "_pending");
+                Assert.Equal(10, pending.Keys.Count(id => id >= 200 && id < 250));
+            }
+        }
     }
 }
