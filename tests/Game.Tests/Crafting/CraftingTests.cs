@@ -82,7 +82,8 @@ namespace Game.Tests.Crafting
         }
 
         // As a player with a crafted construction in hand, once the game has turned him to a free place: a touch of the look pad
-        // (looking just past the place's edge), then the replace panel's build button, which presses the first action button.
+        // (looking just past the place's edge), then, once the first action button shows the build tick (a barrel that floats under
+        // the raft where he looks takes the button while it passes), the replace panel's build button, which presses that action button.
         internal static void Place()
         {
             GameHost.Run(1.1f);
@@ -90,6 +91,11 @@ namespace Game.Tests.Crafting
             look.OnDrag(new PointerEventData(null) { delta = Vector2.up });
             Engine.Frame();
             look.OnEndDrag(null);
+            var activities = Shop.ShopTests.Scene.Resolve<ActivityController>();
+            for (var end = Time.time + 10f; activities.GetActiveIcons()[0] != "function_icon_01" && Time.time < end;)
+            {
+                Engine.Frame();
+            }
             Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
             GameHost.Run(1f);
         }
@@ -133,9 +139,10 @@ namespace Game.Tests.Crafting
                 Inventory.PickupsTests.HookABarrel();
             }
 
+            var built = Object.FindObjectsOfType<UIStationComponent>();
             Craft(station);
             Place();
-            return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == station);
+            return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == station && !built.Contains(s));
         }
 
         // As a player: the HUD's backpack button, the thing dragged from the belt onto an empty cell of the backpack (which the stations' windows show), and back.
@@ -163,7 +170,7 @@ namespace Game.Tests.Crafting
         // A tap on the screen where the main camera shows the station (UIGameWorldRaycast).
         internal static void Open(UIStationComponent station)
         {
-            Enemies.EnemiesTests.Tap(station.transform.position + Vector3.up * 0.5f);
+            Enemies.EnemiesTests.Tap(station.GetComponent<Collider>().bounds.center);
             GameHost.Run(0.3f);
         }
 
@@ -269,12 +276,13 @@ namespace Game.Tests.Crafting
         }
 
         [Fact]
-        public void ACraftedSmokehouseOpensOnItsListOfRecipesAndTakesTheOneChosen()
+        public void ACraftedSmokehouseTakesTheRecipeChosenFromItsListAndSmokesTheFishTappedOntoItsInput()
         {
             using (new TempDataPath())
             {
                 var c = Quests.QuestsTests.StartGame();
                 var smokehouse = CraftAndPlace("Smokehouse");
+                var backpack = ToBackpack(c, "Fish");
                 Open(smokehouse);
                 var manufacture = c.Resolve<UIManufacturePanel>();
                 Assert.True(manufacture.gameObject.activeInHierarchy);
@@ -282,6 +290,15 @@ namespace Game.Tests.Crafting
                 Click(manufacture, "_reciepts");
                 ((Component)Field(manufacture, "_gridReciepts")).GetComponentInChildren<UIRecipieCell>().OnPointerClick(null);
                 Assert.Equal("CookedFish", c.Resolve<StationManager>().FindInstance(smokehouse.Uid).Manufacture.Recipe.Result[0].Thing.Uid);
+
+                // the fish tapped in the window's inventory, then the input: smoked once its time (1 s in the data) has run on the clock, and collected
+                UiActions.Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[Array.FindIndex(backpack.Cells, cell => cell.Thing?.Uid.Uid == "Fish")].OnPointerDown(new PointerEventData(null));
+                ((Component)Field(manufacture, "_gridInput")).GetComponentInChildren<UIDragItemCell>().OnPointerDown(new PointerEventData(null));
+                Assert.Equal(0, c.Resolve<StackContainer>().Count(new ThingType("Fish")));
+                Thread.Sleep(1000);
+                GameHost.Run(1.1f);
+                Click(manufacture, "_advertise");
+                Assert.Equal(1, c.Resolve<StackContainer>().Count(new ThingType("CookedFish")));
             }
         }
 
