@@ -91,6 +91,11 @@ namespace Survival.Controllers
             }
 
             _velocity.y -= _settings.Gravity * Time.deltaTime;
+            if (_movement.IsSwimming())
+            {
+                _velocity.y = Mathf.Max(_velocity.y, 0f); // he swims at the water's level
+            }
+
             _movement.Move(ref _velocity);
         }
     }

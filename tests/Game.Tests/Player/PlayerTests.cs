@@ -60,6 +60,24 @@ namespace Game.Tests.Player
         }
 
         [Fact]
+        public void APlayerWhoWalksOffTheRaftSwimsAtTheWatersLevel()
+        {
+            using (new TempDataPath())
+            {
+                var container = Quests.QuestsTests.StartGame();
+                var stick = Object.FindObjectOfType<UIHudControlsPanel>().MoveTouchpad;
+                stick.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+                stick.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = Vector2.down * 100f });
+                GameHost.Run(3f);
+                stick.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+                GameHost.Run(2f);
+                var player = container.Resolve<Survival.Controllers.MovementController>().GetPosition();
+                Assert.False(Physics.Raycast(player, Vector3.down, 50f, LayerMask.GetMask("Foundation")));
+                Assert.InRange(player.y, -1f, 0f);
+            }
+        }
+
+        [Fact]
         public void AHookedFishCookedAtABonfireIsEatenFromItsFoodWindowAndFeedsThePlayer()
         {
             using (new TempDataPath())
