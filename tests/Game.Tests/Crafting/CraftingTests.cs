@@ -7,6 +7,7 @@ using Acme.Gui.Signals;
 using Analytics;
 using Construct;
 using Construct.Controllers;
+using Construct.Model;
 using Containers;
 using Containers.Controllers;
 using Containers.Models;
@@ -82,8 +83,7 @@ namespace Game.Tests.Crafting
         }
 
         // As a player with a crafted construction in hand, once the game has turned him to a free place: a touch of the look pad
-        // (looking just past the place's edge), then, once the first action button shows the build tick (a barrel that floats under
-        // the raft where he looks takes the button while it passes), the replace panel's build button, which presses that action button.
+        // (looking just past the place's edge), then the build.
         internal static void Place()
         {
             GameHost.Run(1.1f);
@@ -91,13 +91,24 @@ namespace Game.Tests.Crafting
             look.OnDrag(new PointerEventData(null) { delta = Vector2.up });
             Engine.Frame();
             look.OnEndDrag(null);
+            Build();
+        }
+
+        // Once the first action button shows the build tick, the replace panel's build button, which presses that action button; again
+        // while nothing is built (a barrel that floats under the raft where he looks takes the button while it passes, the press too).
+        internal static void Build()
+        {
             var activities = Shop.ShopTests.Scene.Resolve<ActivityController>();
-            for (var end = Time.time + 10f; activities.GetActiveIcons()[0] != "function_icon_01" && Time.time < end;)
+            var built = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            for (var press = 0; press < 5 && Object.FindObjectsOfType<ConstructionInstance>().Length == built; press++)
             {
-                Engine.Frame();
+                for (var end = Time.time + 10f; activities.GetActiveIcons()[0] != "function_icon_01" && Time.time < end;)
+                {
+                    Engine.Frame();
+                }
+                Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
+                GameHost.Run(1f);
             }
-            Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
-            GameHost.Run(1f);
         }
 
         [Fact]

@@ -103,13 +103,7 @@ namespace Game.Tests.Enemies
                 var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(panel, "_actionButtons")[0];
                 for (var t = Time.time; !Object.FindObjectsOfType<UIHealthBarPanel>(true).Any(b => b.AvailableToShow) && Time.time < t + 40f; GameHost.Run(1f))
                 {
-                    for (var walk = Time.time; Flat(player.position - crab.position) > 1.2f && Time.time < walk + 20f; Engine.Frame())
-                    {
-                        Tap(crab.position);
-                        panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
-                        panel.MoveTouchpad.OnDrag(new PointerEventData(null) { position = Vector2.up * 100f });
-                    }
-                    panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
+                    WalkUpTo(crab, 1.2f, 20f);
                     Tap(crab.position);
                     GameHost.Run(0.3f);
                     button.OnPointerDown(new PointerEventData(null));
@@ -150,6 +144,31 @@ namespace Game.Tests.Enemies
         }
 
         private static float Flat(Vector3 offset) => new Vector2(offset.x, offset.z).magnitude;
+
+        // As a player walks up to a target: the move stick ahead while he taps it in sight to face it, else the look pad turned towards it.
+        internal static void WalkUpTo(Transform target, float reach, float seconds)
+        {
+            var panel = Object.FindObjectOfType<UIHudControlsPanel>();
+            var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
+            for (var end = Time.time + seconds; Flat(player.position - target.position) > reach && Time.time < end; Engine.Frame())
+            {
+                var screen = Camera.main.WorldToScreenPoint(target.position);
+                if (screen.z > 0f && new Rect(0f, 0f, Screen.width, Screen.height).Contains(screen))
+                {
+                    panel.LookTouchpad.OnEndDrag(null);
+                    Tap(target.position);
+                    panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
+                    panel.MoveTouchpad.OnDrag(new PointerEventData(null) { position = Vector2.up * 100f });
+                    continue;
+                }
+
+                panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
+                var turn = screen.z > 0f ? ((Vector2)screen - new Vector2(Screen.width, Screen.height) / 2f).normalized : new Vector2(Vector3.Cross(player.forward, target.position - player.position).y, 0f);
+                panel.LookTouchpad.OnDrag(new PointerEventData(null) { delta = turn.normalized * 50f });
+            }
+            panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
+            panel.LookTouchpad.OnEndDrag(null);
+        }
 
         // A tap on the screen where the main camera shows the point.
         internal static void Tap(Vector3 point)

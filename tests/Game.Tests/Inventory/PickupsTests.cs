@@ -85,6 +85,7 @@ namespace Game.Tests.Inventory
                 GameHost.Run(0.3f);
             }
 
+            Player.PlayerTests.CloseAlerts();
             var button = UiActions.Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
             button.OnPointerDown(new PointerEventData(null));
             button.OnPointerUp(new PointerEventData(null));

@@ -155,7 +155,7 @@ namespace Game.Tests.Quests
             World.WorldTests.BackToTheRaft(container); // Quest12; Quest13 floats its thatch (data/Resources/Tutorial/TutorialThatch) ahead and turns the player to it
             ThrowTheHook();
             Assert.Equal(0, Object.FindObjectsOfType<PickableComponent>().Count(p => p.Uid == "TutorialThatch"));
-            World.WorldTests.CraftAndPlace(container, "ThatchFoundation"); // Quest14
+            World.WorldTests.CraftAndPlace("ThatchFoundation"); // Quest14
             GameHost.Run(2f);
             Assert.Equal("Quest18", Assert.Single(container.Resolve<QuestManager>().Started).Uid);
             return container;

@@ -141,9 +141,8 @@ namespace Game.Tests.World
         }
 
         // The HUD's crafting button, the recipe's slot, its study if it has none yet (its time runs on the clock), its craft button;
-        // the game turns the player to the nearest free place, and once the action button shows the build's tick (a barrel drifting
-        // across the raft's middle under his look is picked up first) the replace panel's build button presses it. The game picks the place: at is not used.
-        internal static void CraftAndPlace(DiContainer c, string recipe)
+        // the game turns the player to the nearest free place, where he builds.
+        internal static void CraftAndPlace(string recipe)
         {
             var built = Object.FindObjectsOfType<ConstructionInstance>().Length;
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
@@ -161,10 +160,7 @@ namespace Game.Tests.World
 
             Click(info, "_craft");
             GameHost.Run(1f);
-            var activities = c.Resolve<ActivityController>();
-            for (var i = 0; i < 300 && activities.GetActiveIcons()[0] != "function_icon_01"; i++) Engine.Frame();
-            Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
-            GameHost.Run(1f);
+            Crafting.CraftingTests.Build();
             Assert.Equal(built + 1, Object.FindObjectsOfType<ConstructionInstance>().Length);
         }
 
@@ -175,7 +171,7 @@ namespace Game.Tests.World
             Inventory.PickupsTests.HookABarrel();
             Inventory.PickupsTests.HookABarrel();
             GameHost.Run(1f);
-            CraftAndPlace(c, "Radar");
+            CraftAndPlace("Radar");
             Click(Object.FindObjectOfType<UIAlertPopup>(), "_okButton"); // BuildRadar
             GameHost.Run(3f); // Quest8 starts, and turns the player to the island (the action button's hook now flies past the barrels: a tap on one turns him to it)
             return c;
@@ -185,7 +181,7 @@ namespace Game.Tests.World
         internal static DiContainer PlayToTheIsland()
         {
             var c = PlayToTheRadar();
-            CraftAndPlace(c, "Boat");
+            CraftAndPlace("Boat");
             SwimToTheIsland(c, "Island_1_1");
             return c;
         }
@@ -266,20 +262,14 @@ namespace Game.Tests.World
                 Assert.True(Physics.Raycast(player.position, Vector3.down, out var ground, 2f, LayerMask.GetMask("Island")));
                 Assert.Equal(island.transform.Find("Ground"), ground.transform);
 
-                // its two spiders (EnemiesOnIslands) wait ahead; a tap on the nearer turns him to it, he walks up with the move stick, and it bites
+                // its two spiders (EnemiesOnIslands) wait ahead; he walks up to the nearer, and it bites
                 var spiders = c.Resolve<Survival.Ai.Enemy.EnemyFabric>().GetManagers().Values.Where(e => e.GetObject.name == "Spider").Select(e => e.GetObject.transform).ToList();
                 Assert.Equal(2, spiders.Count);
                 var spider = spiders.OrderBy(s => Vector3.Distance(s.position, player.position)).First();
                 var bites = new List<string>();
                 c.Resolve<Survival.Signals.Damage>().Listen((uid, damage) => bites.Add(uid));
                 Player.PlayerTests.CloseAlerts();
-                Enemies.EnemiesTests.Tap(spider.position);
-                GameHost.Run(0.5f);
-                var stick = Object.FindObjectOfType<UIHudControlsPanel>().MoveTouchpad;
-                stick.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-                stick.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = Vector2.up * 100f });
-                for (var t = Time.time; new Vector2(player.position.x - spider.position.x, player.position.z - spider.position.z).magnitude > 1.2f && Time.time < t + 5f; Engine.Frame()) { }
-                stick.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+                Enemies.EnemiesTests.WalkUpTo(spider, 1.2f, 5f);
                 GameHost.Run(2f);
                 Assert.Contains("Spider", bites);
             }
@@ -299,7 +289,7 @@ namespace Game.Tests.World
                 Assert.Equal("Quest8", Assert.Single(quests.Started).Uid);
 
                 // the Boat, then the island's marker: its swim window asks 10 water (thirst falls 1 in 4 s: a window for want of water is out of a short test's reach)
-                CraftAndPlace(c, "Boat");
+                CraftAndPlace("Boat");
                 GameHost.Run(6f);
                 var thirst = c.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>().GetCharacteristic("Thirst");
                 Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
@@ -314,7 +304,7 @@ namespace Game.Tests.World
                 GameHost.Run(3f);
                 Assert.Equal(Position.Island, journey.GetPlayerPosition());
                 var spawn = islands[0].IslandView.Island.PlayerSpawn.position; // the island prefab data/Resources/Islands/Small
-                var player = c.Resolve<Survival.Controllers.MovementController>().GetPosition();
+                var player = c.Resolve<Survival.Controllers.MovementController>().GetPosition(); System.IO.File.WriteAllText("/work/notes/walk.txt", player + " " + Time.timeScale + " " + Object.FindObjectOfType<Survival.Views.Movement>().transform.forward + string.Join(",", Object.FindObjectsOfType<UnityEngine.MonoBehaviour>().Where(m => m.GetType().Name.Contains("Alert") && m.gameObject.activeInHierarchy).Select(m => m.GetType().Name)));
                 Assert.InRange(Vector2.Distance(new Vector2(spawn.x, spawn.z), new Vector2(player.x, player.z)), 0f, 0.01f);
                 Assert.Equal("Quest12", Assert.Single(quests.Started).Uid); // Quest8 asked for the boat and the island
 
