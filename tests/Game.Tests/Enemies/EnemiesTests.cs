@@ -82,9 +82,19 @@ namespace Game.Tests.Enemies
         {
             while (!until() && Time.time < end)
             {
-                GameHost.Run(0.5f);
-                CloseAlerts();
+                WaitAMoment();
             }
+        }
+
+        // Half a second on the raft: the alerts closed, and out of the water onto the nearest foundation when the shark has bitten off the part he stood on (in the water it goes for him).
+        private static void WaitAMoment()
+        {
+            GameHost.Run(0.5f);
+            CloseAlerts();
+            var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
+            if (player.position.y > 0f) return;
+            var part = Object.FindObjectOfType<SceneContext>().Container.Resolve<Builder>().GetConstructions().Where(p => p.Element.EndsWith("Foundation")).OrderBy(p => Flat(p.transform.position - player.position)).First().transform;
+            WalkUpTo(part, 0.3f, 10f, false);
         }
 
         [Fact]
@@ -145,26 +155,27 @@ namespace Game.Tests.Enemies
 
         private static float Flat(Vector3 offset) => new Vector2(offset.x, offset.z).magnitude;
 
-        // As a player walks up to a target: the move stick ahead while he taps it in sight to face it, else the look pad turned towards it.
-        internal static void WalkUpTo(Transform target, float reach, float seconds)
+        // As a player walks up to a target: the move stick ahead while he taps it in sight to face it (or, with no tap, while it lies ahead), else the look pad turned towards it.
+        internal static void WalkUpTo(Transform target, float reach, float seconds, bool tap = true)
         {
             var panel = Object.FindObjectOfType<UIHudControlsPanel>();
             var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
             for (var end = Time.time + seconds; Flat(player.position - target.position) > reach && Time.time < end; Engine.Frame())
             {
                 var screen = Camera.main.WorldToScreenPoint(target.position);
-                if (screen.z > 0f && new Rect(0f, 0f, Screen.width, Screen.height).Contains(screen))
+                var to = target.position - player.position;
+                if (tap ? screen.z > 0f && new Rect(0f, 0f, Screen.width, Screen.height).Contains(screen) : Vector3.Dot(player.forward, new Vector3(to.x, 0f, to.z).normalized) > 0.98f)
                 {
                     panel.LookTouchpad.OnEndDrag(null);
-                    Tap(target.position);
+                    if (tap) Tap(target.position);
                     panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
                     panel.MoveTouchpad.OnDrag(new PointerEventData(null) { position = Vector2.up * 100f });
                     continue;
                 }
 
                 panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
-                var turn = screen.z > 0f ? ((Vector2)screen - new Vector2(Screen.width, Screen.height) / 2f).normalized : new Vector2(Vector3.Cross(player.forward, target.position - player.position).y, 0f);
-                panel.LookTouchpad.OnDrag(new PointerEventData(null) { delta = turn.normalized * 50f });
+                var turn = tap && screen.z > 0f ? ((Vector2)screen - new Vector2(Screen.width, Screen.height) / 2f).normalized : new Vector2(Vector3.Cross(player.forward, to).y, 0f);
+                panel.LookTouchpad.OnDrag(new PointerEventData(null) { delta = turn.normalized * 20f });
             }
             panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
             panel.LookTouchpad.OnEndDrag(null);
@@ -221,7 +232,7 @@ namespace Game.Tests.Enemies
 
                 // slow along the raft, each zombie left at its point while the big raft waits 6 s (a player closes the alerts that pause it), then off and sunk
                 float still = 0f, longest = 0f, end = Time.time + 150f;
-                for (var last = model.position; model && !arrived.Contains(7) && Time.time < end; GameHost.Run(0.5f), CloseAlerts())
+                for (var last = model.position; model && !arrived.Contains(7) && Time.time < end; WaitAMoment())
                 {
                     still = model.position == last ? still + 0.5f : 0f;
                     longest = Mathf.Max(longest, still);
