@@ -188,8 +188,7 @@ namespace Game.Tests.Building
                 Click(panel, "_getForReplace");
                 Look(new Vector2(100, 0), 75); // 2.4° a frame: round
                 GameHost.Run(1.1f);
-                Click(panel, "_replace");
-                GameHost.Run(1f);
+                Crafting.CraftingTests.Build(() => upgraded.transform.position != new Vector3(0, 0, 1));
 
                 Assert.Equal(new Vector3(0, 0, -1), upgraded.transform.position);
                 Assert.Equal((15, 13, 2), (upgraded.Section.X, upgraded.Section.Y, upgraded.Level));

@@ -95,12 +95,13 @@ namespace Game.Tests.Crafting
         }
 
         // Once the first action button shows the build tick, the replace panel's build button, which presses that action button; again
-        // while nothing is built (a barrel that floats under the raft where he looks takes the button while it passes, the press too).
-        internal static void Build()
+        // while nothing is built, or the taken construction not moved (a barrel that floats under the raft where he looks takes the button while it passes, the press too).
+        internal static void Build(System.Func<bool> built = null)
         {
             var activities = Shop.ShopTests.Scene.Resolve<ActivityController>();
-            var built = Object.FindObjectsOfType<ConstructionInstance>().Length;
-            for (var press = 0; press < 5 && Object.FindObjectsOfType<ConstructionInstance>().Length == built; press++)
+            var count = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            built = built ?? (() => Object.FindObjectsOfType<ConstructionInstance>().Length != count);
+            for (var press = 0; press < 5 && !built(); press++)
             {
                 for (var end = Time.time + 10f; activities.GetActiveIcons()[0] != "function_icon_01" && Time.time < end;)
                 {
