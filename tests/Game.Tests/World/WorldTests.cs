@@ -304,7 +304,7 @@ namespace Game.Tests.World
                 GameHost.Run(3f);
                 Assert.Equal(Position.Island, journey.GetPlayerPosition());
                 var spawn = islands[0].IslandView.Island.PlayerSpawn.position; // the island prefab data/Resources/Islands/Small
-                var player = c.Resolve<Survival.Controllers.MovementController>().GetPosition(); System.IO.File.WriteAllText("/work/notes/walk.txt", player + " " + Time.timeScale + " " + Object.FindObjectOfType<Survival.Views.Movement>().transform.forward + string.Join(",", Object.FindObjectsOfType<UnityEngine.MonoBehaviour>().Where(m => m.GetType().Name.Contains("Alert") && m.gameObject.activeInHierarchy).Select(m => m.GetType().Name)));
+                var player = c.Resolve<Survival.Controllers.MovementController>().GetPosition();
                 Assert.InRange(Vector2.Distance(new Vector2(spawn.x, spawn.z), new Vector2(player.x, player.z)), 0f, 0.01f);
                 Assert.Equal("Quest12", Assert.Single(quests.Started).Uid); // Quest8 asked for the boat and the island
 
