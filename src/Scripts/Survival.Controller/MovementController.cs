@@ -91,7 +91,7 @@ namespace Survival.Controllers
             }
 
             _velocity.y -= _settings.Gravity * Time.deltaTime;
-            if (_movement.IsSwimming())
+            if (!_movement.Grounded && _movement.IsSwimming())
             {
                 _velocity.y = Mathf.Max(_velocity.y, 0f); // he swims at the water's level
             }

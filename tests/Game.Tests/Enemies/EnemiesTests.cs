@@ -93,7 +93,7 @@ namespace Game.Tests.Enemies
             CloseAlerts();
             var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
             if (player.position.y > 0f) return;
-            var part = Object.FindObjectOfType<SceneContext>().Container.Resolve<Builder>().GetConstructions().Where(p => p.Element.EndsWith("Foundation")).OrderBy(p => Flat(p.transform.position - player.position)).First().transform;
+            var part = Shop.ShopTests.Scene.Resolve<Builder>().GetConstructions().Where(p => p.Element.EndsWith("Foundation")).OrderBy(p => Flat(p.transform.position - player.position)).First().transform;
             WalkUpTo(part, 0.3f, 10f, false);
         }
 
