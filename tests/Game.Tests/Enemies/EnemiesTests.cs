@@ -181,6 +181,20 @@ namespace Game.Tests.Enemies
             panel.LookTouchpad.OnEndDrag(null);
         }
 
+        // As a player turns the look pad towards a point till the condition holds: towards where the screen shows it, else sideways to it.
+        internal static void TurnTo(Vector3 point, System.Func<bool> until, float seconds = 10f)
+        {
+            var panel = Object.FindObjectOfType<UIHudControlsPanel>();
+            var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
+            for (var end = Time.time + seconds; !until() && Time.time < end; Engine.Frame())
+            {
+                var screen = Camera.main.WorldToScreenPoint(point);
+                var turn = screen.z > 0f ? (Vector2)screen - new Vector2(Screen.width, Screen.height) / 2f : new Vector2(Vector3.Cross(player.forward, point - player.position).y, 0f);
+                panel.LookTouchpad.OnDrag(new PointerEventData(null) { delta = turn.normalized * 20f });
+            }
+            panel.LookTouchpad.OnEndDrag(null);
+        }
+
         // A tap on the screen where the main camera shows the point.
         internal static void Tap(Vector3 point)
         {

@@ -66,6 +66,33 @@ namespace Game.Tests.Inventory
             Assert.Equal(6, backpack.Count(new ThingType("Wood")));
         }
 
+        [Fact]
+        public void OnceTheSeasFloatingItemsAreSpentNoneFloatsByTillThePlayerComesBackFromAnIsland()
+        {
+            using (new TempDataPath())
+            {
+                // on the raft game time passes till the 25 floating items of a game (PickableSpawner.Settings, counted in the save) are spent; then none floats by
+                var c = World.WorldTests.PlayToTheRadar();
+                var saved = c.Resolve<Acme.Cloud.DataService.Interfaces.IDataService>();
+                var floated = new HashSet<GameObject>();
+                IEnumerable<GameObject> New() => Object.FindObjectsOfType<PickableComponent>().Where(p => p.name.EndsWith("ActiveSpawn") && !floated.Contains(p.gameObject)).Select(p => p.gameObject).ToList();
+                Time.timeScale = 10f;
+                for (var end = Time.time + 900f; saved.GetInt("save.count.floating") < c.Resolve<PickableSpawner.Settings>().MaxSpawnObjects && Time.time < end; GameHost.Run(1f)) Player.PlayerTests.CloseAlerts();
+                floated.UnionWith(New());
+                for (var end = Time.time + 60f; Time.time < end; GameHost.Run(1f)) Player.PlayerTests.CloseAlerts();
+                Time.timeScale = 1f;
+                Assert.Empty(New());
+                Player.PlayerTests.CloseAlerts();
+
+                // the Boat, the swim to island 1.1 and back: the sea is renewed, and new items float by
+                World.WorldTests.CraftAndPlace("Boat");
+                World.WorldTests.SwimToTheIsland(c, "1.1");
+                World.WorldTests.BackToTheRaft(c);
+                for (var end = Time.time + 30f; !New().Any() && Time.time < end;) GameHost.Run(1f);
+                Assert.NotEmpty(New());
+            }
+        }
+
         // As a player at sea: waits for a barrel floating up ahead within the hook's throw, closing the alerts that show meanwhile
         // (an open one pauses the game), taps it to turn to it if asked, then presses the action button that holds the hook.
         internal static PickableComponent HookABarrel(bool tap = false)

@@ -209,10 +209,7 @@ namespace Game.Tests.Quests
             using (new TempDataPath())
             {
                 var container = PlayToQuest18();
-                GameHost.Run(6f); // the islands made anew, with their markers
-                World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.SupportUid == "Island_1_1"));
-                Click(Object.FindObjectOfType<Survival.Islands.View.Windows.View.SwimToIslandWindow>(), "_ok");
-                GameHost.Run(3f);
+                World.WorldTests.SwimToTheIsland(container, "1.1");
                 var training = container.Resolve<StopTrainingManager>();
                 Assert.Null(Object.FindObjectOfType<YesNoPopup>());
 

@@ -182,23 +182,40 @@ namespace Game.Tests.World
         {
             var c = PlayToTheRadar();
             CraftAndPlace("Boat");
-            SwimToTheIsland(c, "Island_1_1");
+            SwimToTheIsland(c, "1.1");
             return c;
         }
 
-        // The island's HUD marker (the islands' markers come a while after them) and its swim window.
+        // As a player goes to an island: the look pad turned to it till the action button offers it (the Island activity, by the island's barrier), whose press opens its swim window.
+        internal static SwimToIslandWindow LookAtTheIsland(DiContainer c, string island)
+        {
+            var activities = c.Resolve<Survival.Activities.ActivityController>();
+            var target = c.Resolve<IslandsGenerator>().IslandManagers.Single(i => i.GetModel().Index.GetUid() == island).Island.transform.position;
+            Player.PlayerTests.CloseAlerts();
+            Enemies.EnemiesTests.TurnTo(target, () => activities.GetActiveIcons()[0] == "function_icon_09");
+            Assert.Equal("function_icon_09", activities.GetActiveIcons()[0]);
+            Player.PlayerTests.CloseAlerts();
+            var button = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
+            button.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            button.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+            GameHost.Run(0.3f);
+            var swim = Object.FindObjectOfType<SwimToIslandWindow>();
+            Assert.True(swim.gameObject.activeInHierarchy);
+            return swim;
+        }
+
+        // ... and its swim window's ok: the swim takes its island's time (IslandRequired).
         internal static void SwimToTheIsland(DiContainer c, string island)
         {
-            GameHost.Run(6f);
-            Tap(Markers().Single(m => m.SupportUid == island));
-            Click(Object.FindObjectOfType<SwimToIslandWindow>(), "_ok");
-            for (var i = 0; i < 400 && c.Resolve<JourneyManager>().GetPlayerPosition() != Position.Island; i++) GameHost.Run(0.05f); // the swim takes its island's time (IslandRequired)
+            Click(LookAtTheIsland(c, island), "_ok");
+            for (var i = 0; i < 400 && c.Resolve<JourneyManager>().GetPlayerPosition() != Position.Island; i++) GameHost.Run(0.05f);
             Assert.Equal(Position.Island, c.Resolve<JourneyManager>().GetPlayerPosition());
         }
 
         // The HUD's map button on an island asks to go back to the raft.
         internal static void BackToTheRaft(DiContainer c)
         {
+            Player.PlayerTests.CloseAlerts();
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_mapButton");
             GameHost.Run(0.2f);
             Click(Object.FindObjectOfType<UIBackToRaftPopup>(), "_ok");
@@ -255,7 +272,8 @@ namespace Game.Tests.World
                 Assert.Equal(2, map.GetCurrentAnchor().End);
 
                 // island 2.3 by anchor 2 (IslandsSystem; the prefab data/Resources/Islands/Big): he swims there and lands on its ground
-                SwimToTheIsland(c, "Island_2_3");
+                GameHost.Run(6f); // a press in the load's first seconds opens no swim window
+                SwimToTheIsland(c, "2.3");
                 GameHost.Run(1f);
                 var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
                 var island = c.Resolve<IslandsGenerator>().IslandManagers.Single(i => i.GetModel().Index.GetUid() == "2.3").IslandView.Island;
@@ -290,10 +308,8 @@ namespace Game.Tests.World
 
                 // the Boat, then the island's marker: its swim window asks 10 water (thirst falls 1 in 4 s: a window for want of water is out of a short test's reach)
                 CraftAndPlace("Boat");
-                GameHost.Run(6f);
                 var thirst = c.Resolve<Survival.Scales.Interfaces.ICharacteristicManager>().GetCharacteristic("Thirst");
-                Tap(Markers().Single(m => m.SupportUid == "Island_1_1"));
-                var swim = Object.FindObjectOfType<SwimToIslandWindow>();
+                var swim = LookAtTheIsland(c, "1.1");
                 Assert.Equal("10", ((UnityEngine.UI.Text)Field(swim, "_water")).text);
                 var water = thirst.Value;
                 Click(swim, "_ok");
@@ -331,6 +347,15 @@ namespace Game.Tests.World
                 Assert.InRange(c.Resolve<Survival.Controllers.MovementController>().GetPosition().y, 0f, 1f); // he stands on the raft shown again
                 Assert.Null(GameObject.Find("Log(Clone)")); // the island left behind is made anew
                 Assert.Equal("Quest13", Assert.Single(quests.Started).Uid);
+
+                // island 1.2 opens as Quest13 starts (IslandsSystem): he swims there, where its prefab (data/Resources/Islands/Medium) is his ground, and back
+                SwimToTheIsland(c, "1.2");
+                GameHost.Run(1f);
+                var medium = c.Resolve<IslandsGenerator>().IslandManagers.Single(i => i.GetModel().Index.GetUid() == "1.2").IslandView.Island;
+                Assert.True(Physics.Raycast(c.Resolve<Survival.Controllers.MovementController>().GetPosition(), Vector3.down, out var ground, 2f, LayerMask.GetMask("Island")));
+                Assert.Equal(medium.transform.Find("Ground"), ground.transform);
+                Assert.StartsWith("Medium", medium.name);
+                BackToTheRaft(c);
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_mapButton");
                 GameHost.Run(0.5f);
                 Assert.True(Object.FindObjectOfType<MapComplexView>().gameObject.activeInHierarchy);
@@ -353,7 +378,7 @@ namespace Game.Tests.World
                 for (var i = 0; i < 3 && Lying().Length == 0; i++)
                 {
                     BackToTheRaft(c);
-                    SwimToTheIsland(c, "Island_1_1");
+                    SwimToTheIsland(c, "1.1");
                 }
 
                 // its HUD marker picks it up: the thatch it holds goes into the belt, and it leaves the island with its marker

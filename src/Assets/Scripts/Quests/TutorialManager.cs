@@ -1,6 +1,7 @@
 using System;
 using Acme.Cloud.DataService.Interfaces;
 using Quests.Signals;
+using Survival.Signals;
 using Zenject;
 
 namespace Quests
@@ -14,17 +15,20 @@ namespace Quests
 		private readonly Settings _settings;
 		private readonly IDataService _dataService;
 		private readonly QuestSignals _questSignals;
+		private readonly TutorialQuestStart _questStart;
 
-		public TutorialManager(Settings settings, IDataService dataService, QuestSignals questSignals)
+		public TutorialManager(Settings settings, IDataService dataService, QuestSignals questSignals, TutorialQuestStart questStart)
 		{
 			_settings = settings;
 			_dataService = dataService;
 			_questSignals = questSignals;
+			_questStart = questStart;
 		}
 
 		public void Initialize()
 		{
 			_questSignals.Done.Listen(OnQuestDone);
+			_questSignals.Awake.Listen(OnQuestAwake);
 			if (CurrentTutorial() == 0)
 			{
 				_dataService.SetInt(AWAIT_INDEX, 1);
@@ -35,6 +39,13 @@ namespace Quests
 		public void Dispose()
 		{
 			_questSignals.Done.Unlisten(OnQuestDone);
+			_questSignals.Awake.Unlisten(OnQuestAwake);
+		}
+
+		// A quest of the chain awakes: what opens with it (an island) hears it.
+		private void OnQuestAwake(string quest)
+		{
+			_questStart.Fire(quest);
 		}
 
 		public int CurrentTutorial()

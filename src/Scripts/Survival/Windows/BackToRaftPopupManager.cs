@@ -130,6 +130,7 @@ namespace Survival.Windows
             _playerOnIsland.Fire(false, island.Index);
             _islandsGenerator.RegenerateIsland(island.Index);
             _islandsGenerator.Save();
+            _renew.Fire();
 
             ShowInterstitial();
             _hudControlsManager.StartFlashing(true);
