@@ -43,28 +43,14 @@ namespace Game.Tests.Enemies
         {
             using (new TempDataPath())
             {
-                // from Play to island 1.1 (Quest12 ends the tutorial) and back on the raft, where he waits
                 var container = World.WorldTests.PlayToTheIsland();
-                GameHost.Run(3f);
-                World.WorldTests.BackToTheRaft(container);
-                Assert.True(global::Quests.EventQuestStarter.TutorialDone);
+                var (shark, attacked) = ToTheSharksBite(container);
                 var builder = container.Resolve<Builder>();
                 var raft = builder.GetConstructions();
-                var attacked = new List<bool>();
-                container.Resolve<SharkAttacked>().Listen(attacked.Add);
-                var shark = container.Resolve<EnemyFabric>().GetManagers().Values.OfType<ManagerEnemyShark>().Single();
-
-                // the shark circles the raft 3..6 minutes, then swims to a thatch foundation
-                var back = Time.time;
-                Wait(() => attacked.Count > 0, back + 380f);
-                Assert.InRange(Time.time - back, 180f, 380f);
-                Assert.Equal(new[] { true }, attacked);
                 var target = shark._targer.GetComponent<ConstructionInstance>();
                 Assert.Contains(target, raft);
                 Assert.Equal("ThatchFoundation", target.Element);
                 var spot = target.transform.position;
-                GameHost.Run(3f);
-                Assert.True(Vector3.Distance(shark.GetObject.transform.position, spot) < 1f);
                 Assert.Contains(target, builder.GetConstructions());
 
                 // it bites for 10 s, the part goes, and it swims off
@@ -74,6 +60,61 @@ namespace Game.Tests.Enemies
                 Assert.Equal(raft.Count - 1, builder.GetConstructions().Count);
                 Wait(() => Vector3.Distance(shark.GetObject.transform.position, spot) > 3f, Time.time + 6f);
                 Assert.True(Vector3.Distance(shark.GetObject.transform.position, spot) > 3f);
+            }
+        }
+
+        // From island 1.1 (Quest12 ends the tutorial) back on the raft, where he waits: the shark circles the raft 3..6 minutes, then swims to a thatch foundation and bites.
+        private static (ManagerEnemyShark, List<bool>) ToTheSharksBite(DiContainer container)
+        {
+            GameHost.Run(3f);
+            World.WorldTests.BackToTheRaft(container);
+            Assert.True(global::Quests.EventQuestStarter.TutorialDone);
+            var attacked = new List<bool>();
+            container.Resolve<SharkAttacked>().Listen(attacked.Add);
+            var shark = container.Resolve<EnemyFabric>().GetManagers().Values.OfType<ManagerEnemyShark>().Single();
+            var back = Time.time;
+            Wait(() => attacked.Count > 0, back + 380f);
+            Assert.InRange(Time.time - back, 180f, 380f);
+            Assert.Equal(new[] { true }, attacked);
+            GameHost.Run(3f);
+            Assert.True(Vector3.Distance(shark.GetObject.transform.position, shark._targer.transform.position) < 1f);
+            return (shark, attacked);
+        }
+
+        [Fact]
+        public void ASpearThatHitsTheBitingSharkDrivesItOffBeforeThePartGoes()
+        {
+            using (new TempDataPath())
+            {
+                // a spear crafted on island 1.1 from its box's thatch goes into the belt
+                var container = World.WorldTests.PlayToTheIsland();
+                Crafting.CraftingTests.Craft("Spear");
+                Crafting.CraftingTests.Close();
+                var belt = container.ResolveId<Containers.IStorage>("belt");
+                var spear = System.Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "Spear");
+                Assert.True(spear >= 0);
+
+                // back on the raft the shark bites a part: he steps onto the nearest foundation 2 m off it, turns the look pad to it and strikes with the spear's action button
+                var (shark, attacked) = ToTheSharksBite(container);
+                var target = shark._targer.GetComponent<ConstructionInstance>();
+                var body = shark.GetObject.transform;
+                var stand = container.Resolve<Builder>().GetConstructions().Where(p => p.Element.EndsWith("Foundation") && Flat(p.transform.position - body.position) > 2f).OrderBy(p => Flat(p.transform.position - body.position)).First();
+                CloseAlerts();
+                WalkUpTo(stand.transform, 0.3f, 5f, false);
+                CloseAlerts();
+                TurnTo(body.position, () => ((Vector2)Camera.main.WorldToScreenPoint(body.position) - new Vector2(Screen.width, Screen.height) / 2f).magnitude < 20f);
+                var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[spear];
+                for (var end = Time.time + 8f; attacked.Count < 2 && Time.time < end; GameHost.Run(1f))
+                {
+                    CloseAlerts();
+                    button.OnPointerDown(new PointerEventData(null));
+                    button.OnPointerUp(new PointerEventData(null));
+                }
+
+                // its HP down to 80 % of its 300, it leaves, and the part stays
+                Assert.Equal(new[] { true, false }, attacked);
+                Assert.InRange(UiActions.Field<float>(shark, "_currentHp"), 1f, 240f);
+                Assert.Contains(target, container.Resolve<Builder>().GetConstructions());
             }
         }
 
