@@ -35,7 +35,7 @@ namespace UnityEngine
             Owner = go;
             foreach (var (c, component) in components)
             {
-                JsonUtility.FromJsonOverwrite(c.ToString(), component);
+                if (!(component is Transform)) JsonUtility.FromJsonOverwrite(c.ToString(), component); // a RectTransform holds no values here
                 if (component is Behaviour behaviour) behaviour.enabled = (bool?)c["enabled"] ?? true;
             }
             Owner = owner;
