@@ -152,10 +152,18 @@ namespace Host
             ["Survival.Views.Panels.UIHudStatusBar.uiStatus"] = new[] { "{\"_uid\":\"Health\"}", "{\"_uid\":\"Thirst\"}", "{\"_uid\":\"Hunger\"}" }, // SetStatus
         };
 
-        // The lists of parts that the prefab holds hidden until the code shows them: "Type.field".
+        // The parts, or lists of parts, that the prefab holds hidden until the code shows them: "Type.field".
         public static readonly string[] PrefabHiddenParts =
         {
             "Survival.Views.UIConsoleView.elements", // ShowElements shows a free (hidden) message
+            "InteractableDescription.Views.ItemDescriptionView.itemDescription", // Init shows the sub-window of the thing's kind
+            "InteractableDescription.Views.ItemDescriptionView.foodDescription",
+            "InteractableDescription.Views.ItemDescriptionView.toolsDescription",
+            "InteractableDescription.Views.ItemDescriptionView.toolsDescriptionBroken",
+            "InteractableDescription.Views.ItemDescriptionView.stationDescription",
+            "InteractableDescription.Views.ItemDescriptionView.stationDescriptionConstruct",
+            "InteractableDescription.Views.ItemDescriptionView.itemFindDescription",
+            "InteractableDescription.Views.ItemDescriptionView.clothDescription",
         };
 
         // The HUD canvas with the layer that its windows are created under, and the interface root.

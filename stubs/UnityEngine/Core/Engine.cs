@@ -51,7 +51,7 @@ namespace UnityEngine.StandIn
         public static Dictionary<string, Type[]> Parts = new Dictionary<string, Type[]>();
         public static Dictionary<string, int> Counts = new Dictionary<string, int>();
         public static Dictionary<string, string[]> Values = new Dictionary<string, string[]>(); // each part's serialized values (JSON)
-        public static HashSet<string> Hidden = new HashSet<string>(); // lists whose parts the prefab holds inactive
+        public static HashSet<string> Hidden = new HashSet<string>(); // parts (or lists of them) that the prefab holds inactive
 
         internal static bool IsWaking(GameObject go)
         {
@@ -491,6 +491,7 @@ namespace UnityEngine.StandIn
                         if (value as Object) continue;
                         var made = MakeObject(ft, f.Name.TrimStart('_'), owner, level, holder: t);
                         if (made != null) f.SetValue(target, made);
+                        if (made is Component part && owner != null && Hidden.Contains(owner.GetType().FullName + "." + f.Name.TrimStart('_'))) part.gameObject.SetActive(false);
                     }
                     else if (ft == typeof(string))
                     {
