@@ -103,6 +103,42 @@ namespace Game.Tests.Player
         }
 
         [Fact]
+        public void InALongerGameTheCookedFishInTheBeltsLastCellIsEatenFromItsFoodWindow()
+        {
+            using (new TempDataPath())
+            {
+                var container = Quests.QuestsTests.StartGame();
+                var status = container.Resolve<PlayerStatus>();
+                var belt = container.ResolveId<Containers.IStorage>("belt");
+
+                // eleven barrels (time four times as fast) fill the belt with the hook, thatch, fish and thatch, the other fish going to the backpack
+                Time.timeScale = 4f;
+                for (var i = 0; i < 11; i++) Inventory.PickupsTests.HookABarrel();
+
+                // the first description: a thatch's item window, with no food window
+                var thatch = Describe(container, "Thatch");
+                Assert.True(Field<Component>(thatch, "_itemDescription").gameObject.activeInHierarchy);
+                Assert.False(Field<Component>(thatch, "_foodDescription").gameObject.activeInHierarchy);
+                Crafting.CraftingTests.Close();
+
+                // thirst runs out; a rain catcher and a bonfire cook a backpack fish for a dublon, and it lands in the belt's last cell
+                while (status.Thirst.Value > 0) { GameHost.Run(1f); CloseAlerts(); }
+                Time.timeScale = 1f;
+                Shop.ShopTests.TakeFreeDublons(1);
+                Crafting.CraftingTests.Craft("RainCatcher");
+                Crafting.CraftingTests.Place();
+                Crafting.CraftingTests.Craft("Bonfire");
+                Crafting.CraftingTests.Place();
+                CookAFish(container.ResolveId<Containers.IStorage>("backpack"));
+                Assert.Equal("CookedFish", belt.Cells[4].Thing?.Uid.Uid);
+
+                var hunger = status.Hunger.Value;
+                EatACookedFish(container);
+                Assert.Equal(Math.Min(100, hunger + 30), status.Hunger.Value);
+            }
+        }
+
+        [Fact]
         public void HookedBarrelsRaiseTheLevelAndDyingOfThirstAndHungerLeadsToGameOver()
         {
             using (new TempDataPath())
@@ -150,17 +186,25 @@ namespace Game.Tests.Player
             Crafting.CraftingTests.Close();
         }
 
-        // Tapped on the belt in the backpack window, a cooked fish's food window's use button eats it
-        internal static void EatACookedFish(DiContainer c)
+        // Tapped on the belt in the backpack window, a thing opens its description window
+        internal static ItemDescriptionView Describe(DiContainer c, string thing)
         {
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
             GameHost.Run(0.1f);
             var belt = c.ResolveId<Containers.IStorage>("belt");
-            var food = Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "CookedFish")];
-            food.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-            food.GetComponent<ItemObjectDescription>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+            var cell = Display(Object.FindObjectOfType<UIInventoryInfoPanelNEW>(), "_itemsLeft")[Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == thing)];
+            cell.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+            cell.GetComponent<ItemObjectDescription>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
             GameHost.Run(0.1f);
-            Click(Field(Object.FindObjectOfType<ItemDescriptionView>(), "_foodDescription"), "_buttonUse");
+            return Object.FindObjectOfType<ItemDescriptionView>(true);
+        }
+
+        // A cooked fish tapped on the belt shows its food window, whose use button eats it
+        internal static void EatACookedFish(DiContainer c)
+        {
+            var food = Field<Component>(Describe(c, "CookedFish"), "_foodDescription");
+            Assert.True(food.gameObject.activeInHierarchy);
+            Click(food, "_buttonUse");
             GameHost.Run(0.2f);
             Crafting.CraftingTests.Close();
         }
