@@ -90,6 +90,7 @@ namespace Host
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
                 "UnityEngine.Light Other.NightLight", "UnityEngine.Light Other.MoonLight", "NightAndDayMaskAnimator", // day and night (values: data/Scenes)
                 "Survival.Islands.View.ExitFromScene", // the island's way out, which StartScene enables
+                "UnityEngine.Animator UnityEngine.UI.Image Survival.Views.EventsMessage.EventsMessageView", // the HUD's event messages: its Animator and Image beside it, its texts and canvas group its parts
                 "UnityEngine.RectTransform Survival.Widgets.UI.Controll.UIGameWorldRaycast", // a tap on the world beside the HUD's controls
                 "UnityEngine.RectTransform Other.UISupport.AimCursor =960,540,0", // the HUD's aim at the screen's centre, where the replace button's look hits
                 "UnityEngine.BoxCollider @Water #Water %Water", // the sea, a trigger below y 0 (values: data/Scenes): the player swims through it, the rod's line lands on it
