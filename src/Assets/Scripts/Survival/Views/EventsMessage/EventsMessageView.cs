@@ -119,7 +119,7 @@ namespace Survival.Views.EventsMessage
 		{
 			_currentScreenState = screenState;
 
-			if (_currentScreenState == ScreenState.Start)
+			if (_currentScreenState == ScreenState.None)
 			{
 				if (_currentMessage.Type == EventMessageType.Start)
 				{
@@ -184,7 +184,7 @@ namespace Survival.Views.EventsMessage
 			SetMessage(key, EventMessageType.Timer);
 			SetText1(key);
 
-			if (_currentScreenState == ScreenState.Start)
+			if (_currentScreenState == ScreenState.None)
 			{
 				Show(_duration, () => { _currentMessage.Name = string.Empty; });
 			}
@@ -216,7 +216,7 @@ namespace Survival.Views.EventsMessage
 					key = $"EventMessage.{_currentMessage.Name}";
 					SetText1(_localizationManager.Get(key));
 
-					if (_currentScreenState == ScreenState.Start)
+					if (_currentScreenState == ScreenState.None)
 					{
 						Show();
 					}
@@ -239,7 +239,7 @@ namespace Survival.Views.EventsMessage
 						key = $"EventMessage.{_currentMessage.Name}";
 						SetText1(_localizationManager.Get(key));
 
-						if (_currentScreenState == ScreenState.Start)
+						if (_currentScreenState == ScreenState.None)
 						{
 							Show(_duration, () => { _currentMessage.Name = string.Empty; });
 						}
@@ -256,7 +256,7 @@ namespace Survival.Views.EventsMessage
 
 						_animator.SetTrigger("Appear");
 
-						if (_currentScreenState == ScreenState.Start)
+						if (_currentScreenState == ScreenState.None)
 						{
 							SetText1(key);
 						}
