@@ -8,11 +8,13 @@ using Survival.Activities;
 using Survival.Islands.ResOnIsland;
 using Survival.Islands.ResOnIsland.Model;
 using Survival.Views;
+using Survival.Views.EventsMessage;
 using Survival.Views.UIView;
 using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 using Zenject;
 using Object = UnityEngine.Object;
@@ -102,6 +104,39 @@ namespace Game.Tests.Player
                 // pickaxe, so it asks for none); the action button, the pickaxe's, gives the second hit and the stone
                 Gather(c, ResType.Tree, "Axe", "Wood");
                 Gather(c, ResType.Stone, "Pickaxe", "Stone");
+            }
+        }
+
+        [Fact]
+        public void TheRodsCatchIsToldOnTheHudUntilItsTimeRunsOut()
+        {
+            using (new TempDataPath())
+            {
+                // the hooked barrels' thatch makes a fishing rod, cast from its belt cell's action button; a fish bites once the bobber
+                // has shrunk (3 s), and the HUD's event messages say so
+                var c = Quests.QuestsTests.StartGame();
+                Inventory.PickupsTests.HookABarrel();
+                Inventory.PickupsTests.HookABarrel();
+                Crafting.CraftingTests.Craft("FishingRod");
+                Crafting.CraftingTests.Close();
+                var belt = c.ResolveId<IStorage>("belt");
+                var rod = UiActions.Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "FishingRod")];
+                rod.OnPointerDown(new PointerEventData(null));
+                rod.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(5f);
+                var view = Object.FindObjectOfType<EventsMessageView>();
+                var text = UiActions.Field<Text>(view, "_text1");
+                var group = UiActions.Field<CanvasGroup>(view, "_canvasGroup");
+                Assert.True(view.gameObject.activeInHierarchy);
+                Assert.Equal(("You caught a fish!", true, 1f), (text.text, text.enabled, group.alpha));
+
+                // the fish pulled out, the message stays until its time (8 s) has run, then fades out
+                rod.OnPointerDown(new PointerEventData(null));
+                rod.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(1f);
+                Assert.Equal(1f, group.alpha);
+                GameHost.Run(7f);
+                Assert.Equal(0f, group.alpha);
             }
         }
 
