@@ -107,6 +107,7 @@ namespace Game.Tests.Crafting
                 {
                     Engine.Frame();
                 }
+                Player.PlayerTests.CloseAlerts(); // a need's alert hides the HUD
                 Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
                 GameHost.Run(1f);
             }

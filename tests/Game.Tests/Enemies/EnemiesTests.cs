@@ -86,7 +86,7 @@ namespace Game.Tests.Enemies
         {
             using (new TempDataPath())
             {
-                // a spear crafted on island 1.1 from its box's thatch goes into the belt
+                // a spear crafted on island 1.1 from the hooked barrels' thatch goes into the belt
                 var container = World.WorldTests.PlayToTheIsland();
                 Crafting.CraftingTests.Craft("Spear");
                 Crafting.CraftingTests.Close();

@@ -29,6 +29,7 @@ namespace Game.Tests.Misc
             container.DeclareSignal<QuestDone>();
             container.DeclareSignal<QuestChange>();
             container.DeclareSignal<QuestStepStart>();
+            container.DeclareSignal<Survival.Signals.TutorialQuestStart>();
             container.Bind<QuestSignals>().AsSingle();
             container.Bind<TutorialManager>().AsSingle().WithArguments(new TutorialManager.Settings("Quest1"));
             container.Resolve<QuestSignals>().Awake.Listen(awoken.Add);
