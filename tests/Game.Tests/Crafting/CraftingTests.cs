@@ -107,7 +107,8 @@ namespace Game.Tests.Crafting
                 {
                     Engine.Frame();
                 }
-                Player.PlayerTests.CloseAlerts(); // a need's alert hides the HUD
+                Player.PlayerTests.CloseAlerts(); // a need's alert hides the HUD; its close resets the build (ThirstHungerAlertManager.OnClose)
+                if (Object.FindObjectOfType<ReplacePanel>() == null) return;
                 Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
                 GameHost.Run(1f);
             }

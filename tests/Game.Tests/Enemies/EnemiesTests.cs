@@ -148,6 +148,9 @@ namespace Game.Tests.Enemies
                 var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
                 var crab = container.Resolve<EnemyFabric>().GetManagers().Values.Single(e => e.GetUid == island.GetModel().Enemies.Single().UniqueUid).GetObject.transform;
                 Assert.True(Vector3.Distance(player.position, crab.position) > 5f); // its place lies away from the player's landing
+                Crafting.CraftingTests.Craft("Spear"); // for the kill: the island's other crabs (SpawingObjectsManagerForIsland.CreateAnimals) may join a long fight with the hook
+                Crafting.CraftingTests.Close();
+                var spear = System.Array.FindIndex(container.ResolveId<Containers.IStorage>("belt").Cells, cell => cell.Thing?.Uid.Uid == "Spear");
 
                 // a tap on the crab turns the player to it; he walks up with the move stick and hits it with the hook, a weapon on an island (again if it walked off)
                 var panel = Object.FindObjectOfType<Survival.Views.UIView.UIHudControlsPanel>();
@@ -178,11 +181,12 @@ namespace Game.Tests.Enemies
                 GameHost.Run(2f);
                 Assert.True(health.Value < before);
 
-                // he taps it and hits it till it dies, bitten all the while: it becomes a drop container and gives its experience
+                // he taps it and strikes it with the spear till it dies: it becomes a drop container and gives its experience
                 var experience = new List<int>();
                 container.Resolve<AddExpirience>().Listen(experience.Add);
                 var drop = crab.GetComponent<DropContainerComponent>();
-                for (var t = Time.time; !drop.enabled && Time.time < t + 40f; GameHost.Run(0.6f))
+                button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(panel, "_actionButtons")[spear];
+                for (var t = Time.time; !drop.enabled && Time.time < t + 10f; GameHost.Run(1f))
                 {
                     CloseAlerts(); // its bites bring up the health alert
                     Tap(crab.position);
@@ -190,7 +194,7 @@ namespace Game.Tests.Enemies
                     button.OnPointerUp(new PointerEventData(null));
                 }
                 Assert.True(drop.enabled);
-                Assert.Contains(5, experience); // the crab's 5 (one full run saw a second 5 as well, from a source not yet found)
+                Assert.Contains(5, experience); // the crab's 5
             }
         }
 

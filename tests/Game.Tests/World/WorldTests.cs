@@ -141,10 +141,16 @@ namespace Game.Tests.World
         }
 
         // The HUD's crafting button, the recipe's slot, its study if it has none yet (its time runs on the clock), its craft button;
-        // the game turns the player to the nearest free place, where he builds.
+        // the game turns the player to the nearest free place, where he builds (again if a need's alert cut the build off).
         internal static void CraftAndPlace(string recipe)
         {
             var built = Object.FindObjectsOfType<ConstructionInstance>().Length;
+            for (var i = 0; i < 2 && Object.FindObjectsOfType<ConstructionInstance>().Length == built; i++) CraftAndBuild(recipe);
+            Assert.Equal(built + 1, Object.FindObjectsOfType<ConstructionInstance>().Length);
+        }
+
+        private static void CraftAndBuild(string recipe)
+        {
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
             GameHost.Run(0.3f);
             Object.FindObjectOfType<UICraftRecipesStudiedPanel>().GetComponentsInChildren<UICraftRecipeStudiedSlot>()
@@ -161,7 +167,6 @@ namespace Game.Tests.World
             Click(info, "_craft");
             GameHost.Run(1f);
             Crafting.CraftingTests.Build();
-            Assert.Equal(built + 1, Object.FindObjectsOfType<ConstructionInstance>().Length);
         }
 
         // From Play: the first quest's thatch (two barrels hooked), then the Radar that the second quest asks for (its first one free, as the tutorial's station).
