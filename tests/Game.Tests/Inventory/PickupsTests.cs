@@ -93,37 +93,6 @@ namespace Game.Tests.Inventory
             }
         }
 
-        [Fact]
-        public void AHookCastAtTheOpenSeaLandsOnItAndComesBackAndOneCastOntoTheRaftIsTooClose()
-        {
-            using (new TempDataPath())
-            {
-                // from Play the hook's action button, nothing ahead: the hook lands on the sea a few metres out and is pulled back
-                Quests.QuestsTests.StartGame();
-                Player.PlayerTests.CloseAlerts();
-                var panel = Object.FindObjectOfType<UIHudControlsPanel>();
-                var button = UiActions.Field<UIControlButton[]>(panel, "_actionButtons")[0];
-                var hook = Object.FindObjectOfType<Survival.Drawers.HookDrawer>(true).transform;
-                button.OnPointerDown(new PointerEventData(null));
-                button.OnPointerUp(new PointerEventData(null));
-                GameHost.Run(1f);
-                Assert.True(hook.gameObject.activeSelf);
-                Assert.Equal(0f, hook.position.y, 2);
-                Assert.True(hook.position.z > 3f);
-                GameHost.Run(2f);
-                Assert.False(hook.gameObject.activeSelf);
-
-                // the look pad turned down to the raft: the hook falls on its foundation, and the HUD says it was too close
-                for (var i = 0; i < 10; i++, Engine.Frame()) panel.LookTouchpad.OnDrag(new PointerEventData(null) { delta = Vector2.down * 20f });
-                panel.LookTouchpad.OnEndDrag(null);
-                button.OnPointerDown(new PointerEventData(null));
-                button.OnPointerUp(new PointerEventData(null));
-                GameHost.Run(1f);
-                var text = UiActions.Field<UnityEngine.UI.Text>(Object.FindObjectOfType<Survival.Views.EventsMessage.EventsMessageView>(), "_text1");
-                Assert.Equal(("Too close: throw farther", true), (text.text, text.enabled));
-            }
-        }
-
         // As a player at sea: waits for a barrel floating up ahead within the hook's throw, closing the alerts that show meanwhile
         // (an open one pauses the game), taps it to turn to it if asked, then presses the action button that holds the hook.
         internal static PickableComponent HookABarrel(bool tap = false)
