@@ -108,8 +108,9 @@ namespace Game.Tests.Crafting
                     Engine.Frame();
                 }
                 Player.PlayerTests.CloseAlerts(); // a need's alert hides the HUD; its close resets the build (ThirstHungerAlertManager.OnClose)
-                if (Object.FindObjectOfType<ReplacePanel>() == null) return;
-                Click(Object.FindObjectOfType<ReplacePanel>(), "_replace");
+                var panel = Object.FindObjectOfType<ReplacePanel>();
+                if (panel == null) return;
+                Click(panel, "_replace");
                 GameHost.Run(1f);
             }
         }
