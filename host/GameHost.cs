@@ -84,8 +84,8 @@ namespace Host
             ["Map"] = new[] { Hud, Interface, "Other.MyVideoPlayer", "Other.AudioPlayer" },
             ["Game"] = new[]
             {
-                Hud, Interface, "Other.AudioPlayer", "Survival.Views.Movement @Player #Player /UnityEngine.Camera#MainCamera /Survival.Components.Tags.FishingRodTag", // the main camera: the player's head, which Pitch turns; the rod's tip in his hands
-                "Survival.Components.Tags.HandTag Survival.Drawers.ArmsDrawer", // the hand's tag in the arms
+                Hud, Interface, "Other.AudioPlayer", "Survival.Views.Movement @Player #Player /UnityEngine.Camera#MainCamera /Survival.Components.Tags.FishingRodTag /Survival.Components.Tags.HandTag", // the main camera: the player's head, which Pitch turns; the rod's tip and the hand (the hook's start) in his hands
+                "Survival.Drawers.ArmsDrawer",
                 "Survival.Widgets.BuilderPreview", "UnityEngine.Camera Survival.Player3d.Player3dView", "Other.Sun",
                 "UnityEngine.Camera Survival.PhotoMode.Camera01.CameraView Survival.PhotoMode.Camera01.CameraManager", "Survival.PhotoMode.Helper.FileTexture", "DefaultNamespace.Tutorial.TutorialScene",
                 "UnityEngine.Light Other.NightLight", "UnityEngine.Light Other.MoonLight", "NightAndDayMaskAnimator", // day and night (values: data/Scenes)

@@ -93,13 +93,48 @@ namespace Game.Tests.Inventory
             }
         }
 
-        // As a player at sea: waits for a barrel floating up ahead within the hook's throw, closing the alerts that show meanwhile
+        [Fact]
+        public void AHookCastAtTheOpenSeaLandsOnItAndComesBackAndOneCastOntoTheRaftIsTooClose()
+        {
+            using (new TempDataPath())
+            {
+                // from Play the look pad turned aside from the tutorial's box: the hook flies from his hand, lands on the sea and is pulled back empty
+                var c = Quests.QuestsTests.StartGame();
+                Player.PlayerTests.CloseAlerts();
+                var panel = Object.FindObjectOfType<UIHudControlsPanel>();
+                var button = UiActions.Field<UIControlButton[]>(panel, "_actionButtons")[0];
+                var hook = Object.FindObjectOfType<Survival.Drawers.HookDrawer>(true).transform;
+                var thatch = c.Resolve<StackContainer>().Count(new ThingType("Thatch"));
+                Enemies.EnemiesTests.TurnTo(Vector3.right * 10f, () => Vector3.Angle(Camera.main.transform.forward, Vector3.right) < 5f);
+                button.OnPointerDown(new PointerEventData(null));
+                button.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(1f);
+                Assert.True(hook.gameObject.activeSelf);
+                Assert.True(hook.position.y < 0f && hook.position.x > 4f, hook.position.ToString());
+                GameHost.Run(3f);
+                Assert.False(hook.gameObject.activeSelf);
+                Assert.Equal(thatch, c.Resolve<StackContainer>().Count(new ThingType("Thatch")));
+
+                // the look pad turned down to the raft beside him: the hook falls on its foundation, and the HUD says it was too close
+                var deck = new Vector3(1f, -0.1f, 0f);
+                Enemies.EnemiesTests.TurnTo(deck, () => Vector3.Angle(Camera.main.transform.forward, deck - Camera.main.transform.position) < 5f);
+                button.OnPointerDown(new PointerEventData(null));
+                button.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(1f);
+                var text = UiActions.Field<UnityEngine.UI.Text>(Object.FindObjectOfType<Survival.Views.EventsMessage.EventsMessageView>(), "_text1");
+                Assert.Equal(("Too close: throw farther", true), (text.text, text.enabled));
+            }
+        }
+
+        // As a player at sea: waits for the nearest barrel floating up ahead to come where the hook's throw comes down (about 7 m out; its pull
+        // back takes in what lies between), closing the alerts that show meanwhile
         // (an open one pauses the game), taps it to turn to it if asked, then presses the action button that holds the hook.
         internal static PickableComponent HookABarrel(bool tap = false)
         {
             var end = Time.time + 60f;
             PickableComponent barrel;
-            while ((barrel = Object.FindObjectsOfType<PickableComponent>().FirstOrDefault(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > 6f && p.transform.position.z < 6.5f)) == null)
+            while ((barrel = Object.FindObjectsOfType<PickableComponent>().Where(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > -2f)
+                .OrderBy(p => p.transform.position.z).FirstOrDefault()) == null || barrel.transform.position.z < 7f || barrel.transform.position.z > 7.5f)
             {
                 Assert.True(Time.time < end, "no barrel floated by within a minute");
                 Engine.Frame();

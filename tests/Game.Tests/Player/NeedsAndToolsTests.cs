@@ -107,6 +107,13 @@ namespace Game.Tests.Player
             }
         }
 
+        // As a player fishes: the look pad turned to the open sea on his left, off the raft, where the rod's line lands.
+        internal static void FaceTheSea()
+        {
+            var sea = Camera.main.transform.position + Vector3.left * 10f;
+            Enemies.EnemiesTests.TurnTo(sea, () => Vector3.Angle(Camera.main.transform.forward, sea - Camera.main.transform.position) < 5f);
+        }
+
         [Fact]
         public void TheRodsCatchIsToldOnTheHudUntilItsTimeRunsOut()
         {
@@ -121,6 +128,7 @@ namespace Game.Tests.Player
                 Crafting.CraftingTests.Close();
                 var belt = c.ResolveId<IStorage>("belt");
                 var rod = UiActions.Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "FishingRod")];
+                FaceTheSea();
                 rod.OnPointerDown(new PointerEventData(null));
                 rod.OnPointerUp(new PointerEventData(null));
                 GameHost.Run(5f);

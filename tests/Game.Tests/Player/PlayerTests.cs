@@ -147,7 +147,7 @@ namespace Game.Tests.Player
                 var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
 
                 // each hooked barrel gives 5 experience (PickablesManager) and the first quest's three thatch 10: the first level's 100 raises it, then it counts anew
-                Time.timeScale = 8f;
+                Time.timeScale = 4f;
                 Inventory.PickupsTests.HookABarrel();
                 Assert.Equal(5f, player.CurrentExpirience);
                 while (player.Level == 0)

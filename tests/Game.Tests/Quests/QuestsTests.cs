@@ -184,7 +184,7 @@ namespace Game.Tests.Quests
                 foreach (var handler in slot.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(null);
                 Assert.Null(typeof(InteractableTutorialStepManager).GetField("_selectSteps", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(steps));
 
-                // the rod crafted and cast from its belt cell's action button: its line lands on the sea (the Game scene's Water), a fish bites
+                // the rod crafted and cast from its belt cell's action button, turned to the open sea: its line lands on it (the Game scene's Water), a fish bites
                 // while the bobber shrinks (3 s), and a second press pulls it out
                 Crafting.CraftingTests.Close();
                 Crafting.CraftingTests.Craft("FishingRod");
@@ -192,6 +192,7 @@ namespace Game.Tests.Quests
                 var belt = container.ResolveId<Containers.IStorage>("belt");
                 var rod = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[System.Array.FindIndex(belt.Cells, c => c.Thing?.Uid.Uid == "FishingRod")];
                 var fish = container.Resolve<StackContainer>().Count(new ThingType("Fish"));
+                Player.NeedsAndToolsTests.FaceTheSea();
                 rod.OnPointerDown(new PointerEventData(null));
                 rod.OnPointerUp(new PointerEventData(null));
                 GameHost.Run(4f);

@@ -25,6 +25,13 @@ namespace Game.Tests.Quests
                 var camera = Camera.main.transform;
                 Assert.InRange(Vector3.Angle(camera.forward, box.position - camera.position), 0f, 2f);
                 Assert.True(hook.gameObject.activeInHierarchy);
+
+                // the hook lands on it and pulls it in: its thatch (data/Settings/Pickables) goes into the inventory
+                var stack = Object.FindObjectOfType<Zenject.SceneContext>().Container.Resolve<Containers.Controllers.StackContainer>();
+                var thatch = stack.Count(new Things.Models.ThingType("Thatch"));
+                GameHost.Run(4f);
+                Assert.False(box.gameObject.activeInHierarchy);
+                Assert.Equal(thatch + 2, stack.Count(new Things.Models.ThingType("Thatch")));
             }
         }
     }
