@@ -63,11 +63,12 @@ namespace Game.Tests.Enemies
             }
         }
 
-        // From island 1.1 (Quest12 ends the tutorial) back on the raft, where he waits: the shark circles the raft 3..6 minutes, then swims to a thatch foundation and bites.
+        // From island 1.1 (Quest12 ends the tutorial) back on the raft, where he waits in its middle: the shark circles the raft 3..6 minutes, then swims to a thatch foundation and bites.
         private static (ManagerEnemyShark, List<bool>) ToTheSharksBite(DiContainer container)
         {
             GameHost.Run(3f);
             World.WorldTests.BackToTheRaft(container);
+            StandInTheMiddle(container);
             Assert.True(global::Quests.EventQuestStarter.TutorialDone);
             var attacked = new List<bool>();
             container.Resolve<SharkAttacked>().Listen(attacked.Add);
@@ -76,7 +77,7 @@ namespace Game.Tests.Enemies
             Wait(() => attacked.Count > 0, back + 380f);
             Assert.InRange(Time.time - back, 180f, 380f);
             Assert.Equal(new[] { true }, attacked);
-            GameHost.Run(3f);
+            for (var end = Time.time + 3f; Vector3.Distance(shark.GetObject.transform.position, shark._targer.transform.position) >= 1f && Time.time < end;) GameHost.Run(0.1f);
             Assert.True(Vector3.Distance(shark.GetObject.transform.position, shark._targer.transform.position) < 1f);
             return (shark, attacked);
         }
@@ -103,6 +104,7 @@ namespace Game.Tests.Enemies
                 WalkUpTo(stand.transform, 0.3f, 5f, false);
                 CloseAlerts();
                 TurnTo(body.position, () => ((Vector2)Camera.main.WorldToScreenPoint(body.position) - new Vector2(Screen.width, Screen.height) / 2f).magnitude < 20f);
+                CloseAlerts();
                 var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[spear];
                 for (var end = Time.time + 8f; attacked.Count < 2 && Time.time < end; GameHost.Run(1f))
                 {
@@ -125,6 +127,13 @@ namespace Game.Tests.Enemies
             {
                 WaitAMoment();
             }
+        }
+
+        // As a player keeps out of the shark's way: he steps onto the raft's middle foundation, which the shark's bites at the edge leave under him.
+        private static void StandInTheMiddle(DiContainer container)
+        {
+            var parts = container.Resolve<Builder>().GetConstructions().Where(p => p.Element.EndsWith("Foundation")).Select(p => p.transform).ToList();
+            WalkUpTo(parts.OrderBy(p => parts.Sum(q => Flat(q.position - p.position))).First(), 0.3f, 10f, false);
         }
 
         // Half a second on the raft: the alerts closed, and out of the water onto the nearest foundation when the shark has bitten off the part he stood on (in the water it goes for him).
@@ -256,19 +265,21 @@ namespace Game.Tests.Enemies
                 var container = World.WorldTests.PlayToTheIsland();
                 GameHost.Run(3f);
                 World.WorldTests.BackToTheRaft(container);
+                StandInTheMiddle(container);
                 Shop.ShopTests.TakeFreeDublons(5);
                 var builder = container.Resolve<Builder>();
                 var status = container.Resolve<Survival.Models.PlayerStatus>();
 
                 // hooked barrels' thatch makes a rain catcher and a bonfire, the rest and their fish kept for them
                 var stack = container.Resolve<Containers.Controllers.StackContainer>();
-                for (var i = 0; i < 30 && stack.Count(new Things.Models.ThingType("Thatch")) < 12; i++) Inventory.PickupsTests.HookABarrel(true);
+                for (var i = 0; i < 30 && stack.Count(new Things.Models.ThingType("Thatch")) < 14; i++) Inventory.PickupsTests.HookABarrel(true);
                 CloseAlerts();
                 Crafting.CraftingTests.CraftAndPlace("RainCatcher", 0);
                 CloseAlerts();
                 Crafting.CraftingTests.CraftAndPlace("Bonfire", 0);
 
-                // he waits on the raft, drinking the rain catcher's water when thirsty and eating a cooked fish when hungry (not while a shark bites the raft), till the big raft comes
+                // he waits on the raft, drinking the rain catcher's water when thirsty and eating a cooked fish when hungry (not while a shark bites the raft), till the big raft comes;
+                // he keeps enough of both for its pass along the raft (up to 150 s), when he only watches
                 var arrived = new List<int>();
                 container.Resolve<VehicleArrivedToPoint>().Listen((uid, point) => arrived.Add(point));
                 var vehicles = container.Resolve<VehiclesSpawingManager>();
@@ -276,9 +287,9 @@ namespace Game.Tests.Enemies
                 container.Resolve<SharkAttacked>().Listen(on => shark = on);
                 while (!vehicles.IsVehicleAlreadyInGame("BigRaft") && Time.time < 900f)
                 {
-                    Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || !shark && (status.Thirst.Value <= 25 || status.Hunger.Value <= 25), 900f);
-                    if (status.Thirst.Value <= 25) Drink(container);
-                    if (status.Hunger.Value <= 25) Eat(container);
+                    Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || !shark && (status.Thirst.Value <= 45 || status.Hunger.Value <= 45), 900f);
+                    if (status.Thirst.Value <= 45) Drink(container);
+                    if (status.Hunger.Value <= 45) Eat(container);
                 }
 
                 // the big raft with two zombie commandos aboard
@@ -315,7 +326,7 @@ namespace Game.Tests.Enemies
         }
 
         // The rain catcher's window: a thatch from the backpack made into water, sped up for dublons and taken, which he drinks.
-        private static void Drink(DiContainer c)
+        internal static void Drink(DiContainer c)
         {
             CloseAlerts();
             ToBackpack(c, "Thatch");

@@ -72,14 +72,29 @@ namespace Game.Tests.Inventory
             using (new TempDataPath())
             {
                 // on the raft game time passes till the 25 floating items of a game (PickableSpawner.Settings, counted in the save) are spent; then none floats by
+                // for the long wait he provides water: dublons from the bank for its speed-ups, and two more barrels' thatch (a tap turns him to each) for a rain catcher and its water
                 var c = World.WorldTests.PlayToTheRadar();
+                Shop.ShopTests.TakeFreeDublons(3);
+                HookABarrel(true);
+                HookABarrel(true);
+                Crafting.CraftingTests.CraftAndPlace("RainCatcher", 0);
+                var thirst = c.Resolve<Survival.Models.PlayerStatus>().Thirst;
                 var saved = c.Resolve<Acme.Cloud.DataService.Interfaces.IDataService>();
                 var floated = new HashSet<GameObject>();
                 IEnumerable<GameObject> New() => Object.FindObjectsOfType<PickableComponent>().Where(p => p.name.EndsWith("ActiveSpawn") && !floated.Contains(p.gameObject)).Select(p => p.gameObject).ToList();
+                void Wait()
+                {
+                    GameHost.Run(1f);
+                    Player.PlayerTests.CloseAlerts();
+                    if (thirst.Value > 25) return;
+                    Time.timeScale = 1f;
+                    Enemies.EnemiesTests.Drink(c);
+                    Time.timeScale = 10f;
+                }
                 Time.timeScale = 10f;
-                for (var end = Time.time + 900f; saved.GetInt("save.count.floating") < c.Resolve<PickableSpawner.Settings>().MaxSpawnObjects && Time.time < end; GameHost.Run(1f)) Player.PlayerTests.CloseAlerts();
+                for (var end = Time.time + 900f; saved.GetInt("save.count.floating") < c.Resolve<PickableSpawner.Settings>().MaxSpawnObjects && Time.time < end; Wait()) { }
                 floated.UnionWith(New());
-                for (var end = Time.time + 60f; Time.time < end; GameHost.Run(1f)) Player.PlayerTests.CloseAlerts();
+                for (var end = Time.time + 60f; Time.time < end; Wait()) { }
                 Time.timeScale = 1f;
                 Assert.Empty(New());
                 Player.PlayerTests.CloseAlerts();
