@@ -87,7 +87,9 @@ namespace Game.Tests.Crafting
         internal static void Place()
         {
             GameHost.Run(1.1f);
+            Player.PlayerTests.CloseAlerts(); // a need's alert hides the HUD; its close resets the build (ThirstHungerAlertManager.OnClose)
             var look = Object.FindObjectOfType<UITouchpad>();
+            if (look == null) return;
             look.OnDrag(new PointerEventData(null) { delta = Vector2.up });
             Engine.Frame();
             look.OnEndDrag(null);
@@ -146,7 +148,8 @@ namespace Game.Tests.Crafting
             }
         }
 
-        // As a player: barrels hooked for the thatch (two a barrel, and a fish), then the station crafted and placed on the raft.
+        // As a player: barrels hooked for the thatch (two a barrel, and a fish), then the station crafted and placed on the raft
+        // (again if a need's alert cut the build off: its thatch is spent only when it is placed).
         internal static UIStationComponent CraftAndPlace(string station, int barrels = 1)
         {
             for (var i = 0; i < barrels; i++)
@@ -155,8 +158,13 @@ namespace Game.Tests.Crafting
             }
 
             var built = Object.FindObjectsOfType<UIStationComponent>();
-            Craft(station);
-            Place();
+            for (var i = 0; i < 3 && Object.FindObjectsOfType<UIStationComponent>().Length == built.Length; i++)
+            {
+                Player.PlayerTests.CloseAlerts();
+                GameHost.Run(0.3f); // the HUD shows again once the alert has closed
+                Craft(station);
+                Place();
+            }
             return Object.FindObjectsOfType<UIStationComponent>().Single(s => s.Station == station && !built.Contains(s));
         }
 

@@ -272,14 +272,13 @@ namespace Game.Tests.Enemies
 
                 // hooked barrels' thatch makes a rain catcher and a bonfire, the rest and their fish kept for them
                 var stack = container.Resolve<Containers.Controllers.StackContainer>();
-                for (var i = 0; i < 30 && stack.Count(new Things.Models.ThingType("Thatch")) < 14; i++) Inventory.PickupsTests.HookABarrel(true);
+                for (var i = 0; i < 30 && stack.Count(new Things.Models.ThingType("Thatch")) < 12; i++) Inventory.PickupsTests.HookABarrel(true);
                 CloseAlerts();
                 Crafting.CraftingTests.CraftAndPlace("RainCatcher", 0);
                 CloseAlerts();
                 Crafting.CraftingTests.CraftAndPlace("Bonfire", 0);
 
-                // he waits on the raft, drinking the rain catcher's water when thirsty and eating a cooked fish when hungry (not while a shark bites the raft), till the big raft comes;
-                // he keeps enough of both for its pass along the raft (up to 150 s), when he only watches
+                // he waits on the raft, drinking the rain catcher's water when thirsty and eating a cooked fish when hungry (not while a shark bites the raft), till the big raft comes
                 var arrived = new List<int>();
                 container.Resolve<VehicleArrivedToPoint>().Listen((uid, point) => arrived.Add(point));
                 var vehicles = container.Resolve<VehiclesSpawingManager>();
@@ -287,9 +286,9 @@ namespace Game.Tests.Enemies
                 container.Resolve<SharkAttacked>().Listen(on => shark = on);
                 while (!vehicles.IsVehicleAlreadyInGame("BigRaft") && Time.time < 900f)
                 {
-                    Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || !shark && (status.Thirst.Value <= 45 || status.Hunger.Value <= 45), 900f);
-                    if (status.Thirst.Value <= 45) Drink(container);
-                    if (status.Hunger.Value <= 45) Eat(container);
+                    Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || !shark && (status.Thirst.Value <= 25 || status.Hunger.Value <= 25), 900f);
+                    if (status.Thirst.Value <= 25) Drink(container);
+                    if (status.Hunger.Value <= 25) Eat(container);
                 }
 
                 // the big raft with two zombie commandos aboard

@@ -141,17 +141,18 @@ namespace Game.Tests.Inventory
             }
         }
 
-        // As a player at sea: waits for the nearest barrel floating up ahead to come where the hook's throw comes down (about 7 m out; its pull
+        // As a player at sea: waits for the nearest barrel floating up ahead of him to come where the hook's throw comes down (about 7 m out; its pull
         // back takes in what lies between), closing the alerts that show meanwhile
         // (an open one pauses the game), taps it to turn to it if asked, then presses the action button that holds the hook.
         internal static PickableComponent HookABarrel(bool tap = false)
         {
-            var end = Time.time + 60f;
+            var end = Time.time + 120f; // the pool spends a spawn on each barrel gone (hooked or floated off), so the sea has gaps
+            var ahead = Camera.main.transform.position.z + 1f; // one nearer drifts past him while the hook is pulled back
             PickableComponent barrel;
-            while ((barrel = Object.FindObjectsOfType<PickableComponent>().Where(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > -2f)
+            while ((barrel = Object.FindObjectsOfType<PickableComponent>().Where(p => p.Uid == "Barrel" && Mathf.Abs(p.transform.position.x) < 1f && p.transform.position.z > ahead)
                 .OrderBy(p => p.transform.position.z).FirstOrDefault()) == null || barrel.transform.position.z < 7f || barrel.transform.position.z > 7.5f)
             {
-                Assert.True(Time.time < end, "no barrel floated by within a minute");
+                Assert.True(Time.time < end, "no barrel floated by within two minutes");
                 Engine.Frame();
                 Player.PlayerTests.CloseAlerts();
             }
