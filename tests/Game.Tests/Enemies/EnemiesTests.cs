@@ -68,16 +68,16 @@ namespace Game.Tests.Enemies
         {
             GameHost.Run(3f);
             World.WorldTests.BackToTheRaft(container);
+            var back = Time.time;
             StandInTheMiddle(container);
             Assert.True(global::Quests.EventQuestStarter.TutorialDone);
             var attacked = new List<bool>();
             container.Resolve<SharkAttacked>().Listen(attacked.Add);
             var shark = container.Resolve<EnemyFabric>().GetManagers().Values.OfType<ManagerEnemyShark>().Single();
-            var back = Time.time;
             Wait(() => attacked.Count > 0, back + 380f);
             Assert.InRange(Time.time - back, 180f, 380f);
             Assert.Equal(new[] { true }, attacked);
-            for (var end = Time.time + 3f; Vector3.Distance(shark.GetObject.transform.position, shark._targer.transform.position) >= 1f && Time.time < end;) GameHost.Run(0.1f);
+            for (var end = Time.time + 10f; Vector3.Distance(shark.GetObject.transform.position, shark._targer.transform.position) >= 1f && Time.time < end;) GameHost.Run(0.1f); // from its circle, 20 m out
             Assert.True(Vector3.Distance(shark.GetObject.transform.position, shark._targer.transform.position) < 1f);
             return (shark, attacked);
         }
@@ -103,14 +103,19 @@ namespace Game.Tests.Enemies
                 CloseAlerts();
                 WalkUpTo(stand.transform, 0.3f, 5f, false);
                 CloseAlerts();
-                TurnTo(body.position, () => ((Vector2)Camera.main.WorldToScreenPoint(body.position) - new Vector2(Screen.width, Screen.height) / 2f).magnitude < 20f);
+                bool Aimed() => ((Vector2)Camera.main.WorldToScreenPoint(body.position) - new Vector2(Screen.width, Screen.height) / 2f).magnitude < 20f;
+                bool Clear() => !Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out _, 10f, LayerMask.GetMask("Item"));
+                TurnTo(body.position, Aimed);
                 CloseAlerts();
                 var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[spear];
-                for (var end = Time.time + 8f; attacked.Count < 2 && Time.time < end; GameHost.Run(1f))
+                for (var end = Time.time + 8f; attacked.Count < 2 && Time.time < end;)
                 {
                     CloseAlerts();
+                    TurnTo(body.position, Aimed); // the look runs on a little after his turn: he aims again
+                    for (var wait = Time.time + 3f; !Clear() && Time.time < wait;) GameHost.Run(0.1f); // a barrel floating in his sight would be taken instead (Pickup), cutting the strike off
                     button.OnPointerDown(new PointerEventData(null));
                     button.OnPointerUp(new PointerEventData(null));
+                    for (var next = Time.time + 1f; attacked.Count < 2 && Time.time < next;) GameHost.Run(0.1f); // once it leaves, its HP comes back
                 }
 
                 // its HP down to 80 % of its 300, it leaves, and the part stays
@@ -242,6 +247,7 @@ namespace Game.Tests.Enemies
             var player = Object.FindObjectOfType<Survival.Views.Movement>().transform;
             for (var end = Time.time + seconds; !until() && Time.time < end; Engine.Frame())
             {
+                CloseAlerts(); // an alert that shows meanwhile stops the look
                 var screen = Camera.main.WorldToScreenPoint(point);
                 var turn = screen.z > 0f ? (Vector2)screen - new Vector2(Screen.width, Screen.height) / 2f : new Vector2(Vector3.Cross(player.forward, point - player.position).y, 0f);
                 panel.LookTouchpad.OnDrag(new PointerEventData(null) { delta = turn.normalized * 20f });
@@ -287,8 +293,8 @@ namespace Game.Tests.Enemies
                 while (!vehicles.IsVehicleAlreadyInGame("BigRaft") && Time.time < 900f)
                 {
                     Wait(() => vehicles.IsVehicleAlreadyInGame("BigRaft") || !shark && (status.Thirst.Value <= 25 || status.Hunger.Value <= 25), 900f);
-                    if (status.Thirst.Value <= 25) Drink(container);
-                    if (status.Hunger.Value <= 25) Eat(container);
+                    if (!shark && status.Thirst.Value <= 25) Drink(container);
+                    if (!shark && status.Hunger.Value <= 25) Eat(container); // a shark's attack hides the stations' markers (UIHudMarkerView)
                 }
 
                 // the big raft with two zombie commandos aboard
