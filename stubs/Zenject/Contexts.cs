@@ -46,13 +46,15 @@ namespace Zenject
     {
     }
 
-    // Installs, injects its objects, creates the NonLazy bindings, initializes; then ticks each frame and disposes on destroy.
+    // Installs, injects its objects and creates the NonLazy bindings; initializes when Initialize is called (a scene's
+    // in its Start, which runs before its objects' Start, as Unity's kernel); then ticks each frame and disposes on destroy.
     // A failure of one object is logged and the others go on, as Unity would go on with the scene.
     public abstract class Context : MonoBehaviour
     {
         public List<ScriptableObjectInstaller> ScriptableObjectInstallers = new List<ScriptableObjectInstaller>();
         public List<MonoInstaller> MonoInstallers = new List<MonoInstaller>();
 
+        List<IInitializable> _initializables = new List<IInitializable>();
         List<ITickable> _tickables = new List<ITickable>();
         List<IDisposable> _disposables = new List<IDisposable>();
         List<ILateDisposable> _lateDisposables = new List<ILateDisposable>();
@@ -75,12 +77,16 @@ namespace Zenject
                 DiContainer.Guard(() => installer.Install(Container));
             Container.IsInstalling = false;
             Container.FlushQueue();
-            var initializables = Container.ResolveLocal<IInitializable>();
+            _initializables = Container.ResolveLocal<IInitializable>();
             _tickables = Container.ResolveLocal<ITickable>();
             _disposables = Container.ResolveLocal<IDisposable>();
             _lateDisposables = Container.ResolveLocal<ILateDisposable>();
             Container.ResolveNonLazy();
-            foreach (var initializable in initializables)
+        }
+
+        internal void Initialize()
+        {
+            foreach (var initializable in _initializables)
                 DiContainer.Guard(initializable.Initialize);
         }
 
@@ -112,6 +118,12 @@ namespace Zenject
             var project = ProjectContext.Instance;
             Run(project.Container, gameObject.scene.GetRootGameObjects().Where(g => g != project.gameObject), null);
         }
+
+        // After every object of the scene has had its Awake, where they listen to the signals that an Initialize fires.
+        void Start()
+        {
+            Initialize();
+        }
     }
 
     public class ProjectContext : Context
@@ -134,6 +146,7 @@ namespace Zenject
                     _instance = gameObject.AddComponent<ProjectContext>();
                     Setup?.Invoke(_instance);
                     _instance.Run(null, new[] { gameObject }, _instance.transform);
+                    _instance.Initialize();
                 }
                 return _instance;
             }

@@ -187,6 +187,7 @@ namespace Game.Tests.Building
                 GameHost.Run(0.5f);
                 Click(panel, "_getForReplace");
                 Look(new Vector2(100, 0), 75); // 2.4° a frame: round
+                Look(new Vector2(0, 100), 3); // and a little up, past his own foundation (on the raft he stands 1.2 m tall)
                 GameHost.Run(1.1f);
                 Crafting.CraftingTests.Build(() => upgraded.transform.position != new Vector3(0, 0, 1));
 

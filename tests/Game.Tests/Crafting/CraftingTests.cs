@@ -92,6 +92,12 @@ namespace Game.Tests.Crafting
             if (look == null) return;
             look.OnDrag(new PointerEventData(null) { delta = Vector2.up });
             Engine.Frame();
+            // where the place that the game turned him to does not show (its build tick; from his height a station before it can hide it), he looks nearer till one does
+            var activities = Shop.ShopTests.Scene.Resolve<ActivityController>();
+            for (var end = Time.time + 3f; activities.GetActiveIcons()[0] != "function_icon_01" && Time.time < end; Engine.Frame())
+            {
+                if (Time.time > end - 2f) look.OnDrag(new PointerEventData(null) { delta = Vector2.down * 5f });
+            }
             look.OnEndDrag(null);
             Build();
         }
@@ -161,6 +167,7 @@ namespace Game.Tests.Crafting
             for (var i = 0; i < 3 && Object.FindObjectsOfType<UIStationComponent>().Length == built.Length; i++)
             {
                 Player.PlayerTests.CloseAlerts();
+                if (Object.FindObjectOfType<UIBackpackView>() != null) Close(); // a station's window that a press of the build opened on one he looked at
                 GameHost.Run(0.3f); // the HUD shows again once the alert has closed
                 Craft(station);
                 Place();

@@ -35,7 +35,7 @@ namespace Game.Tests.Player
                 var player = Object.FindObjectOfType<Movement>();
                 Assert.True(player.Grounded);
                 Assert.False(player.IsSwimming());
-                Assert.Equal(new Vector3(0f, 0.9f, 0f), player.Position); // on the start raft's foundation at the origin
+                Assert.Equal(new Vector3(0f, 0.5f, 0f), player.Position); // on the start raft's foundation at the origin, 1.2 m tall on the raft
             }
         }
 

@@ -36,7 +36,7 @@ namespace Game.Tests.Player
                 Assert.Equal(100, status.Hunger.Value);
 
                 // the Fed and Watered states' effects take 1 hunger each 5 s and 1 thirst each 4 s
-                GameHost.Run(10f);
+                GameHost.Run(8f);
                 Assert.Equal(98, status.Hunger.Value);
                 Assert.Equal(98, status.Thirst.Value);
                 Assert.Equal(100, status.Health.Value);

@@ -43,7 +43,16 @@ namespace Game.Tests.Quests
             Click(Object.FindObjectOfType<MainScreenWindow2>(), "_playButton");
             GameHost.Run(1f);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            LookAhead();
             return Object.FindObjectOfType<SceneContext>().Container;
+        }
+
+        // The start turns his look to the tutorial's box (TutorialScene.OnTutorial01): once it has, he turns it back to the sea ahead.
+        internal static void LookAhead()
+        {
+            GameHost.Run(1f);
+            var ahead = Camera.main.transform.position + Vector3.forward * 10f;
+            Enemies.EnemiesTests.TurnTo(ahead, () => Vector3.Angle(Camera.main.transform.forward, Vector3.forward) < 1f);
         }
 
         // The HUD's action button that holds the hook, pressed and let go: the hook flies where the player looks.

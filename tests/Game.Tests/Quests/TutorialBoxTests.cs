@@ -8,6 +8,21 @@ namespace Game.Tests.Quests
     public class TutorialBoxTests
     {
         [Fact]
+        public void OnPlayTheFirstQuestTurnsTheCameraToItsBox()
+        {
+            using (new TempDataPath())
+            {
+                GameHost.Start("Map");
+                GameHost.Run(0.5f);
+                UiActions.Click(Object.FindObjectOfType<MainScreen.MainScreenWindow2>(), "_playButton");
+                GameHost.Run(2f);
+                var box = GameObject.Find("TutorialBox(Clone)").transform;
+                var camera = Camera.main.transform;
+                Assert.InRange(Vector3.Angle(camera.forward, box.position - camera.position), 0f, 5f);
+            }
+        }
+
+        [Fact]
         public void ATapOnTheFirstQuestsBoxTurnsThePlayerToItAndTakesUpTheHook()
         {
             using (new TempDataPath())

@@ -46,6 +46,7 @@ namespace Game.Tests.Save
         {
             GameHost.Start("Game");
             GameHost.Run(0.5f);
+            Quests.QuestsTests.LookAhead();
             return Object.FindObjectOfType<SceneContext>().Container;
         }
 
