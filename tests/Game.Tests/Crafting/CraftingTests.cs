@@ -180,8 +180,14 @@ namespace Game.Tests.Crafting
         {
             var belt = c.ResolveId<IStorage>("belt");
             var backpack = c.ResolveId<IStorage>("backpack");
-            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");
-            GameHost.Run(0.3f);
+            for (var i = 0; i < 3 && Object.FindObjectOfType<UIInventoryInfoPanelNEW>() == null; i++)
+            {
+                Player.PlayerTests.CloseAlerts(); // a need's alert that shows meanwhile hides the HUD and the window (one closed, the one under it shows)
+                GameHost.Run(0.3f);
+                var hud = Object.FindObjectOfType<UIHudControlsPanel>();
+                if (hud != null) Click(hud, "_backpackButton");
+                GameHost.Run(0.3f);
+            }
             UiActions.Drag(BeltCells()[Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == thing)],
                 UiActions.Display(Object.FindObjectOfType<UIInventoryPanelExtendable>(), "_inventory")[Array.FindIndex(backpack.Cells, cell => cell.IsEmpty())]);
             Close();

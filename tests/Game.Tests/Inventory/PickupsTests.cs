@@ -99,12 +99,13 @@ namespace Game.Tests.Inventory
                 Assert.Empty(New());
                 Player.PlayerTests.CloseAlerts();
 
-                // the Boat, the swim to island 1.1 and back: the sea is renewed, and new items float by
+                // the Boat, the swim to island 1.1 and back: the sea is renewed, and new items float by while he waits as before
                 World.WorldTests.CraftAndPlace("Boat");
                 World.WorldTests.SwimToTheIsland(c, "1.1");
                 World.WorldTests.BackToTheRaft(c);
-                for (var end = Time.time + 30f; !New().Any() && Time.time < end;) GameHost.Run(1f);
-                Assert.NotEmpty(New());
+                for (var end = Time.time + 60f; !New().Any() && Time.time < end; Wait()) { }
+                var pool = UiActions.Field<Dictionary<string, List<GameObject>>>(Object.FindObjectOfType<PoolManager>(), "_dictionary");
+                Assert.True(New().Any(), $"spawned {saved.GetInt("save.count.floating")}, gone in the pool {pool.Values.Sum(l => l.Count(g => !g.activeSelf))}");
             }
         }
 

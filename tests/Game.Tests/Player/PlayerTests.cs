@@ -143,18 +143,23 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                Quests.QuestsTests.StartGame();
+                var container = Quests.QuestsTests.StartGame();
                 var player = ProjectContext.Instance.Container.Resolve<Survival.Controllers.PlayerManager>().GetPlayerJson();
 
                 // each hooked barrel gives 5 experience (PickablesManager) and the first quest's three thatch 10: the first level's 100 raises it, then it counts anew
+                // (a throw's pull back can take in two barrels: what the last one gave past 100 is the new level's)
                 Time.timeScale = 4f;
+                var (before, gained) = (0f, 0);
+                container.Resolve<Survival.Signals.AddExpirience>().Listen(amount => gained += amount);
                 Inventory.PickupsTests.HookABarrel();
-                Assert.Equal(5f, player.CurrentExpirience);
+                Assert.Contains(gained, new[] { 5, 10 });
+                Assert.Equal(gained, player.CurrentExpirience);
                 while (player.Level == 0)
                 {
+                    (before, gained) = (player.CurrentExpirience, 0);
                     Inventory.PickupsTests.HookABarrel();
                 }
-                Assert.Equal((1, 0f), (player.Level, player.CurrentExpirience));
+                Assert.Equal((1, before + gained - 100f), (player.Level, player.CurrentExpirience));
                 Assert.Equal("2", ((UnityEngine.UI.Text)Field(Object.FindObjectOfType<UIHudStatusBar>(true), "_level")).text);
 
                 // thirst runs out first (400 s, hunger 500 s), then health, the two needs racing at its end: the death is kept, and the game over scene opens its statistics window

@@ -196,15 +196,20 @@ namespace Game.Tests.World
         {
             var activities = c.Resolve<Survival.Activities.ActivityController>();
             var target = c.Resolve<IslandsGenerator>().IslandManagers.Single(i => i.GetModel().Index.GetUid() == island).Island.transform.position;
-            Player.PlayerTests.CloseAlerts();
-            Enemies.EnemiesTests.TurnTo(target, () => activities.GetActiveIcons()[0] == "function_icon_09");
-            Assert.Equal("function_icon_09", activities.GetActiveIcons()[0]);
-            Player.PlayerTests.CloseAlerts();
-            var button = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
-            button.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
-            button.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
-            GameHost.Run(0.3f);
-            var swim = Object.FindObjectOfType<SwimToIslandWindow>();
+            SwimToIslandWindow swim = null;
+            for (var i = 0; i < 3 && swim == null; i++) // again where an alert that showed meanwhile closed it
+            {
+                Player.PlayerTests.CloseAlerts();
+                GameHost.Run(0.3f);
+                Enemies.EnemiesTests.TurnTo(target, () => activities.GetActiveIcons()[0] == "function_icon_09");
+                Assert.Equal("function_icon_09", activities.GetActiveIcons()[0]);
+                Player.PlayerTests.CloseAlerts();
+                var button = Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
+                button.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null));
+                button.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null));
+                GameHost.Run(0.3f);
+                swim = Object.FindObjectOfType<SwimToIslandWindow>();
+            }
             Assert.True(swim.gameObject.activeInHierarchy);
             return swim;
         }
