@@ -14,6 +14,7 @@ using Survival.Widgets.UI.Button;
 using Things.Models;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 using Zenject;
@@ -155,6 +156,14 @@ namespace Game.Tests.Player
             GameHost.Run(5f);
             var stack = c.Resolve<StackContainer>();
             Assert.Equal(0, stack.Count(new ThingType(drop)));
+            // where the walk ends right against it, his sight starts inside it (a ray from the camera's near plane): he steps back till the tool shows
+            var panel = Object.FindObjectOfType<UIHudControlsPanel>();
+            for (var end = Time.time + 2f; c.Resolve<ActivityController>().GetActiveIcons()[0] != tool && Time.time < end; Engine.Frame())
+            {
+                panel.MoveTouchpad.OnPointerDown(new PointerEventData(null));
+                panel.MoveTouchpad.OnDrag(new PointerEventData(null) { position = Vector2.down * 100f });
+            }
+            panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
             Assert.Equal(tool, c.Resolve<ActivityController>().GetActiveIcons()[0]);
             var button = UiActions.Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
             button.OnPointerDown(new PointerEventData(null));
