@@ -96,8 +96,6 @@ namespace InteractionObjects
         
         public void IncStep()
         {
-            DoEvent(_step + 1);
-            
             if (_repeatsInSteps == null)
             {
                 ClearRepeats();
@@ -108,6 +106,7 @@ namespace InteractionObjects
             if (_repeatsInSteps[_step] <= 0)
             {
                 _step++;
+                DoEvent(_step);
             }
         }
         
