@@ -11,6 +11,7 @@ namespace Survival.Widgets
         [SerializeField] private float _duration;
         
         private float _zStart;
+        private bool _hasStart;
 
         #endregion
 
@@ -18,10 +19,15 @@ namespace Survival.Widgets
 
         public void OnEnable()
         {
-            transform.DOKill(true);
+            transform.DOKill();
 
             var startPosition = transform.localPosition;
-            _zStart = startPosition.z;
+            if (!_hasStart)
+            {
+                _zStart = startPosition.z;
+                _hasStart = true;
+            }
+            startPosition.z = _zStart;
             transform.localPosition = startPosition;
             
             transform.DOLocalMoveZ(_zStart + _length, _duration).SetEase(Ease.Linear).SetLoops(9999);
