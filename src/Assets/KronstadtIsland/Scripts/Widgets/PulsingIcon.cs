@@ -48,6 +48,7 @@ namespace Survival.Widgets
         public void Kill()
         {
             _tween.Kill();
+            Reset();
         }
 
         public void Reset()
