@@ -318,6 +318,7 @@ namespace Survival.Ai.EnemyShark
                 List<ConstructionInstance> constructions = _builder.GetConstructions();
                 MapShark mapShark = new MapShark(constructions, transform.position);
                 _path = mapShark.GetRealPath();
+                _currentNode = -1;
                 _targerBuilding = mapShark.Goal;
 
                 return GetNode();
