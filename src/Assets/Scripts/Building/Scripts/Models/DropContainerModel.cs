@@ -75,7 +75,7 @@ namespace DropContainers01.Models
                 if (items.Count > 0 && maxChance > 0)
 
                 {
-                    while (attempts > 0)
+                    while (attempts > 0 && maxChance > 0)
                     {
                         var diff = UnityEngine.Random.Range(0.0f, maxChance);
 
@@ -96,6 +96,8 @@ namespace DropContainers01.Models
 
                                 items.RemoveAt(i);
                                 attempts--;
+                                maxChance = 0f;
+                                foreach (var rest in items) maxChance += rest.Chance;
                                 break;
                             }
 
@@ -104,6 +106,7 @@ namespace DropContainers01.Models
                     }
                 }
 
+                Array.Resize(ref arr, entityCount);
                 return arr;
             }
         }
