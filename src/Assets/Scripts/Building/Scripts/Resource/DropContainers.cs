@@ -126,6 +126,11 @@ namespace DropContainers01.Resource
             items = items.FindAll(x => x.Chance <= maxChance);
             items = RemoveDublicates(items);
 
+            if (items.Count == 0)
+            {
+                return droppedItems;
+            }
+
             if (items.Count < requiredPrizes)
             {
                 var itemsLess = requiredPrizes - items.Count;
