@@ -91,7 +91,7 @@ namespace Manufactures
                     return -1;
     
                 var fit = result.Item.StackSize - o.Quantity;
-                var steps = UnityEngine.Mathf.Min(result.Amount, fit);
+                var steps = fit / result.Amount;
                     
                 stepsResult[i] = steps;
             }
@@ -126,7 +126,9 @@ namespace Manufactures
                 
                 var result = Recipe.Result[res];
                 var o = GetOutputOrEmpty(result.Thing.Uid);
-                var amount = count * result.Amount;
+                if (o == null)
+                    continue;
+                var amount = result.Amount;
                 if(o.IsEmpty())
                     o.Set(result.Item, amount);
                 else
