@@ -140,6 +140,7 @@ namespace DefaultNamespace.TimeOffers
         {
             offer.ActivateTime = 0;
             DeleteOffers(TimeOffer.TimeOfferType.EveryEvent);
+            Save();
         }
 
         private void OnButtonClick(string uid)
