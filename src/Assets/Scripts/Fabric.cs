@@ -78,7 +78,7 @@ namespace Manufactures
                     return -1;
 
                 var fit = result.Item.StackSize - o.Quantity;
-                var steps = UnityEngine.Mathf.Min(result.Amount, fit);
+                var steps = fit / result.Amount;
                     
                 stepsResult[i] = steps;
 			}
