@@ -81,7 +81,8 @@ namespace Acme.FilesCache
                 File.WriteAllBytes(item.FullName, data);
 
                 item.Timestamp = DateTime.UtcNow.ToFileTime() / 10000000;
-                Container.List.Add(item);
+                if (item != _database && !Container.List.Contains(item))
+                    Container.List.Add(item);
 
                 if (andUpdate)
                     Save();
@@ -115,7 +116,7 @@ namespace Acme.FilesCache
             if (item.Encrypted)
             {
                 var r = item.File.Split('.');
-                data = Secure(data, r[0], r[1], (a, p, b) => (byte) ((a - b) % 255 ^ p));
+                data = Secure(data, r[0], r[1], (a, p, b) => (byte) (((a - b) % 255 + 255) % 255 ^ p));
             }
 
             return data;
