@@ -43,6 +43,7 @@ namespace Game.Tests.Start
             GameHost.Start();
             Assert.Equal("Splash", Scene);
             GameHost.Run(1f);
+            Assert.Equal(Application.version, ProjectContext.Instance.Container.Resolve<Acme.Cloud.DataService.Interfaces.IDataService>().GetString("save.version.game"));
 
             // the main screen: MapInstaller's NonLazy entry point opened its window under the HUD
             Assert.Equal("Map", Scene);

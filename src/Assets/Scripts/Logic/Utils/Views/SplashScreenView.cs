@@ -91,6 +91,7 @@ namespace Survival.Views
             else
             {
                 _playerManager.IsGameUpdate = "No";
+                _dataService.SetString(SAVE_VERSION, Application.version);
             }
         }
 
