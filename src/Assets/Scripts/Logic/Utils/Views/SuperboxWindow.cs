@@ -46,6 +46,7 @@ namespace Survival.Views
             }
 
             ListenClose(onClose);
+            _openButton.Listen(onOpen);
             _goButton.Listen(onGo);
             _freeButton.Listen(onFree);
             _dublonButton.Listen(onDublon);
