@@ -65,12 +65,15 @@ namespace Manufactures
 				return -1;
 
             var stepsResult = new int[Recipe.Result.Length];
+            var usedEmpty = 0;
 
 			for (var i = 0; i < Recipe.Result.Length; i++)
 			{
                 var result = Recipe.Result[i];
 				var o = GetOutputOrEmpty(result.Thing.Uid);
 				if(o == null)
+					return -1;
+				if(o.IsEmpty() && ++usedEmpty > Output.Count(f => f.IsEmpty()))
 					return -1;
 
                 var q = o.Quantity + result.Amount;

@@ -107,6 +107,7 @@ namespace Manufactures
 		{   
             var stepsProducing = new int[Recipe.Consume.Length];
             var stepsResult = new List<int>();
+            var usedEmpty = 0;
 
 			for (var i = 0; i < Recipe.Consume.Length; i++)
 			{
@@ -126,6 +127,8 @@ namespace Manufactures
 				var result = Recipe.Result[i];
                 var o = GetOutputOrEmpty(result.Thing.Uid);
                 if(o == null)
+					return -1;
+				if(o.IsEmpty() && ++usedEmpty > Output.Count(f => f.IsEmpty()))
 					return -1;
 				
                 var q = o.Quantity + result.Amount;
