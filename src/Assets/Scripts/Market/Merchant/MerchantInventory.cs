@@ -50,7 +50,7 @@ namespace Acme.Merchant
             int amount = _dataService.GetInt(Uid(product), 0);
             _dataService.SetInt(Uid(product), quantity + amount);
             _dataService.Save();
-            Announce(product, quantity);
+            Announce(product, quantity + amount);
         }
 
         #endregion
