@@ -70,6 +70,9 @@ namespace Acme.NativeAdvertising
                 }
             }
 
+            if (_advertise.Count == 0)
+                return GetNew();
+
             return _advertise[_last++ % _advertise.Count];
         }
 
