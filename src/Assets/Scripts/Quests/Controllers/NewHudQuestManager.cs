@@ -68,7 +68,7 @@ namespace Quests
         public void ShowNew(bool tutorDone)
         {
             _new = true;
-            OnQuest(true);
+            OnQuest(tutorDone);
         }
 
         private void OnQuest(bool tutorDone)
