@@ -196,7 +196,7 @@ namespace Quests
 			var doneActiveQuest = new List<string>();
 			foreach (var quest in _quests)
 			{
-				if (IsComplete(quest))
+				if (quest.State != QuestState.Finished && IsComplete(quest))
 				{
 					foreach (var condition in quest.Conditions)
 					{
