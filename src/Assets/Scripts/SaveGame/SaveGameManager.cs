@@ -143,6 +143,7 @@ namespace Save
             Save();
             _unLoadLevel.Unlisten(Dispose);
             _pause.Unlisten(OnPause);
+            SurvivalInstaller.OnQuit -= SurvivalInstallerOnOnQuit;
         }
 
         private void SurvivalInstallerOnOnQuit()
@@ -329,6 +330,8 @@ namespace Save
 
             _analytics.SendDeathEvent(_playerJson.Death, respawnType);
             var respawn = _statusesSettings.GetRespawn(respawnType);
+            _playerStatus.Health.Maximum = _levels.Levels[_playerJson.Level].HitPoints;
+            _playerStatus.Health.Regenerate = _healthRegenerationSettings.GetAmountRegeneration(-1);
             var health = (int) (respawn.Health * _playerStatus.Health.Maximum);
 
             _playerStatus.Health.SetValue(health);
