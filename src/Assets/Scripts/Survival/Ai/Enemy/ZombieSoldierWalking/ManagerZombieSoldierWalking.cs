@@ -104,7 +104,10 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSoldierWalking
 
         private void EndTimer(int timerId)
         {
-            if (_timerId != timerId || _obj == null || this == null || SceneManager.GetActiveScene().name != "Game")
+            if (_timerId != timerId)
+                return;
+
+            if (_obj == null || this == null || SceneManager.GetActiveScene().name != "Game")
             {
                 Unlisten();
                 return;
