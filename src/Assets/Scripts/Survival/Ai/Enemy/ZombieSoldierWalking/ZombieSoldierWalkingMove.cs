@@ -24,6 +24,7 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieSoldierWalking
 
             int rand = UnityEngine.Random.Range(0, colliders.Length);
             _walkingDestination = colliders[rand].transform.position;
+            _walkingStart = transform.position;
             _endWalking = endMove;
             _walkingTime = Time.realtimeSinceStartup + 20f;
             _acceleration = acceleration;
