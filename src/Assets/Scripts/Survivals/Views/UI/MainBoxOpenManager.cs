@@ -203,7 +203,7 @@ namespace Survival.Windows
         {
             _stepOpenPrize++;
             _prizeItems.Remove(itemForGive);
-            _container.ItemsToDrop.Cells[index] = null;
+            _container.ItemsToDrop.Cells[GetCellIndex(index)] = null;
             _view.RemovePrize(index);
 
             if (_stepOpenPrize < _setting.Costs.Length)
@@ -222,6 +222,20 @@ namespace Survival.Windows
                 _view.ShowOpenButton(false);
             }
             ShowButtons();
+        }
+        private int GetCellIndex(int prizeIndex)
+        {
+            var cellIndex = 0;
+            var remaining = prizeIndex;
+            foreach (var cell in _container.ItemsToDrop.Cells)
+            {
+                if (cell != null && remaining-- == 0)
+                {
+                    return cellIndex;
+                }
+                cellIndex++;
+            }
+            return prizeIndex;
         }
         private int GetIndexPrize()
         {
