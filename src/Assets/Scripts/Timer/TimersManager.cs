@@ -89,6 +89,7 @@ namespace Acme.Timer
             entry.LastTime = (long)DateTime.UtcNow.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
             if (isServerTime)
             {
+                CurrentTime = ServerTime + (long)Time.realtimeSinceStartup - LocalTime;
                 entry.LastServerTime = CurrentTime - startDelay;
                 entry.LastTime = entry.LastServerTime;
             }
@@ -147,6 +148,11 @@ namespace Acme.Timer
                 foreach (JsonTimerEntry jsonTimerEntry in json.Timers)
                 {
                     _entries.Add(new TimerEntry(jsonTimerEntry));
+                }
+                foreach (Timer timer in _timers.GetAll())
+                {
+                    if (!Has(timer.Uid))
+                        _entries.Add(new TimerEntry(timer));
                 }
             }
             else
