@@ -82,7 +82,6 @@ namespace Survival.Windows
                     _dublonSignals.DublonSubtract.Fire(Mathf.Abs(_nextCost), () =>
                     {
                         OnEnoughDublons();
-                        _transitions.Back.Fire();
                     },
                     () =>
                     {
@@ -93,7 +92,6 @@ namespace Survival.Windows
                 OnVideo = delegate ()
                 {
                     OnYes();
-                    _transitions.Back.Fire();
                 },
                 DublonsCost = Mathf.Abs(_nextCost),
                 Uid = "NotEnoughSpace"
@@ -147,7 +145,7 @@ namespace Survival.Windows
 				_inventoryNext.Fire();
 			}
             _onExtend();
-            OnClose();
+            _transitions.Back.Fire();
         }
 
         public void Open(System.Action[] values)
