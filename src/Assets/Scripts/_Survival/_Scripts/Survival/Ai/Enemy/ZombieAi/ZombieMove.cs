@@ -185,6 +185,11 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieAI
         
         private void PlaySoundLoop(AudioClip clip)
         {
+            if (_audio == null)
+            {
+               _audio = GetComponent<AudioSource>();
+            }
+
             _audio.clip = clip;
             _audio.loop = true;
             _audio.Play();
