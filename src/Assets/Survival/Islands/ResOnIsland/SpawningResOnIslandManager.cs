@@ -215,7 +215,7 @@ namespace Survival.Islands.ResOnIsland
 			_markersForExisting = new Markers.Models.Marker[objs.Count];
 			_clicksForExisting = new int[objs.Count];
 			_remainingResForExisting = new int[objs.Count];
-			_resObjectsOnIslandExisting = new List<GameObject>();
+			_resObjectsOnIslandExisting = new List<GameObject>(new GameObject[objs.Count]);
 			objs = DeleteOverlayWithRes(objs);
 			_countCreatedRes = new List<IslandDropModel.EnvieronmentRes>();
 
@@ -240,14 +240,14 @@ namespace Survival.Islands.ResOnIsland
 				}
 				var envirinmentRes = _countCreatedRes.Find(x => x.ResType == objType.Type);
 				envirinmentRes.ResAmount++;
-				if (_savedExistingRes.DestroyTime[i] != 0 && !RespawnExistingObject(i))
+				if (i < _savedExistingRes.DestroyTime.Length && _savedExistingRes.DestroyTime[i] != 0 && !RespawnExistingObject(i, res))
 				{
 					Object.Destroy(objs[i].gameObject);
 					continue;
 				}
 				objType.Tool = res.Tools;
 				objs[i].gameObject.layer = LayerMask.NameToLayer("ResOnIsland");
-				_resObjectsOnIslandExisting.Add(objs[i].gameObject);
+				_resObjectsOnIslandExisting[i] = objs[i].gameObject;
 				_remainingResForExisting[i] = res.SummaryResForTake;
 				CreateResExistingMarker(objs[i].gameObject, i, objType.Type);
 
@@ -386,7 +386,8 @@ namespace Survival.Islands.ResOnIsland
 				_remainingResForExisting[index]--;
 				if (_remainingResForExisting[index] <= 0)
 				{
-					_savedExistingRes.DestroyTime[index] = _currentTime.Value;
+					if (index < _savedExistingRes.DestroyTime.Length)
+						_savedExistingRes.DestroyTime[index] = _currentTime.Value;
 					SaveRes();
 					var m = _markersForExisting[index];
 					_unlistenMarker.Fire(m);
@@ -575,6 +576,16 @@ namespace Survival.Islands.ResOnIsland
 		{
 			int hours = HoursPassed(_savedExistingRes.DestroyTime[index]);
 			if (index < _existingResources.Count && hours < _existingResources[index].RespawnHours)
+				return false;
+			_savedExistingRes.DestroyTime[index] = 0;
+			SaveRes();
+			return true;
+		}
+
+		private bool RespawnExistingObject(int index, Res res)
+		{
+			int hours = HoursPassed(_savedExistingRes.DestroyTime[index]);
+			if (hours < res.RespawnHours)
 				return false;
 			_savedExistingRes.DestroyTime[index] = 0;
 			SaveRes();
