@@ -76,6 +76,7 @@ namespace Survival.Windows
         {
             base.Hide(onComplete);
             _show = false;
+            _pauseSettings.Fire(false);
         }
 
         public override void Listen()
