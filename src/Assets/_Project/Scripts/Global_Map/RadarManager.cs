@@ -43,6 +43,7 @@ namespace Survival.GlobalMap
             _mapManager.SetRegionOpen(regionInt);
             _hudControlsManager.OnMap();
             _data.RegionsInProgress.Remove(regionInt);
+            Save();
         }
 
         public void Clear()
