@@ -44,7 +44,7 @@ namespace Survival.GlobalMap
         
         public List<int> GetCloseRegions()
         {
-            List<int> allAnchors = GetAllAnchors();
+            List<int> allAnchors = GetAllAnchors().Select(anchor => _islandsSystem.GetRegion(anchor)).Distinct().ToList();
 
             List<int> openRegions = _journeyManager.GetOpenRegions();
             foreach (int region in openRegions)
