@@ -194,7 +194,10 @@ public class Builder
         _raftSizeByCoordX = MostDistantCoord("x");
         _raftSizeByCoordZ = MostDistantCoord("z");
 
-        _statisticsAdd.Fire("build.item." + instanse.Element, 1); 
+        if (_loaded)
+        {
+            _statisticsAdd.Fire("build.item." + instanse.Element, 1);
+        }
         
         return instanse;
     }
@@ -346,6 +349,7 @@ public class Builder
 
         }
         _instances?.Clear();
+        _loaded = false;
         CreateParent();
 
         var key = global::Save.SaveGameManager.SandboxEnabled ? _saveKeySandbox : _saveKey;
