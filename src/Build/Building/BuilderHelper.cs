@@ -250,8 +250,8 @@ namespace Construct.Model
       }
       else
       {
-        right = _rightStep;
-        up = _upHalfStep;
+        right = _upHalfStep;
+        up = _rightStep;
       }
 
       var step = 2;
