@@ -55,7 +55,7 @@ namespace Construct.Model
     public SectionChild[] Wall()
     {
       var upper = Z + 2;
-      return Angle == 0
+      return Angle == 0 || Angle == 180
         ? new[] { GroundChild(X + 1, Y, upper), GroundChild(X - 1, Y, upper) }
         : new[] { GroundChild(X, Y + 1, upper), GroundChild(X, Y - 1, upper) };
     }
@@ -72,7 +72,7 @@ namespace Construct.Model
         for (int j = 0; j < 5; j++)
         {
           result[index++] = GroundChild(diffX, diffY, upper);
-          if (j > 0)
+          if (j < 4)
           {
             diffX += 2;
           }
@@ -97,7 +97,7 @@ namespace Construct.Model
         for (int j = 0; j < step; j++)
         {
           result[index++] = CenterChild(diffX, diffY, lower);
-          if (j > 0)
+          if (j < step - 1)
           {
             diffX += 2;
           }

@@ -110,6 +110,9 @@ namespace Game.Tests.Building
             Assert.Same(foundation, holder);
             Assert.True(building.IsEmpty(wall.SupportWall()[0], out holder));
             Assert.Equal(new[] { wall }, building.GetSectionsByAir(Air.Wall));
+            // a wall turned round holds the same places above as the unturned one; a center holds each of the 5 × 5 places about it once
+            Assert.Equal(wall.Wall().Select(c => (c.X, c.Y)), At(18, 19, Air.Wall, "ThatchWall", 180).Wall().Select(c => (c.X, c.Y)));
+            Assert.Equal(25, foundation.Center().Select(c => (c.X, c.Y)).Distinct().Count());
 
             building.Remove(wall);
             Assert.Empty(building.GetSectionsByAir(Air.Wall));
