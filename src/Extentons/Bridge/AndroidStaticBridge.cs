@@ -38,7 +38,7 @@ namespace Extentons.Bridge
 
         public T Get<T>(string method)
         {
-            return _class.Get<T>(method);
+            return _class.GetStatic<T>(method);
         }
     }
 }

@@ -12,6 +12,7 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => default;
         public T Get<T>(string fieldName) => default;
+        public T GetStatic<T>(string fieldName) => default;
         public void Dispose() { }
     }
 
