@@ -6,13 +6,16 @@ namespace Survival.Widgets {
     
     private void OnTriggerEnter(Collider other) {
       Debug.Log("trigger enter = " + other.name);
+      _triggerCount++;
       IsTrigger = true;
     }
     private void OnTriggerExit(Collider other) {
       Debug.Log("trigger exit = " + other.name);
-      IsTrigger = false;
+      _triggerCount--;
+      IsTrigger = _triggerCount > 0;
     }
 
     private bool _isTriggerStay;
+    private int _triggerCount;
   }
 }
