@@ -77,6 +77,7 @@ namespace Survival.Islands.View.Windows.View {
         public void SetTrophies(Item[] items) {
             for (var i = 0; i < _trophies.Length; i++) {
                 if (i < items.Length) {
+                    _trophies[i].gameObject.SetActive(true);
                     _trophies[i].Set(items[i]);
                 }
                 else {
