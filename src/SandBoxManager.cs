@@ -128,7 +128,7 @@ namespace Survival.GlobalMap
 
         public void VisitAnchor(int anchor)
         {
-            if (Places.GetAnchor(anchor).VisitCount == 0)
+            if ((Places.GetAnchor(anchor)?.VisitCount ?? 0) == 0)
             {
                 var forward = _anchorsTrip.GetNextAnchors(anchor);
                 foreach (var a in forward)

@@ -23,7 +23,7 @@ namespace Survival.GlobalMap.Data
         public bool IslandIsOpen(Index island)
         {
             var target = _islands.Find(i => i.Uid == island);
-            return target.Open;
+            return target != null && target.Open;
         }
 
         public bool VisitIsland(Index island)
@@ -41,7 +41,7 @@ namespace Survival.GlobalMap.Data
 
         private static bool Visit(IVisit place)
         {
-            return place.Visit();
+            return place != null && place.Visit();
         }
 
         public void AddIsland(PlaceIndex island)
