@@ -23,6 +23,7 @@ namespace Survival.Scales.Characteristics
             List<RangeName> intervals = data.Intervals;
             if (intervals == null)
             {
+                _states = new Interval[0];
                 return;
             }
 
@@ -95,8 +96,8 @@ namespace Survival.Scales.Characteristics
                 case EffectType.add:
                     {
                         int flag = Math.Sign(goal - Value);
-                        int max = Math.Max(0, Value);
-                        int min = Math.Min(0, Value);
+                        int max = Math.Max(goal, Value);
+                        int min = Math.Min(goal, Value);
                         IncValue(flag * value, min, max);
                         break;
                     }
