@@ -46,6 +46,7 @@ namespace InteractableDescription.Views
             _title.text = title;
             _text.text = text;
             _level.text = level;
+            _recipes.text = reicpes;
             UISupport.SetSprite(_icon, icon);
             _onHide = onHide;
             _target = target.position;
