@@ -186,7 +186,7 @@ namespace InteractableInterface
                 ComponentData componentData = windowData.SelectComponent();
                 if (componentData != null)
                 {
-                    if (_componentSelect.Path != componentData.IComponent.Path &&
+                    if (_componentSelect.Path != componentData.IComponent.Path ||
                         _componentSelect.ComponentUid != componentData.IComponent.ComponentUid)
                     {
                         if (oldSelected != null)
