@@ -21,8 +21,6 @@ namespace Observer
 
         public void RegisterObservable<T>(ref Observable<T> obj)
         {
-            if (obj.DisposeInNewScene) obj.Listen(_unLoadLevel, Remove<T>);
-
             var uid = obj.Uid;
             if (_typesObservable.ContainsKey(typeof(T)))
             {
@@ -33,6 +31,7 @@ namespace Observer
                     Debug.LogWarning("[ObserverManager] Dublicate key added: " + uid);
                     var iobj = item[uid];
                     obj = (Observable<T>) iobj;
+                    return;
                 }
                 else
                     item.Add(uid, obj);
@@ -42,6 +41,8 @@ namespace Observer
                 var dic = new Dictionary<string, object> {{uid, obj}};
                 _typesObservable.Add(typeof(T), dic);
             }
+
+            if (obj.DisposeInNewScene) obj.Listen(_unLoadLevel, Remove<T>);
         }
 
         public IObserverLite<T> GetObserver<T>(string uid)
