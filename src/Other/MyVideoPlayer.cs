@@ -76,6 +76,7 @@ namespace Other
             _skipButton.Unlisten();
             _skipButton.Deactivate();
             _videoPlayer.targetCamera.enabled = false;
+            _videoPlayer.Stop();
             _startPlay = false;
             IncShow();
             

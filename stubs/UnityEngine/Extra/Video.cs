@@ -37,5 +37,10 @@ namespace UnityEngine.Video
         {
             _end = Time.time + (clip != null && clip.length > 0 ? (float)clip.length : 1f);
         }
+
+        public void Stop()
+        {
+            _end = -1f;
+        }
     }
 }
