@@ -104,6 +104,9 @@ namespace InteractableTutorial
             }
             
             _dataService.Delete(_dataKey);
+            _stepsSaved.Clear();
+            _data.Clear();
+            _current = null;
         }
         
         public void StartTutorialSteps(string name, List<SelectSteps> list)
