@@ -201,6 +201,8 @@ namespace InteractableTutorial
         {
             UnregisterStep();
             _selectSteps = null;
+            _currentStepIndex = -1;
+            Save();
         }
 
         private void UnregisterStep()
@@ -252,6 +254,11 @@ namespace InteractableTutorial
                 return;
             }
             
+            if (_now.SupportSteps == null)
+            {
+                return;
+            }
+
             index = _now.SupportSteps.FindIndex(f => f.Path == path);
             if (index == -1)
             {
