@@ -128,7 +128,7 @@ namespace Survival.Activities
         private Transform GetParentObject(Transform child)
         {
             var parentObject = child;
-            while (!parentObject.parent.CompareTag("BuildFoundation"))
+            while (parentObject.parent == null || !parentObject.parent.CompareTag("BuildFoundation"))
             {
                 parentObject = parentObject.parent;
                 if (parentObject == null || parentObject.parent == null)
