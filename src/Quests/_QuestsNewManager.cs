@@ -343,12 +343,16 @@ namespace Survival.Windows.Panels
             var conditions = quest.Conditions;
             var originalQuest = _db.Get(entry.Uid);
 
-            for (var i = 0; i < conditions.Count; i++)
+            for (int i = 0, j = 0; i < originalQuest.Conditions.Count && j < conditions.Count; i++)
             {
-                if(!(conditions[i].Count < entry.Conditions[i].Count))              
+                if (!originalQuest.Conditions[i].Visible)
+                    continue;
+
+                var stored = conditions[j++];
+                if(!(stored.Count < entry.Conditions[i].Count))              
                     continue;
                 
-                conditions[i].Count = Mathf.Clamp((int)entry.Conditions[i].Count, 0, (int)originalQuest.Conditions[i].Value);
+                stored.Count = Mathf.Clamp((int)entry.Conditions[i].Count, 0, (int)originalQuest.Conditions[i].Value);
             }
 
             Save();
