@@ -135,6 +135,10 @@ namespace Containers.Controllers
             if (json.C.Length > storage.Length)
             {
                 storage.Resize(json.C.Length);
+                foreach (var super in _storages.Values.OfType<SuperStorage>().Where(s => s.Containers.Contains(storage)))
+                {
+                    super.Resize(0);
+                }
             }
 
             for (var i = 0; i < json.C.Length; i++)
