@@ -201,6 +201,11 @@ namespace Survival.Windows
                 }
             }
 
+            if (_replaced == null)
+            {
+                return;
+            }
+
             _replaceSignals.ChooseReplace.Fire(_replaced);
 
             _building.Remove(_replaced.Section);
