@@ -91,6 +91,7 @@ namespace Survival.Activities
             _toolsInAudio = null;
             _toolsActionAudio = null;
             _toolsOutAudio = null;
+            _toolsAttack = null;
         }
 
         protected void PlayRandomInAudio()
