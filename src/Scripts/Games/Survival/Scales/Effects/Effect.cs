@@ -32,6 +32,7 @@ namespace Survival.Scales.Effects
 
         private bool _isInvertOnEnd;
         private bool _isKilled;
+        private bool _isActed;
 
         public Effect(string head, EffectActionData data, List<EndEffect> endings, Action<string, ChangesData> change, Action<IEffect> remove)
         {
@@ -61,6 +62,7 @@ namespace Survival.Scales.Effects
         {
             if (_isKilled) { return; }
             _onEffect(_caracteristicUid, _changesData);
+            _isActed = true;
             if (_loopTime != 0)
             {
                 _tween = DOVirtual.DelayedCall(_loopTime, Act, _ignoreUnityTimeScale);
@@ -105,7 +107,7 @@ namespace Survival.Scales.Effects
         public void Deactivate()
         {
             // если укладывается в один раз, не вывывать, инициализация с последующей выгрузкой еще действия не успели выполнить
-            if (_isInvertOnEnd)
+            if (_isInvertOnEnd && _isActed)
             {
                 _changesData.Goal = -_changesData.Goal;
                 _changesData.Value = -_changesData.Value;
