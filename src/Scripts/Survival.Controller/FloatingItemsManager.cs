@@ -35,7 +35,11 @@ namespace Survival.Controllers
 
         private void OnSpawn(GameObject go)
         {
-            var item = go.GetComponent<FloatingItemComponent>() ?? go.AddComponent<FloatingItemComponent>();
+            var item = go.GetComponent<FloatingItemComponent>();
+            if (item == null)
+            {
+                item = go.AddComponent<FloatingItemComponent>();
+            }
             item.Init();
             item.IsFloating = true;
             _items.Add(item);
