@@ -96,6 +96,7 @@ namespace Survival.Activities
                 OnMiss();
             }
             if (_routine != null) return;
+            if (_conditionObserver.Value != ReplaceCondition.None) return;
             _routine = _unityHelper.StartRoutine(DoAction());
         }
 
