@@ -27,7 +27,7 @@ namespace Survival.Components
 
         public void OnDestroyed()
         {
-            Disposed();
+            Disposed?.Invoke();
         }
 
     }

@@ -25,7 +25,7 @@ namespace Survival.Components
 
         public void OnDestroyed()
         {
-            Disposed();
+            Disposed?.Invoke();
         }
 
     }

@@ -26,7 +26,7 @@ namespace Survival.Components
 
         public void OnDestroyed()
         {
-            Disposed();
+            Disposed?.Invoke();
         }
 
     }
