@@ -43,6 +43,7 @@ namespace Survival.Views.UIPanels
             _extend.Unlisten();
             _cancel.Unlisten();
             _ok.Unlisten();
+            _video.Unlisten();
         }
 
         public void SetText(string levels, string slots, int cost)
