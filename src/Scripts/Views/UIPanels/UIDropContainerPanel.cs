@@ -133,7 +133,7 @@ namespace Survival.Views.UIPanels
                 _description.Set("Interface", "ContainerOpened.Description");
             }
             
-            string layout = "ContainerOpened.Description";
+            string layout = red ? "ContainerOpened.Description4" : "ContainerOpened.Description";
             
             if (!description.IsEmpty())
             {
