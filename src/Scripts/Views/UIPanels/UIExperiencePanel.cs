@@ -68,6 +68,7 @@ namespace Survival.Views.UIPanels
                 try
                 {
                     StopCoroutine(_routine);
+                    _routine = null;
                 }
                 catch
                 {
