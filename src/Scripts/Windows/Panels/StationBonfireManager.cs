@@ -460,8 +460,13 @@ namespace Survival.Windows.Panels
                         return;
                     }
                 }
-                _instance.StorageInput.Cells[0].Reset();
                 var recipe = _instance.Manufacture.Recipe;
+                var input = _instance.StorageInput.Cells[0];
+                var left = input.Quantity - recipe.Consume[0].Amount;
+                if (left > 0)
+                    input.Set(recipe.Consume[0].Item, left);
+                else
+                    input.Reset();
                 _instance.StorageOutput.Cells[index].Set(recipe.Result[0].Item, recipe.Result[0].Amount);
                 _cellConditions[index].Value = 2;
                 var duration = recipe.Duration;
