@@ -43,6 +43,8 @@ namespace Survival.Islands.View
             if(_island == null) return;
 
             _island.gameObject.SetActive(false);
+            Destroy(_island.gameObject);
+            _island = null;
 
             ResourceManager.ResourceLoader.Unload(_islandPath);
         }
