@@ -126,7 +126,7 @@ namespace Survival.Islands.View.Windows.Managers
 
             var changesData = new ChangesData(Survival.Scales.DataBase.EffectType.down, int.MinValue, cost.Food, string.Empty);
             _characteristicsManager.Change("Hunger", changesData);
-            _characteristicsManager.Change("Thirst", changesData);
+            _characteristicsManager.Change("Thirst", new ChangesData(Survival.Scales.DataBase.EffectType.down, int.MinValue, cost.Water, string.Empty));
 
             model.InMoving = true;
 
