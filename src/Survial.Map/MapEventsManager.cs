@@ -152,6 +152,8 @@ namespace Survival.MapEvents
             }
 
             eventData.EndTime = (long)(DateTime.Now - default(DateTime)).TotalSeconds;         
+
+            Save();
         }
 
         public int GetRandomAmount()
@@ -162,6 +164,8 @@ namespace Survival.MapEvents
         public void FinishEvent(string uid)
         {
             _events.List.RemoveAll(f => f.Uid == uid);
+
+            Save();
         }
     }
 }
