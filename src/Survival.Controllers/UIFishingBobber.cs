@@ -43,6 +43,7 @@ namespace Survival.Controllers
         private Action<bool> _onCatch;
         private bool _isFishing;
         private bool _isPulse;
+        private Tween _restartCall;
 
         private Camera _cam;
         private void Awake() => _cam = Camera.main;
@@ -112,14 +113,14 @@ namespace Survival.Controllers
                 {
                     if (_scale.magnitude >= Touch.localScale.magnitude)
                     {
-                        DOVirtual.DelayedCall(2.5f, () =>
+                        _restartCall = DOVirtual.DelayedCall(2.5f, () =>
                         {
                             StartAnimate();
                         });
                     }
                     else
                     {
-                        DOVirtual.DelayedCall(0.5f, () =>
+                        _restartCall = DOVirtual.DelayedCall(0.5f, () =>
                         {
                             StartAnimate();
                         });
@@ -149,6 +150,7 @@ namespace Survival.Controllers
             _buttonSprite.color = _defaultColor;
             Touch.localScale = _defaultScale;
             Touch.DOKill();
+            _restartCall?.Kill();
             _action = false;
         }
 
