@@ -60,7 +60,7 @@ namespace Survival.Drag
             
             if (index == -1)
             {
-                throw new Exception("Не найден уровень по текущему количеству ячеек");
+                return model.Levels.Length;
             }
             
             return index;
