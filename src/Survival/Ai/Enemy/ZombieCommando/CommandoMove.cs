@@ -292,12 +292,12 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
                 {
                     if (Random.Range(0, 2) == 0)
                     {
-                        _target += new Vector3(0.4f * Mathf.Cos(1.57f), _target.y,
+                        _target += new Vector3(0.4f * Mathf.Cos(1.57f), 0f,
                             0.4f * Mathf.Sin(1.57f));
                     }
                     else
                     {
-                        _target += new Vector3(0.4f * Mathf.Cos(-1.57f), _target.y,
+                        _target += new Vector3(0.4f * Mathf.Cos(-1.57f), 0f,
                             0.4f * Mathf.Sin(-1.57f));
                     }
 
@@ -426,9 +426,9 @@ namespace DefaultNamespace.Survival.Ai.Enemy.ZombieCommando
                 var index = Random.Range(0, points.Length);
                 var point = points[index] + position;
 
-                if (!Physics.Raycast(position, point, 0.4f))
+                if (!Physics.Raycast(position, points[index], 0.4f))
                 {
-                    return new Vector3(point.x, transform.position.y, point.z) / 3;
+                    return new Vector3(point.x, transform.position.y, point.z);
                 }
             }
 
