@@ -22,9 +22,9 @@ namespace Survival.Ai.Enemy.Models
 
         public static bool operator ==(EnemyIndex x, EnemyIndex y)
         {
-            if(x.Index == null || y.Index == null)
+            if((object)x == null || (object)y == null)
             {
-                return !(x.Index == null ^ y.Index == null);
+                return !((object)x == null ^ (object)y == null);
             }
             return x.Uid == y.Uid && x.Level == y.Level;
         }
