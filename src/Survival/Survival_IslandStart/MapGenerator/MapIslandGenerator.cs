@@ -103,7 +103,9 @@ namespace Survival.GlobalMap.MapView.MapGenerator
 				return;
 			
 			var questType = quest.QuestTypes[step].Type;
-			if (questType == Quest.Type.Island || questType == Quest.Type.Anchor)
+			if (questType == Quest.Type.Island)
+				_pulseIsland = quest.QuestTypes[step].Parameter;
+			else if (questType == Quest.Type.Anchor)
 				_pulseAnchor = quest.QuestTypes[step].Parameter;
 
 			MapComplexManager.PulseUid = _pulseIsland;
