@@ -91,6 +91,7 @@ namespace Survival.Views.Panels
             }
 
           _recipes[localIndex].gameObject.SetActive( true );
+          _interactables[localIndex].SetComponentUid( recipe.Uid );
           _recipes[localIndex].Set( _localization.Get( recipe.Uid, "Name" ), recipe.Icon );
           _recipes[localIndex].Listen( localIndex, _onSelect );
           ++i;
