@@ -249,16 +249,31 @@ namespace Survival.Views.Panels
 
             if (uid == "Output")
             {
-                interactableComponent = cell.gameObject.AddComponent<InteractableComponentStationOutput>();
+                var output = cell.gameObject.GetComponent<InteractableComponentStationOutput>();
+                if (output == null)
+                {
+                    output = cell.gameObject.AddComponent<InteractableComponentStationOutput>();
+                    _di.Inject( output );
+                }
+                interactableComponent = output;
             }
             else
             {
-                interactableComponent = cell.gameObject.AddComponent<InteractableComponentStationInput>();
+                var inputComponent = cell.gameObject.GetComponent<InteractableComponentStationInput>();
+                if (inputComponent == null)
+                {
+                    inputComponent = cell.gameObject.AddComponent<InteractableComponentStationInput>();
+                    _di.Inject( inputComponent );
+                }
+                interactableComponent = inputComponent;
             }
 
-            ItemObjectFindDescription description = cell.gameObject.AddComponent<ItemObjectFindDescription>();
-             _di.Inject( description );
-            _di.Inject( interactableComponent );
+            ItemObjectFindDescription description = cell.gameObject.GetComponent<ItemObjectFindDescription>();
+            if (description == null)
+            {
+                description = cell.gameObject.AddComponent<ItemObjectFindDescription>();
+                _di.Inject( description );
+            }
 
          interactableComponent.SetComponentUid(i.ToString());
 

@@ -52,7 +52,9 @@ namespace Survival.Views.UIView
                 {
                     var mono = con.Cells[i];
                     mono.gameObject.GetComponent<ItemObjectDescription>().enabled = false;
-                    var des = mono.gameObject.AddComponent<ItemObjectFindDescription>();
+                    var des = mono.gameObject.GetComponent<ItemObjectFindDescription>();
+                    if (des == null)
+                        des = mono.gameObject.AddComponent<ItemObjectFindDescription>();
                     des.SetItem(storage.Cells[i].Thing);
                     _di.Inject(des);
                 }   
