@@ -112,6 +112,7 @@ namespace Survival.Widgets.UI.Cells_Controllers {
         public void Set(Cell cell) {
             if (cell.Thing == null) {
                 _item = null;
+                Clear();
                 return;
             }
 
