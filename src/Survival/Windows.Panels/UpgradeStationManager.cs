@@ -165,6 +165,11 @@ namespace Survival.Windows.Panels
 		
 		private void OnUpgrade()
 		{
+			if ((int)_instance.Data.First(d => d.Key.Equals("Level")).Value >= _instance.Upgrades.Length)
+			{
+				return;
+			}
+			
 			RemoveIngredients();
 		}
 		
