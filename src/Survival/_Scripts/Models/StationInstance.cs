@@ -229,6 +229,8 @@ namespace Survival.Models
                 case "StationUpgradable":
                     if (StorageInput == null || StorageOutput == null)
                         return;
+                    if (_station.Kind == "Manufacture")
+                        StorageInput.Unlisten(OnPutItem);
                     StorageInput.Unlisten(CheckFill);
                     StorageOutput.Unlisten(CheckFill);
                     break;
