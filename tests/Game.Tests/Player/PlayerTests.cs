@@ -321,6 +321,7 @@ namespace Game.Tests.Player
                 var picture = Object.FindObjectOfType<Survival.PhotoMode.View.TwoButtonView>();
                 Assert.True(picture.gameObject.activeInHierarchy);
                 Assert.NotNull(((UnityEngine.UI.Image)Field(picture, "_picture")).sprite);
+                Click(picture, "_save"); // off Android no gallery folder is found: it is shared instead
 
                 Click(picture, "_close");
                 Click(photoMode, "_home");

@@ -91,7 +91,8 @@ namespace Survival.PhotoMode
         private bool OnSave()
         {
             _analyticsRaft.PhotoDownload();
-            var prefix = Application.persistentDataPath.Substring(0, Application.persistentDataPath.IndexOf("Android"));
+            var androidIndex = Application.persistentDataPath.IndexOf("Android");
+            var prefix = androidIndex >= 0 ? Application.persistentDataPath.Substring(0, androidIndex) : string.Empty;
             var pathToPhotoFolder = prefix + "/DCIM/Camera";
 
             if (System.IO.Directory.Exists(pathToPhotoFolder) == false)
