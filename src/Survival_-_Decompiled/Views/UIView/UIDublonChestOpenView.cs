@@ -33,6 +33,8 @@ namespace Survival.Views.UIView
             {
                 button.Unlisten();
             }
+
+            _video.Unlisten();
         }
     }
 }
