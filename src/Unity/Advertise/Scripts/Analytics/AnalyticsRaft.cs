@@ -279,6 +279,7 @@ namespace Garmerix
             {
                 _analyticsManager.Event(eventName);
                 _lastSendEvents.LastSendEvents.Add(eventName);
+                SaveEvents();
             }
         }
 
@@ -290,6 +291,7 @@ namespace Garmerix
                 return;
             _analyticsManager.Event(eventName);
             _lastSendEvents.LastSendEvents.Add(eventName);
+            SaveEvents();
         }
 
         public void TutorialEnd()
@@ -328,6 +330,7 @@ namespace Garmerix
             {
                 _analyticsManager.Event(eventName);
                 _lastSendEvents.LastSendEvents.Add(eventName);
+                SaveEvents();
                 return true;
             }
 
@@ -354,6 +357,7 @@ namespace Garmerix
             {
                 _analyticsManager.Event("tracking_ad_coins_spent_20");
                 _lastSendEvents.LastSendEvents.Add("tracking_ad_coins_spent_20");
+                SaveEvents();
             }
         }
 
