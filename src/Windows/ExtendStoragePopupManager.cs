@@ -97,7 +97,7 @@ namespace Survival.Windows
         private void OnEnoughDublons()
         {
             _onExtend();
-            OnClose();
+            _onBack.Fire();
         }
 
         public void Open(Data data)
