@@ -120,7 +120,7 @@ namespace Survival.Views.Panels {
         }
 
         public bool PressCellButton(ThingClass type) {
-            if (_beltStorage.Selected == null || _beltStorage.Selected.Thing.Kind == type) {
+            if (_beltStorage.Selected == null || (_beltStorage.Selected.Thing != null && _beltStorage.Selected.Thing.Kind == type)) {
                 return true;
             }
 
