@@ -215,7 +215,9 @@ namespace Survival.Islands
                 if(_model.Enemies.Count == 0)
                     return;
                 var point = _environmentModel.GetPlaceForEnemy(0);
-                _model.Enemies[0].UniqueUid = _enemySpawing.Spawn(_model.Enemies[0], point).GetUid;
+                var firstEnemy = _enemySpawing.Spawn(_model.Enemies[0], point);
+                if (firstEnemy != null)
+                    _model.Enemies[0].UniqueUid = firstEnemy.GetUid;
             }
         }
 
