@@ -227,7 +227,7 @@ namespace Survival.Activities
                 _unityHelper.StopRoutine(_routine);
                 _routine = null;
             }
-            ask.Disable();
+            _armsDrawer.Disable();
             _isUse = false;
         }
 
@@ -239,7 +239,7 @@ namespace Survival.Activities
                 {
                     _state = State.DropDone;
                     PlayRandomInAudio();
-                    if (!ask.Use(Type, _hook.Drop))
+                    if (!_armsDrawer.Use(Type, _hook.Drop))
                     {
                         OnMiss();
                     }

@@ -35,12 +35,12 @@ namespace Survival.Activities
         {
             _isDisable = false;
 
-            if (asm != 0 || _isUse) return;
+            if (_attackTimer != 0 || _isUse) return;
             DoActual(item);
-            asm = _gameTimer.StartWithoutSave(_timeForAttack);
+            _attackTimer = _gameTimer.StartWithoutSave(_timeForAttack);
 
             UpdateAudioData(item.Uid.Uid);
-            ask.UseWeapon(item.Uid.Uid, () =>
+            _armsDrawer.UseWeapon(item.Uid.Uid, () =>
             {
                 if (_weaponType == WeaponType.Melee || GetAmountAmmo() == 0)
                 {
@@ -89,7 +89,7 @@ namespace Survival.Activities
         {
             if (_shooter == null)
             {
-                _shooter = ask.GetShooter();
+                _shooter = _armsDrawer.GetShooter();
             }
         }
 

@@ -18,14 +18,14 @@ namespace Survival.Activities
     {
         protected readonly WeaponModels _weaponModels;
         protected readonly DamageManager _damageManager;
-        protected readonly ArmsDrawer ask;
+        protected readonly ArmsDrawer _armsDrawer;
         protected readonly GameTimer _gameTimer;
         protected readonly StackContainer _belt;
 
         protected string _useItem;
         protected bool _isUse;
         protected bool _isDisable;
-        protected int asm;
+        protected int _attackTimer;
         protected float _range = 1f;
         protected float _timeForAttack = 0.5f;
         protected float _damageMin = 1f;
@@ -37,7 +37,7 @@ namespace Survival.Activities
         {
             _weaponModels = weaponModels;
             _damageManager = damageManager;
-            ask = arms;
+            _armsDrawer = arms;
             _gameTimer = gameTimer;
             _belt = belt;
             endGameTimer.Listen(OnEndTimer);
@@ -61,13 +61,13 @@ namespace Survival.Activities
         protected virtual void Hit(Item item)
         {
             _isDisable = false;
-            if (asm != 0 || _isUse) return;
+            if (_attackTimer != 0 || _isUse) return;
             DoActual(item);
-            asm = _gameTimer.StartWithoutSave(_timeForAttack);
+            _attackTimer = _gameTimer.StartWithoutSave(_timeForAttack);
             _useItem = item?.Uid.Uid;
             UpdateAudioData(_useItem);
             _isUse = true;
-            ask.UseWeapon(_useItem, HitEnemy, PlayRandomAttack);
+            _armsDrawer.UseWeapon(_useItem, HitEnemy, PlayRandomAttack);
         }
 
         protected void DoActual(Item item)
@@ -120,9 +120,9 @@ namespace Survival.Activities
 
         private void OnEndTimer(int id)
         {
-            if (id == asm)
+            if (id == _attackTimer)
             {
-                asm = 0;
+                _attackTimer = 0;
             }
         }
     }

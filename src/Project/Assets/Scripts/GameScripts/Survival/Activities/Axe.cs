@@ -58,7 +58,7 @@ namespace Survival.Activities
                         _range = 1f;
                     }
 
-                    ask.UseWeapon(_useItem, DestroyBuildings, delegate
+                    _armsDrawer.UseWeapon(_useItem, DestroyBuildings, delegate
                     {
                         UpdateAudioData("BigAxe");
                         PlayRandomInAudio();
