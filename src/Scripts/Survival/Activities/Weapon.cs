@@ -123,6 +123,7 @@ namespace Survival.Activities
             if (id == _attackTimer)
             {
                 _attackTimer = 0;
+                _isUse = false;
             }
         }
     }
