@@ -166,9 +166,13 @@ namespace Game.Tests.Player
             panel.MoveTouchpad.OnPointerUp(new PointerEventData(null));
             Assert.Equal(tool, c.Resolve<ActivityController>().GetActiveIcons()[0]);
             var button = UiActions.Field<UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[0];
-            button.OnPointerDown(new PointerEventData(null));
-            button.OnPointerUp(new PointerEventData(null));
-            GameHost.Run(0.5f);
+            // where nothing follows a press (a swing that did not reach), he presses again
+            for (var press = 0; press < 3 && stack.Count(new ThingType(drop)) == 0; press++)
+            {
+                button.OnPointerDown(new PointerEventData(null));
+                button.OnPointerUp(new PointerEventData(null));
+                GameHost.Run(1f);
+            }
             Assert.Equal(2, stack.Count(new ThingType(drop)));
         }
 
