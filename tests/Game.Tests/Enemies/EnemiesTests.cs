@@ -99,6 +99,8 @@ namespace Game.Tests.Enemies
                 var (shark, attacked) = ToTheSharksBite(container);
                 var target = shark._targer.GetComponent<ConstructionInstance>();
                 var body = shark.GetObject.transform;
+                var hpAtLeave = 0f; // read as it leaves: its HP comes back from then on
+                container.Resolve<SharkAttacked>().Listen(a => { if (!a) hpAtLeave = UiActions.Field<float>(shark, "_currentHp"); });
                 var stand = container.Resolve<Builder>().GetConstructions().Where(p => p.Element.EndsWith("Foundation") && Flat(p.transform.position - body.position) > 2f).OrderBy(p => Flat(p.transform.position - body.position)).First();
                 CloseAlerts();
                 WalkUpTo(stand.transform, 0.3f, 5f, false);
@@ -115,12 +117,12 @@ namespace Game.Tests.Enemies
                     for (var wait = Time.time + 3f; !Clear() && Time.time < wait;) GameHost.Run(0.1f); // a barrel floating in his sight would be taken instead (Pickup), cutting the strike off
                     button.OnPointerDown(new PointerEventData(null));
                     button.OnPointerUp(new PointerEventData(null));
-                    for (var next = Time.time + 1f; attacked.Count < 2 && Time.time < next;) GameHost.Run(0.1f); // once it leaves, its HP comes back
+                    for (var next = Time.time + 1f; attacked.Count < 2 && Time.time < next;) GameHost.Run(0.1f);
                 }
 
                 // its HP down to 80 % of its 300, it leaves, and the part stays
                 Assert.Equal(new[] { true, false }, attacked);
-                Assert.InRange(UiActions.Field<float>(shark, "_currentHp"), 1f, 240f);
+                Assert.InRange(hpAtLeave, 1f, 240f);
                 Assert.Contains(target, container.Resolve<Builder>().GetConstructions());
             }
         }
