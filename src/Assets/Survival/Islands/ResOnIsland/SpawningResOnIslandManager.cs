@@ -572,16 +572,6 @@ namespace Survival.Islands.ResOnIsland
 			SaveRes();
 		}
 
-		private bool RespawnExistingObject(int index)
-		{
-			int hours = HoursPassed(_savedExistingRes.DestroyTime[index]);
-			if (index < _existingResources.Count && hours < _existingResources[index].RespawnHours)
-				return false;
-			_savedExistingRes.DestroyTime[index] = 0;
-			SaveRes();
-			return true;
-		}
-
 		private bool RespawnExistingObject(int index, Res res)
 		{
 			int hours = HoursPassed(_savedExistingRes.DestroyTime[index]);
