@@ -224,33 +224,34 @@ namespace Game.Tests.Shop
         public void TheBoxesOpenForDublonsIntoTheBackpackWhileTheirVideosStayUnavailable()
         {
             var container = World.WorldTests.PlayToTheIsland();
-            TakeFreeDublons(5); // the 13 that the boxes take
+            TakeFreeDublons(4); // 12: the boxes take 8
             var balance = container.Resolve<ICurrencyAmount>();
             var backpack = container.ResolveId<IStorage>("backpack");
             int Fish() => backpack.Cells.Where(c => c?.Thing != null && c.Thing.Uid.Uid == "Fish").Sum(c => c.Quantity);
             void TapDrop(string name) => World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m.Uid == Object.FindObjectsOfType<DropContainerComponent>().Single(d => d.name == name).gameObject.GetInstanceID().ToString()));
 
-            // island 1.1's main box (IslandDropData, DropContainers/MainBox) from its marker: each prize costs 5 dublons, the first opens the prize window
+            // island 1.1's main box (IslandDropData, DropContainers/MainBox) from its marker: its first prize costs 5 dublons and opens the prize window
             var fish = Fish();
             TapDrop("MainBox(Clone)");
             var mainBox = Object.FindObjectOfType<UIMainBoxOpenView>();
             Click(mainBox, "_open");
-            Assert.Equal(10, balance.Currency);
+            Assert.Equal(7, balance.Currency);
             Assert.Equal(fish + 2, Fish());
             Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
             Field<UISimpleButton[]>(Object.FindObjectOfType<UIMainBoxPrizeOpen>(), "_closeButtons")[0].OnPointerClick(null);
+            // its second is a video's (cost 0 in BoxSettings): the button asks for the video, which no ad has loaded, and takes no dublons
+            Assert.True(Field<GameObject>(mainBox, "_forVideo").activeSelf);
             Click(mainBox, "_open");
-            Assert.Equal(5, balance.Currency);
-            Assert.Equal(fish + 4, Fish());
-            Assert.False(Field<UISimpleButton>(mainBox, "_open").gameObject.activeSelf);
+            Assert.Equal(7, balance.Currency);
+            Assert.Equal(fish + 2, Fish());
             Field<UISimpleButton[]>(mainBox, "_close")[0].OnPointerClick(null);
             Assert.False(mainBox.gameObject.activeInHierarchy);
 
-            // its army box, a closed drop container: its first prize is a video's, which no ad has loaded
+            // its army box, a closed drop container: its first prize is a video's too
             TapDrop("ArmyBox(Clone)");
             var armyBox = Object.FindObjectOfType<UIArmyBoxOpenView>();
             Click(armyBox, "_open");
-            Assert.Equal(5, balance.Currency);
+            Assert.Equal(7, balance.Currency);
             Field<UISimpleButton[]>(armyBox, "_close")[0].OnPointerClick(null);
 
             // back on the raft, the lottery box that the starting raft holds opens from its marker: 3 dublons a prize
@@ -258,7 +259,7 @@ namespace Game.Tests.Shop
             World.WorldTests.Tap(World.WorldTests.Markers().Single(m => m is StationMarker s && s.Instance.Name == "LotteryBox"));
             var had = backpack.Cells.Sum(c => c.Quantity);
             Click(Object.FindObjectOfType<UILotteryBoxWindow>(), "_open");
-            Assert.Equal(2, balance.Currency);
+            Assert.Equal(4, balance.Currency);
             Assert.True(backpack.Cells.Sum(c => c.Quantity) > had);
             Assert.True(Object.FindObjectOfType<UIMainBoxPrizeOpen>().gameObject.activeInHierarchy);
             // (the dublon chest, AddSpecialItem("DublonStatic"), comes only from a special floating item, which the floating data leaves out: hooked beside a barrel, its window would halt every hook)

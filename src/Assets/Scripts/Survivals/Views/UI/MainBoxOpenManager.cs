@@ -152,7 +152,7 @@ namespace Survival.Windows
             }
             if (_setting.Costs[_stepOpenPrize] == 0)
             {
-                _dublonSignals.DublonSubtract.Fire(5, WatchVideo, null, "open_mainbox");
+                WatchVideo();
             }
             else if (_setting.Costs[_stepOpenPrize] == -1)
             {
@@ -167,7 +167,7 @@ namespace Survival.Windows
 
         private void WatchVideo()
         {
-            OnOpen(Result.Success);
+            _advertise.ShowVideo("open_mainbox", OnOpen);
         }
 
         private void OnOpen(Result result)
