@@ -309,7 +309,7 @@ namespace Game.Tests.Player
         {
             using (new TempDataPath())
             {
-                Quests.QuestsTests.StartGame();
+                var container = Quests.QuestsTests.StartGame();
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_photoButton");
                 GameHost.Run(0.5f);
                 var photoMode = Object.FindObjectOfType<Survival.PhotoMode.UIPhotoModeView>();
@@ -327,6 +327,13 @@ namespace Game.Tests.Player
                 Click(photoMode, "_home");
                 GameHost.Run(1f);
                 Assert.False(photoMode.gameObject.activeInHierarchy);
+
+                // the photo camera's settings are stored as the game is left for the main menu
+                Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_settingsButton");
+                Click(container.Resolve<UIPauseView>(), "_mainMenuButton");
+                Click(container.Resolve<YesNoPopup>(), "_yesButton");
+                GameHost.Run(1f);
+                Assert.True(ProjectContext.Instance.Container.Resolve<Acme.Cloud.DataService.Interfaces.IDataService>().Has("Save.CameraManager"));
             }
         }
 

@@ -106,7 +106,7 @@ namespace Survival.PhotoMode.Camera01
 
         private void Save()
         {
-            _cameraData = _dataService.GetObject<CameraData>(_saveKey);
+            _dataService.SetObject(_saveKey, _cameraData);
         }
 
         private void Load()
