@@ -149,7 +149,7 @@ namespace Survival.Windows
 
         private void OnOpenVideo()
         {
-            _dublonSignals.DublonSubtract.Fire(3, OnDublonsEnough, null, "LotteryBox");
+            _advertiseShow.ShowVideo("LotteryBox", OnVideo);
         }
 
         private void OnVideo(Result result)
