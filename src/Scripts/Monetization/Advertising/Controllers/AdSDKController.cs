@@ -24,6 +24,7 @@ namespace Advertising.Controllers
         {
             var o = new GameObject();
             _sdkListener = o.AddComponent<AdSDKListener>();
+            _proxy = new AndroidJavaClass("sdk.ad.AdvertiseProxy");
         }
 
         public IAdvertiseProvider Video()
