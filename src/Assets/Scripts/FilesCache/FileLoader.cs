@@ -63,6 +63,9 @@ namespace Acme.FilesCache
 
                 if (string.IsNullOrEmpty(downloader.error))
                 {
+                    var cached = FileDatabase.Cached(_item.Url);
+                    if (cached != null && cached != _item)
+                        FileDatabase.Delete(cached);
                     FileDatabase.Save(_item, downloader.bytes);
                     Data = downloader.bytes;
                     _isDone = true;
