@@ -19,6 +19,8 @@ namespace Acme.NativeAdvertising
 
         private void Start()
         {
+            _advertise = NativeAdvertise.Get(SetData, SetTexture, OnFailed);
+            StartCoroutine(_advertise.Load());
         }
 
         private void SetData(NativeAdvertiseData data)
