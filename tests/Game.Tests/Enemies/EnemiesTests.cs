@@ -64,7 +64,7 @@ namespace Game.Tests.Enemies
         }
 
         // From island 1.1 (Quest12 ends the tutorial) back on the raft, where he waits in its middle: the shark circles the raft 3..6 minutes, then swims to a thatch foundation and bites.
-        private static (ManagerEnemyShark, List<bool>) ToTheSharksBite(DiContainer container)
+        private static (ManagerEnemyShark, List<bool>) ToTheSharksBite(DiContainer container, System.Action<Transform> meanwhile = null)
         {
             GameHost.Run(3f);
             World.WorldTests.BackToTheRaft(container);
@@ -77,8 +77,9 @@ namespace Game.Tests.Enemies
             Wait(() => attacked.Count > 0, back + 380f);
             Assert.InRange(Time.time - back, 180f, 380f);
             Assert.Equal(new[] { true }, attacked);
-            for (var end = Time.time + 10f; Vector3.Distance(shark.GetObject.transform.position, shark._targer.transform.position) >= 1f && Time.time < end;) GameHost.Run(0.1f); // from its circle, 20 m out
-            Assert.True(Vector3.Distance(shark.GetObject.transform.position, shark._targer.transform.position) < 1f);
+            meanwhile?.Invoke(shark._targer.transform); // while it swims to its part
+            for (var end = Time.time + 10f; UiActions.Field<int>(shark, "_markerForSequence") != 2 && Time.time < end;) GameHost.Run(0.1f); // from its circle, 20 m out, till it bites
+            Assert.True(Vector3.Distance(shark.GetObject.transform.position, shark._targer.transform.position) < 1.5f); // it stops within 0.8 m of the part's edge
             return (shark, attacked);
         }
 
@@ -95,18 +96,20 @@ namespace Game.Tests.Enemies
                 var spear = System.Array.FindIndex(belt.Cells, cell => cell.Thing?.Uid.Uid == "Spear");
                 Assert.True(spear >= 0);
 
-                // back on the raft the shark bites a part: he steps onto the nearest foundation 2 m off it, turns the look pad to it and strikes with the spear's action button
-                var (shark, attacked) = ToTheSharksBite(container);
+                // back on the raft the shark goes for a part: while it swims there he steps onto a foundation beside it; as it bites he turns the look pad to it and strikes with the spear's action button
+                var (shark, attacked) = ToTheSharksBite(container, part =>
+                {
+                    var stand = container.Resolve<Builder>().GetConstructions().Where(p => p.Element.EndsWith("Foundation") && Flat(p.transform.position - part.position) > 1f).OrderBy(p => Flat(p.transform.position - part.position)).First();
+                    CloseAlerts();
+                    WalkUpTo(stand.transform, 0.3f, 5f, false);
+                });
                 var target = shark._targer.GetComponent<ConstructionInstance>();
                 var body = shark.GetObject.transform;
                 var hpAtLeave = 0f; // read as it leaves: its HP comes back from then on
                 container.Resolve<SharkAttacked>().Listen(a => { if (!a) hpAtLeave = UiActions.Field<float>(shark, "_currentHp"); });
-                var stand = container.Resolve<Builder>().GetConstructions().Where(p => p.Element.EndsWith("Foundation") && Flat(p.transform.position - body.position) > 2f).OrderBy(p => Flat(p.transform.position - body.position)).First();
-                CloseAlerts();
-                WalkUpTo(stand.transform, 0.3f, 5f, false);
                 CloseAlerts();
                 bool Aimed() => ((Vector2)Camera.main.WorldToScreenPoint(body.position) - new Vector2(Screen.width, Screen.height) / 2f).magnitude < 20f;
-                bool Clear() => !Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out _, 10f, LayerMask.GetMask("Item"));
+                bool Clear() => !Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out _, 3f, LayerMask.GetMask("Item")); // Pickup's reach
                 TurnTo(body.position, Aimed);
                 CloseAlerts();
                 var button = UiActions.Field<Survival.Widgets.UI.Button.UIControlButton[]>(Object.FindObjectOfType<UIHudControlsPanel>(), "_actionButtons")[spear];
@@ -252,7 +255,7 @@ namespace Game.Tests.Enemies
                 CloseAlerts(); // an alert that shows meanwhile stops the look
                 var screen = Camera.main.WorldToScreenPoint(point);
                 var turn = screen.z > 0f ? (Vector2)screen - new Vector2(Screen.width, Screen.height) / 2f : new Vector2(Vector3.Cross(player.forward, point - player.position).y, 0f);
-                panel.LookTouchpad.OnDrag(new PointerEventData(null) { delta = turn.normalized * 20f });
+                panel.LookTouchpad.OnDrag(new PointerEventData(null) { delta = turn.normalized * (screen.z > 0f ? Mathf.Min(20f, turn.magnitude / 10f) : 20f) }); // slower near it: a full step (2°) passes over it
             }
             panel.LookTouchpad.OnEndDrag(null);
         }
