@@ -72,9 +72,10 @@ namespace Game.Tests.Crafting
         {
             Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
             GameHost.Run(0.3f);
-            Object.FindObjectsOfType<UICraftRecipeStudiedSlot>().Single(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe).OnPointerClick(null);
+            Object.FindObjectsOfType<UICraftRecipeStudiedSlot>().SingleOrDefault(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe)?.OnPointerClick(null);
             GameHost.Run(0.3f);
             var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
+            if (info == null) return; // a need's alert that showed meanwhile hid the window (CraftAndPlace closes it and tries again)
             Click(info, "_study");
             Thread.Sleep(1000);
             GameHost.Run(1.1f);
@@ -167,7 +168,7 @@ namespace Game.Tests.Crafting
             for (var i = 0; i < 3 && Object.FindObjectsOfType<UIStationComponent>().Length == built.Length; i++)
             {
                 Player.PlayerTests.CloseAlerts();
-                if (Object.FindObjectOfType<UIBackpackView>() != null) Close(); // a station's window that a press of the build opened on one he looked at
+                if (Object.FindObjectOfType<UIBackpackView>() != null || Object.FindObjectOfType<UICraftingView>() != null) Close(); // a station's window that a press of the build opened on one he looked at, or the crafting window that a cancelled build opens again
                 GameHost.Run(0.3f); // the HUD shows again once the alert has closed
                 Craft(station);
                 Place();

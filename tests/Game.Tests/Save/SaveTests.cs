@@ -132,8 +132,10 @@ namespace Game.Tests.Save
                 var message = Field<List<UIConsoleElementComponent>>(Object.FindObjectOfType<UIConsoleView>(), "_elements")[0];
                 Assert.False(message.gameObject.activeSelf);
                 Inventory.PickupsTests.HookABarrel();
+                var label = Field<Text>(message, "_label"); // it tells each gain in turn, the thatch first, 1.6 s each
+                for (var end = Time.time + 3f; label.text != "<color=white>1 x Fish</color>" && Time.time < end; ) Engine.Frame();
                 Assert.True(message.gameObject.activeSelf);
-                Assert.Equal("<color=white>1 x Fish</color>", Field<Text>(message, "_label").text);
+                Assert.Equal("<color=white>1 x Fish</color>", label.text);
 
                 // the player changes his name, and it is saved with him
                 Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_backpackButton");

@@ -128,6 +128,7 @@ namespace Game.Tests.World
             var panels = Field<Dictionary<string, UIMarkerPanel>>(Object.FindObjectOfType<UIHudMarkerView>(true), "_objects");
             panels[marker.Uid].GetComponent<UISimpleButton>().OnPointerClick(null);
             GameHost.Run(0.3f);
+            Player.PlayerTests.CloseAlerts(); // a need's alert that showed meanwhile hides the window that the tap opened; closed, the window shows again
         }
 
         // A tap on a point of the global map, where its camera shows it.
@@ -151,12 +152,18 @@ namespace Game.Tests.World
 
         private static void CraftAndBuild(string recipe)
         {
-            Click(Object.FindObjectOfType<UIHudControlsPanel>(), "_craftingButton");
+            Player.PlayerTests.CloseAlerts(); // a need's alert that shows meanwhile hides the crafting window; closed, the window shows again
             GameHost.Run(0.3f);
-            Object.FindObjectOfType<UICraftRecipesStudiedPanel>().GetComponentsInChildren<UICraftRecipeStudiedSlot>()
+            var hud = Object.FindObjectOfType<UIHudControlsPanel>();
+            if (hud != null) Click(hud, "_craftingButton");
+            GameHost.Run(0.3f);
+            var recipes = Object.FindObjectOfType<UICraftRecipesStudiedPanel>();
+            if (recipes == null) return;
+            recipes.GetComponentsInChildren<UICraftRecipeStudiedSlot>()
                 .Single(s => s.GetComponent<InteractableComponent>().ComponentUid == recipe).OnPointerClick(null);
             GameHost.Run(0.2f);
             var info = Object.FindObjectOfType<UICraftStudiedInfoPanel>();
+            if (info == null) return;
             if (Field<UISimpleButton>(info, "_study").gameObject.activeInHierarchy)
             {
                 Click(info, "_study");
